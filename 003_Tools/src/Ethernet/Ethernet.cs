@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+
+namespace Tools.Ethernet
+{
+    public static class Ethernet
+    {
+        /// <summary>
+        /// DISCONNECTING has no entry, so indexing with it throws KeyNotFoundException.
+        /// </summary>
+        public static Dictionary<CnxSte, String> CnxSteLabel = new Dictionary<CnxSte, String>()
+            {
+                {CnxSte.CONNECTED,"CONNECTED"},
+                {CnxSte.CONNECTING,"CONNECTING"},
+                {CnxSte.DISCONNECTED,"DISCONNECTED"},
+                {CnxSte.ERROR,"ERROR"},
+                {CnxSte.IDLE,"IDLE"}
+            };
+
+        public enum CnxSte { IDLE, CONNECTING, CONNECTED,ERROR, DISCONNECTING, DISCONNECTED };
+        public class Settings
+        {
+            public String HostName { get; set; }
+            /// <summary>
+            /// Int16 holds port numbers only up to 32767.
+            /// </summary>
+            public Int16 PortNumber { get; set; }
+        }
+    }
+}

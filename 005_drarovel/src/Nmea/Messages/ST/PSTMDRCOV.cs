@@ -1,0 +1,19 @@
+namespace drarovel.Nmea.Messages.ST
+{
+	/// <summary>
+	/// Not in documentation.
+	/// $PSTMDRCOV
+	/// </summary>
+	public class PSTMDRCOV : Message
+	{
+		/// <summary>
+		/// Strings the message's elements(only used in ToString()).
+		/// </summary>
+		/// <returns>The message's elements.</returns>
+		public override object[] GetParameters()
+		{
+			// Nothing is parsed, so this message formats with no parameters.
+			return new object[] { };
+		}
+	}
+}

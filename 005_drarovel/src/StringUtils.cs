@@ -1,0 +1,25 @@
+using System;
+
+namespace drarovel
+{
+    internal static class StringUtils
+    {
+        /// <summary>
+        /// Trailing characters that do not fill a whole chunk make Substring throw; a size of 0
+        /// divides by zero.
+        /// </summary>
+        public static String[] Split(this String str, int SubStringSize)
+        {
+            String[] list = new String[str.Length / SubStringSize];
+            int index = 0;
+            for (int j = 0; j < str.Length; j += SubStringSize, index++)
+            {
+                list[index] = str.Substring(j, SubStringSize);
+            }
+
+            return list;
+
+        }
+
+    }
+}
