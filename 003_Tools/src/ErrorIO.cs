@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.IO;
-using ApplicationSystem;
+using static Tools.ApplicationSystem;
 
 namespace Tools
 {

@@ -1,4 +1,3 @@
-using ApplicationSystem;
 using System;
 using System.Collections.Generic;
 using System.Linq;

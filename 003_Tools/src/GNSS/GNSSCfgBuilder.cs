@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using HdfFile;
 using System.IO;
-using ApplicationSystem;
 
 namespace Tools.GNSS
 {

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
-using ApplicationSystem;
-using HdfFile;
 namespace Tools.GNSS
 {
     /// <summary>

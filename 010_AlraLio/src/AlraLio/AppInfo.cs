@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using AlraLio.Utils;
+using VersionNumber = Tools.VersionNumber;
 
 namespace AlraLio
 {

@@ -14,6 +14,7 @@ using AlraLio.Utils;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Globalization;
 using System.Threading;
+using VersionNumber = Tools.VersionNumber;
 
 namespace AlraLio
 {

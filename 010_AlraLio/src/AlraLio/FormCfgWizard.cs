@@ -17,6 +17,7 @@ using AlraLio.Forms;
 using FWDataModel;
 using AlraLio.Utils;
 using AlraLio.Layout;
+using VersionNumber = Tools.VersionNumber;
 
 namespace AlraLio
 {

@@ -5,12 +5,6 @@ using System.IO;
 
 namespace AlraLio
 {
-    public class NewLineEventArgs
-        : System.EventArgs
-    {
-        public string Line;
-    }
-
     public class AlmanachMng
     {
         private Dictionary<TDataSupervisor.SatType, TAlmanac> _ConstellationAlmanac;

@@ -18,6 +18,7 @@ using STDPconfig.EventArgs;
 using AlraLio.Helper.Generic;
 using System.Windows.Forms;
 using AlraLio.TLib.Event;
+using VersionNumber = Tools.VersionNumber;
 
 namespace AlraLio
 {

@@ -2,6 +2,7 @@ using System;
 using System.IO.Ports;
 using System.Text;
 using AppEnv;
+using Tools;
 
 namespace AlraLio
 {

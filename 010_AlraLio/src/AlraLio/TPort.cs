@@ -5,6 +5,7 @@ using System.IO.Ports;
 using log4net;
 
 using AlraLio.Utils;
+using VersionNumber = Tools.VersionNumber;
 
 
 // Control Port

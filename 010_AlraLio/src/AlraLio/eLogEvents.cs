@@ -12,7 +12,6 @@ namespace AlraLio
 {
     public delegate void NewRecordEvent(object sender, DBEventArgs e);
     public delegate void NewSequenceEvent(object sender, DBEventArgs e);
-    public delegate void NewLine(object sender, NewLineEventArgs e);
     public delegate void PlayerMoveBackward(object sender, EventArgs e);
 
     /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using AlraLio.Utils;
+using VersionNumber = Tools.VersionNumber;
 
 namespace AlraLio.Data
 {

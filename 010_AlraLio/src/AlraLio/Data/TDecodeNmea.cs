@@ -6,6 +6,7 @@ using AlraLio.Utils;
 using AlraLio.Data;
 using log4net;
 using AlraLio.Misc;
+using DataArray = Tools.Data.DataArray;
 
 namespace AlraLio.Data
 {

@@ -24,6 +24,7 @@ using AlraLio.DataTestPlan;
 using AlraLio.WSClearCase;
 
 using DecodePayloadBinary;
+using DataArray = Tools.Data.DataArray;
 
 namespace AlraLio.Data
 {

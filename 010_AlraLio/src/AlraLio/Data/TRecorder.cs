@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.IO;
 
 using log4net;
+using DataArray = Tools.Data.DataArray;
 
 namespace AlraLio.Data
 {

@@ -6,6 +6,7 @@ using System.IO;
 
 using Teseo_Suite;
 using AlraLio.Data;
+using DataArray = Tools.Data.DataArray;
 
 namespace AlraLio.DataTestPlan
 {

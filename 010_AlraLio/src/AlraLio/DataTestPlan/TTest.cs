@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Flasher;
 using AlraLio.Data;
 using AlraLio.DataTestPlan;
+using DataArray = Tools.Data.DataArray;
 
 
 namespace AlraLio.DataTestPlan

@@ -1,6 +1,6 @@
 using System;
 
-namespace AlraLio.Data
+namespace Tools.Data
 {
     /// <summary>
     /// Holds the display and error texts and the satellite number ranges. vecData is looked up by
@@ -565,6 +565,76 @@ namespace AlraLio.Data
             /// hex view mode
             /// </summary>
             E_VIEW_HEX
+        }
+
+        /// <summary>
+        /// Names that callers use for entries of vecData. Each member has the index of the text it
+        /// stands for, so (int)member picks the same entry as the matching EnumData member.
+        /// </summary>
+        public enum EnumMessage
+        {
+            E_INFO_END_RECORDING_FILE = (int)EnumData.E_INFO_END_RECORDING,
+            E_WARNING_MESSAGEBOX_TITLE = (int)EnumData.E_WARNING,
+            E_WARNING_DEVICE_TYPE_SETTINGS = (int)EnumData.E_WARNING,
+            E_INFO_OPEN_PORT = (int)EnumData.E_OPEN_PORT_INFO,
+            E_INFO_CLOSE_PORT = (int)EnumData.E_CLOSE_PORT_INFO,
+            E_INFO_START_THREAD_READ_NMEA = (int)EnumData.E_START_NMEA_THREAD_INFO,
+            E_INFO_START_THREAD_READ_DEBUG = (int)EnumData.E_START_DEBUG_THREAD_INFO,
+            E_WARNING_OPEN_PORT = (int)EnumData.E_OPEN_PORT_ERROR,
+            E_WARNING_CLOSE_PORT = (int)EnumData.E_CLOSE_PORT_ERROR,
+            E_ERROR_WRITE_FILE = (int)EnumData.E_WRITE_FILE_ERROR
+        }
+
+        /// <summary>
+        /// Texts of the main window dialogs and of its view errors.
+        /// </summary>
+        public enum Msg
+        {
+            E_WARNING_ALREADY_EXIST = (int)EnumData.E_WARNING_NEW_SESSION,
+            E_EXIT_APPLICATION = (int)EnumData.E_INFO_EXIT_APPLICATION,
+            E_FILE_DOES_NOT_EXIST = (int)EnumData.E_WARNING_LOAD_CONFIG_FILE,
+            E_CANNOT_CLOSE_APPLICATION = (int)EnumData.E_WARNING_STOP_RUNNING_TEST,
+            E_MISSED_CONFIG = (int)EnumData.E_BTN_VIEW_POS_CHART_ERROR,
+            E_MISSED_SKYVIEW_CONFIG = (int)EnumData.E_BTN_VIEW_SKY_VIEW_ERROR,
+            E_MISSED_PVT_CONFIG = (int)EnumData.E_BTN_VIEW_PVT_VIEW_ERROR,
+            E_MISSED_CHART_INFORMATION = (int)EnumData.E_BTN_VIEW_CHART_ERROR
+        }
+
+        /// <summary>
+        /// Texts of the device setup form and the date format of the test logs.
+        /// </summary>
+        public enum EVecData
+        {
+            E_DataTime = (int)EnumData.E_FORMAT_NAME_FILE_LOG,
+            E1_NICK_ERROR_MESSAGE_BOX = (int)EnumData.E_WARNING,
+            E1_NICK_COM_DATA = (int)EnumData.E_WARINING_SET_ALL_VALUES,
+            E1_SAME_STATION_NAME = (int)EnumData.E_WARNING_DEVICE_SAME_NAME
+        }
+
+        /// <summary>
+        /// Date format used in the test-plan log file names.
+        /// </summary>
+        public enum EData
+        {
+            E_DATA_FORMATDATETIMECREATEPATHFILETAGSTARBOARD = (int)EnumData.E_FORMAT_NAME_FILE_LOG
+        }
+
+        /// <summary>
+        /// Start and end marks of NMEA sentences in a receive buffer.
+        /// </summary>
+        public enum E_INDEX_BUFFER
+        {
+            STR_START_DOLLAR = EnumData.E_STRING_DOLLAR,
+            STR_LN = EnumData.E_STRING_NEW_LINE
+        }
+
+        /// <summary>
+        /// Start and end marks of the useful part of a receive buffer.
+        /// </summary>
+        public enum E_MAGIC
+        {
+            E_MAGIC_MESSAGE_VALUABLE_START = (int)EnumData.E_STRING_DOLLAR,
+            E_MAGIC_MESSAGE_VALUABLE_END = (int)EnumData.E_STRING_NEW_LINE
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 
-namespace MapLibrary
+namespace Tools
 {
     /// <summary>
     /// Process-wide proxy settings shared by every download. A change affects all later calls to

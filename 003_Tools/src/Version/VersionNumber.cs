@@ -5,7 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Globalization;
 
-namespace AlraLio.Utils
+namespace Tools
 {
     [Serializable]
     public class VersionNumber

@@ -1,0 +1,4 @@
+namespace Tools
+{
+    public delegate void NewLine(object sender, NewLineEventArgs e);
+}

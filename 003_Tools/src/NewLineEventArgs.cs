@@ -1,0 +1,10 @@
+using System;
+
+namespace Tools
+{
+    public class NewLineEventArgs
+        : System.EventArgs
+    {
+        public string Line;
+    }
+}

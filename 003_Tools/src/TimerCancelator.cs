@@ -1,0 +1,89 @@
+using System;
+using System.Threading;
+using System.Timers;
+
+namespace Tools
+{
+    /// <summary>
+    /// A wait or a sleep that can be cancelled. PlugAndPlayWait calls the handler once after the
+    /// delay unless Cancel comes first; Reload starts the delay again. PlugAndPlaySleep blocks the
+    /// caller for the delay, or until Cancel is called from another thread.
+    /// </summary>
+    public class TimerCancelator
+    {
+        private System.Timers.Timer Timer = null;
+        private ManualResetEventSlim SleepEvent = null;
+        private CancelatorManager Manager = null;
+        private object _LockTimer = new object();
+
+        public void PlugAndPlayWait(int ms, ElapsedEventHandler handler, CancelatorManager manager = null)
+        {
+            lock (_LockTimer)
+            {
+                Manager = manager;
+                if (Manager != null)
+                    Manager.Register(this);
+                Timer = new System.Timers.Timer(ms);
+                Timer.AutoReset = false;
+                Timer.Elapsed += Timer_Elapsed;
+                Timer.Elapsed += handler;
+                Timer.Start();
+            }
+        }
+
+        private void Timer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            if (Manager != null)
+                Manager.Unregister(this);
+        }
+
+        /// <summary>
+        /// Returns after ms milliseconds, or earlier when the cancelator is cancelled.
+        /// </summary>
+        public void PlugAndPlaySleep(int ms, CancelatorManager manager = null)
+        {
+            lock (_LockTimer)
+            {
+                SleepEvent = new ManualResetEventSlim(false);
+                Manager = manager;
+                if (Manager != null)
+                    Manager.Register(this);
+            }
+            SleepEvent.Wait(ms);
+            if (manager != null)
+                manager.Unregister(this);
+        }
+
+        /// <summary>
+        /// Restarts the delay of a pending wait from now.
+        /// </summary>
+        public void Reload()
+        {
+            lock (_LockTimer)
+            {
+                if (Timer != null)
+                {
+                    Timer.Stop();
+                    Timer.Start();
+                }
+            }
+        }
+
+        public void Cancel()
+        {
+            lock (_LockTimer)
+            {
+                if (Timer != null)
+                {
+                    Timer.Stop();
+                    Timer.Dispose();
+                    Timer = null;
+                }
+                if (SleepEvent != null)
+                    SleepEvent.Set();
+                if (Manager != null)
+                    Manager.Unregister(this);
+            }
+        }
+    }
+}
