@@ -1,0 +1,12 @@
+// Stand-in for the GMap.NET library (map control), which no package registry serves here.
+// Written from the calls in 003_Tools/src/OnLineMap.cs and 010 FormMap(.Designer).cs only.
+namespace GMap.NET
+{
+    /// <summary>
+    /// Where map tiles may come from. The stand-in downloads no tiles whatever the mode.
+    /// </summary>
+    public enum AccessMode
+    {
+        ServerAndCache
+    }
+}
