@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+using ApplicationSystem = Tools.ApplicationSystem;
+using AppSettings = Tools.AppSettings;
+using CryptorEngine = Tools.CryptorEngine;
+using ErrorIO = Tools.ErrorIO;
+using LicenseFeatures = Tools.LicenseFeatures;
+using Preferences = Tools.Preferences;
+using ProxyConfig = Tools.ProxyConfig;
+using Vortex = Tools.Vortex;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// The jobs Tools offers the other parts: the log sink, the settings files, the licence gate and
+    /// the cryptor.
+    /// </summary>
+    public class ToolsTests
+    {
+        /// <summary>
+        /// Points the per-user folders (XDG config and data) at a fresh temp folder for the time of
+        /// one test, so settings and key files are read and written there only.
+        /// </summary>
+        private sealed class UserFolders : IDisposable
+        {
+            public string Root { get; private set; }
+            private readonly string oldConfig, oldData;
+
+            public UserFolders()
+            {
+                Root = Path.Combine(Path.GetTempPath(), "ToolsTests_" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(Root);
+                oldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+                oldData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "data"));
+            }
+
+            public void Dispose()
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig);
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldData);
+                try { Directory.Delete(Root, true); } catch (IOException) { }
+            }
+        }
+
+        private static string TempFile()
+        {
+            return Path.Combine(Path.GetTempPath(), "ToolsTests_" + Guid.NewGuid().ToString("N") + ".txt");
+        }
+
+        // ---- Vortex: ErrorIO messages reaching the log outputs -----------------------------
+
+        [Fact]
+        public void ErrorIOMessageReachesVortexFileOutput()
+        {
+            string logFile = TempFile();
+            try
+            {
+                // Set up as the main program does: every group and ID, file output.
+                Vortex.Filter filter = new Vortex.Filter(ApplicationSystem.labelGroup, ApplicationSystem.labelID);
+                filter.AddOutputIO(Vortex.Filter.IOType.File, logFile);
+                AppSettings.AddVortexFilter(filter);
+
+                ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.TOOLS, (int)ApplicationSystem.ID.TOOLS, Vortex.Collect);
+                Assert.True(log.SetError("port {0} lost", "COM7"));
+                log.SetInfo("plain info");
+
+                AppSettings.CloseVortex();
+                string[] lines = File.ReadAllLines(logFile);
+                Assert.Contains(lines, l => l.Contains("ERROR TOOLS TOOLS : port COM7 lost"));
+                Assert.Contains(lines, l => l.Contains("INFO TOOLS TOOLS : plain info"));
+            }
+            finally
+            {
+                File.Delete(logFile);
+            }
+        }
+
+        [Fact]
+        public void VortexFilterDropsOtherGroupsAndClosedSinkWritesNothing()
+        {
+            string logFile = TempFile();
+            try
+            {
+                Vortex.Filter filter = new Vortex.Filter(new[] { "KML" }, ApplicationSystem.labelID);
+                filter.AddOutputIO(Vortex.Filter.IOType.File, logFile);
+                Vortex.GetVortex().AddFilter(filter);
+
+                new ErrorIO((int)ApplicationSystem.GroupID.DATABASE, (int)ApplicationSystem.ID.DATABASE, Vortex.Collect).SetError("not for this filter");
+                new ErrorIO((int)ApplicationSystem.GroupID.KML, (int)ApplicationSystem.ID.KML, Vortex.Collect).SetWarning("kept");
+                Vortex.GetVortex().Close();
+                new ErrorIO((int)ApplicationSystem.GroupID.KML, (int)ApplicationSystem.ID.KML, Vortex.Collect).SetWarning("after close");
+
+                string text = File.ReadAllText(logFile);
+                Assert.Contains("WARNING KML KML : kept", text);
+                Assert.DoesNotContain("not for this filter", text);
+                Assert.DoesNotContain("after close", text);
+            }
+            finally
+            {
+                File.Delete(logFile);
+            }
+        }
+
+        [Fact]
+        public void ErrorIOWithoutSinkOnlyRaisesFlagAndLabelsComeFromModel()
+        {
+            ErrorIO silent = new ErrorIO(0, 0);
+            Assert.False(silent.SetError("nobody listens"));
+            Assert.True(silent.IsError());
+
+            string dir = Path.Combine(Path.GetTempPath(), "ToolsTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                File.WriteAllLines(Path.Combine(dir, "Port.txt"), new[] { "3,Port busy", "no comma here", "4,Port gone" });
+                File.WriteAllLines(Path.Combine(dir, "Bad.txt"), new[] { "x,not a number" });
+                ErrorIO model = new ErrorIO(null);
+                Assert.True(model.LoadErrorModel(dir, "Port"));
+                Assert.False(model.LoadErrorModel(dir, "Bad"));
+                Assert.False(model.LoadErrorModel(dir, "Missing"));
+                Assert.Equal("No error raised", model.LastErrorLabel());
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // ---- AppSettings: settings saved and loaded back -----------------------------------
+
+        private static void CreatePayloadFolders()
+        {
+            // AppSettings.Load asks the user about missing payload folders; they are made first.
+            foreach (string sub in new[] { "NMEA_Payload\\STA8088_7", "NMEA_Payload\\STA8088_8", "NMEA_Payload\\STA8089_8090", "NMEA_Payload\\STA8100" })
+                Directory.CreateDirectory(AppSettings.GetLocalAppData(sub));
+        }
+
+        [Fact]
+        public void AppSettingsSavedAndLoadedBack()
+        {
+            using (UserFolders folders = new UserFolders())
+            {
+                CreatePayloadFolders();
+                Assert.True(AppSettings.Load());
+                Assert.False(AppSettings.Settings.UserSettingsStatus);   // no file yet: defaults
+
+                AppSettings.Settings.User.DefaultBaudRate = "921600";
+                AppSettings.Settings.User.ProxyType = ProxyConfig.ProxyType.USER_DEFINED;
+                AppSettings.Settings.User.ProxySaveCredentials = true;
+                AppSettings.Settings.User.ProxyUserId = "alice";
+                AppSettings.Settings.User.ProxyUserPwd = "s3cret";
+                Assert.True(AppSettings.Settings.SaveUserSettings(AppSettings.Settings.User));
+                Assert.Equal("s3cret", AppSettings.Settings.User.ProxyUserPwd);
+
+                string file = AppSettings.Settings.GetUserConfigFilePath();
+                Assert.StartsWith(folders.Root, file);
+                Assert.DoesNotContain("s3cret", File.ReadAllText(file));
+
+                Assert.True(AppSettings.Load());
+                Assert.True(AppSettings.Settings.UserSettingsStatus);
+                Assert.Equal("921600", AppSettings.Settings.User.DefaultBaudRate);
+                Assert.Equal(ProxyConfig.ProxyType.USER_DEFINED, AppSettings.Settings.User.ProxyType);
+                Assert.Equal("alice", AppSettings.Settings.User.ProxyUserId);
+                Assert.Equal("s3cret", AppSettings.Settings.User.ProxyUserPwd);
+            }
+        }
+
+        [Fact]
+        public void SettingsWithoutSavedCredentialsAndBrokenFilesFallBackToDefaults()
+        {
+            using (UserFolders folders = new UserFolders())
+            {
+                Preferences prefs = new Preferences();
+                prefs.User.ProxySaveCredentials = false;
+                prefs.User.ProxyUserId = "bob";
+                prefs.User.ProxyUserPwd = "pw";
+                Assert.True(prefs.SaveUserSettings(prefs.User));
+                Assert.Equal("bob", prefs.User.ProxyUserId);           // kept in memory
+                Assert.Equal("", new Preferences().User.ProxyUserId);   // but not written
+
+                File.WriteAllText(prefs.GetUserConfigFilePath(), "<UserSettings><broken");
+                Directory.CreateDirectory(Path.GetDirectoryName(prefs.GetConfigGNSSFilePath()));
+                File.WriteAllText(prefs.GetConfigGNSSFilePath(), "not xml");
+                Preferences broken = new Preferences();
+                Assert.False(broken.UserSettingsStatus);
+                Assert.False(broken.GNSSSettingsStatus);
+                Assert.Equal("115200", broken.User.DefaultBaudRate);
+                Assert.Equal("RMC", broken.GNSS.NMEATrigger);
+                Assert.True(File.Exists(prefs.GetConfigGNSSFilePath() + ".bck"));
+            }
+        }
+
+        // ---- LicenseFeatures: gated features stay locked without a valid key ---------------
+
+        [Fact]
+        public void LicenseRefusesGatedFeatureWithNoKey()
+        {
+            using (UserFolders folders = new UserFolders())
+            {
+                LicenseFeatures.Check();
+                Assert.False(LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.DR_PANEL));
+                Assert.False(LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.TEST_PLAN));
+                Assert.True(LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.AGPS_RT));   // never gated
+            }
+        }
+
+        [Fact]
+        public void LicenseRefusesStoredKeyThatIsNotForThisMachine()
+        {
+            using (UserFolders folders = new UserFolders())
+            {
+                string keyDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ST TESEOSUITE");
+                Directory.CreateDirectory(keyDir);
+                File.WriteAllText(Path.Combine(keyDir, "key.txt"), "not-a-licence-key\n");
+
+                List<string> stored = new List<string>();
+                Assert.True(LicenseFeatures.Load(ref stored) >= 1);
+                Assert.Contains("not-a-licence-key", stored);
+
+                LicenseFeatures.Check();
+                Assert.False(LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG));
+                Assert.False(LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.PGPS));
+            }
+        }
+
+        // ---- CryptorEngine -----------------------------------------------------------------
+
+        [Fact]
+        public void CryptorEngineEncryptThenDecrypt()
+        {
+            string cipher = CryptorEngine.Encrypt("proxy password é", true, CryptorEngine.SECRET_KEY_COLLECTION.CUST2STORAGE);
+            Assert.NotEqual("", cipher);
+            Assert.NotEqual("proxy password é", cipher);
+            Assert.Equal("proxy password é", CryptorEngine.Decrypt(cipher, true, CryptorEngine.SECRET_KEY_COLLECTION.CUST2STORAGE));
+
+            string plainKeyCipher = CryptorEngine.Encrypt("abc", false, CryptorEngine.SECRET_KEY_COLLECTION.SUPPORT2CUST);
+            Assert.Equal("abc", CryptorEngine.Decrypt(plainKeyCipher, false, CryptorEngine.SECRET_KEY_COLLECTION.SUPPORT2CUST));
+        }
+
+        [Fact]
+        public void CryptorEngineGivesEmptyTextOnBadInput()
+        {
+            Assert.Equal("", CryptorEngine.Decrypt("%%% not base64 %%%", true, CryptorEngine.SECRET_KEY_COLLECTION.CUST2STORAGE));
+            Assert.Equal("", CryptorEngine.Decrypt("QUJD", true, CryptorEngine.SECRET_KEY_COLLECTION.CUST2STORAGE));   // 3 bytes: not a whole block
+            Assert.Equal("", CryptorEngine.Encrypt(null, true, CryptorEngine.SECRET_KEY_COLLECTION.CUST2STORAGE));
+        }
+    }
+}
