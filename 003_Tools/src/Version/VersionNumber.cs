@@ -15,6 +15,18 @@ namespace Tools
         /// </summary>
         public enum VersionPlatform { UNKNOWN, ARM, GNU, ANY };
         public static string[] VersionPlatformString = new string[]{ "UNKNOWN", "ARM", "GNU", "ANY" };
+        /// <summary>
+        /// Status values by build kind, for Status.Value: nightly and development builds are test
+        /// statuses, Release is the stable status (no status written).
+        /// </summary>
+        public static class VersionState
+        {
+            public const int Nightly = VersionStatus.TEST + 1;
+            public const int Dev = VersionStatus.TEST + 2;
+            public const int Beta = VersionStatus.BETA;
+            public const int RC = VersionStatus.RELEASE_CANDIDATE1;
+            public const int Release = VersionStatus.STABLE;
+        }
         public static bool ThrowError_OnPlatformMismatch_WhenSuperiorOrLowerIsTested = false;
         public static bool ThrowError_OnProductMismatch_WhenSuperiorOrLowerIsTested = true;
 
