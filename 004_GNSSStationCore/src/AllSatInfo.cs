@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using LumiWare.GpsTester.SatLib;
 
 namespace GNSSStationCore
 {

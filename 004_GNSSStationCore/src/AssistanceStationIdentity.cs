@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml.Serialization;
 using Tools;
-using Tools.Files.XML;
 using Tools.GNSS;
 
 namespace GNSSStationCore

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using System.IO;
 using Tools;
-using LumiWare.GpsTester.SatLib;
 using Tools.GNSS;
 
 namespace GNSSStationCore
@@ -447,14 +446,14 @@ namespace GNSSStationCore
 
             switch (Constellation)
             {
-                case GNSS.Constellation.Gps:
+                case GNSS.Constellation.GPS:
                     // Week = byte at chars 2-3 plus the byte at chars 4-5 shifted left by 8. For
                     // example, "1A" and "07" give 0x1A + 0x0700 = 1818.
                     week = Convert.ToInt32(RawData.Substring(2, 2), 16) + (Convert.ToInt32(RawData.Substring(4, 2), 16) << 8);
                     // GPS time-of-almanac is one byte scaled by 4096 seconds.
                     Toa = (Convert.ToInt64(RawData.Substring(6, 2), 16)) << 12;
                     break;
-                case GNSS.Constellation.Glonass:
+                case GNSS.Constellation.GLONASS:
                     week = Convert.ToInt32(RawData.Substring(2, 2), 16) + (Convert.ToInt32(RawData.Substring(4, 2), 16) << 8);
                     // GLONASS takes five hex chars as a raw value with no scaling. RawData must be
                     // at least 11 chars long here, or Substring throws.

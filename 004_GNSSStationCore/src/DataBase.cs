@@ -5,8 +5,7 @@ using Tools;
 using System.Globalization;
 using System.Xml.Serialization;
 using System.Linq;
-using Tools.ApplicationSystem;
-using Tools.ExportHtml;
+using static Tools.ApplicationSystem;
 using Tools.GNSS;
 
 namespace GNSSStationCore

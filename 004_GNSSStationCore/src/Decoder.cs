@@ -63,7 +63,7 @@ namespace GNSSStationCore
     /// Returns null for a decoder type not handled below. For the NMEA types teseoinfo must be
     /// non-null; the other types do not use it.
     /// </summary>
-    public static StreamPort FactoryDecoder(String devicename, DECODER_TYPE decoder_type, IMetaData imd, TeseoInfo teseoinfo)
+    public static StreamPort FactoryDecoder(String devicename, DECODER_TYPE decoder_type, IMetaData imd, TeseoInfo teseoinfo = null)
     {
       switch (decoder_type)
       {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Tools;
 using System.IO;
-using Tools.ApplicationSystem;
+using static Tools.ApplicationSystem;
 
 namespace GNSSStationCore
 {
@@ -346,9 +346,7 @@ namespace GNSSStationCore
             PrepareEventCollection();
             switch (StreamType)
             {
-                // The case 0 label shares this branch with the listed types and is matched against
-                // routers the same way.
-                case 0: case StreamRouter.TYPE.ASSISTANCE: case StreamRouter.TYPE.CONTROL:
+                case StreamRouter.TYPE.ASSISTANCE: case StreamRouter.TYPE.CONTROL:
                     var lsr = LStreamRouter.Cast<IStreamRouter>()
                                            .Where(ISR => ISR.GetRouterType() == StreamType);
                     // With zero or several routers of this type nothing is attached and false is

@@ -4,7 +4,7 @@ using System.Data;
 using System.Collections.Generic;
 using System.Linq;
 using Tools;
-using Tools.ApplicationSystem;
+using static Tools.ApplicationSystem;
 using System.IO;
 
 namespace GNSSStationCore

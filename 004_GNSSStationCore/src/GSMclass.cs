@@ -100,7 +100,7 @@ namespace GNSSStationCore
         {
             return AddRover(RSI.RoverName, RSI.Product, RSI.MainSerial, RSI.MainDecoders, RSI.SecondserialSettings, RSI.SecondDecoders, RSI.Assistance, RSI.AssistanceName, RSI.AssistancePort); 
         }
-        public bool AddRover(string RoverName, Tools.TeseoInfo Product, Tools.TSerialSettings MainserialSettings, List<Decoder.DECODER_TYPE> lMainSerialdecoders, Tools.TSerialSettings SecondserialSettings, List<Decoder.DECODER_TYPE> lSecondSerialdecoders, bool assistance = false, string GNSSBaseStationAssistanceName = "", Tools.TSerialSettings AssistanceSerialSettings = null)
+        public bool AddRover(string RoverName, TeseoInfo Product, TSerialSettings MainserialSettings, List<Decoder.DECODER_TYPE> lMainSerialdecoders, TSerialSettings SecondserialSettings, List<Decoder.DECODER_TYPE> lSecondSerialdecoders, bool assistance = false, string GNSSBaseStationAssistanceName = "", TSerialSettings AssistanceSerialSettings = null)
         {
             bool res = false;
             lock (LockService)

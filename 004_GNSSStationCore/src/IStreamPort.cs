@@ -9,6 +9,10 @@ using Tools;
 
 namespace GNSSStationCore
 {
+    ///<summary> Interface for acces to StreamPort optics: configuration, read, write and service </summary>
+    public interface IStreamPort : IStreamPortConfig, IStreamPortRead, IStreamPortWrite, IStreamPortService
+    {
+    }
     ///<summary> Semantic Interface for acces to StreamPort optics </summary>
     public interface IStreamPortConfig
     {

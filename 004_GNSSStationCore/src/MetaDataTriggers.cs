@@ -221,7 +221,7 @@ namespace GNSSStationCore
 
 #region send_command
         [NonSerialized]
-        public Tools.GNSS.NMEAStandard.VERSION NMEASelectedFormat = Tools.GNSS.NMEAStandard.VERSION.E_VERSION_0nn;
+        public Tools.GNSS.NMEAStandard.VERSION NMEASelectedFormat = Tools.GNSS.NMEAStandard.VERSION.VER_3X;
 
         #region send_command_CTRLChannel
         public bool SendPortCtrl(string Command)
@@ -1390,7 +1390,7 @@ namespace GNSSStationCore
                         {
                             // In normal mode a satellite counts only while it is both marked as
                             // usable for the fix and actually used in it.
-                            if (Item.Value.Sattype.Constellation != GNSS.Constellation.E_GLO && Item.Value.IsUse4Fix == true && Item.Value.Used4Fix == true)
+                            if (Item.Value.Sattype.Constellation != GNSS.Constellation.GLONASS && Item.Value.IsUse4Fix == true && Item.Value.Used4Fix == true)
                             {
 
                                 if (_DWaitForSatTracked.ContainsKey(Item.Key))
@@ -1411,7 +1411,7 @@ namespace GNSSStationCore
                             {
                                 toRemove.Add(Item.Key);
                             }
-                            else if (_DSatInfo[Item.Key].Sattype.Constellation != GNSS.Constellation.E_GLO && _DSatInfo[Item.Key].IsUse4Fix == true && _DSatInfo[Item.Key].Used4Fix == true)
+                            else if (_DSatInfo[Item.Key].Sattype.Constellation != GNSS.Constellation.GLONASS && _DSatInfo[Item.Key].IsUse4Fix == true && _DSatInfo[Item.Key].Used4Fix == true)
                             {
                                 // A satellite first seen with 0 needs SatTrackedDuration more
                                 // updates: with a duration of 3 it qualifies on its fourth
@@ -1440,7 +1440,7 @@ namespace GNSSStationCore
                         // constellation is worked out from the ID alone.
                         foreach (int Item in _DSatInfoGhosts)
                         {
-                            if (SatTypeInfo.SatIdToSatBand(Item).Constellation != GNSS.Constellation.E_GLO)
+                            if (SatTypeInfo.SatIdToSatBand(Item).Constellation != GNSS.Constellation.GLONASS)
                             {
                                 if (_DWaitForSatTracked.ContainsKey(Item))
                                 {
@@ -1460,7 +1460,7 @@ namespace GNSSStationCore
                             {
                                 toRemove.Add(Item.Key);
                             }
-                            else if (SatTypeInfo.SatIdToSatBand(Item.Key).Constellation != GNSS.Constellation.E_GLO)
+                            else if (SatTypeInfo.SatIdToSatBand(Item.Key).Constellation != GNSS.Constellation.GLONASS)
                             {
                                 if (Item.Value >= SatTrackedDuration)
                                 {

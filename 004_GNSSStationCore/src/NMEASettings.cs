@@ -8,7 +8,7 @@ using System.Linq;
 
 using Tools;
 using Tools.GNSS;
-using Tools.ApplicationSystem;
+using static Tools.ApplicationSystem;
 
 namespace GNSSStationCore
 {
@@ -119,17 +119,17 @@ namespace GNSSStationCore
             return DNMEADecoderInverse[CmdLabel];
         }
 
-        public virtual uint GetCommandIdAndConst(string CmdLabel, ref GNSS.Constellation Constel)
+        public virtual uint GetCommandIdAndConst(string CmdLabel, out GNSS.Constellation Constel)
         {
-            Constel = GNSS.Constellation.UNKNOW;
+            Constel = GNSS.Constellation.UNKNOWN;
             UInt32 Constel_Id = 0;
             // The constellation bits come from the talker id in the label. They are ORed onto the
             // stored id only when a known constellation is recognised.
-            if (GNSS.TryParseTalkerID(CmdLabel, ref Constel))
+            if (GNSS.TryParseTalkerID(CmdLabel, out Constel))
             {
-                if (Constel != GNSS.Constellation.UNKNOW)
+                if (Constel != GNSS.Constellation.UNKNOWN)
                 {
-                    Constel_Id |= (UInt32)((UInt32)Constel << GNSS.CONST_FIELD_SHIFT);
+                    Constel_Id |= (UInt32)((UInt32)Constel << Tools.GNSS.NMEA.CMD_ID.SHIFT_CONSTELLATION);
                 }
             }
 

@@ -1,6 +1,6 @@
 using System.Text;
 using Tools;
-using Tools.ApplicationSystem;
+using static Tools.ApplicationSystem;
 
 namespace GNSSStationCore
 {
@@ -44,6 +44,6 @@ namespace GNSSStationCore
 		}
 
 		public override string media() { return "BRIDGE"; }
-		private static ErrorIO log = new ErrorIO(DEV.B, 73, Vortex.Collect);
+		private static ErrorIO log = new ErrorIO((int)GroupID.STREAMPORT, 73, Vortex.Collect);
 	}
 }

@@ -3,7 +3,7 @@ using System.IO;
 using System.IO.Ports;
 using System.Linq;
 using Tools;
-using Tools.ApplicationSystem;
+using static Tools.ApplicationSystem;
 
 namespace GNSSStationCore
 {
@@ -13,7 +13,7 @@ namespace GNSSStationCore
 	/// </summary>
 	class SP_UART : StreamPort
 	{
-		private static ErrorIO log = new ErrorIO(DEV.B, 72, Vortex.Collect);
+		private static ErrorIO log = new ErrorIO((int)GroupID.STREAMPORT, 72, Vortex.Collect);
 		private TPort UART;
 
 		public string cfg_strNameComIn { get; private set; }

@@ -8,8 +8,6 @@ using System.Timers;
 using Tools;
 using Tools.DictionnaryUtils;
 using Tools.GNSS;
-using Tools.Socket;
-using static GNSSStationCore.RTCMDecoder;
 
 namespace GNSSStationCore
 {

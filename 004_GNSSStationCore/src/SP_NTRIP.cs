@@ -36,7 +36,7 @@ namespace GNSSStationCore
 		{
 			System.Threading.Tasks.Task task;
 
-			if (eth_credentials.Protocol == EthernetSettings.EthernetProtocol.TCP)
+			if (eth_credentials.Protocol == EthernetSettings.PROTOCOL.TCPIP)
 			{
 				tcp_client = new Eth_TCPClient();
 				tcp_client._CnxChanged += new Eth_TCPClient.SocketEventHandler(Eth_CnxChanged);
@@ -50,8 +50,8 @@ namespace GNSSStationCore
 				}
 				task = new System.Threading.Tasks.Task(() => {
 					// Busy-waits on the calling thread until the connection callback moves the
-					// state out of OPENING; there is no timeout.
-					while (ConnectionState == Ethernet.CnxSte.OPENING)
+					// state out of CONNECTING; there is no timeout.
+					while (ConnectionState == Ethernet.CnxSte.CONNECTING)
 					{
 					}
 				});
@@ -84,7 +84,7 @@ namespace GNSSStationCore
 				}
 
 				task = new System.Threading.Tasks.Task(() => {
-					while (ConnectionState == Ethernet.CnxSte.OPENING)
+					while (ConnectionState == Ethernet.CnxSte.CONNECTING)
 					{
 
 					}
@@ -109,11 +109,11 @@ namespace GNSSStationCore
 			}
 			// The result is decided by the last state the socket reported, not by the
 			// SocketConnect return value.
-			if (ConnectionState == Ethernet.CnxSte.OPEN)
+			if (ConnectionState == Ethernet.CnxSte.CONNECTED)
 				ServiceEvent(this, new StreamPortEvent(media(), eth_credentials.ServerAddress, "NTRIP connection", "connected", true, GNSSStation.EventCategory.INFO));
 			else
 				ServiceEvent(this, new StreamPortEvent(media(), eth_credentials.ServerAddress, "NTRIP connection", "failure", true, GNSSStation.EventCategory.ERROR));
-			return (ConnectionState == Ethernet.CnxSte.OPEN);
+			return (ConnectionState == Ethernet.CnxSte.CONNECTED);
 		}
 
 		private void ETh_DataEvent(object sender, byte[] data, int dataLength)
@@ -132,14 +132,14 @@ namespace GNSSStationCore
 			System.Threading.Tasks.Task task;
 
 			// Each StreamOpen creates a new client, so close acts only on the most recent one.
-			if (eth_credentials.Protocol == EthernetSettings.EthernetProtocol.TCP)
+			if (eth_credentials.Protocol == EthernetSettings.PROTOCOL.TCPIP)
 				tcp_client.SocketClose();
 			else
 				udp_client.SocketClose();
 
 			task = new System.Threading.Tasks.Task(() => {
 				// This wait reads tcp_client, which is only assigned under the TCP protocol.
-				while ((ConnectionState==Ethernet.CnxSte.OPEN)&&(tcp_client.GetCnxSte==Ethernet.CnxSte.OPEN))
+				while ((ConnectionState==Ethernet.CnxSte.CONNECTED)&&(tcp_client.GetCnxSte==Ethernet.CnxSte.CONNECTED))
 				{
 				}
 			});
@@ -158,16 +158,16 @@ namespace GNSSStationCore
 			{
 				task.Dispose();
 			}
-			if (ConnectionState == Ethernet.CnxSte.CLOSED)
+			if (ConnectionState == Ethernet.CnxSte.DISCONNECTED)
 				ServiceEvent(this, new StreamPortEvent(media(), eth_credentials.ServerAddress, "NTRIP disconnection", "disconnected", false, GNSSStation.EventCategory.INFO));
 			else
 				ServiceEvent(this, new StreamPortEvent(media(), eth_credentials.ServerAddress, "NTRIP disconnection", "failure", true, GNSSStation.EventCategory.ERROR));
-			return (ConnectionState == Ethernet.CnxSte.CLOSED);
+			return (ConnectionState == Ethernet.CnxSte.DISCONNECTED);
 		}
 
 		public override bool IsStreamOpen()
 		{
-			return ((ConnectionState == Ethernet.CnxSte.OPEN) ? true : false);
+			return ((ConnectionState == Ethernet.CnxSte.CONNECTED) ? true : false);
 		}
 
 		/// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Tools.Bytes;
 using Tools.GNSS;
 
 namespace GNSSStationCore

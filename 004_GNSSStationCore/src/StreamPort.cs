@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Tools;
-using Tools.ApplicationSystem;
+using static Tools.ApplicationSystem;
 
 namespace GNSSStationCore
 {

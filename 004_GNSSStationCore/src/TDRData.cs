@@ -1,4 +1,3 @@
-using LumiWare.GpsTester.SatLib;
 using System;
 using System.Collections.Generic;
 using System.Linq;

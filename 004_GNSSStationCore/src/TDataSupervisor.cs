@@ -5,10 +5,9 @@ using System.Text;
 using System.Globalization;
 using System.Threading.Tasks;
 using Tools;
-using Tools.ApplicationSystem;
+using static Tools.ApplicationSystem;
 using Tools.GNSS;
-using GNSSStationService;
-using GNSSStationCore.TGNSS_PostProcessing;
+using DictionnaryUtils = Tools.DictionnaryUtils;
 
 namespace GNSSStationCore
 {
@@ -22,7 +21,7 @@ namespace GNSSStationCore
         private TDRData.DRInfo _DRInfo;
         private TPVT _PVTCopy;
         private AllSatInfo _AllSatInfo;
-        private DictionnaryUtils.CloneableDictionary<int, Tools.GNSS.SatInfo> _SatInfCopy;
+        private DictionnaryUtils.CloneableDictionary<int, SatInfo> _SatInfCopy;
         private TDRData _DRDataCopy;
         private readonly object _LockObj;
         private List<String> _LFWInfo;
@@ -50,7 +49,7 @@ namespace GNSSStationCore
         /// </summary>
         private const int MAX_CHANNEL = 24;
 
-        private static ErrorIO log = new ErrorIO(ErrMgrTaskId.DEVICE_SUP, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)GroupID.MANAGER, (int)ID.SUPERVISOR, Vortex.Collect);
         public delegate void NewSatInfo(string Device);
         public delegate void NewPVTInfo(object sender, InfoEventArgs e);
         public delegate void NewDRInfo(object sender, InfoEventArgs e);
@@ -344,7 +343,7 @@ namespace GNSSStationCore
                     // which keeps those bits.
                     DBRecEventHandlers_nmea_std = new Dictionary<UInt32, DBRecEvent_Handler>();
                     //GPS
-                    DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSV") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.NAVSTAR << 10)] = SatInfoExtractNMEAGSV_GPS;
+                    DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSV") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.GPS << 10)] = SatInfoExtractNMEAGSV_GPS;
                     //GLONASS
                     DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSV") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.GLONASS << 10)] = SatInfoExtractNMEAGSV_GLONASS;
                     //BEIDOU
@@ -354,12 +353,12 @@ namespace GNSSStationCore
                     //GALILEO
                     DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSV") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.GALILEO << 10)] = SatInfoExtractNMEAGSV_GALILEO;
                     //GNSS
-                    DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSV") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.GNSS << 10)] = SatInfoExtractNMEAGSV_GNSS;
+                    DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSV") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.GENERIC << 10)] = SatInfoExtractNMEAGSV_GNSS;
                     //QZSS
                     DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSV") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.QZSS << 10)] = SatInfoExtractNMEAGSV_QZSS;
 
                     //GPS
-                    DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSA") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.NAVSTAR << 10)] = SatInfoExtractNMEAGSA_GPS;
+                    DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSA") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.GPS << 10)] = SatInfoExtractNMEAGSA_GPS;
                     //GLONASS
                     DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSA") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.GLONASS << 10)] = SatInfoExtractNMEAGSA_GLONASS;
                     //BEIDOU
@@ -369,7 +368,7 @@ namespace GNSSStationCore
                     //GALILEO
                     DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSA") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.GALILEO << 10)] = SatInfoExtractNMEAGSA_GALILEO;
                     //GNSS
-                    DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSA") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.GNSS << 10)] = SatInfoExtractNMEAGSA_GNSS;
+                    DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSA") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.GENERIC << 10)] = SatInfoExtractNMEAGSA_GNSS;
                     //QZSS
                     DBRecEventHandlers_nmea_std[(nmeaSettings.GetCommandId("$GPGSA") & 0xFF) | ((uint)Tools.GNSS.GNSS.Constellation.QZSS << 10)] = SatInfoExtractNMEAGSA_QZSS;
 
@@ -2205,7 +2204,7 @@ namespace GNSSStationCore
                     SatInfoExtractNMEAGSV(SequenceIndex, Compound);
                     break;
                 case Decoder.DECODER_TYPE.NMEA_4_10:
-                    ComputeGSV410(SequenceIndex, Compound, Tools.GNSS.GNSS.Constellation.NAVSTAR);
+                    ComputeGSV410(SequenceIndex, Compound, Tools.GNSS.GNSS.Constellation.GPS);
                     break;
             }
         }

@@ -306,7 +306,7 @@ namespace GNSSStationCore
         {
             try
             {
-                GNSS.Constellation nConstel = GNSS.Constellation.CONSTELLATION_NONE;
+                GNSS.Constellation nConstel = GNSS.Constellation.UNKNOWN;
 
                 objMessage.CompoundID = GSM.IRover(DeviceName).GetProductInterface().GetNmeaConfiguration().GetCommandIdAndConst(objMessage.MessageId, out nConstel);
 

@@ -31,7 +31,7 @@ namespace GNSSStationCore
 			"Exception on close port [{0}]: {1}",
 		};
 		[NonSerialized]
-		private static ErrorIO log = new ErrorIO(EnumDBType.DBT_SERIAL, (byte)EnumMDMType.PORT, new Action<ApplicationSystem.Information>(Vortex.Collect));
+		private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.DRIVER, (int)ApplicationSystem.ID.SERIAL_PORT, new Action<ApplicationSystem.Information>(Vortex.Collect));
 		private Action<byte[], ulong> Streamout;
 		// Attempt to close only when this "global" variable is true.
 		[NonSerialized]

@@ -1,4 +1,3 @@
-using Core;
 using Tools;
 using static GNSSStationCore.ST_Product;
 

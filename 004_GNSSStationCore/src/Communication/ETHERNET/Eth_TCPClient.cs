@@ -29,7 +29,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         public Eth_TCPClient()
         {
             _TCPClient = new TcpClient();
-            _CnxSte = Tools.Ethernet.Ethernet.CnxSte.NotStarted;
+            _CnxSte = Tools.Ethernet.Ethernet.CnxSte.IDLE;
         }
 
         public Tools.Ethernet.Ethernet.CnxSte GetCnxSte
@@ -40,7 +40,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         {
             get
             {
-                if (_CnxSte == Tools.Ethernet.Ethernet.CnxSte.NotStarted || _CnxSte == Tools.Ethernet.Ethernet.CnxSte.Closed)
+                if (_CnxSte == Tools.Ethernet.Ethernet.CnxSte.IDLE || _CnxSte == Tools.Ethernet.Ethernet.CnxSte.DISCONNECTED)
                     return (true);
                 else
                     return (false);
@@ -50,7 +50,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         {
             get
             {
-                if (_CnxSte == Tools.Ethernet.Ethernet.CnxSte.Conected)
+                if (_CnxSte == Tools.Ethernet.Ethernet.CnxSte.CONNECTED)
                     return (true);
                 else
                     return (false);
@@ -77,7 +77,7 @@ namespace GNSSStationCore.Communication.ETHERNET
 
 
 
-            _CnxSte = Tools.Ethernet.Ethernet.CnxSte.InProgress;
+            _CnxSte = Tools.Ethernet.Ethernet.CnxSte.CONNECTING;
             _CnxChanged(this, _CnxSte);
             Int32 retry = 3;
             bool connect_OK = false;
@@ -92,7 +92,7 @@ namespace GNSSStationCore.Communication.ETHERNET
                 }
                 catch (SocketException e)
                 {
-                    _CnxSte = Tools.Ethernet.Ethernet.CnxSte.Startup;
+                    _CnxSte = Tools.Ethernet.Ethernet.CnxSte.ERROR;
                     _CnxChanged?.Invoke(this, _CnxSte);
                     _News?.Invoke(this, "SimSocket.cs : " + e.ToString());
                     System.Threading.Thread.Sleep(250 * (4 - retry));
@@ -113,7 +113,7 @@ namespace GNSSStationCore.Communication.ETHERNET
                 } 
                 catch (InvalidOperationException e)
                 {
-                    _CnxSte = Tools.Ethernet.Ethernet.CnxSte.Startup;
+                    _CnxSte = Tools.Ethernet.Ethernet.CnxSte.ERROR;
                     _CnxChanged(this, _CnxSte);
                     _News(this, "SimSocket.cs : " + e.ToString());
                     System.Threading.Thread.Sleep(1000 * (4 - retry));
@@ -133,7 +133,7 @@ namespace GNSSStationCore.Communication.ETHERNET
 
             // Marked connected only after the reader has started, so events from a read that fails
             // straight away can come before this state.
-            _CnxSte = Tools.Ethernet.Ethernet.CnxSte.Conected;
+            _CnxSte = Tools.Ethernet.Ethernet.CnxSte.CONNECTED;
             _CnxChanged(this, _CnxSte);
 
             return (true);
@@ -146,7 +146,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         public void SocketClose()
         {
             _TCPClient.Close();
-            _CnxSte = Tools.Ethernet.Ethernet.CnxSte.Closed;
+            _CnxSte = Tools.Ethernet.Ethernet.CnxSte.DISCONNECTED;
         }
 
 
@@ -183,7 +183,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         }
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            _CnxChanged(this, Tools.Ethernet.Ethernet.CnxSte.Closed);
+            _CnxChanged(this, Tools.Ethernet.Ethernet.CnxSte.DISCONNECTED);
         }
         private void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {

@@ -22,7 +22,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         BackgroundWorker _BWUdpread;
 
         /// <summary>
-        /// The state goes CON, then FAU on each failed attempt, then ETHCON on success; HWD is set
+        /// The state goes CONNECTING, then ERROR on each failed attempt, then CONNECTED on success; DISCONNECTED is set
         /// by SocketClose and reported when the read loop ends.
         /// </summary>
         public delegate void SocketEventHandler(object sender, Ethernet.CnxSte e);
@@ -35,7 +35,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         public Eth_UDPClient()
         {
             _UdpClient = new UdpClient();
-            _CnxSte = Ethernet.CnxSte.CNX_STATE_DIS;
+            _CnxSte = Ethernet.CnxSte.IDLE;
         }
 
         public Ethernet.CnxSte GetCnxSte { get { return _CnxSte; } }
@@ -47,7 +47,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         {
             get
             {
-                if (_CnxSte == Ethernet.CnxSte.CNX_STATE_DIS || _CnxSte == Ethernet.CnxSte.CNX_STATE_HWD)
+                if (_CnxSte == Ethernet.CnxSte.IDLE || _CnxSte == Ethernet.CnxSte.DISCONNECTED)
                 {
                     return true;
                 }
@@ -58,7 +58,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         {
             get
             {
-                if (_CnxSte == Ethernet.CnxSte.CNX_STATE_ETHCON)
+                if (_CnxSte == Ethernet.CnxSte.CONNECTED)
                 {
                     return true;
                 }
@@ -72,11 +72,11 @@ namespace GNSSStationCore.Communication.ETHERNET
 
         /// <summary>
         /// Makes up to four attempts; a parse or non-socket exception is not caught and leaves the
-        /// state at CON.
+        /// state at CONNECTING.
         /// </summary>
         public Boolean SocketConnect(EthernetSettings eth_credentials)
         {
-            _CnxSte = Ethernet.CnxSte.CNX_STATE_CON;
+            _CnxSte = Ethernet.CnxSte.CONNECTING;
             // Invoked without a null check, so a _CnxChanged handler must be registered before
             // connecting.
             _CnxChanged(this, _CnxSte);
@@ -93,7 +93,7 @@ namespace GNSSStationCore.Communication.ETHERNET
                 }
                 catch (SocketException ex)
                 {
-                    _CnxSte = Ethernet.CnxSte.CNX_STATE_FAU;
+                    _CnxSte = Ethernet.CnxSte.ERROR;
                     _CnxChanged?.Invoke(this, _CnxSte);
                     _News?.Invoke(this, "SimSocket.cs : " + ex.ToString());
                     // Waits 250 ms after the first failure, then 500, 750 and 1000 ms, so four
@@ -115,14 +115,14 @@ namespace GNSSStationCore.Communication.ETHERNET
             _BWUdpread.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bw_RunWorkerCompleted);
             _BWUdpread.RunWorkerAsync();
 
-            _CnxSte = Ethernet.CnxSte.CNX_STATE_ETHCON;
+            _CnxSte = Ethernet.CnxSte.CONNECTED;
             _CnxChanged(this, _CnxSte);
             return true;
         }
         public void SocketClose()
         {
             _UdpClient.Close();
-            _CnxSte = Ethernet.CnxSte.CNX_STATE_HWD;
+            _CnxSte = Ethernet.CnxSte.DISCONNECTED;
         }
         /// <summary>
         /// Receive blocks, so the loop only sees CancellationPending between datagrams; closing the
@@ -158,7 +158,7 @@ namespace GNSSStationCore.Communication.ETHERNET
             {
             }
             // Reported whatever ended the loop, error or not, without changing _CnxSte.
-            _CnxChanged(this, Ethernet.CnxSte.CNX_STATE_HWD);
+            _CnxChanged(this, Ethernet.CnxSte.DISCONNECTED);
         }
         void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
