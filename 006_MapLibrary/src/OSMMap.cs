@@ -85,34 +85,31 @@ namespace MapLibrary
             if (!osmposter.LocatePixel(location, ref loc)) return false;
             switch (StartRunStop)
             {
-                case PositionTag.START:
+                case PositionTag.Start:
                     switch (Type)
                     {
-                        case PositionTagType.DR: c = Color.DarkRed; break;
-                        case PositionTagType.GNSS: c = Color.DarkBlue; break;
-                        case PositionTagType.DRGPS: c = Color.DarkGreen; break;
+                        case PositionTagType.SimplePosition: c = Color.DarkBlue; break;
+                        case PositionTagType.ReferencePosition: c = Color.DarkGreen; break;
                         default: c = Color.Gray; break;
                     }
                     // Start and stop marks are 5x5 squares centred on the point, offset 2 pixels
-                    // each way. Run marks are circles whose top-left corner sits on the point.
+                    // each way. Position marks are circles whose top-left corner sits on the point.
                     osmposter.graph.FillRectangle(new SolidBrush(c), loc.X - 2, loc.Y - 2, 5, 5);
                     break;
-                case PositionTag.STOP:
+                case PositionTag.Stop:
                     switch (Type)
                     {
-                        case PositionTagType.DR: c = Color.Purple; break;
-                        case PositionTagType.GNSS: c = Color.LightBlue; break;
-                        case PositionTagType.DRGPS: c = Color.LightGreen; break;
+                        case PositionTagType.SimplePosition: c = Color.LightBlue; break;
+                        case PositionTagType.ReferencePosition: c = Color.LightGreen; break;
                         default: c = Color.Gray; break;
                     }
                     osmposter.graph.FillRectangle(new SolidBrush(c), loc.X - 2, loc.Y - 2, 5, 5);
                     break;
-                case PositionTag.RUN:
+                case PositionTag.Position:
                     switch (Type)
                     {
-                        case PositionTagType.DR: c = Color.Red; break;
-                        case PositionTagType.GNSS: c = Color.Blue; break;
-                        case PositionTagType.DRGPS: c = Color.Green; break;
+                        case PositionTagType.SimplePosition: c = Color.Blue; break;
+                        case PositionTagType.ReferencePosition: c = Color.Green; break;
                         default: c = Color.Gray; break;
                     }
                     osmposter.graph.FillEllipse(new SolidBrush(c), loc.X, loc.Y, 5, 5);

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Net;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -72,9 +74,40 @@ namespace MapLibrary
         public async Task<int> StartTaskDownloadFileAsync(string file_url, string file_name)
         {
 			String local_path = Path.Combine(path, file_name);
+			webClient.Proxy = ProxyConfig.GetWebProxyObject(file_url);
 			try
 			{
 				await webClient.DownloadFileTaskAsync(new Uri(file_url), local_path);
+				return 0;
+			}
+			catch (WebException e)
+			{
+				if (_progress != null)
+				{
+					_progress.Report(e.Message);
+				}
+				return -1;
+			}
+		}
+
+		/// <summary>
+		/// Posts body to file_url with the extra header lines ("Name: value") and the user agent,
+		/// and writes the answer into file_name. As for the download, only a WebException becomes
+		/// -1.
+		/// </summary>
+		public async Task<int> StartTaskUploadFileAsync(string file_url, string body, string file_name, List<string> headers, string user_agent)
+		{
+			String local_path = Path.Combine(path, file_name);
+			webClient.Proxy = ProxyConfig.GetWebProxyObject(file_url);
+			foreach (string header in headers)
+			{
+				webClient.Headers.Add(header);
+			}
+			webClient.Headers[HttpRequestHeader.UserAgent] = user_agent;
+			try
+			{
+				byte[] answer = await webClient.UploadDataTaskAsync(new Uri(file_url), "POST", Encoding.UTF8.GetBytes(body));
+				File.WriteAllBytes(local_path, answer);
 				return 0;
 			}
 			catch (WebException e)
