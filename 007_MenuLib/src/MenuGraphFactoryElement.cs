@@ -1,4 +1,3 @@
-using ElementFormat;
 using FWDataModel;
 using System;
 using System.Windows.Forms;

@@ -58,7 +58,7 @@ namespace MenuLib
                     try
                     {
                         this.BackgroundImage = new Bitmap(el.Properties.EnumPath[0]);
-                        this.BackgroundImageLayout = ImageLayout.Zoom;
+                        this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Zoom;
                     }
                     catch(Exception e)
                     {
