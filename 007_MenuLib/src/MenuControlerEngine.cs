@@ -38,14 +38,22 @@ namespace MenuLib
             TERMINATED,
             ABORTED,
             INFO,
-            WARNING
+            WARNING,
+            // Names the wizard form (010 FormCfgWizard) uses for the same statuses.
+            NONE,
+            FINAL = TERMINATED,
+            ABORT = ABORTED,
+            ERROR = MENU_NOTIFICATION_ERROR
         }
 
         public enum NEXT_ACTION
         {
             NEXT_MENU,
             CANCEL,
-            ABORT
+            ABORT,
+            // Names of the wizard form's Next and Previous buttons.
+            NEXT = NEXT_MENU,
+            PREVIOUS = CANCEL
         }
 
         public enum ACTION_SET
