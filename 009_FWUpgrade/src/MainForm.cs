@@ -333,10 +333,9 @@ namespace FWUpgrade
                 {
                     try
                     {
-                        // Names that do not end in an integer after their first three characters
-                        // fail to parse and are removed. i does not advance, so the next name
-                        // moves into slot i.
-                        portNumbers[i] = Convert.ToInt32(portNames[i].ToString().Substring(3));
+                        // Names that do not end in an integer (COM3, /dev/ttyUSB0) fail to parse
+                        // and are removed. i does not advance, so the next name moves into slot i.
+                        portNumbers[i] = Convert.ToInt32(portNames[i].ToString().Substring(portNames[i].ToString().TrimEnd("0123456789".ToCharArray()).Length));
                         i++;
                     }
                     catch (Exception)
@@ -2355,7 +2354,8 @@ namespace FWUpgrade
             this.serialPort.BaudRate = 115200;
             this.serialPort.DtrEnable = true;
             this.serialPort.ReadBufferSize = 16384;
-            this.serialPort.ReceivedBytesThreshold = 50;
+            // ReceivedBytesThreshold stays at its default: it only paces the DataReceived event,
+            // which nothing here handles, and Mono's SerialPort throws on setting it.
             this.serialPort.WriteBufferSize = 16384;
 
             this.openFlashFileDialog.RestoreDirectory = true;
