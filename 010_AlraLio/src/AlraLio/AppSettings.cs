@@ -670,6 +670,64 @@ namespace AlraLio
         }
 
         /// <summary>
+        /// Folder of the suite under the per-user local application data folder (Tools.AppSettings)
+        /// </summary>
+        public static string GetLocalAppData(string SubFolder = "")
+        {
+            return Tools.AppSettings.GetLocalAppData(SubFolder);
+        }
+
+        /// <summary>
+        /// Folder of the suite under the roaming application data folder (Tools.AppSettings)
+        /// </summary>
+        public static string GetLocalUserData(string SubFolder = "")
+        {
+            return Tools.AppSettings.GetLocalUserData(SubFolder);
+        }
+
+        /// <summary>
+        /// File of the resources folder (manuals, FAQ) (Tools.AppSettings)
+        /// </summary>
+        public static string GetRessourcesFolder(string SubFolder)
+        {
+            return Tools.AppSettings.GetRessourcesFolder(SubFolder);
+        }
+
+        private static string ApplicationLogFileGenerated = "";
+
+        /// <summary>
+        /// The application log file, built once per process in the folder of the user settings;
+        /// null when the folder cannot be created.
+        /// </summary>
+        public static string UserApplicationLogFiles()
+        {
+            try
+            {
+                if (ApplicationLogFileGenerated.Count() == 0)
+                {
+                    if (!Directory.Exists(Settings.User.ApplicationLogFile))
+                        Directory.CreateDirectory(Settings.User.ApplicationLogFile);
+                    ApplicationLogFileGenerated = Path.Combine(Settings.User.ApplicationLogFile, System.DateTime.Now.ToString("dd_MM_hh_mm_ss") + "_Proc" + BuildComName() + "_TeseoSuiteLog.txt");
+                }
+                return ApplicationLogFileGenerated;
+            }
+            catch (System.Exception)
+            {
+                return null;
+            }
+        }
+
+        public static void AddVortexFilter(Tools.Vortex.Filter flt)
+        {
+            Tools.AppSettings.AddVortexFilter(flt);
+        }
+
+        public static void CloseVortex()
+        {
+            Tools.AppSettings.CloseVortex();
+        }
+
+        /// <summary>
         /// Selection the payload path , NMEA or Binary acording to current way and bin info.
         /// </summary>
         public static string SelectPayloadPath(Data.TDevice objDevice)

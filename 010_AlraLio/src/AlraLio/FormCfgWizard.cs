@@ -255,11 +255,11 @@ namespace AlraLio
         /// The settings reader's update and progress events are subscribed so they can be
         /// unsubscribed together in SO_unregistered; they show nothing.
         /// </summary>
-        void SO_OnUpdate(ABackgroundWorker task, string text)
+        void SO_OnUpdate(Tools.Scheduler.AbstractBackGroundWorker task, string text)
         {
         }
 
-        void SO_OnProgress(ABackgroundWorker task, int step, int progress)
+        void SO_OnProgress(Tools.Scheduler.AbstractBackGroundWorker task, int step, int progress)
         {
         }
 
@@ -267,7 +267,7 @@ namespace AlraLio
         /// Resets the cursor and closes the wizard, since no page can be built without the target
         /// configuration.
         /// </summary>
-        void SO_OnError(ABackgroundWorker task, string errorstring, Exception ex)
+        void SO_OnError(Tools.Scheduler.AbstractBackGroundWorker task, string errorstring, Exception ex)
         {
             ChangeCursor();
             Tools.MessageBoxes.ToolMessageBoxes.Error("Cannot read configuration of the target");
@@ -287,7 +287,7 @@ namespace AlraLio
         /// Raised by the settings reader, possibly off the UI thread, so the whole handling is
         /// marshalled with Invoke before it touches any control.
         /// </summary>
-        void SO_OnFinish(ABackgroundWorker task, Tools.EResult.OKOC success)
+        void SO_OnFinish(Tools.Scheduler.AbstractBackGroundWorker task, Tools.EResult.OKOC success)
         {
             System.Action job = new System.Action(() =>
             {
@@ -696,17 +696,17 @@ namespace AlraLio
             }
         }
 
-        void _worker_OnUpdate(ABackgroundWorker task, string text)
+        void _worker_OnUpdate(Tools.Scheduler.AbstractBackGroundWorker task, string text)
         {
             UpdateStatus(text);
         }
 
-        void _worker_OnError(ABackgroundWorker task, string errorstring, Exception ex)
+        void _worker_OnError(Tools.Scheduler.AbstractBackGroundWorker task, string errorstring, Exception ex)
         {
             UpdateStatus(errorstring);
         }
 
-        void _worker_OnProgress(ABackgroundWorker task, int step, int progress)
+        void _worker_OnProgress(Tools.Scheduler.AbstractBackGroundWorker task, int step, int progress)
         {
         }
 
@@ -715,7 +715,7 @@ namespace AlraLio
         /// is reported only for OK; other results are reported through the error handler's status
         /// text.
         /// </summary>
-        void _worker_OnFinish(ABackgroundWorker task, Tools.EResult.OKOC success)
+        void _worker_OnFinish(Tools.Scheduler.AbstractBackGroundWorker task, Tools.EResult.OKOC success)
         {
             ChangeCursor();
             _nmea_scheduler.OnUpdate -= _worker_OnUpdate;

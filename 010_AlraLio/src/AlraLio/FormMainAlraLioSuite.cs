@@ -154,7 +154,7 @@ namespace AlraLio
             this.GotFocus += FormMainAlraLioSuite_GotFocus;
 
 			//First to do, assembly informations
-			AppInfo.AssemblyRef = Assembly.GetExecutingAssembly();
+			Tools.AppInfo.AssemblyRef = Assembly.GetExecutingAssembly();
 
             splash = new FormSplashscreen(false, "Loading Teseo-Suite...");
 
@@ -2208,7 +2208,7 @@ namespace AlraLio
 
                 for (int i = 0; i < objSession.LstRovers.Count; i++)
                 {
-                    objSession.TSL[objSession.LstRovers[i]].eventRefreshGuiSession += new Tools.Data.DelRefreshGuiSession(formSessionSetup.RefreshMainGuiSession);
+                    objSession.TSL[objSession.LstRovers[i]].eventRefreshGuiSession += new AlraLio.Data.DelRefreshGuiSession(formSessionSetup.RefreshMainGuiSession);
                 }
 
                 formSessionSetup.onAfterDeserialize(formSessionSetupLayout);

@@ -443,7 +443,7 @@ namespace AlraLio
                         this.BeginInvoke(new MethodInvoker(() =>
                            {
                                TPVT v = GSM.GetMD_GNSS(evt.DeviceName).GetPVT();
-                               TDRData d = GSM.GetMD_DR(evt.DeviceName).GetDR();
+                               GNSSStationCore.TDRData d = GSM.GetMD_DR(evt.DeviceName).GetDR();
                                // Only 2D or 3D fixes are queued; any other fix state adds no GNSS
                                // point.
                                if (v.ValueFixIs.Contains("2D") || v.ValueFixIs.Contains("3D"))
@@ -462,7 +462,7 @@ namespace AlraLio
                     else
                     {
                         TPVT v = GSM.GetMD_GNSS(evt.DeviceName).GetPVT();
-                        TDRData d = GSM.GetMD_DR(evt.DeviceName).GetDR();
+                        GNSSStationCore.TDRData d = GSM.GetMD_DR(evt.DeviceName).GetDR();
                         if (v.ValueFixIs.Contains("2D") || v.ValueFixIs.Contains("3D"))
                         {
                             if (d != null && d.IsCoordinateRealSat)
@@ -489,7 +489,7 @@ namespace AlraLio
                     {
                         this.BeginInvoke(new MethodInvoker(() =>
                            {
-                               TDRData d = GSM.GetMD_DR(evt.DeviceName).GetDR();
+                               GNSSStationCore.TDRData d = GSM.GetMD_DR(evt.DeviceName).GetDR();
                                // A zero latitude or longitude is treated as no DR estimate and is
                                // skipped, so a point lying exactly on the equator or the prime
                                // meridian is never plotted.
@@ -506,7 +506,7 @@ namespace AlraLio
                     }
                     else
                     {
-                        TDRData d = GSM.GetMD_DR(evt.DeviceName).GetDR();
+                        GNSSStationCore.TDRData d = GSM.GetMD_DR(evt.DeviceName).GetDR();
                         if (d.ValueDLatIs != 0 && d.ValueDLongIs != 0 && PlotDR)
                         {
                             if (UnPlotUncalibratedDR && !d.Dr_is_calib)

@@ -6,6 +6,7 @@ using AlraLio;
 using AlraLio.Data;
 using GNSSStationCore;
 using Tools;
+using TMessage = GNSSStationCore.TMessage;
 
 namespace AlraLio
 {

@@ -15,7 +15,7 @@ using AlraLio.Utils;
 namespace AlraLio
 {
     [Serializable]//to be able to save this class via the property manager
-    public class TPort : TSerialSettings, IDisposable
+    public class TPort : GNSSStationCore.TSerialSettings, IDisposable
     {
         private string strPortType;
         private EPortType _PortType;
@@ -71,6 +71,25 @@ namespace AlraLio
         #endregion
 
         #region Property
+
+        /// <summary>
+        /// Settings read back from the serial port, as the GNSS station core takes them.
+        /// </summary>
+        public GNSSStationCore.TSerialSettings GetSettings
+        {
+            get
+            {
+                return new GNSSStationCore.TSerialSettings(
+                _serialPort.PortName,
+                _serialPort.BaudRate.ToString(),
+                _serialPort.DataBits.ToString(),
+                _serialPort.Parity.ToString(),
+                _serialPort.StopBits.ToString(),
+                _serialPort.ReadTimeout.ToString(),
+                _serialPort.DtrEnable);
+            }
+        }
+
 
 
         public string sGNSSLIB { get; set; }

@@ -11,7 +11,7 @@ namespace AlraLio.Controls
 {
     public partial class LogAnalyseSettings : UserControl
     {
-        public delegate void ProcessusCompleted(string ProcessusName, Processus.OPERATION_RESULT res, string StdOutput);
+        public delegate void ProcessusCompleted(string ProcessusName, Tools.Proc.Processus.OPERATION_RESULT res, string StdOutput);
         public event ProcessusCompleted _ProcessusCompleted;
 
         /*PRIVATE*/
@@ -119,12 +119,12 @@ namespace AlraLio.Controls
                                        // call reach cmds.Count, so the event still fires once,
                                        // with ERROR, and the remaining commands are not run.
                                        ProcessPoolSize = cmds.Count - 1;
-                                       P__ProcessusCompleted("", Processus.OPERATION_RESULT.ERROR, "");
+                                       P__ProcessusCompleted("", Tools.Proc.Processus.OPERATION_RESULT.ERROR, "");
                                        return;
                                    }
 
                                    
-                                   Processus p = new Processus(Path.GetFileName(command),
+                                   Tools.Proc.Processus p = new Tools.Proc.Processus(Path.GetFileName(command),
                                                                         command.Substring(0, iPattern),
                                                                         command.Substring(iPattern));
 
@@ -144,7 +144,7 @@ namespace AlraLio.Controls
             return false;
         }
 
-        private void P__ProcessusCompleted(string ProcessusName, Processus.OPERATION_RESULT res, string StdOutput)
+        private void P__ProcessusCompleted(string ProcessusName, Tools.Proc.Processus.OPERATION_RESULT res, string StdOutput)
         {
             ProcessPoolSize++;
             // Only the last completion raises the event, passing on that process's name, result

@@ -265,12 +265,12 @@ namespace AlraLio.Forms
             }
         }
 
-        private void Nmea_scheduler_OnUpdate(Utils.ABackgroundWorker task, string text)
+        private void Nmea_scheduler_OnUpdate(Tools.Scheduler.AbstractBackGroundWorker task, string text)
         {
 
         }
 
-        private void Nmea_scheduler_OnFinish(Utils.ABackgroundWorker task, Tools.EResult.OKOC success)
+        private void Nmea_scheduler_OnFinish(Tools.Scheduler.AbstractBackGroundWorker task, Tools.EResult.OKOC success)
         {
             MethodInvoker task_aborted = delegate ()
             {
@@ -319,7 +319,7 @@ namespace AlraLio.Forms
             }
         }
 
-        private void Nmea_scheduler_OnError(Utils.ABackgroundWorker task, string errorstring, Exception ex)
+        private void Nmea_scheduler_OnError(Tools.Scheduler.AbstractBackGroundWorker task, string errorstring, Exception ex)
         {
             MethodInvoker sch_error = delegate ()
             {
@@ -352,7 +352,7 @@ namespace AlraLio.Forms
             }
         }
 
-        private void Nmea_scheduler_OnProgress(Utils.ABackgroundWorker task, int step, int progress)
+        private void Nmea_scheduler_OnProgress(Tools.Scheduler.AbstractBackGroundWorker task, int step, int progress)
         {
             FWDMP.BTDashBoard.ShadowProgressbarUpdate(progress);
         }

@@ -11,7 +11,7 @@ namespace AlraLio.Utils
     /// <summary>
     /// Schedule trigger NMEA command to board
     /// </summary>
-    internal class FWSScheduler : ABackgroundWorker
+    internal class FWSScheduler : Tools.Scheduler.AbstractBackGroundWorker
     {
         private string _Device;
         private Queue<string> _task_send_nmeaScript;

@@ -19,7 +19,7 @@ namespace AlraLio.Utils
     /// <summary>
     /// Implementation of serial com with nmea.
     /// </summary>
-    public class SendCmd_Worker : ABackgroundWorker
+    public class SendCmd_Worker : Tools.Scheduler.AbstractBackGroundWorker
     {
 
         public enum EState

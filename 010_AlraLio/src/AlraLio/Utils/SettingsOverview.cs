@@ -13,7 +13,7 @@ namespace AlraLio.Utils
     using Tools.ExportInFile;
     using Tools.Mathematics;
 
-    public class SettingsOverview : ABackgroundWorker
+    public class SettingsOverview : Tools.Scheduler.AbstractBackGroundWorker
     {
         #region attribut
 
