@@ -195,7 +195,7 @@ namespace AlraLio
                     "Do you want to create a default one ?", "User Settings",
                     MessageBoxButtons.OKCancel, MessageBoxIcon.Hand) == DialogResult.OK)
                 {
-                    if (!LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_FULL_VERSION))
+                    if (!LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.TESEO_SUITE_PRO))
                     {
                         Tools.AppSettings.Settings.User.DefaultBaudRate = "9600";
                     }
@@ -357,7 +357,7 @@ namespace AlraLio
         
         private void menuDR_MainPanel_Click(object sender, System.EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_DR))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.DR_PANEL))
                 objSession.DRMainPanelLoad(true, this);
             else
                 ToolMessageBoxes.Information("Please require an activation key to Contoso support to unlock this feature\nGo to HELP menu");
@@ -370,7 +370,7 @@ namespace AlraLio
 
         private void menuTools_FW_Config_XML_generation_Click(object sender, EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_FW_CONFIG))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG))
             {
                 FactorySettingsLibrary.FWConfigUtilities utils = new FactorySettingsLibrary.FWConfigUtilities();
                 utils.BuildConfigXML(this);
@@ -379,7 +379,7 @@ namespace AlraLio
 
         private void menuTools_FW_Config_Click(object sender, System.EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_FW_CONFIG))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG))
                 objSession.FormFWConfigLoad(true, this);
             else
                 ToolMessageBoxes.Information("Please require an activation key to Contoso support to unlock this feature\nGo to HELP menu");
@@ -387,7 +387,7 @@ namespace AlraLio
 
         private void menuTools_FW_Config_read_Click(object sender, System.EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_FW_CONFIG))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG))
             {
                 if ((formSWconfig == null) || (formSWconfig.IsDisposed))
                 {
@@ -404,7 +404,7 @@ namespace AlraLio
 
         private void menuTools_FW_Config_write_Click(object sender, System.EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_FW_CONFIG))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG))
             {
                 if ((formWriteSWconfig == null) || (formWriteSWconfig.IsDisposed))
                 {
@@ -476,7 +476,7 @@ namespace AlraLio
 
         private void menuTools_T3_XLoader_Click(object sender, EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_XLOADER))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.XLOADER))
             {
                 if (LoaderTeseoIII == null)
                 {
@@ -518,7 +518,7 @@ namespace AlraLio
 
         private void menuTools_T5_XLoader_Click(object sender, EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_XLOADER))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.XLOADER))
             {
                 if (LoaderTeseoV == null)
                 {
@@ -560,7 +560,7 @@ namespace AlraLio
 
         private void menuTools_T2_XLoader_Click(object sender, EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_XLOADER))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.XLOADER))
             {
                 if (LoaderTeseoII == null)
                 {
@@ -675,7 +675,7 @@ namespace AlraLio
 
         private void menuTools_TestPlan_Click(object sender, System.EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_TEST_PLAN))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.TEST_PLAN))
             {
                 formTestPlan.MdiParent = this;
                 formTestPlan.Show();
@@ -728,7 +728,7 @@ namespace AlraLio
 
         private void menuHelp_FWConfig_Click(object sender, EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_FW_CONFIG))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG))
             {
                 try
                 {
@@ -2435,7 +2435,7 @@ namespace AlraLio
         }
         private void LightVersionCheck()
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_FULL_VERSION))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.TESEO_SUITE_PRO))
                 return;
             DisableMenuItem(menuTools_TestPlan);
             DisableMenuItem(menuTools_T3_XLoader);
@@ -2657,18 +2657,18 @@ namespace AlraLio
         private void enterActivationKeyToolStripMenuItem_Click(object sender, EventArgs e)
         {
             string output = "";
-            if (FormActivateFullVersion.DialogTextEditorShow(ref output) == DialogResult.OK)
+            if (Tools.DialogBoxes.DialogTextEditor.DialogTextEditorShow("Activate full version", "Enter your activation key:", "Activate", "Cancel", ref output) == DialogResult.OK)
             {
                 if (output.Count() > 0)
                 {
                     string output_local_key = "";
 
                     LicenseFeatures.GenerateLocalKey(ref output_local_key);
-                    string output_remote_key = Tools.CryptorEngine.Decrypt(output, false, Tools.CryptorEngine.SECRET_KEY_COLLECTION.SECRET_ACTIVTION_KEY);
+                    string output_remote_key = Tools.CryptorEngine.Decrypt(output, false, Tools.CryptorEngine.SECRET_KEY_COLLECTION.SUPPORT2CUST);
 
                     if (output_local_key == output_remote_key)
                     {
-                        if (LicenseFeatures.Store(Tools.CryptorEngine.Encrypt(output, false, Tools.CryptorEngine.SECRET_KEY_COLLECTION.SECRET_LICENSE_KEY)) == LicenseFeatures.LICENSE_KEY_STORAGE.E_INSTALL_FAILURE)
+                        if (LicenseFeatures.Store(Tools.CryptorEngine.Encrypt(output, false, Tools.CryptorEngine.SECRET_KEY_COLLECTION.CUST2STORAGE)) == LicenseFeatures.LICENSE_KEY_STORAGE.NOT_POSSIBLE)
                         {
                             ToolMessageBoxes.Warning("Unable to store your activation key on system");
                         }
@@ -2722,7 +2722,7 @@ namespace AlraLio
         //Manage Assistance
         private void toolStripButton1_Click(object sender, EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FEATURE_SNGSSDA) == true)
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.RTCM_ASSISTANCE) == true)
             {
                 FormAssistanceEdition frm = new FormAssistanceEdition(0);
 

@@ -132,7 +132,7 @@ namespace AlraLio.Forms
                 // information and makes the method return null.
                 LicenseFeatures.GenerateLocalKey(ref _localKey);
 
-                string _encryptKey = CryptorEngine.Encrypt(_localKey, false);
+                string _encryptKey = CryptorEngine.Encrypt(_localKey, false, CryptorEngine.SECRET_KEY_COLLECTION.CUST2SUPPORT);
 
                 // Each line starts with an encoded line feed (%0A) because the mail client builds
                 // the body's line breaks from the query string.
@@ -177,7 +177,7 @@ namespace AlraLio.Forms
             try
             {
                 LicenseFeatures.GenerateLocalKey(ref _localKey);
-                string _encryptKey = CryptorEngine.Encrypt(_localKey, false);
+                string _encryptKey = CryptorEngine.Encrypt(_localKey, false, CryptorEngine.SECRET_KEY_COLLECTION.CUST2SUPPORT);
 
                 // This is plain text with no escaping, since the user pastes it into a mail by
                 // hand. It therefore carries the recipient and subject as lines of its own.
