@@ -148,6 +148,7 @@ namespace AlraLio.Properties
         public static Bitmap StartRecNmea { get { return GetBitmap("StartRecNmea"); } }
         public static Bitmap Stop { get { return GetBitmap("Stop"); } }
         public static Bitmap StopExec { get { return GetBitmap("StopExec"); } }
+        public static Bitmap TorvoRix { get { return GetBitmap("TorvoRix"); } }
         public static Bitmap StopRecAssisted { get { return GetBitmap("StopRecAssisted"); } }
         public static Bitmap StopRecDebug { get { return GetBitmap("StopRecDebug"); } }
         public static Bitmap StopRecNmea { get { return GetBitmap("StopRecNmea"); } }
