@@ -96,6 +96,22 @@ namespace AlraLio.Tests
         }
 
         [Fact]
+        public void ElementChangedInItsPanelIsModifiedUntilTheCardValueComes()
+        {
+            FWConfigUtilities utils = LoadShipped();
+            Assert.NotNull(utils.GetGraphicalElem(3, 300, 100));
+
+            utils.UpdateElementValue(3, "0A");
+            utils.SetParameterToDefaultValue(3);
+            Assert.Equal(new UInt16[] { 3 }, utils.LModifiedElems);
+            Assert.Equal("5", utils.ReadElementValue(3));
+
+            // a value read back from the card that passes the checks clears the mark
+            utils.UpdateElementValue(3, "05");
+            Assert.Empty(utils.LModifiedElems);
+        }
+
+        [Fact]
         public void PreviewGivesTheBinaryVersionOrAnError()
         {
             Assert.Equal("SWCFG_1.0", FWConfigUtilities.PreviewXML(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, SHIPPED)));
