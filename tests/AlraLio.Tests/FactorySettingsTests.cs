@@ -144,9 +144,9 @@ namespace AlraLio.Tests
             "ENDTABLE\n";
 
         // A dialog of Mono's WinForms is a form holding the file-name box and the Open/Save button.
-        static bool FillFileDialog(string button, string path)
+        static bool FillFileDialog(string title, string button, string path)
         {
-            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Text == title).ToList())
             {
                 Button ok = f.Controls.OfType<Button>().FirstOrDefault(b => b.Visible && b.Text.Replace("&", "") == button);
                 ComboBox name = f.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle != ComboBoxStyle.DropDownList);
@@ -195,11 +195,12 @@ namespace AlraLio.Tests
                         timer.Tick += (s, e) =>
                         {
                             if (!opened)
-                                opened = FillFileDialog("Open", csv);
+                                opened = FillFileDialog("FW config input file (CSV) ", "Open", csv);
                             else if (!saved)
-                                saved = FillFileDialog("Save", xml);
-                            else if (Application.OpenForms.Count == 1)
+                                saved = FillFileDialog("Choose a file to store result ", "Save", xml);
+                            else
                             {
+                                // the result was written when the save dialog closed, before this tick
                                 timer.Stop();
                                 main.Close();
                             }
