@@ -7,6 +7,7 @@ using AppSettings = Tools.AppSettings;
 using CryptorEngine = Tools.CryptorEngine;
 using ErrorIO = Tools.ErrorIO;
 using LicenseFeatures = Tools.LicenseFeatures;
+using OnLineMap = Tools.OnLineMap;
 using Preferences = Tools.Preferences;
 using ProxyConfig = Tools.ProxyConfig;
 using Vortex = Tools.Vortex;
@@ -225,6 +226,35 @@ namespace AlraLio.Tests
                 Assert.False(LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG));
                 Assert.False(LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.PGPS));
             }
+        }
+
+        // ---- OnLineMap: tracks of up to four clients on the map ---------------------------
+
+        [Fact]
+        public void OnLineMapKeepsTrackPerClientAndRefusesAFifth()
+        {
+            OnLineMap map = new OnLineMap();
+            map.View(false, false);
+            Assert.True(map.AddGnssPoint("rover1", new OnLineMap.Point(48.85, 2.35)));
+            Assert.True(map.AddGnssPoint("rover1", new OnLineMap.Point(48.86, 2.36), true));   // history dot + live pin
+            Assert.True(map.AddDRPoint("rover1", new OnLineMap.Point(48.87, 2.37)));
+            Assert.Equal(3, map.gmap.Overlays[0].Markers.Count);
+            Assert.Equal(48.85, map.gmap.Position.Lat, 6);                                    // first point centres the map
+
+            System.Drawing.Color gnss = System.Drawing.Color.Empty, dr = System.Drawing.Color.Empty;
+            Assert.True(map.GetLegend("rover1", ref gnss, ref dr));
+            Assert.NotEqual(gnss, dr);
+
+            for (int i = 2; i <= 4; i++)
+                Assert.True(map.AddGnssPoint("rover" + i, new OnLineMap.Point(45, i)));
+            Assert.False(map.AddGnssPoint("rover5", new OnLineMap.Point(45, 5)));               // four colour slots only
+            Assert.False(map.GetLegend("rover5", ref gnss, ref dr));
+
+            map.ClearDR("rover1");
+            Assert.Equal(5, map.gmap.Overlays[0].Markers.Count);
+            map.ClearAll("rover1");
+            Assert.DoesNotContain("rover1", map.GetClient());
+            Assert.True(map.AddGnssPoint("rover5", new OnLineMap.Point(45, 5)));                // slot freed
         }
 
         // ---- CryptorEngine -----------------------------------------------------------------
