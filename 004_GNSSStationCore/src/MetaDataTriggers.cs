@@ -11,8 +11,6 @@ using Tools.DictionnaryUtils;
 using Tools;
 using Tools.GNSS;
 using Tools.Data;
-using Tools.TClassSynchroObjs;
-using Tools.ConnectorBase;
 using System.Timers;
 
 namespace GNSSStationCore
