@@ -106,5 +106,193 @@ namespace AlraLio.Tests
                 GSM.Manager.RemoveRover(rover);
             }
         }
+
+        [Fact]
+        public void CommandIsBuiltAndSentThroughARouterToAPort()
+        {
+            string rover = Path.GetFileNameWithoutExtension(WriteLog("cmd", Epoch.Select(Nmea)));
+            Assert.True(GSM.Manager.AddReplay(Path.Combine(dir, rover + ".txt"), Generic(), new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X }));
+            try
+            {
+                // the rover's control port feeds a control router whose output is the receiver side
+                var control = new PortBridge("control");
+                var receiver = new PortBridge("receiver");
+                var received = new StringBuilder();
+                receiver.RegisterReadEvent((data, length) => received.Append(Encoding.ASCII.GetString(data, 0, (int)length)));
+                var router = StreamRouter.Factory(StreamRouter.TYPE.CONTROL, control, new List<IStreamPort> { receiver });
+                IProduct product = GSM.GetProduct(rover);
+                product.LoadControleInterface(control);
+
+                // closed port: nothing is built or sent
+                Assert.False(product.SendNMEAWriteCommand(201, 255u));
+                Assert.Equal("", received.ToString());
+
+                Assert.True(router.Start());
+                // parameter 201 of the current configuration set to 0xFF, checksum appended
+                Assert.True(product.SendNMEAWriteCommand(201, 255u));
+                Assert.Equal(Nmea("PSTMSETPAR,1201,FF"), received.ToString());
+            }
+            finally
+            {
+                GSM.Manager.RemoveRover(rover);
+            }
+        }
+
+        [Fact]
+        public void BadChecksumIsDroppedAndUnknownSentenceIsLearned()
+        {
+            var log = new[]
+            {
+                Nmea(Epoch[0]),
+                "$" + Epoch[1] + "*00\r\n",                 // checksum does not match
+                Nmea("GPXYZ,1,2,3"),                          // not in the descriptor
+                Nmea("GPRMC,123520.000,A,4807.038,N,01131.000,E,0.5,54.7,230394,,,A"),
+            };
+            string rover = Path.GetFileNameWithoutExtension(WriteLog("errors", log));
+            Assert.True(GSM.Manager.AddReplay(Path.Combine(dir, rover + ".txt"), Generic(), new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X }));
+            try
+            {
+                IGNSSStationRover station = GSM.IRover(rover);
+                // closed file port: nothing is replayed before Start
+                Assert.False(station.Play(StreamPort.Request.FactoryToEnd()));
+                Assert.Empty(GSM.GetMD_Product(rover).GetAllNMEAmsg());
+
+                Assert.True(((IGNSSStation)station).Start());
+                Assert.True(station.Play(StreamPort.Request.FactoryToEnd()));
+                List<TMessage> msgs = GSM.GetMD_Product(rover).GetAllNMEAmsg();
+                Assert.Equal(new[] { "$GPRMC", "$GPXYZ", "$GPRMC" }, msgs.Select(m => m.MessageId).ToArray());
+
+                // the unknown sentence is registered as a discovered frame with its fields
+                NMEASettings nmea = GSM.GetProduct(rover).GetNmeaConfiguration();
+                Assert.True(nmea.NMEACmdExists("$GPXYZ"));
+                uint id = nmea.GetCommandId("$GPXYZ");
+                Assert.Equal(0x80000000u, id & 0x80000000u);
+                Assert.Equal(3, nmea.DNMEAListofNMEAIdAndParameterLabel()[id].Count);
+
+                // the first sequence closes without the GGA: no altitude, no satellites used
+                Assert.True(WaitFor(() => GSM.GetMD_GNSS(rover).GetAllInfoSat() != null));
+                TPVT pvt = GSM.GetMD_GNSS(rover).GetPVT();
+                Assert.Equal(48.1173, pvt.ValueDecLatitudeIs, 4);
+                Assert.Equal(0, pvt.GetFixUsedNbSats);
+            }
+            finally
+            {
+                GSM.Manager.RemoveRover(rover);
+            }
+        }
+
+        #region RTCM 3 frames
+        private sealed class Bits
+        {
+            private readonly List<bool> bits = new List<bool>();
+            public Bits Put(ulong value, int count)
+            {
+                for (int i = count - 1; i >= 0; i--)
+                    bits.Add(((value >> i) & 1) != 0);
+                return this;
+            }
+            public byte[] ToBytes()
+            {
+                var bytes = new byte[(bits.Count + 7) / 8];
+                for (int i = 0; i < bits.Count; i++)
+                    if (bits[i])
+                        bytes[i / 8] |= (byte)(0x80 >> (i % 8));
+                return bytes;
+            }
+        }
+
+        private static uint Crc24q(byte[] buf, int length)
+        {
+            uint crc = 0;
+            for (int i = 0; i < length; i++)
+            {
+                crc ^= (uint)buf[i] << 16;
+                for (int b = 0; b < 8; b++)
+                {
+                    crc <<= 1;
+                    if ((crc & 0x1000000) != 0)
+                        crc ^= 0x1864CFB;
+                }
+            }
+            return crc & 0xFFFFFF;
+        }
+
+        /// <summary> Preamble 0xD3, 10-bit length, payload, CRC-24Q. </summary>
+        private static byte[] Frame(byte[] payload)
+        {
+            var frame = new byte[3 + payload.Length + 3];
+            frame[0] = 0xD3;
+            frame[1] = (byte)(payload.Length >> 8);
+            frame[2] = (byte)payload.Length;
+            Array.Copy(payload, 0, frame, 3, payload.Length);
+            uint crc = Crc24q(frame, 3 + payload.Length);
+            frame[frame.Length - 3] = (byte)(crc >> 16);
+            frame[frame.Length - 2] = (byte)(crc >> 8);
+            frame[frame.Length - 1] = (byte)crc;
+            return frame;
+        }
+
+        /// <summary> 1005: station reference point (content left at zero). </summary>
+        private static byte[] Msg1005()
+        {
+            return Frame(new Bits().Put(1005, 12).Put(0, 140).ToBytes());
+        }
+
+        /// <summary> 1074: GPS MSM4, one L1 C/A signal (id 2) per satellite, with its C/N0. </summary>
+        private static byte[] Msg1074(uint epochMs, params int[][] satCno)
+        {
+            var b = new Bits().Put(1074, 12).Put(0, 12).Put(epochMs, 30).Put(0, 1).Put(0, 3).Put(0, 7).Put(0, 2).Put(0, 2).Put(0, 1).Put(0, 3);
+            ulong satMask = 0;
+            foreach (var sc in satCno)
+                satMask |= 1UL << (64 - sc[0]);
+            b.Put(satMask, 64).Put(1UL << (32 - 2), 32);
+            foreach (var sc in satCno) b.Put(1, 1);                 // cell mask
+            foreach (var sc in satCno) b.Put(70, 8);                // rough range, ms
+            foreach (var sc in satCno) b.Put(0, 10);                // rough range, mod 1 ms
+            foreach (var sc in satCno) b.Put(0, 15);                // fine pseudorange
+            foreach (var sc in satCno) b.Put(0, 22);                // fine phase range
+            foreach (var sc in satCno) b.Put(0, 4);                 // lock time
+            foreach (var sc in satCno) b.Put(0, 1);                 // half cycle
+            foreach (var sc in satCno) b.Put((ulong)sc[1], 6);      // C/N0
+            return Frame(b.ToBytes());
+        }
+        #endregion
+
+        [Fact]
+        public void RtcmReplayIsFramedCountedAndGivesSatellites()
+        {
+            byte[] bad = Msg1005();
+            bad[bad.Length - 1] ^= 0xFF;                            // CRC broken: not a message
+            var stream = new List<byte>();
+            stream.AddRange(Encoding.ASCII.GetBytes("noise"));
+            stream.AddRange(bad);
+            stream.AddRange(Msg1005());
+            stream.AddRange(Msg1074(345600000, new[] { 3, 45 }, new[] { 7, 38 }, new[] { 12, 50 }));
+            stream.AddRange(Msg1005());
+            stream.AddRange(Msg1074(345601000, new[] { 3, 46 }, new[] { 7, 39 }, new[] { 12, 51 }));
+            string file = Path.Combine(dir, "rtcm1.rtcm");
+            File.WriteAllBytes(file, stream.ToArray());
+            string rover = "rtcm1";
+            Assert.True(GSM.Manager.AddReplay(file, Generic(), new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.RTCM_3_5 }));
+            try
+            {
+                IGNSSStationRover station = GSM.IRover(rover);
+                Assert.True(((IGNSSStation)station).Start());
+                station.Play(StreamPort.Request.FactoryToEnd(16));
+
+                Dictionary<int, MD_Product.RTCMStatistics> msgs = GSM.GetMD_Product(rover).GetRtcmMsg();
+                Assert.Equal(new[] { 1005, 1074 }, msgs.Keys.OrderBy(k => k).ToArray());
+                Assert.Equal(2ul, msgs[1005].FreeCounter);
+                Assert.Equal(2ul, msgs[1074].FreeCounter);
+
+                var sats = GSM.GetMD_GNSS(rover).GetAllInfoSat().allSatInfo;
+                Assert.Equal(new[] { 3, 7, 12 }, sats.Keys.OrderBy(k => k).ToArray());
+                Assert.Equal(51, sats[12].Cno);
+            }
+            finally
+            {
+                GSM.Manager.RemoveRover(rover);
+            }
+        }
     }
 }
