@@ -12,9 +12,19 @@ using Decoder = GNSSStationCore.Decoder;
 namespace AlraLio.Tests
 {
     /// <summary>
+    /// The GSM registry, the GNSS setup and AppSettings are process-wide: these tests run on their
+    /// own, after the parallel ones.
+    /// </summary>
+    [CollectionDefinition("GNSSStationCore", DisableParallelization = true)]
+    public class GNSSStationCoreCollection
+    {
+    }
+
+    /// <summary>
     /// GNSSStationCore as 010 drives it: a rover replaying a file port decoded into its metadata,
     /// a command sent through a router to a port, the RTCM parser on framed messages.
     /// </summary>
+    [Collection("GNSSStationCore")]
     public class GNSSStationCoreTests : IDisposable
     {
         private readonly string dir;
