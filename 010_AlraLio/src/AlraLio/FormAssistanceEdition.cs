@@ -6,13 +6,13 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using GNSSStationCore;
-using GNSSStationCore.Decoder;
-using GNSSStationCore.GSM;
+using static GNSSStationCore.Decoder;
+using static GNSSStationCore.GSM;
 using AlraLio.Assistance;
 using AlraLio.Controls;
 using AlraLio.Properties;
 using Tools;
-using Tools.ApplicationSystem;
+using static Tools.ApplicationSystem;
 using Tools.MessageBoxes;
 
 namespace AlraLio

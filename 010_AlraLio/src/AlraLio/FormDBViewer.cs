@@ -7,9 +7,7 @@ using System.IO;
 using System.Globalization;
 using System.Data;
 using log4net;
-using ToolBoxDotNet2;
 using AlraLio.Data;
-using AlraLio.Interface;
 
 namespace AlraLio
 {

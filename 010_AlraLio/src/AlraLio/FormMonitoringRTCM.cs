@@ -10,7 +10,7 @@ using AlraLio.Serialization;
 
 using System.Data;
 using System.Drawing;
-using Tools.ApplicationSystem;
+using static Tools.ApplicationSystem;
 using Tools.ApplicationSystem.Serialization;
 
 

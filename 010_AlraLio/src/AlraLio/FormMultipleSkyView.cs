@@ -1,5 +1,4 @@
 namespace AlraLio {
-    using DllFactorySettingsLib;
     using GNSSStationCore;
     using static GNSSStationCore.GSM;
     using AlraLio.Serialization;
@@ -12,9 +11,8 @@ namespace AlraLio {
     using System.Runtime.CompilerServices;
     using System.Windows.Forms;
     using Tools;
-    using Tools.ApplicationSystem;
+    using static Tools.ApplicationSystem;
     using Tools.DictionnaryUtils;
-    using Tools.MiscFCT;
 
     public class FormMultipleSkyView : FormTeseoSuiteDesign, ISerializable {
         private TSession _Session;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Data;
-using GNSSStationCore.NMEA;
+using static GNSSStationCore.NMEA;
 using Tools;
 using System.Threading.Tasks;
 

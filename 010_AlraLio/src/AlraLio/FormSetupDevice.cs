@@ -4,19 +4,16 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Text;
 
-using FWConfiguration;
 using Tools.Data;
 using Tools;
 using System.IO.Ports;
 using drarovel;
-using Tools.Device;
 
 using AlraLio.Controls;
-using Tools.GessDeviceConnection;
 
 using GNSSStationCore;
-using GNSSStationCore.GNSSStationAssistance;
-using GNSSStationCore.GSM;
+using static GNSSStationCore.GNSSStationAssistance;
+using static GNSSStationCore.GSM;
 
 
 

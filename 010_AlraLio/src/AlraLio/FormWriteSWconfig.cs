@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using Tools.AppSettings;
+using static Tools.AppSettings;
 using FWConfig;
 using Tools.MessageBoxes;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 
-using FWConfig;
 using AlraLio.Utils;
 using  Tools;
 

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 
 using Tools;
-using GNSSStationCore.GSM;
+using static GNSSStationCore.GSM;
 using GNSSStationCore;
 
 namespace AlraLio

@@ -4,20 +4,13 @@ using System.Globalization;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Diagnostics;
-using AlraLio.Nmea;
-using AlraLio.Trilogy;
 using drarovel;
 using AlraLio.Utils;
 using AlraLio.Data;
-using AlraLio.Utils.DictionnaryUtils;
-using STDRconfig;
+using Tools.DictionnaryUtils;
 using log4net;
 using AlraLio.EventManagement;
-using STDPconfig.CollectMessagesConfiguration;
-using STDPconfig.EventArgs;
-using AlraLio.Helper.Generic;
 using System.Windows.Forms;
-using AlraLio.TLib.Event;
 
 namespace AlraLio
 {

@@ -4,7 +4,6 @@ using System.IO.Ports;
 using System.Timers;
 using System.Threading;
 using System.Collections.Generic;
-using AppEnv;
 
 namespace AlraLio
 {

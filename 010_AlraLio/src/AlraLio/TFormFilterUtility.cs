@@ -1,5 +1,5 @@
 using GNSSStationCore;
-using GNSSStationCore.NMEA;
+using static GNSSStationCore.NMEA;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,7 +1,7 @@
 namespace AlraLio
 {
     using GNSSStationCore;
-    using GNSSStationCore.GSM;
+    using static GNSSStationCore.GSM;
     using System;
     using System.Collections.Generic;
     using System.Drawing;

@@ -5,7 +5,6 @@ using GNSSStationCore;
 
 using Tools;
 using Tools.MessageBoxes;
-using Tools.Windows.TableLayoutPanel;
 
 using MapLibrary;
 

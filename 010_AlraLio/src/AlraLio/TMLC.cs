@@ -5,8 +5,8 @@ using System.Drawing;
 using System.IO.Ports;
 
 using GNSSStationCore;
-using GNSSStationCore.GSM;
-using GNSSStationCore.Decoder;
+using static GNSSStationCore.GSM;
+using static GNSSStationCore.Decoder;
 using AlraLio.Properties;
 using Tools.GNSS;
 

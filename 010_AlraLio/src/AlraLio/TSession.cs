@@ -1,7 +1,7 @@
 using GNSSStationCore;
-using GNSSStationCore.GSM;
-using GNSSStationCore.GNSSStationRover;
-using GNSSStationCore.StreamRouter;
+using static GNSSStationCore.GSM;
+using static GNSSStationCore.GNSSStationRover;
+using static GNSSStationCore.StreamRouter;
 using AlraLio.Data;
 using AlraLio.Forms;
 using System;
@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using AlraLio.Utils;
 using AlraLio.Serialization;
 using System.Linq.Expressions;
-using Flasher;
 using System.Diagnostics;
 
 namespace AlraLio

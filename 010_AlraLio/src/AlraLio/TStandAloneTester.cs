@@ -10,9 +10,8 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Timers;
 
-using FException = Tools.FileHelperLib.FileHelperException;
 using TStandAloneTester_RCV_CommandEventArgs = AlraLio.TStandAloneTester.RCV_CommandEventArgs;
-using GMap.NET;
+using SolbeRen;
 
 namespace AlraLio
 {

@@ -4,25 +4,14 @@ using System.Windows.Forms;
 using System.Resources;
 
 using Tools.ButtonDashboard;
-using Tools.CustomColor;
-using Tools.TabButtons;
-using Tools.CustomMessage;
-using Tools.CustomSoftAlarm;
-using Tools.MapLocalization;
 using Tools;
 
-using AlraLioMenu;
 using MenuLib;
-using FileManager;
-using Common;
-using Support;
 using AlraLio;
 using AlraLio.Serialization;
 using drarovel;
-using DataModel;
 using System.Linq;
 using System.IO.Compression;
-using DeviceManager;
 
 
 namespace AlraLio.Controls

@@ -6,7 +6,7 @@ using System.Threading;
 using AlraLio.Utils;
 using Tools.MessageBoxes;
 using System.Timers;
-using Tools.AppSettings;
+using static Tools.AppSettings;
 using System.Threading.Tasks;
 
 namespace AlraLio.Controls

@@ -1,4 +1,3 @@
-using Flasher;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -5,7 +5,6 @@ using System.Text;
 using AlraLio.Utils;
 using AlraLio.Data;
 using log4net;
-using AlraLio.Misc;
 
 namespace AlraLio.Data
 {

@@ -10,8 +10,6 @@ using System.Xml.Serialization;
 using System.Windows.Forms;
 using System.IO.Ports;
 using System.Collections.Generic;
-using Flasher;
-using NaturalSort;
 using System.Threading;
 using System.Globalization;
 using AlraLio.EventManagement;
@@ -21,7 +19,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using AlraLio.Serialization;
 using System.Diagnostics;
 using AlraLio.DataTestPlan;
-using AlraLio.WSClearCase;
 
 using DecodePayloadBinary;
 

@@ -5,13 +5,7 @@ namespace AlraLio.Data
     using System;
     using System.Collections.Generic;
 
-    using GMap.NET;
-    using GMap.NET.WindowsForms;
-    using GMap.NET.WindowsForms.Markers;
-    using log4net;
 
-    using ProtocolBinary.Message;
-    using ProtocolBinary.Frame;
     using AlraLio.Serialization;
 
     #endregion

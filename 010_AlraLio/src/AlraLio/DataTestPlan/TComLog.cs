@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.IO;
 
-using Teseo_Suite;
 using AlraLio.Data;
 
 namespace AlraLio.DataTestPlan

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using AlraLio.Data;
-using AlraLio.UI;
 
 namespace AlraLio.DataTestPlan {
     //==============================================================

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using ToolBoxDotNet;
 using AlraLio.Data;
 
 namespace AlraLio.DataTestPlan

@@ -7,8 +7,6 @@ namespace AlraLio.DataTestPlan
     using System.Threading.Tasks;
     using System.Windows.Forms;
     using AlraLio.Data;
-    using AlraLio.ProtocolBinary;
-    using AlraLio.Services.Connectivity.Binding;
     using AlraLio.Utils;
 
     /// <summary>

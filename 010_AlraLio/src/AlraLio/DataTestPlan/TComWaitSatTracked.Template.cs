@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using System.Threading.Tasks;
-using ToolBoxDotNet;
 using AlraLio.Data;
 
 namespace AlraLio.DataTestPlan

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.IO.Ports;
 using System.Timers;
 using System.Windows.Forms;
-using FWConfig;
-using Flasher;
 using Tools.MessageBoxes;
 
 

@@ -2,12 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using AlraLio.Data;
-using AlraLio.NmeaMessages;
-using AlraLio.FirmwareMessages;
-using AlraLio.FirmwareProtocol;
-using AlraLio.SystemMessage;
 using AlraLio.GNSSConfig;
-using Majorsoft.Devices.Com;
 using log4net;
 
 namespace AlraLio.GNSSConfig

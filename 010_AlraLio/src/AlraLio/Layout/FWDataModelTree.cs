@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DataModel;
 using FW_Config_Manager;
 using FWDataModel;
-using AlraLio.FormGlobal;
 
 namespace AlraLio.Layout
 {

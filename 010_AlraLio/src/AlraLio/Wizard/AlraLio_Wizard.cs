@@ -3,18 +3,11 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using AlraLioMenu;
 using MenuLib;
-using FileManager;
-using Common;
-using Support;
 using AlraLio;
 using AlraLio.Serialization;
 using drarovel;
-using AlraLio.Configuration;
-using RadioCfg;
 using AlraLio.Wizard;
-using Plugin;
 
 namespace AlraLio.Wizard
 {
