@@ -11,6 +11,7 @@ using Tools.DictionnaryUtils;
 using log4net;
 using AlraLio.EventManagement;
 using System.Windows.Forms;
+using VersionNumber = Tools.VersionNumber;
 
 namespace AlraLio
 {

@@ -5,6 +5,7 @@ using System.Text;
 using AlraLio.Utils;
 using AlraLio.Data;
 using log4net;
+using DataArray = Tools.Data.DataArray;
 
 namespace AlraLio.Data
 {

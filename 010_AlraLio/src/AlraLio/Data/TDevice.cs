@@ -21,6 +21,7 @@ using System.Diagnostics;
 using AlraLio.DataTestPlan;
 
 using DecodePayloadBinary;
+using DataArray = Tools.Data.DataArray;
 
 namespace AlraLio.Data
 {

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 
 using AlraLio.Data;
+using DataArray = Tools.Data.DataArray;
 
 namespace AlraLio.DataTestPlan
 {

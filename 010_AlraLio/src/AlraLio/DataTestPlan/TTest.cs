@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using AlraLio.Data;
 using AlraLio.DataTestPlan;
+using DataArray = Tools.Data.DataArray;
 
 
 namespace AlraLio.DataTestPlan
