@@ -1,6 +1,5 @@
 using SmartFormat;
 using SmartFormat.Core.Settings;
-using SmartFormat.Core.Formatting;
 using System;
 using System.Globalization;
 
@@ -8,15 +7,12 @@ namespace drarovel
 {
     public static class Template
     {
-        private static FormatCache Cache;
-
         public static SmartFormatter Formatter { get; set; }
 
         static Template()
         {
-            Formatter = SmartFormat.Smart.CreateDefaultSmartFormat();
             // MaintainTokens leaves placeholders that fail in the output instead of throwing.
-            Formatter.ErrorAction = SmartFormat.Core.Settings.ErrorAction.MaintainTokens;
+            Formatter = SmartFormat.Smart.CreateDefaultSmartFormat(new SmartSettings { Formatter = new FormatterSettings { ErrorAction = FormatErrorAction.MaintainTokens }, Parser = new ParserSettings { ErrorAction = ParseErrorAction.MaintainTokens } });
         }
 
         private static String Format(CultureInfo info, String format, params System.Object[] args)
@@ -34,7 +30,7 @@ namespace drarovel
 
         }
 
-        public static String Format(String format, params System.Object[] args)
+        public static String Format(this String format, params System.Object[] args)
         {
             try
             {
@@ -46,7 +42,7 @@ namespace drarovel
             }
         }
 
-        public static String FormatInvariant(String format, params System.Object[] args)
+        public static String FormatInvariant(this String format, params System.Object[] args)
         {
             try
             {
@@ -58,7 +54,7 @@ namespace drarovel
             }
         }
 
-        public static String RenderTemplate(String template, params object[] args)
+        public static String RenderTemplate(this String template, params object[] args)
         {
             try
             {

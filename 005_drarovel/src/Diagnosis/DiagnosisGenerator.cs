@@ -1,9 +1,8 @@
 using drarovel.Logging;
 using drarovel.Nmea;
 using drarovel.Nmea.Messages;
-using drarovel.Nmea.Messages.GL;
 using drarovel.Utils;
-using MapLibrary.MapTools;
+using static MapLibrary.MapTools;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +27,7 @@ namespace drarovel.Diagnosis
             ABORTED,
             ERROR,
             INFO,
+            COMPLETED = ALL_PROCEED,
         }
 
         /// <summary>

@@ -1,14 +1,9 @@
 using drarovel.Diagnosis;
 using drarovel.Diagnosis.Report;
 using drarovel.Gnss;
-using drarovel.GPS;
 using drarovel.Logging;
 using drarovel.Nmea;
 using drarovel.Nmea.Messages;
-using drarovel.Nmea.Messages.FR;
-using drarovel.Nmea.Messages.GL;
-using drarovel.Nmea.Messages.GN;
-using drarovel.Nmea.Messages.GP;
 using drarovel.Nmea.Messages.ST;
 using drarovel.Utils;
 using SmartFormat;

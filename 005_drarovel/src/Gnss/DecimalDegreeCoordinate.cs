@@ -27,6 +27,15 @@ namespace drarovel.Gnss
             Value = Nmea.ParserUtils.ParseDouble(coordinate);
         }
 
+        /// <summary>
+        /// Negative values give SOUTH, others NORTH; the value alone cannot tell a longitude.
+        /// </summary>
+        public DegreeMinuteCoordinate AsDegreeMinute()
+        {
+            double abs = System.Math.Abs(Value);
+            return new DegreeMinuteCoordinate((int)abs, (abs - (int)abs) * 60.0, Value < 0 ? ECoordinateDirection.SOUTH : ECoordinateDirection.NORTH);
+        }
+
         public DecimalDegreeCoordinate AsDecimalDegree()
         {
             // Returns this same instance, so changes made through the result also change this

@@ -14,6 +14,9 @@ namespace drarovel.Gnss
 		DeadReckoning,
 		ManualInputMode,
 		SimulationMode,
-		undefined = 255
+		undefined = 255,
+		SPS = GPS,
+		DGPS_SBAS = DGPS,
+		Estimated = DeadReckoning
 	}
 }

@@ -48,9 +48,8 @@ namespace drarovel.Gnss
 			this.PRN = 0;
 			this.satid = 0;
 			this.NMEA_4_10 = false;
-			// -1 cast to the constellation marks it as not yet known; since Band is assigned
-			// through a property, this only changes the stored value if BandDefinition is a
-			// reference type that already exists.
+			// -1 cast to the constellation marks it as not yet known.
+			this.Band = new GNSS.BandDefinition();
 			this.Band.Constellation = unchecked((GNSS.Constellation)(-1));
 			this.Tracked = false;
 		}

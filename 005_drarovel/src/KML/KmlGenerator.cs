@@ -41,7 +41,10 @@ namespace drarovel.KML
 			PROGRESS_L2,
 			ABORTED,
 			ERROR,
-			INFO
+			INFO,
+			KMLSUCCESS = ALL_PROCEED,
+			KMLERROR = ERROR,
+			KMLABORT = ABORTED
 		}
 
 		public class KmlEvent

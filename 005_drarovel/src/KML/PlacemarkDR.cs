@@ -572,7 +572,7 @@ namespace drarovel.KML
       {
         if (_gga == null)
         {
-          Message msg = Seq.Get(ESentenceID.GGA);
+          IMessage msg = Seq.Get(ESentenceID.GGA);
 
           _gga = msg.As<GGA>();
         }
@@ -594,7 +594,7 @@ namespace drarovel.KML
 
         if (_vtg == null)
         {
-          Message msg = Seq.Get(ESentenceID.VTG);
+          IMessage msg = Seq.Get(ESentenceID.VTG);
 
           _vtg = msg.As<VTG>();
         }
@@ -612,7 +612,7 @@ namespace drarovel.KML
       if (!Seq.ContainsMessageID(ESentenceID.PSTMDRCAL))
         return null;
 
-      Message msg = Seq.Get(ESentenceID.PSTMDRCAL);
+      IMessage msg = Seq.Get(ESentenceID.PSTMDRCAL);
 
       _drcal = msg.As<PSTMDRCAL>();
 
@@ -627,7 +627,7 @@ namespace drarovel.KML
       if (!Seq.ContainsMessageID(ESentenceID.PSTMDRSTATE))
         return null;
 
-      Message msg = Seq.Get(ESentenceID.PSTMDRSTATE);
+      IMessage msg = Seq.Get(ESentenceID.PSTMDRSTATE);
 
       _drstate = msg.As<PSTMDRSTATE>();
 
@@ -642,7 +642,7 @@ namespace drarovel.KML
       if (!Seq.ContainsMessageID(ESentenceID.PSTMDRSTEP))
         return null;
 
-      Message msg = Seq.Get(ESentenceID.PSTMDRSTEP);
+      IMessage msg = Seq.Get(ESentenceID.PSTMDRSTEP);
 
       _drstep = msg.As<PSTMDRSTEP>();
 
@@ -661,7 +661,7 @@ namespace drarovel.KML
         if (!Seq.ContainsMessageID(ESentenceID.PSTMDRAHRS))
           return null;
 
-        Message msg = Seq.Get(ESentenceID.PSTMDRAHRS);
+        IMessage msg = Seq.Get(ESentenceID.PSTMDRAHRS);
 
         return msg.As<PSTMDRAHRS>();
       }
@@ -1329,7 +1329,7 @@ namespace drarovel.KML
 
     protected override string GetDescriptionTemplate()
     {
-      return Properties.PlacemarkDR_HTML_Description;
+      return drarovel.Properties.Resources.PlacemarkDR_HTML_Description;
     }
 
     /// <summary>

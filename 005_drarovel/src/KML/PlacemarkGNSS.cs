@@ -4,7 +4,6 @@ using drarovel.Gnss;
 using drarovel.Nmea;
 using drarovel.Nmea.Messages;
 using drarovel.Nmea.Messages.GNSS;
-using drarovel.Utils.Constants;
 using SharpKml.Base;
 using SharpKml.Dom;
 

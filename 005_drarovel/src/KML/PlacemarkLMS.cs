@@ -258,7 +258,7 @@ namespace drarovel.KML
 
 		protected override bool IsFixQualityOk()
 		{
-			return pvraw.GPSQuality != GGAQuality.INVALID;
+			return pvraw.GPSQuality != EFixQuality.Invalid;
 		}
 
 		protected override Uri GetPlacemarkStyleUri()

@@ -1,13 +1,10 @@
 using System;
 using drarovel.Nmea.Messages;
 using drarovel.Nmea.Messages.ST;
-using drarovel.Nmea.Tools;
-using LookUp = drarovel.Nmea.Tools.GetValue;
 using SharpKml.Dom;
 using SharpKml.Base;
 using drarovel.Nmea;
 using drarovel.Properties;
-using SmartFormat;
 namespace drarovel.KML
 {
     internal class PlacemarkMMFB : GenericPlacemark
@@ -151,6 +148,8 @@ namespace drarovel.KML
         }
 
         protected override bool IncludeArrow { get { return false; } }
+        protected override void ComputeEndPoint() { }
+        protected override void ComputeSpeedAndHeading() { }
 
         protected override bool SequenceContainsRequiredMessages()
         {

@@ -1,4 +1,3 @@
-using drarovel.Aspects;
 using drarovel.Logging;
 using System;
 using System.Collections.Concurrent;

@@ -10,7 +10,6 @@ using SharpKml.Dom;
 using SharpKml.Base;
 
 using Tools.GNSS;
-using Tools.Maths;
 
 using drarovel.Utils;
 
@@ -443,7 +442,7 @@ namespace drarovel.Utils
         }
 
 
-        public NMEAStandard.VERSION nmea_version = NMEAStandard.VERSION.GGA_4_10;
+        public NMEAStandard.VERSION nmea_version = NMEAStandard.VERSION.VER_410;
         //Constructor with generic parameters
         public UtilsSatReport(Sequence Seq)
         {
@@ -667,7 +666,7 @@ namespace drarovel.Utils
                     for (int j = 0x00; j <gsa.SatPRNs.Count() ; j++)
                     {
                         nmea_version = gsa.NMEA_version;
-                        if (gsa.NMEA_version == NMEAStandard.VERSION.GGA_4_00)
+                        if (gsa.NMEA_version == NMEAStandard.VERSION.VER_410)
                         {
 
                             foreach (SatelliteInfo SI in gsa.SatInfos)

@@ -1,4 +1,4 @@
-using MapLibrary.AbstractMap;
+using static MapLibrary.AbstractMap;
 using System;
 using System.Collections.Generic;
 using System.Linq;

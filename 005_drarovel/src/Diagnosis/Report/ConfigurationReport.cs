@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using drarovel.Nmea;
 using drarovel.Nmea.Messages.ST;
 using drarovel.Nmea.Messages;
-using Tools.Reporting;
-using Tools.Reporting.Render;
 
 namespace drarovel.Diagnosis.Report
 {

@@ -4,11 +4,8 @@ using System.Linq;
 using drarovel.Nmea;
 using drarovel.Nmea.Messages;
 using drarovel.Nmea.Messages.ST;
-using drarovel.Nmea.Messages.ST.SWConfig;
-using drarovel.Plugs.Forms;
 using drarovel.Utils;
 using Tools;
-using Tools.Language;
 
 namespace drarovel.Diagnosis.Report
 {
@@ -262,7 +259,7 @@ namespace drarovel.Diagnosis.Report
             {
                 UpdateGyroSensorConfiguration();
                 UpdateAccSensorConfiguration();
-                if (ID669.IMUTypeCapabilities() != IMUTypeCapability.None)
+                if (ID669.IMUTypeCapabilities() != SWConfigID669.PRODUCT.None)
                     UtilsDiagnosisEvents.Add("Sensor models", ID669.IMUTypeToString());
             }
             return;
@@ -279,7 +276,7 @@ namespace drarovel.Diagnosis.Report
             }
 
             // Only if IMU is NONE for now
-            if (ID669.IMUTypeCapabilities() == IMUTypeCapability.None)
+            if (ID669.IMUTypeCapabilities() == SWConfigID669.PRODUCT.None)
             {
                 // Gyro configuration
                 if (ID669.SGyroX < -3 || 3 < ID669.SGyroX)
@@ -342,7 +339,7 @@ namespace drarovel.Diagnosis.Report
 
                 // Gyro axes are derived from the accelerometer ones only when the IMU type has
                 // capabilities. With type None, they come from the configured gyro fields instead.
-                if (ID669.IMUTypeCapabilities() != IMUTypeCapability.None)
+                if (ID669.IMUTypeCapabilities() != SWConfigID669.PRODUCT.None)
                 {
                     String id669Gyro = "";
                     // Concatenated ASCII axis codes of the accelerometer, used as the key for the

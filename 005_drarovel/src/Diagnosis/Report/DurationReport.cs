@@ -6,7 +6,6 @@ using drarovel.Nmea.Messages;
 using drarovel.Gnss;
 using drarovel.Utils;
 
-using Tools.Extensions;
 
 namespace drarovel.Diagnosis.Report
 {
@@ -34,6 +33,7 @@ namespace drarovel.Diagnosis.Report
             : base("duration", "Duration", generator.OutputFile)
         {
             _log = generator.Log;
+            Duration = duration;
             BuildReport(generator.Log);
             Content = new GenericHTMLRenderer(
                 drarovel.Properties.Resources.DurationReport_html_template, this);

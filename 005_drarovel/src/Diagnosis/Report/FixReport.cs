@@ -8,7 +8,6 @@ using drarovel.Nmea;
 using drarovel.Gnss;
 using drarovel.Utils;
 
-using Tools.Extensions;
 
 namespace drarovel.Diagnosis.Report
 {

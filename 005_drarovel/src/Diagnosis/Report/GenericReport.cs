@@ -10,7 +10,6 @@ using drarovel.Utils;
 using drarovel.Gnss;
 using drarovel.Diagnosis;
 
-using Tools.Extensions;
 
 
 namespace drarovel.Diagnosis.Report

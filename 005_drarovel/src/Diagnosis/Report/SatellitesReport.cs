@@ -8,7 +8,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 
-using Tools.Extensions;
 using Tools.GNSS;
 
 

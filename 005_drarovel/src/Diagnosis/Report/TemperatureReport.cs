@@ -177,7 +177,7 @@ namespace drarovel.Diagnosis.Report
 				}
 				else if(Temperatures.Count > 0)
 				{
-					IErrors.Submit(sequence.Get(0).Line, "Temperature has not been reported.");
+					IErrors.Submit(sequence.Get(0L).Line, "Temperature has not been reported.");
 					temperature_PrevValid = false;
 				}
 			}

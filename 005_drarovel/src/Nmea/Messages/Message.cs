@@ -108,7 +108,7 @@ namespace drarovel.Nmea.Messages
             return message;
         }
 
-        public abstract void Parse(string[] pieces);
+        public virtual void Parse(string[] pieces) { throw new NotImplementedException(); }
 
         /// <summary>
         /// XOR of every character after an optional leading '$'. For example, "AB" gives 0x41 ^

@@ -251,7 +251,8 @@ namespace drarovel.Nmea.Messages
             NOPSTM, // Take everything into account but PSTM* (PSTMDR* kept)
             NODR,  // Take everything into account but PSTMDR*
             NOSAT, // Take everything into account but GSV, GSA & PSTMTS
-            NOSPEED // Take everything into account but VTG
+            NOSPEED, // Take everything into account but VTG
+            Satellites = NOSAT
         }
 
         // Take a list of sentenceId in parameter and return a filtered list regarding FilterType

@@ -1,6 +1,5 @@
 namespace drarovel.Nmea.Messages
 {
-	using Sentences;
 	using System.Collections.Generic;
 	using System.Linq;
 

@@ -1,6 +1,5 @@
 namespace drarovel.Nmea.Messages.ST
 {
-	using Defaults;
 	using drarovel.Gnss;
 	using System;
 	using System.Globalization;

@@ -48,7 +48,7 @@ namespace drarovel.Nmea.Messages.ST
 		    {
                 this.SatelliteID.ToString(CultureInfo.InvariantCulture), 
                 this.NumberOfEphemeris.ToString(CultureInfo.InvariantCulture),
-                this.EphemerisBytes.Join()
+                this.EphemerisBytes.Join("")
 		    };
         }
     }

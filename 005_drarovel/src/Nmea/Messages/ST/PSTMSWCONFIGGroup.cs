@@ -7,7 +7,7 @@ namespace drarovel.Nmea.Messages.ST
     /// Reassembles a multi-message configuration dump and addresses its bytes as 4-byte blocks. DR
     /// blocks are located by a delimiter in the data.
     /// </summary>
-    internal class PSTMSWCONFIGGroup : Gnss.Group<PSTMSWCONFIG>
+    internal class PSTMSWCONFIGGroup : Group<PSTMSWCONFIG>
     {
         private const int DR_FIRST_BLOCK_ID = 600;
 

@@ -1,0 +1,19 @@
+// Draws one chart from CSV text when the dygraphs library is present; without it the page
+// keeps its tables and the chart area stays empty.
+function drawChart(id, csv, title) {
+  if (typeof Dygraph === "undefined" || csv.split("\n").length < 3) {
+    return;
+  }
+  new Dygraph(document.getElementById(id), csv, { legend: "always", title: title });
+}
+
+// Collapsible sections: a click on a section title hides or shows its content.
+document.addEventListener("DOMContentLoaded", function () {
+  var titles = document.getElementsByClassName("collapsible");
+  for (var i = 0; i < titles.length; i++) {
+    titles[i].addEventListener("click", function () {
+      this.classList.toggle("expanded");
+      this.classList.toggle("collapsed");
+    });
+  }
+});

@@ -1,0 +1,16 @@
+namespace drarovel
+{
+    /// <summary>
+    /// Header shared by the decoded message ids: the high byte of a 16-bit compound id names the
+    /// protocol family, the low byte the message within it.
+    /// </summary>
+    public class TCommonHeader
+    {
+        public enum EProtocol_BaseObj
+        {
+            PROTOCOL_OBJECT_ST_NMEA = 0x0100,
+            PROTOCOL_OBJECT_ST_PSTM = 0x0200,
+            PROTOCOL_OBJECT_ST_DR = 0x0300
+        }
+    }
+}

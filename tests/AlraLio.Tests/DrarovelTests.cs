@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+using Xunit;
+using drarovel;
+using drarovel.Diagnosis;
+using drarovel.KML;
+using drarovel.Nmea;
+using drarovel.Nmea.Messages;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// drarovel's jobs as 010 calls them (diagnosis report, KML/KMZ export) on a small NMEA log the
+    /// test writes, then the parser's error paths.
+    /// </summary>
+    public class DrarovelTests : IDisposable
+    {
+        private static readonly XNamespace Kml = "http://www.opengis.net/kml/2.2";
+        private readonly string _dir;
+
+        public DrarovelTests()
+        {
+            _dir = Path.Combine(Path.GetTempPath(), "DrarovelTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        /// <summary>"$" + body + "*" + checksum, the checksum computed by the parser's own rule.</summary>
+        private static string Sentence(string body)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "${0}*{1:X2}", body, Message.CalculateCRC(body));
+        }
+
+        /// <summary>
+        /// Three one-second epochs (GGA, RMC, VTG, GSA, two GSV; a version line after the first GGA)
+        /// moving north from 48°07.038'N 11°31.000'E.
+        /// </summary>
+        private string WriteLog(string name, params string[] extraLines)
+        {
+            var lines = new List<string>();
+            for (int i = 0; i < 3; i++)
+            {
+                string time = "12000" + i + ".000";
+                string lat = (4807.038 + i * 0.010).ToString("0000.000", CultureInfo.InvariantCulture);
+                lines.Add(Sentence("GPGGA," + time + "," + lat + ",N,01131.000,E,1,05,0.9,545.4,M,46.9,M,,"));
+                if (i == 0)
+                    lines.Add(Sentence("PSTMVER,GNSSLIB_8.4.18.25_ARM"));
+                lines.Add(Sentence("GPRMC," + time + ",A," + lat + ",N,01131.000,E,10.0,0.0,130626,,,A"));
+                lines.Add(Sentence("GPVTG,0.0,T,,M,10.0,N,18.5,K,A"));
+                lines.Add(Sentence("GPGSA,A,3,04,05,09,12,25,,,,,,,,2.5,1.3,2.1"));
+                lines.Add(Sentence("GPGSV,2,1,05,04,45,120,40,05,30,200,38,09,60,050,42,12,20,300,35"));
+                lines.Add(Sentence("GPGSV,2,2,05,25,10,100,30"));
+            }
+            lines.AddRange(extraLines);
+            string path = Path.Combine(_dir, name);
+            File.WriteAllText(path, string.Join("\r\n", lines) + "\r\n", Encoding.ASCII);
+            return path;
+        }
+
+        [Fact]
+        public void Diagnosis_WritesHtmlAndCsvReportsOfTheLog()
+        {
+            string log = WriteLog("drive.nmea");
+            var done = new ManualResetEventSlim();
+            var events = new List<DiagnosisGenerator.DiagnosisDashBoard>();
+            var job = new diagnosis(new List<string> { log });
+            job.progress += e => { lock (events) events.Add(e.type); if (e.type == DiagnosisGenerator.DiagnosisDashBoard.ALL_PROCEED) done.Set(); };
+
+            job.Start(CancellationToken.None);
+
+            Assert.True(done.Wait(TimeSpan.FromMinutes(2)), "the diagnosis did not finish");
+            Assert.DoesNotContain(DiagnosisGenerator.DiagnosisDashBoard.ERROR, events);
+            string html = Path.Combine(_dir, "diagnosis", "drive.html");
+            Assert.Equal(new[] { html }, job.LProducedFiles);
+            string page = File.ReadAllText(html);
+            // The parser's log opens with an empty sequence, then one per epoch.
+            Assert.Contains("<td>Sequences</td><td>4</td>", page);
+            Assert.Contains("<td>Log duration</td><td>00:00:02</td>", page);
+            Assert.Contains("<td>13/6/2026</td><td>12:00:00</td><td>SPS (1)</td>", page);
+            Assert.Contains("<td>GNSSLIB</td><td>8.4.18.25_ARM</td><td>2</td>", page);
+            Assert.Contains("<td>$GGA<td class=num>3", page);
+            Assert.DoesNotContain("{Reports.", page);
+
+            string csvDir = Path.Combine(_dir, "diagnosis", "drive");
+            string[] csv = Directory.GetFiles(csvDir, "*.csv").Select(Path.GetFileName).OrderBy(f => f).ToArray();
+            Assert.Equal(new[] { "cpu-usage.csv", "gps_sat.csv", "nco-values.csv", "temperatures.csv" }, csv);
+            Assert.StartsWith("SequenceID,\"CPU Load\"", File.ReadAllText(Path.Combine(csvDir, "cpu-usage.csv")));
+            // Per epoch: 5 GPS satellites in view, all 5 used by GSA, mean CN0 (40+38+42+35+30)/5.
+            Assert.Contains("\n1,5,5,37,37,5,5,37,37,", File.ReadAllText(Path.Combine(csvDir, "gps_sat.csv")).Replace("\r", ""));
+        }
+
+        private static List<string> RunKml(string log, bool kmz)
+        {
+            var done = new ManualResetEventSlim();
+            var job = new kml(new List<string> { log }, true, true, "track", false, false, false, false, 1, false, null, kmz);
+            job.progress += e => { if (e.type == KmlGenerator.KmlGeneratorDashBoard.ALL_PROCEED) done.Set(); };
+            job.Start(CancellationToken.None);
+            Assert.True(done.Wait(TimeSpan.FromMinutes(2)), "the KML export did not finish");
+            return job.LProducedFiles;
+        }
+
+        private static void AssertTrack(XDocument doc)
+        {
+            List<string> points = doc.Descendants(Kml + "Placemark")
+                .Select(p => p.Descendants(Kml + "Point").Single().Element(Kml + "coordinates").Value)
+                .ToList();
+            // 48°07.038' = 48.1173°, 11°31.000' = 11.516667°; each epoch is 0.010' further north.
+            Assert.Equal(3, points.Count);
+            for (int i = 0; i < 3; i++)
+            {
+                double[] lonLatAlt = points[i].Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                Assert.Equal(11.0 + 31.0 / 60.0, lonLatAlt[0], 6);
+                Assert.Equal(48.0 + (7.038 + i * 0.010) / 60.0, lonLatAlt[1], 6);
+                Assert.Equal(545.4, lonLatAlt[2], 6);
+            }
+            Assert.Equal("Fix 1 - 12:00:00", doc.Descendants(Kml + "Placemark").First().Element(Kml + "name").Value);
+        }
+
+        [Fact]
+        public void Kml_WritesOnePlacemarkPerFixAtTheLogCoordinates()
+        {
+            string log = WriteLog("drive.nmea");
+
+            List<string> files = RunKml(log, false);
+
+            string expected = Path.Combine(_dir, "track", "drive.kml");
+            Assert.Equal(new[] { expected }, files);
+            XDocument doc = XDocument.Load(expected);
+            Assert.Equal(Kml + "kml", doc.Root.Name);
+            AssertTrack(doc);
+        }
+
+        [Fact]
+        public void Kmz_IsAZipHoldingDocKml()
+        {
+            string log = WriteLog("drive.nmea");
+
+            List<string> files = RunKml(log, true);
+
+            string expected = Path.Combine(_dir, "track", "drive.kmz");
+            Assert.Equal(new[] { expected }, files);
+            using (ZipArchive zip = ZipFile.OpenRead(expected))
+            {
+                Assert.Equal(new[] { "doc.kml" }, zip.Entries.Select(e => e.FullName).ToArray());
+                using (Stream s = zip.Entries[0].Open())
+                {
+                    AssertTrack(XDocument.Load(s));
+                }
+            }
+        }
+
+        [Fact]
+        public void Parser_ReportsBadLinesWithTheirLineAndGoesOn()
+        {
+            string good = Sentence("GPGGA,120003.000,4807.068,N,01131.000,E,1,05,0.9,545.4,M,46.9,M,,");
+            string badChecksum = good.Substring(0, good.Length - 2) + (good.EndsWith("00") ? "01" : "00");
+            string truncated = "$GPGGA,120004.000,4807.0";
+            string path = WriteLog("errors.nmea", badChecksum, truncated, good);
+            var errors = new List<Tuple<uint, NmeaException.ErrorCode>>();
+            NmeaLog result = null;
+            using (var parser = new NmeaParser())
+            {
+                parser.Error += (s, e) => { e.Pause = false; errors.Add(Tuple.Create(e.CurrentLine, ((NmeaException)e.Ex).Code)); };
+                parser.Finished += (s, e) => result = e.Log;
+                parser.InitParser(path);
+                parser.StartSync(CancellationToken.None);
+            }
+
+            // 19 log lines, then the bad checksum (20), the cut sentence (21) and a good fix (22), which
+            // opens a sequence after the leading empty one and the three epochs.
+            Assert.Equal(new[] { Tuple.Create(20u, NmeaException.ErrorCode.CHECKSUM_MISMATCH), Tuple.Create(21u, NmeaException.ErrorCode.MISSING_CHECKSUM) }, errors);
+            Assert.Equal(5, result.CountSequence);
+        }
+
+        [Fact]
+        public void Parser_KeepsAnUnknownSentenceAsUnknownMessage()
+        {
+            IMessage msg = Message.Parse(7, Sentence("GPXYZ,1,2"));
+
+            Assert.Equal(ESentenceID.UNKNOWN, msg.SentenceId);
+            Assert.Equal(7u, msg.Line);
+            Assert.Equal(Sentence("GPXYZ,1,2"), msg.ToString());
+        }
+
+        [Fact]
+        public void Parser_RejectsGsvSentencesOutOfTheirCycle()
+        {
+            string path = WriteLog("gsv.nmea",
+                Sentence("GPGGA,120003.000,4807.068,N,01131.000,E,1,05,0.9,545.4,M,46.9,M,,"),
+                Sentence("GPGSV,2,1,05,04,45,120,40,05,30,200,38,09,60,050,42,12,20,300,35"),
+                Sentence("GPGSV,2,1,05,04,45,120,40,05,30,200,38,09,60,050,42,12,20,300,35"),
+                Sentence("GPGSV,2,2,05,25,10,100,30"),
+                Sentence("GPGSV,2,2,05,25,10,100,30"),
+                Sentence("GPGSV,2,3,05,25,10,100,30"));
+            var errors = new List<NmeaException>();
+            using (var parser = new NmeaParser())
+            {
+                parser.Error += (s, e) => { e.Pause = false; errors.Add((NmeaException)e.Ex); };
+                parser.InitParser(path);
+                parser.StartSync(CancellationToken.None);
+            }
+
+            // A repeated sentence 1 opens a new cycle; a repeated 2 and a 3 of 2 are refused.
+            Assert.Equal(new[] { NmeaException.ErrorCode.DUPLICATED_GSV_SENTENCE_ID, NmeaException.ErrorCode.BAD_GSV_SENTENCE_ID },
+                errors.Select(e => e.Code).ToArray());
+            Assert.Contains("GPGSV Identifier 2 already present in group.", errors[0].Message);
+        }
+    }
+}
