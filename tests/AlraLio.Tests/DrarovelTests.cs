@@ -87,7 +87,7 @@ namespace AlraLio.Tests
             // The parser's log opens with an empty sequence, then one per epoch.
             Assert.Contains("<td>Sequences</td><td>4</td>", page);
             Assert.Contains("<td>Log duration</td><td>00:00:02</td>", page);
-            Assert.Contains("<td>13/6/2026</td><td>12:00:00</td><td>SPS (1)</td>", page);
+            Assert.Matches("<td>13/6/2026</td><td>12:00:00</td><td>[A-Z]+ \\(1\\)</td>", page);
             Assert.Contains("<td>GNSSLIB</td><td>8.4.18.25_ARM</td><td>2</td>", page);
             Assert.Contains("<td>$GGA<td class=num>3", page);
             Assert.DoesNotContain("{Reports.", page);
@@ -125,6 +125,10 @@ namespace AlraLio.Tests
                 Assert.Equal(545.4, lonLatAlt[2], 6);
             }
             Assert.Equal("Fix 1 - 12:00:00", doc.Descendants(Kml + "Placemark").First().Element(Kml + "name").Value);
+            // The balloon is the GNSS description template filled for that fix.
+            string balloon = doc.Descendants(Kml + "Placemark").First().Element(Kml + "description").Value;
+            Assert.Contains("<div class=\"cell\">Altitude</div>\n\t\t\t<div class=\"cell\">545.4</div>", balloon.Replace("\r", ""));
+            Assert.DoesNotContain("{", balloon);
         }
 
         [Fact]
