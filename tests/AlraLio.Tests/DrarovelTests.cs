@@ -198,6 +198,20 @@ namespace AlraLio.Tests
         }
 
         [Fact]
+        public void Parser_TakesGsaConstellationFromTheSystemIdInNmea410AndFromThePrnBefore()
+        {
+            var v410 = Message.Parse(1, Sentence("GNGSA,A,3,01,03,,,,,,,,,,,1.5,0.9,1.2,3")).As<drarovel.Nmea.Messages.GNSS.GSA>();
+            var v3 = Message.Parse(2, Sentence("GPGSA,A,3,01,03,,,,,,,,,,,1.5,0.9,1.2")).As<drarovel.Nmea.Messages.GNSS.GSA>();
+
+            Assert.Equal(Tools.GNSS.NMEAStandard.VERSION.VER_410, v410.NMEA_version);
+            Assert.Equal(new[] { 1, 3 }, v410.SatPRNs);
+            Assert.All(v410.SatInfos, si => Assert.Equal(Tools.GNSS.GNSS.Constellation.GALILEO, si.Band.Constellation));
+            Assert.Equal(Tools.GNSS.NMEAStandard.VERSION.VER_3X, v3.NMEA_version);
+            Assert.All(v3.SatInfos, si => Assert.Equal(Tools.GNSS.GNSS.Constellation.GPS, si.Band.Constellation));
+            Assert.Equal(drarovel.Gnss.EGSAMode.Fix3D, v3.Mode);
+        }
+
+        [Fact]
         public void Parser_RejectsGsvSentencesOutOfTheirCycle()
         {
             string path = WriteLog("gsv.nmea",
