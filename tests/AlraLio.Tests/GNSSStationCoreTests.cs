@@ -304,5 +304,40 @@ namespace AlraLio.Tests
                 GSM.Manager.RemoveRover(rover);
             }
         }
+
+        [Fact]
+        public void AssistanceStationDecodesRtcmFromACasterOverTcp()
+        {
+            // the caster: a TCP server on this machine that sends a few RTCM frames to whoever connects
+            var caster = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            caster.Start();
+            int port = ((System.Net.IPEndPoint)caster.LocalEndpoint).Port;
+            var serve = System.Threading.Tasks.Task.Run(() =>
+            {
+                using (var client = caster.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    foreach (byte[] frame in new[] { Msg1005(), Msg1074(345600000, new[] { 5, 44 }, new[] { 9, 40 }) })
+                        stream.Write(frame, 0, frame.Length);
+                    stream.Read(new byte[1], 0, 1);                 // until the station hangs up
+                }
+            });
+            var eth = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString(), Protocol = EthernetSettings.PROTOCOL.TCPIP };
+            Assert.True(GSM.Manager.AddAssistance(AssistanceStationIdentity.Factory("caster1", eth, new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.RTCM_3_5 })));
+            try
+            {
+                Assert.True(((IGNSSStation)GSM.IAssistance("caster1")).Start());
+                Assert.True(GSM.Manager.GetAssistanceInformation("caster1").Connected);
+                Assert.True(WaitFor(() => GSM.GetMD_Product("caster1").GetRtcmMsg().Count == 2));
+                Assert.Equal(new[] { 1005, 1074 }, GSM.GetMD_Product("caster1").GetRtcmMsg().Keys.OrderBy(k => k).ToArray());
+                Assert.Equal(new[] { 5, 9 }, GSM.GetMD_GNSS("caster1").GetAllInfoSat().allSatInfo.Keys.OrderBy(k => k).ToArray());
+            }
+            finally
+            {
+                GSM.Manager.RemoveAssistance("caster1");
+                serve.Wait(5000);
+                caster.Stop();
+            }
+        }
     }
 }
