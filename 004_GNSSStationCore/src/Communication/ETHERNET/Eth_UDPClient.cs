@@ -22,8 +22,8 @@ namespace GNSSStationCore.Communication.ETHERNET
         BackgroundWorker _BWUdpread;
 
         /// <summary>
-        /// The state goes CONNECTING, then ERROR on each failed attempt, then CONNECTED on success; DISCONNECTED is set
-        /// by SocketClose and reported when the read loop ends.
+        /// The state goes CONNECTING, then ERROR on each failed attempt, then CONNECTED on success;
+        /// DISCONNECTED is set by SocketClose and reported when the read loop ends.
         /// </summary>
         public delegate void SocketEventHandler(object sender, Ethernet.CnxSte e);
         public event SocketEventHandler _CnxChanged;
