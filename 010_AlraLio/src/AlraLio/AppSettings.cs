@@ -15,6 +15,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Globalization;
 using System.Threading;
 using VersionNumber = Tools.VersionNumber;
+using Tools;
 
 namespace AlraLio
 {

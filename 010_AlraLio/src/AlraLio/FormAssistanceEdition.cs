@@ -35,7 +35,7 @@ namespace AlraLio
 
 		private Panel panel1;
 
-		private TextBox TB_ASSISTANCE_NAME;
+		private System.Windows.Forms.TextBox TB_ASSISTANCE_NAME;
 
 		private Label label1;
 

@@ -16,8 +16,9 @@ using AlraLio.Wizard;
 using AlraLio.Forms;
 using FWDataModel;
 using AlraLio.Utils;
-using AlraLio.Layout;
+using ButtonDashBoard = AlraLio.Layout.ButtonDashBoard;
 using VersionNumber = Tools.VersionNumber;
+using ButtonDashBoard = AlraLio.Layout.ButtonDashBoard;
 
 namespace AlraLio
 {

@@ -11,7 +11,6 @@ using AlraLio.Serialization;
 using System.Data;
 using System.Drawing;
 using static Tools.ApplicationSystem;
-using Tools.ApplicationSystem.Serialization;
 
 
 namespace AlraLio

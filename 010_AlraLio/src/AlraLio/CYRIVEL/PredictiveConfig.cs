@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters;
-using AGPSConverter;
+using static AlraLio.CYRIVEL.AGPSConverter;
 
 
 namespace AlraLio.CYRIVEL

@@ -6,6 +6,7 @@ using AlraLio.Utils;
 using AlraLio.Data;
 using log4net;
 using DataArray = Tools.Data.DataArray;
+using Tools;
 
 namespace AlraLio.Data
 {

@@ -22,6 +22,7 @@ using AlraLio.DataTestPlan;
 
 using DecodePayloadBinary;
 using DataArray = Tools.Data.DataArray;
+using TimerCancelator = Tools.TimerCancelator;
 
 namespace AlraLio.Data
 {
