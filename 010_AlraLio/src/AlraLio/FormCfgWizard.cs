@@ -18,7 +18,6 @@ using FWDataModel;
 using AlraLio.Utils;
 using ButtonDashBoard = AlraLio.Layout.ButtonDashBoard;
 using VersionNumber = Tools.VersionNumber;
-using ButtonDashBoard = AlraLio.Layout.ButtonDashBoard;
 
 namespace AlraLio
 {

@@ -11,5 +11,22 @@ namespace AlraLio
         public FormTeseoSuiteDesign()
         {
         }
+
+        /// <summary>
+        /// Shows the window in the main window, or hides it when it is shown
+        /// </summary>
+        public void ToggleView(Form parent)
+        {
+            if (this.Visible)
+            {
+                this.Hide();
+            }
+            else
+            {
+                this.MdiParent = parent;
+                this.Show();
+                this.Activate();
+            }
+        }
     }
 }

@@ -1,3 +1,5 @@
+using GNSSStationCore;
+
 namespace Tools
 {
     using System;
