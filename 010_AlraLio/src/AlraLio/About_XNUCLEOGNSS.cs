@@ -28,7 +28,7 @@ namespace AlraLio
 
             try
             {
-                IXVIRO32Discovery discovery = new IXVIRO32Discovery(AppSettings.GetIXVIRO32Binaries);
+                IXVIRO32Discovery discovery = new IXVIRO32Discovery(Tools.AppSettings.GetIXVIRO32Binaries);
                 discovery.DiscoverBinaries();
                 foreach (KeyValuePair<string, List<IXVIRO32Discovery.InfoVolume>> board in discovery.DSTM32Boards)
                 {

@@ -197,14 +197,14 @@ namespace AlraLio
 					// AS.AssType, which ReadWidgets has just refreshed from the combo box.
 					assistanceStationIdentity = AssistanceStationIdentity.Factory(TB_ASSISTANCE_NAME.Text, ((UARTSetup)TLP_MAIN.GetControlFromPosition(0, 1)).LoadChoice(), new List<DECODER_TYPE>
 					{
-						DECODER_TYPE.NMEA
+						DECODER_TYPE.NMEA_3_X
 					});
 				}
 				else
 				{
 					assistanceStationIdentity = AssistanceStationIdentity.Factory(TB_ASSISTANCE_NAME.Text, ((EthernetSetup)TLP_MAIN.GetControlFromPosition(0, 1)).LoadChoice(), new List<DECODER_TYPE>
 					{
-						DECODER_TYPE.NMEA
+						DECODER_TYPE.NMEA_3_X
 					});
 				}
 				if (AppSession.GetApplicationSession()?.AddAssitance(assistanceStationIdentity) == true)

@@ -22,10 +22,6 @@ namespace AlraLio
             this.Text = Device;
         }
 
-        public FormDataDock(Data.TDevice Device)
-            : this(Device.DeviceName)
-        {
-        }
 
         public string DeviceName
         {

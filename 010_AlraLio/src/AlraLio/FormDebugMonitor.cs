@@ -28,10 +28,6 @@ namespace AlraLio
             this.Text = String.Format("Debug monitoring {0}", DeviceName);
         }
 
-        public FormDebugMonitor(Data.TDevice Device)
-            : this(Device.DeviceName)
-        {
-        }
 
         public FiltrableTextBoxSer SerializelogViewBox()
         {

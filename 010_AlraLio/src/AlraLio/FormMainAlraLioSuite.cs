@@ -1597,7 +1597,7 @@ namespace AlraLio
 					//(LDevicesForTest in this case it doesn't refer to this loop LstRovers)
 					if (!objSession.CheckAllPortsAvailableAreConnected())
 					{
-						AppStandAloneTester.GetInstance().SystemError = (int)Tools.ApplicationSystem.SystemError.NO_COM_PORT;
+						AppStandAloneTester.GetInstance().SystemError = (int)TStandAloneTester.SYSTEM_ERROR.NO_COM_PORT;
 						formTestPlan.LeaveOnError();
 					}
 
@@ -1609,7 +1609,7 @@ namespace AlraLio
                             // ---------------------------------------------------
                             // something wrong when loading assistance
                             // ---------------------------------------------------
-                            AppStandAloneTester.GetInstance().SystemError = (int)Tools.ApplicationSystem.SystemError.PARAMETER_ERROR;
+                            AppStandAloneTester.GetInstance().SystemError = (int)TStandAloneTester.SYSTEM_ERROR.PARAMETER_ERROR;
                             formTestPlan.LeaveOnError();
                         }
                         else
@@ -2045,34 +2045,34 @@ namespace AlraLio
             {
                 rover.MainSerial = Ctrl;
 
-                rover.MainDecoders.Add(Decoder.DECODER_TYPE.RTCM);
-                rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA);
+                rover.MainDecoders.Add(Decoder.DECODER_TYPE.RTCM_3_5);
+                rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_3_X);
             }
             else if (null != Ctrl && Ctrl.ProtocolsUsed.Contains(TPortDiscovery.EProtocol.E_PROTOCOL_NMEA))
             {
                 //---------------------------------
                 rover.MainSerial = Ctrl;
 
-                if (Ctrl.NMEAversion != NMEAStandard.VERSION.VERSION_UNKNOWN)
+                if (Ctrl.NMEAversion != NMEAStandard.VERSION.UNKNOWN)
                 {
                     // Force NMEA version
                     info.nmeastandard = Ctrl.NMEAversion;
 
-                    if (info.nmeastandard == NMEAStandard.VERSION.VERSION_SINGLE)
+                    if (info.nmeastandard == NMEAStandard.VERSION.VER_3X)
                     {
-                        rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA);
+                        rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_3_X);
                     }
                     else
                     {
-                        rover.MainDecoders.Add(Decoder.DECODER_TYPE.UBX);
+                        rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_4_10);
                     }
                 }
                 else
                 {
                     // Force NMEA version
-                    info.nmeastandard = NMEAStandard.VERSION.VERSION_SINGLE;
+                    info.nmeastandard = NMEAStandard.VERSION.VER_3X;
 
-                    rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA);
+                    rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_3_X);
                 }
             }
 
@@ -2082,7 +2082,7 @@ namespace AlraLio
                 rover.SecondserialSettings = Debug;
 
                 rover.SecondDecoders = new List<Decoder.DECODER_TYPE>();
-                rover.SecondDecoders.Add(Decoder.DECODER_TYPE.DEBUGSENSOR);
+                rover.SecondDecoders.Add(Decoder.DECODER_TYPE.DEBUG);
             }
 
             rover.Product = info;
@@ -2119,34 +2119,34 @@ namespace AlraLio
                     {
                         rover.MainSerial = Ctrl.GetSettings;
 
-                        rover.MainDecoders.Add(Decoder.DECODER_TYPE.RTCM);
-                        rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA);
+                        rover.MainDecoders.Add(Decoder.DECODER_TYPE.RTCM_3_5);
+                        rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_3_X);
                     }
                     else if (Ctrl.ProtocolsUsed.Contains(TPortDiscovery.EProtocol.E_PROTOCOL_NMEA))
                     {
                         //---------------------------------
                         rover.MainSerial = Ctrl.GetSettings;
 
-                        if (Ctrl.NMEAversion != NMEAStandard.VERSION.VERSION_UNKNOWN)
+                        if (Ctrl.NMEAversion != NMEAStandard.VERSION.UNKNOWN)
                         {
                             // Force NMEA version
                             info.nmeastandard = Ctrl.NMEAversion;
 
-                            if (info.nmeastandard == NMEAStandard.VERSION.VERSION_SINGLE)
+                            if (info.nmeastandard == NMEAStandard.VERSION.VER_3X)
                             {
-                                rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA);
+                                rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_3_X);
                             }
                             else
                             {
-                                rover.MainDecoders.Add(Decoder.DECODER_TYPE.UBX);
+                                rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_4_10);
                             }
                         }
                         else
                         {
                             // Force NMEA version
-                            info.nmeastandard = NMEAStandard.VERSION.VERSION_SINGLE;
+                            info.nmeastandard = NMEAStandard.VERSION.VER_3X;
 
-                            rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA);
+                            rover.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_3_X);
                         }
                     }
                 
@@ -2156,7 +2156,7 @@ namespace AlraLio
                     rover.SecondserialSettings = Debug.GetSettings;
 
                     rover.SecondDecoders = new List<Decoder.DECODER_TYPE>();
-                    rover.SecondDecoders.Add(Decoder.DECODER_TYPE.DEBUGSENSOR);
+                    rover.SecondDecoders.Add(Decoder.DECODER_TYPE.DEBUG);
                 }
                 
                 if (!AppSession.GetApplicationSession().AddRover(rover))
@@ -2340,7 +2340,7 @@ namespace AlraLio
                 for (int i = 0; i < objSession.lstSerializeAssistance.Count; i++)
                 {
                     GNSSStationCore.GSM.Manager.AddAssistance(AppSession.GetApplicationSession().lstSerializeAssistance.ElementAt(i));
-                    GNSSStationCore.GSM.Manager.GetAssistanceInterface(AppSession.GetApplicationSession().lstSerializeAssistance.ElementAt(i).AssistanceName)?.Start(GNSSStationCore.StreamRouter.TYPE.OUTPUT);
+                    GNSSStationCore.GSM.Manager.GetAssistanceInterface(AppSession.GetApplicationSession().lstSerializeAssistance.ElementAt(i).AssistanceName)?.Start(GNSSStationCore.StreamRouter.TYPE.ASSISTANCE);
                 }
 
                 for (int i = 0; i < objSession.LstRovers.Count; i++)

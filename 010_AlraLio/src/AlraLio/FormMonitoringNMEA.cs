@@ -31,10 +31,6 @@ namespace AlraLio
             this.Text = String.Format("NMEA monitoring {0}", DeviceName);
         }
 
-        public FormMonitoringNMEA(Data.TDevice Device)
-            : this(Device.DeviceName)
-        {
-        }
 
         public object Serialize()
         {

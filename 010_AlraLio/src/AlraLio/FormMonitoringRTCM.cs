@@ -18,7 +18,7 @@ namespace AlraLio
     public partial class FormMonitoringRTCM : FormTeseoSuiteFactor, AlraLio.Serialization.ISerializable
     {
         private string DeviceName = null;
-        private ErrorIO log = new ErrorIO(ErrorIO.IconState.WARNING, ErrorIO.MessageBoxState.NONE, Vortex.Collect);
+        private ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.FORM, (int)ApplicationSystem.ID.DECODING, Vortex.Collect);
         private DataTable DT = null;
 
         /// <summary>

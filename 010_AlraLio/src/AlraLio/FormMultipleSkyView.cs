@@ -18,7 +18,7 @@ namespace AlraLio {
         private TSession _Session;
         private Dictionary<string, TGraphSkyView> _DDeviceSelected;
         private Dictionary<string, TMLC> _DTMLC;
-        private static ErrorIO log = new ErrorIO(Tools.ApplicationSystem.Symbols.Area.MiscFCT, Symbols.objectOrigin.FormMultipleSkyview, new Action<Information>(Vortex.Collect));
+        private static ErrorIO log = new ErrorIO((int)Tools.ApplicationSystem.GroupID.GRAPHICS, (int)Tools.ApplicationSystem.ID.SKY_VIEW, new Action<Information>(Vortex.Collect));
         private TGraphDeviceContextMenu cms;
         private IContainer components;
         private Panel MAIN_PANEL;

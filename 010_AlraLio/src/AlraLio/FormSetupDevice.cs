@@ -345,11 +345,11 @@ namespace AlraLio
         {
             if (RoverIdentity.MainDecoders != null)
             {
-                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.RTCM35))
+                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.RTCM_3_5))
                     cb_rtcm35.Checked = true;
-                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.NMEA3X))
+                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.NMEA_3_X))
                     cb_nmea3x.Checked = true;
-                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.NMEA410))
+                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.NMEA_4_10))
                     cb_nmea410.Checked = true;
                 if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.DEBUG))
                     cb_debug.Checked = true;
@@ -505,11 +505,11 @@ namespace AlraLio
                     // DEBUG.
                     RoverIdentity.MainDecoders = new List<Decoder.DECODER_TYPE>();
                     if (cb_rtcm35.Checked)
-                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.RTCM35);
+                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.RTCM_3_5);
                     if (cb_nmea3x.Checked)
-                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA3X);
+                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_3_X);
                     if (cb_nmea410.Checked)
-                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA410);
+                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_4_10);
                     if (cb_debug.Checked)
                         RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.DEBUG);
                 }

@@ -1,7 +1,9 @@
 #region Using directives
 
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -27,6 +29,15 @@ namespace AlraLio
         System.ComponentModel.IContainer components = null;
         public BackgroundWorker objThreadExecTest;
         public bool bIsTestLoaded;
+
+        /// <summary> Control ports chosen for the test </summary>
+        public List<string> LstNmeaComChecked = new List<string>();
+        /// <summary> Names of the tests to run, in order </summary>
+        public List<string> LstTestNameToExecute = new List<string>();
+        /// <summary> Label a GOTO asked to jump to, empty when none </summary>
+        public string GoToNextLabel = "";
+        /// <summary> True when the next command waits for the device (WAITFOR_xxx) </summary>
+        public bool IsNextCommandWaitForxxx = false;
 
         /// <summary>
         /// Event used to close the application with an error code
@@ -104,6 +115,20 @@ namespace AlraLio
         }
 
         public void RefreshComPort()
+        {
+        }
+
+        /// <summary>
+        /// Colours the test of that index with the result of its run
+        /// </summary>
+        public void ColoredTestExecutionResult(Color color, int nIndexTest)
+        {
+        }
+
+        /// <summary>
+        /// Shows the line of a test where the build failed
+        /// </summary>
+        public void highlightLineInRichEditForBuildErrTest(string strNameTest, int nIndexRow)
         {
         }
 

@@ -14,7 +14,7 @@ namespace AlraLio
 
     public class TGraphSignalView : FormExtendedComposition
     {
-        private static Tools.ErrorIO log = new ErrorIO(Tools.ApplicationSystem.Plugin, Tools.ApplicationSystem.eSubSystemId.DLL_GRAPH_SIGNAL, (Tools.ApplicationSystem.Information info) => Tools.Vortex.Collect(info));
+        private static Tools.ErrorIO log = new ErrorIO((int)Tools.ApplicationSystem.GroupID.GRAPHICS, (int)Tools.ApplicationSystem.ID.SIGNAL_VIEW, (Tools.ApplicationSystem.Information info) => Tools.Vortex.Collect(info));
 
         private string _Device;
         public TableLayoutPanel _TLPSignal;

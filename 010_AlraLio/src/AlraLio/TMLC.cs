@@ -99,10 +99,10 @@ namespace AlraLio
             // ViewDecode_B.
             switch (GNSSStationCore.GSM.Manager.GetRoverInformation(_Device).Decoders[0])
             {
-                case Decoder.DECODER_TYPE.DECODER_TYPE_BINARY:
+                case Decoder.DECODER_TYPE.BINARY:
                     BT_PROTOCOL.Image = Resources.ViewDecode_B;
                     break;
-                case Decoder.DECODER_TYPE.DECODER_TYPE_NMEA:
+                case Decoder.DECODER_TYPE.NMEA_3_X:
                     BT_PROTOCOL.Image = Resources.ViewDecode_N;
                     break;
             }

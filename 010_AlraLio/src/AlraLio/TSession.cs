@@ -1193,7 +1193,7 @@ namespace AlraLio
             // cleared. TSL entries for assistances are left as they are.
             foreach (var Assistance in lstAssistances)
             {
-                GNSSStationCore.GSM.Manager.GetAssistanceInterface(Assistance).Stop(TYPE.MANUAL);
+                GNSSStationCore.GSM.Manager.GetAssistanceInterface(Assistance).Stop(TYPE.ALL);
                 GNSSStationCore.GSM.Manager.RemoveAssistance(Assistance);
             }
             lstAssistances.Clear();
@@ -1790,7 +1790,7 @@ namespace AlraLio
                 LstRovers.Remove(Devicename);
                 TSL.Remove(Devicename);
 
-                GNSSStationCore.GSM.IRover(Devicename).Stop(TYPE.MANUAL);
+                GNSSStationCore.GSM.IRover(Devicename).Stop(TYPE.ALL);
                 GNSSStationCore.GSM.Manager.RemoveRover(Devicename);
                 formSessionSetup.UpdateGUISessionSetup();
                 // Bulk removal passes skipRefresh so the forms are refreshed once at the end
@@ -1810,7 +1810,7 @@ namespace AlraLio
                 LstAssistances.Remove(AssistanceName);
                 TSL.Remove(AssistanceName);
 
-                GNSSStationCore.GSM.IAssistance(AssistanceName).Stop(TYPE.MANUAL);
+                GNSSStationCore.GSM.IAssistance(AssistanceName).Stop(TYPE.ALL);
                 GNSSStationCore.GSM.Manager.RemoveAssistance(AssistanceName);
                 RefreshForms();
             }

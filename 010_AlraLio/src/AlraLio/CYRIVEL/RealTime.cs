@@ -419,7 +419,7 @@ namespace AlraLio.CYRIVEL
             return string.Format("#{0} - {1}", dllError, errorMsg);
         }
 
-        private static ErrorIO log = new ErrorIO(ErrorIO.ModuleEnum.LYNX, ErrorIO.ApplicationState.DLL_REAL_TIME_AGPS_ERROR, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.ASSISTED, (int)ApplicationSystem.ID.REAL_TIME, Vortex.Collect);
 
         /// <summary>
         /// EState.CONVERT_RTDATA state. 

@@ -15,7 +15,7 @@ namespace AlraLio.Compression
 
     static class SevenZipArchiver
     {
-        private static ErrorIO log = new ErrorIO(Tools.Colors.Blue, Tools.Colors.WhiteSmoke, Tools.Vortex.Collect); 
+        private static ErrorIO log = new ErrorIO((int)Tools.ApplicationSystem.GroupID.TOOLS, (int)Tools.ApplicationSystem.ID.ZIP, Tools.Vortex.Collect); 
 
         private const string EXE_FILE_X86_32 = @"7zip\x86_32\7z.exe";
         private const string EXE_FILE_X86_64 = @"7zip\x86_64\7z.exe";

@@ -51,7 +51,7 @@ namespace AlraLio.Controls
             if (ToolMessageBoxes.Information("First select your script/program to analyse logs") == DialogResult.Cancel)
                 return;
             string file = "";
-            if (ToolMessageBoxes.GiveMeAFile(out file, null) == DialogResult.Cancel)
+            if (ToolMessageBoxes.GiveMeAFile(ref file, null) == DialogResult.Cancel)
                 return;
 
             if (!File.Exists(file))

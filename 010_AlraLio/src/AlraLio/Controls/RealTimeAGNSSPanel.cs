@@ -92,20 +92,20 @@ namespace AlraLio.Controls
                 rtconfig.UseCurrentDate = false;
             }
 
-            rtconfig.Options = RTFlags.None;
+            rtconfig.Options = 0;
             // Ascii is always set, whatever the other choices are.
-            rtconfig.Options |= RTFlags.Ascii;
+            rtconfig.Options |= RTOption.CONVERT;
             if (this.radioButton_Download.Checked)
-                rtconfig.Options |= RTFlags.Download;
+                rtconfig.Options |= RTOption.DOWNLOAD;
             if (this.TransferToDevice)
             {
-                rtconfig.Options |= RTFlags.Send;
+                rtconfig.Options |= RTOption.SEND;
                 // Restart flags are only added together with Send. If both boxes were somehow
                 // checked, Cold wins.
                 if (ColdRestart)
-                    rtconfig.Options |= RTFlags.Cold;
+                    rtconfig.Options |= RTOption.SEND_COLD_START;
                 else if (WarmRestart)
-                    rtconfig.Options |= RTFlags.Warm;
+                    rtconfig.Options |= RTOption.SEND_WARM_START;
             }
 
             rtconfig.RetryDelay = RetryDelay;

@@ -25,6 +25,11 @@ namespace AlraLio.Controls
         /// </summary>
         public const int SEND_COLD_START = 8;
         public const int SEND_WARM_START = 16;
+        /// <summary>
+        /// Acquisition test: a cold start is sent and the time to first fix measured around the
+        /// transfer of the assistance data.
+        /// </summary>
+        public const int Acq = 32;
 
         private static bool IsAny(int val, int any)
         {

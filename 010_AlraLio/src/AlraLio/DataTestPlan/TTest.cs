@@ -64,7 +64,59 @@ namespace AlraLio.DataTestPlan
             /// keyword search loop.
             /// </summary>
             E_COM_LAST, //toujours en dernier , correspond au nombre d'element dans le tableau
+
+            // Other names of the same entries, as the command classes write them (after E_COM_LAST
+            // so the numbering above is unchanged)
+            E_COM_ALMANAC_DUMP = E_COM_ALMANAc_DUMP,
+            E_LOOP = E_COM_LOOP,
+            E_DELAY_TIME = E_COM_DELAY,
+            E_RANDOMDELAY = E_COM_RANDOM_DELAY,
+            E_WAITFIX_TC = E_COM_WAITFIX,
+            E_WAITFOR_CONTROL_ECHO_MESSAGE = E_COM_WAITFOR_CONTROL,
+            E_WAITFOR_PARAMETER_ECHO_MESSAGE = E_COM_WAITFOR_PARAMETER,
         };
+
+        /// <summary>
+        /// Index of a command in vecCommandTest, under the names the command classes use
+        /// </summary>
+        public enum ECommand
+        {
+            E_COM_SENDFILE = EVecCommandTest.E_COM_SEND_FILE, E_CMD_SENDFILE = EVecCommandTest.E_COM_SEND_FILE,
+            E_COM_SENDCHAR = EVecCommandTest.E_COM_SENDCHRS, E_CMD_SENDCHRS = EVecCommandTest.E_COM_SENDCHRS,
+            E_COM_SENDTEXT = EVecCommandTest.E_COM_SEND, E_CMD_SEND = EVecCommandTest.E_COM_SEND,
+            E_COM_ENDLOOP = EVecCommandTest.E_COM_END_LOOP,
+            E_COM_LOOP = EVecCommandTest.E_COM_LOOP, E_LOOP = EVecCommandTest.E_COM_LOOP, E_CMD_LOOP = EVecCommandTest.E_COM_LOOP,
+            E_COM_RANDOM_DELAY = EVecCommandTest.E_COM_RANDOM_DELAY, E_CMD_RANDOMDELAY = EVecCommandTest.E_COM_RANDOM_DELAY,
+            E_COM_DELAY = EVecCommandTest.E_COM_DELAY, E_CMD_DELAY = EVecCommandTest.E_COM_DELAY,
+            E_COM_WAIT_FIX = EVecCommandTest.E_COM_WAITFIX, E_CMD_WAITFIX = EVecCommandTest.E_COM_WAITFIX,
+            E_CMD_ENDLOG = EVecCommandTest.E_COM_END_LOG,
+            E_COM_LOG = EVecCommandTest.E_COM_LOG, E_CMD_LOG = EVecCommandTest.E_COM_LOG,
+            E_COM_WAIT_CONTROL = EVecCommandTest.E_COM_WAITFOR_CONTROL, E_CMD_WAITCONTROL = EVecCommandTest.E_COM_WAITFOR_CONTROL,
+            E_COM_WAIT_PARAMETER = EVecCommandTest.E_COM_WAITFOR_PARAMETER, E_CMD_WAITPARAMETER = EVecCommandTest.E_COM_WAITFOR_PARAMETER,
+            E_COM_TTFF_ERROR_MARGIN = EVecCommandTest.E_COM_SET_TTFF_ERROR_MARGIN, E_SET_TTFF_ERROR_MARGIN = EVecCommandTest.E_COM_SET_TTFF_ERROR_MARGIN, E_CMD_TTFFERROMARGIN = EVecCommandTest.E_COM_SET_TTFF_ERROR_MARGIN,
+            E_COM_ACK_ERROR_REPORT = EVecCommandTest.E_COM_SET_ACK_ERROR_REPORT, E_CMD_ACKERRORREPORT = EVecCommandTest.E_COM_SET_ACK_ERROR_REPORT,
+            E_COM_WAIT_SATS_TRACKED = EVecCommandTest.E_COM_WAITFOR_SAT_TRACKED, E_WAITFOR_SAT_TRACKED = EVecCommandTest.E_COM_WAITFOR_SAT_TRACKED, E_CMD_WAITSATTRACKED = EVecCommandTest.E_COM_WAITFOR_SAT_TRACKED,
+            E_COM_REGISTER_APP = EVecCommandTest.E_COM_APPLICATION_REGISTER, E_APPLICATION_REGISTER = EVecCommandTest.E_COM_APPLICATION_REGISTER, E_CMD_APP_REGISTER = EVecCommandTest.E_COM_APPLICATION_REGISTER,
+            E_COM_EXECUTE_APP = EVecCommandTest.E_COM_APPLICATION_EXECUTE, E_CMD_APP_EXECUTE = EVecCommandTest.E_COM_APPLICATION_EXECUTE,
+            E_COM_ALMANAC_DUMP = EVecCommandTest.E_COM_ALMANAc_DUMP, E_CMD_DUMP_ALMANAC = EVecCommandTest.E_COM_ALMANAc_DUMP,
+            E_COM_ALMANAC_LOAD = EVecCommandTest.E_COM_ALMANAC_LOAD, E_CMD_LOAD_ALMANAC = EVecCommandTest.E_COM_ALMANAC_LOAD,
+            E_COM_LABEL = EVecCommandTest.E_COM_LABEL, E_CMD_LABEL = EVecCommandTest.E_COM_LABEL,
+            E_COM_VAR = EVecCommandTest.E_COM_VAR, E_CMD_VAR = EVecCommandTest.E_COM_VAR,
+            E_COM_IF = EVecCommandTest.E_COM_IF, E_CMD_IF = EVecCommandTest.E_COM_IF,
+            E_COM_GOTO = EVecCommandTest.E_COM_GOTO, E_CMD_GOTO = EVecCommandTest.E_COM_GOTO,
+            E_COM_GENERIC_SERIAL_PORT = EVecCommandTest.E_COM_GENERIC_SERIAL_PORT, E_CMD_GENERICSERIALPORT = EVecCommandTest.E_COM_GENERIC_SERIAL_PORT,
+            E_COM_COMMENT = EVecCommandTest.E_COM_COMMENT, E_CMD_COMMENT = EVecCommandTest.E_COM_COMMENT,
+            E_CMD_LAST = EVecCommandTest.E_COM_LAST,
+        }
+
+        /// <summary>
+        /// Index of a command in vecCommandTest (application commands)
+        /// </summary>
+        public enum ECommandTest
+        {
+            E_COMMAND_LOOP = EVecCommandTest.E_COM_LOOP,
+            E_COMMAND_APPLICATION_EXECUTE = EVecCommandTest.E_COM_APPLICATION_EXECUTE,
+        }
 
         /// <summary>
         /// Enumeration of vecMessage 
