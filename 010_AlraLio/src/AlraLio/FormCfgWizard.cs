@@ -17,6 +17,7 @@ using AlraLio.Forms;
 using FWDataModel;
 using AlraLio.Utils;
 using AlraLio.Layout;
+using ButtonDashBoard = AlraLio.Layout.ButtonDashBoard;
 using VersionNumber = Tools.VersionNumber;
 
 namespace AlraLio

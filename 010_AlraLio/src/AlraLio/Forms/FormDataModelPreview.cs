@@ -83,12 +83,12 @@ namespace AlraLio.Forms
             if (binImage == null)
             {
                 //prepare l'affichage de la dataview en passant juste cancel et send
-                FWDMP = new Layout.FWDataModelPreview(FWCfgMgr, DMC, new List<Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL>() { AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.CANCEL, AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.SEND }, useADVPreview: true);
+                FWDMP = new Layout.FWDataModelPreview(FWCfgMgr, DMC, new List<Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL>() { AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.CANCEL, AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.SEND }, only_modified_element: true);
             }
             else
             {
                 //prepare l'affichage de la dataview en passant juste cancel et apply
-                FWDMP = new Layout.FWDataModelPreview(FWCfgMgr, DMC, new List<Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL>() { AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.CANCEL, AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.APPLY }, useADVPreview: true);
+                FWDMP = new Layout.FWDataModelPreview(FWCfgMgr, DMC, new List<Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL>() { AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.CANCEL, AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.APPLY }, only_modified_element: true);
             }
 
             FWDMP.BTEvent += FWDMP_BTEvent;
