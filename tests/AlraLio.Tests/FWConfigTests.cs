@@ -1,0 +1,284 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using FWConfig;
+using FWDataModel;
+using FW_Config_Manager;
+using Manifest;
+using MenuLib;
+using Tools;
+using Xunit;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// Firmware configuration (010): the configuration wizards, and the configuration block of a
+    /// firmware image read and written. The FW_CONFIG jobs are key-gated: the tests start behind
+    /// the gate and call the jobs' own classes.
+    /// </summary>
+    public class FWConfigTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "fwconfig-" + Guid.NewGuid());
+
+        public FWConfigTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        static string WizardFolder
+        {
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Wizards"); }
+        }
+
+        /// <summary>
+        /// A firmware image: code bytes, its version text, then the configuration area (marker,
+        /// capacity on two bytes, text padded with zeros), then more code.
+        /// </summary>
+        string MakeImage(string name, string version, string block, int capacity = 128)
+        {
+            var image = new List<byte>();
+            image.AddRange(Enumerable.Range(0, 64).Select(i => (byte)(i * 7 + 1)));
+            if (version != null)
+            {
+                image.AddRange(Encoding.ASCII.GetBytes(version));
+                image.Add(0);
+            }
+            if (block != null)
+            {
+                image.AddRange(Encoding.ASCII.GetBytes(FWConfigEngine.BLOCK_MARKER));
+                image.Add((byte)(capacity & 0xFF));
+                image.Add((byte)(capacity >> 8));
+                byte[] text = Encoding.ASCII.GetBytes(block);
+                image.AddRange(text);
+                image.AddRange(new byte[capacity - text.Length]);
+            }
+            image.AddRange(Enumerable.Range(0, 32).Select(i => (byte)(0xFF - i)));
+            string file = Path.Combine(dir, name);
+            File.WriteAllBytes(file, image.ToArray());
+            return file;
+        }
+
+        const string Block = "[PART1]\n102=A\n200=1\n[PART2]\n305=5\n999=7\n";
+
+        static IEnumerable<Control> All(Control c)
+        {
+            foreach (Control child in c.Controls)
+            {
+                yield return child;
+                foreach (Control sub in All(child)) yield return sub;
+            }
+        }
+
+        [Fact]
+        public void ShippedWizardRunOnABinImageWritesThePatchedImage()
+        {
+            string bin = MakeImage("app.bin", "BINIMG_4.6.14.1_ARM", Block);
+
+            // The wizard list, and the image's version checked against the manifest.
+            List<AManifest> manifests = ManifestUtils.GetAvailableManifests(WizardFolder);
+            AManifest manifest = Assert.Single(manifests);
+            Assert.Equal("Receiver setup", manifest.WizardName);
+            Assert.True(ManifestUtils.IsCompatibleSWVersion(manifest, ManifestUtils.GetBinImageSWVersion(bin)));
+
+            // As FormCfgWizard: the data model of the wizard, loaded with the image's values.
+            var dmc = new DataModelInterfaceImpl();
+            Assert.True(dmc.LoadDataModel(Directory.GetFiles(manifest.WizardDirectory, "DataModel*.xml")[0]));
+            var manager = new FWCfgManager();
+            manager.SetDataModelInstance(dmc);
+            Assert.Equal(4, manager.ReadBinImageFwConfig(bin));
+            dmc.ClearModifiedParamList();
+
+            var mce = new MenuControlerEngine(WizardFolder, manifest.WizardDirectory, dmc, true);
+            var status = new List<MenuControlerEngine.MenuStatus>();
+            mce._Status += (ms, comment, data) => status.Add(ms);
+            mce._ActionAllowed += a => { };
+            string error = "";
+            Assert.True(mce.LoadWizard(ref error, null), error);
+            Assert.True(mce.Start("MENU_WIZARD_ENTRY_TAG"));
+            MenuTableLayoutBuilder page = mce.GetRootMenu();
+            var controls = All(page).ToList();
+
+            // The page shows the image's values; the user picks 115200 and adds GLONASS.
+            ComboLayout baud = controls.OfType<ComboLayout>().Single();
+            Assert.Equal("57600", baud.SelectedItem);
+            Assert.Single(controls.OfType<CheckBoxWizard>(), c => c.Text.StartsWith("GPS") && c.Checked);
+            baud.SelectedIndex = 5;
+            controls.OfType<CheckBoxWizard>().Single(c => c.Text.StartsWith("GLONASS")).Checked = true;
+
+            Assert.Null(mce.Process(page, MenuControlerEngine.NEXT_ACTION.NEXT));
+            Assert.Contains(MenuControlerEngine.MenuStatus.FINAL, status);
+
+            // The review page lists the modified parameters only.
+            var tree = new AlraLio.Layout.FWDataModelTree(manager, dmc, true);
+            Assert.Equal(new[] { "Section 100", "Section 200" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Equal("Value: 0xB", tree.Nodes["100"].Nodes["102"].Nodes[0].Text);
+
+            // Apply: the patched copy beside the image, the source left as it was.
+            string patched = Path.Combine(dir, "cfg_app.bin");
+            byte[] source = File.ReadAllBytes(bin);
+            Assert.Equal(0, manager.ApplyPatchToBinaryImage(bin, patched));
+            Assert.Equal(source, File.ReadAllBytes(bin));
+            Assert.Equal(source.Length, new FileInfo(patched).Length);
+
+            var values = new Dictionary<string, string>();
+            Assert.Equal(FWConfigEngine.OPERATION_RESULT.NO_ERROR, new FWConfigEngine().ReadFirwareSettings(patched, ref values));
+            Assert.Equal(new Dictionary<string, string> { { "102", "B" }, { "200", "3" }, { "305", "5" }, { "999", "7" } }, values);
+            Assert.Equal("4.6.14.1", ManifestUtils.GetBinImageSWVersion(patched));
+        }
+
+        [Fact]
+        public void BinImageConfigurationIsReadWrittenAndReadBack()
+        {
+            Assert.False(LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG));
+
+            string bin = MakeImage("fw.bin", "BINIMG_4.6.14.1_ARM", Block);
+            string config = Path.Combine(dir, "patch.txt");
+            File.WriteAllText(config, "102 -> 9\r\n\r\n305 -> F6\r\n134 -> 0A\r\n");
+            string output = Path.Combine(dir, "cfg_fw.bin");
+
+            // Write (FormWriteSWconfig's engine call), then the loader's one-parameter write.
+            var engine = new FWConfigEngine();
+            Assert.Equal(FWConfigEngine.FW_CONFIG_AVAILABILITY.DLL_AVAILABLE, engine.getFwEngLoadingStatus);
+            Assert.Equal(FWConfigEngine.OPERATION_RESULT.NO_ERROR, engine.WriteFirwareSettings(bin, output, config));
+            Assert.Equal(FWConfigEngine.OPERATION_RESULT.OK, engine.WriteFirwareSettings(output, output, "134", 11, 2));
+
+            // Read back through the read form.
+            using (var form = new AlraLio.FormReadSWConfig())
+            {
+                form.Show();
+                form.Clear();
+                All(form).OfType<TextBox>().Single(t => t.Name == "tbBinFile").Text = output;
+                All(form).OfType<Button>().Single(b => b.Name == "btRead").PerformClick();
+                var rows = All(form).OfType<ListView>().Single().Items.Cast<ListViewItem>()
+                    .ToDictionary(i => i.SubItems[0].Text, i => i.SubItems[1].Text);
+                Assert.Equal(new Dictionary<string, string> { { "102", "9" }, { "200", "1" }, { "305", "F6" }, { "999", "7" }, { "134", "0B" } }, rows);
+            }
+        }
+
+        [Fact]
+        public void WizardOfAnotherFirmwareVersionIsNotCompatible()
+        {
+            string wizards = Path.Combine(dir, "Wizards");
+            foreach (string name in new[] { "A_Old", "B_NoManifest", "C_Broken" })
+            {
+                Directory.CreateDirectory(Path.Combine(wizards, name));
+            }
+            File.WriteAllText(Path.Combine(wizards, "A_Old", "manifest.xml"),
+                "<Manifest><Wizard Name=\"Old setup\"/><CompatibleSWVersions><Version>4.5.8</Version><Version>4.5.9</Version></CompatibleSWVersions></Manifest>");
+            File.WriteAllText(Path.Combine(wizards, "C_Broken", "manifest.xml"), "<Manifest>");
+
+            // Only the folders with a readable manifest are wizards.
+            AManifest old = Assert.Single(ManifestUtils.GetAvailableManifests(wizards));
+            Assert.Equal(new List<string> { "4.5.8", "4.5.9" }, old.GetCompatibleSWVersions);
+            Assert.Empty(ManifestUtils.GetAvailableManifests(Path.Combine(dir, "none")));
+
+            string bin = MakeImage("new.bin", "BINIMG_4.6.14.1_ARM", Block);
+            Assert.False(ManifestUtils.IsCompatibleSWVersion(old, ManifestUtils.GetBinImageSWVersion(bin)));
+            Assert.True(ManifestUtils.IsCompatibleSWVersion(old, ManifestUtils.GetBinImageSWVersion(MakeImage("old.bin", "BINIMG_4.5.9_ARM", Block))));
+
+            // An image whose version cannot be told (none, or two) is not known to be compatible.
+            Assert.Null(ManifestUtils.GetBinImageSWVersion(MakeImage("nover.bin", null, Block)));
+            Assert.Null(ManifestUtils.GetBinImageSWVersion(MakeImage("twice.bin", "BINIMG_4.5.9_ARM\0BINIMG_4.5.8_ARM", Block)));
+            Assert.False(ManifestUtils.IsCompatibleSWVersion(old, null));
+        }
+
+        [Fact]
+        public void ConfigurationBlockDecodesIntoTheElements()
+        {
+            var dmc = new DataModelInterfaceImpl();
+            Assert.True(dmc.LoadDataModel(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataModels", "DataModel_FWCFG_1_0_0.xml")));
+            var manager = new FWCfgManager();
+            manager.SetDataModelInstance(dmc);
+
+            Assert.Equal(FWCfgManager.ConfigBlocks.BOTH_PARTS_RECEIVED, manager.DecodeFwConfigBlock("[PART1]\r\n200=5\r\n[PART2]\r\n303=0,5\r\n305=F6\r\n"));
+            Assert.Equal(FWCfgManager.ConfigBlocks.BOTH, manager.GetConfigBlock());
+            // Bits by mask and offset; a signed field sign-extended; a float with a decimal comma.
+            Assert.Equal(new object[] { 1UL, 0UL, 1UL }, dmc.GetAllElemFromFWParam(200).Select(u => dmc.GetElementValue(u)).ToArray());
+            Assert.Equal(-10L, dmc.GetElementValue(UUID.FactoryUUID("UUID_ELEVATION_MASK")));
+            Assert.Equal(0.5, dmc.GetElementValue(UUID.FactoryUUID("UUID_FIX_RATE")));
+            Assert.Equal("F6", manager.GetFWParameterValue(305, FWCfgManager.FORMAT.HEXADECIMAL));
+            Assert.Equal("", manager.GetFWParameterValue(999, FWCfgManager.FORMAT.HEXADECIMAL));
+
+            // A value the element refuses (baud code 3 is no rate) is not taken.
+            Assert.False(manager.SetFWParamValueAsString(102, "3"));
+            Assert.Equal("A", manager.GetFWParameterValue(102, FWCfgManager.FORMAT.HEXADECIMAL));
+
+            Assert.Equal(FWCfgManager.ConfigBlocks.PART1_RECEIVED, manager.DecodeFwConfigBlock("[PART1]\n102=B\n"));
+            Assert.Equal(FWCfgManager.ConfigBlocks.UNKNOWN, manager.DecodeFwConfigBlock(""));
+            Assert.Equal(FWCfgManager.ConfigBlocks.ERROR, manager.DecodeFwConfigBlock("[PART1]\nbaud:B\n"));
+            Assert.Equal(FWCfgManager.ConfigBlocks.ERROR, manager.GetConfigBlock());
+        }
+
+        [Fact]
+        public void ImageWithoutRoomOrBlockAndWrongConfigFileAreRefused()
+        {
+            var engine = new FWConfigEngine();
+            string output = Path.Combine(dir, "out.bin");
+            var values = new Dictionary<string, string>();
+
+            string noBlock = MakeImage("noblock.bin", "BINIMG_4.6.14.1_ARM", null);
+            Assert.Equal(FWConfigEngine.OPERATION_RESULT.NO_CONFIG_BLOCK, engine.ReadFirwareSettings(noBlock, ref values));
+            Assert.Equal(-1, new FWCfgManager().ReadBinImageFwConfig(noBlock));
+            Assert.Equal(FWConfigEngine.OPERATION_RESULT.FILE_NOT_FOUND, engine.ReadFirwareSettings(Path.Combine(dir, "missing.bin"), ref values));
+
+            // A block with one part only is not a configuration the wizard starts from.
+            Assert.Equal(-1, new FWCfgManager().ReadBinImageFwConfig(MakeImage("half.bin", null, "[PART1]\n102=A\n")));
+
+            string full = MakeImage("full.bin", null, Block, Block.Length);
+            Assert.Equal(FWConfigEngine.OPERATION_RESULT.BLOCK_FULL, engine.WriteFirwareSettings(full, output, "134", 1, 2));
+            Assert.False(File.Exists(output));
+
+            string config = Path.Combine(dir, "bad.txt");
+            File.WriteAllText(config, "102 -> 9\nbaud = 9\n");
+            Assert.Equal(FWConfigEngine.OPERATION_RESULT.CONFIG_FILE_ERROR, engine.WriteFirwareSettings(MakeImage("ok.bin", null, Block), output, config));
+            Assert.False(File.Exists(output));
+        }
+
+        [Fact]
+        public void ModifiedParametersBecomeNmeaCommandsAndAPatchFile()
+        {
+            AManifest manifest = ManifestUtils.GetAvailableManifests(WizardFolder).Single();
+            string model = Directory.GetFiles(manifest.WizardDirectory, "DataModel*.xml")[0];
+            var dmc = new DataModelInterfaceImpl();
+            dmc.LoadDataModel(model);
+            var manager = new FWCfgManager();
+            manager.SetDataModelInstance(dmc);
+
+            string commands = "";
+            Assert.False(manager.GenerateNMEACommandFile(ref commands, FWCfgManager.OUTPUT_FORMAT.FINAL));
+
+            Assert.True(dmc.UpdateElementValue(UUID.FactoryUUID("UUID_ELEVATION_MASK"), "-5"));
+            Assert.True(dmc.UpdateElementValue(UUID.FactoryUUID("UUID_NMEA_PORT_BAUDRATE"), 11UL));
+            Assert.True(manager.GenerateNMEACommandFile(ref commands, FWCfgManager.OUTPUT_FORMAT.FINAL));
+            Assert.Equal("$PSTMSETPAR,1102,B\r\n$PSTMSETPAR,1305,FB\r\n$PSTMSAVEPAR\r\n", commands);
+            Assert.True(manager.GenerateNMEACommandFile(ref commands, FWCfgManager.OUTPUT_FORMAT.CMD_FILE_KEY_MCUWS));
+            Assert.EndsWith("$PSTMSAVEPAR\r\n$PSTMSRR\r\n", commands);
+
+            // The patch file, read back as the patch preview does, into a fresh data model.
+            string patch = Path.Combine(dir, "patch.xml");
+            Assert.Equal(FWCfgManager.Result.OK, manager.SaveConfigurationInFile(manifest.ManifestFile, patch));
+            var pf = new PatchFileLib.PatchFile();
+            pf.ReadPatchFile(patch);
+            Assert.Equal(new List<string> { "FWCFG_1_0_0" }, pf.GetCompliantSWCfg);
+            var fresh = new DataModelInterfaceImpl();
+            fresh.LoadDataModel(model);
+            foreach (KeyValuePair<string, object> kp in pf.GetUUIDValues)
+            {
+                Assert.True(fresh.UpdateElementValue(UUID.FactoryUUID(kp.Key), kp.Value));
+            }
+            Assert.Equal(-5L, fresh.GetElementValue(UUID.FactoryUUID("UUID_ELEVATION_MASK")));
+            Assert.Equal(11UL, fresh.GetElementValue(UUID.FactoryUUID("UUID_NMEA_PORT_BAUDRATE")));
+
+            File.WriteAllText(patch, "<Patch><UUID ID=\"UUID_GPS_ENABLE\" Value=\"1\"/></Patch>");
+            Assert.Throws<FormatException>(() => new PatchFileLib.PatchFile().ReadPatchFile(patch));
+        }
+    }
+}
