@@ -3,18 +3,25 @@ using System;
 namespace AlraLio.Forms
 {
     /// <summary>
-    /// A configuration wizard found on disk, as handed from the chooser to the session
+    /// One wizard chosen in FormWizardChoice and what it works on: a device (its name), a binary
+    /// image, or neither (the data model defaults). For a patch (IsPatch), WizardDirectory is the
+    /// patch file.
     /// </summary>
     public class WizardInfoEventArgs : EventArgs
     {
-        /// <summary> Folder of the wizard (manifest and data model) </summary>
         public string WizardDirectory { get; set; }
-        /// <summary> Device the wizard configures </summary>
-        public string Device { get; set; }
         public string WizardName { get; set; }
-        /// <summary> Binary image to patch </summary>
+        public string Device { get; set; }
         public string BinImageFile { get; set; }
-        /// <summary> True for a patch of a binary image, false for a configuration wizard </summary>
         public bool IsPatch { get; set; }
+
+        public WizardInfoEventArgs(string wizardDirectory, string wizardName, string device, string binImageFile, bool isPatch = false)
+        {
+            WizardDirectory = wizardDirectory;
+            WizardName = wizardName;
+            Device = device;
+            BinImageFile = binImageFile;
+            IsPatch = isPatch;
+        }
     }
 }
