@@ -1,7 +1,9 @@
 #region Using directives
 
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 using AlraLio.Serialization;
@@ -48,8 +50,25 @@ namespace AlraLio
         private Data.TConfiguration objConfiguration;
         private Label labelSessionName;
         public TextBox textBoxSessionName;
-        private ListView listViewDevices;
-        private ColumnHeader columnDevice;
+        private TableLayoutPanel tableDevices;
+        private Button buttonAddDevice;
+        private Button buttonConnectAll;
+        private Button buttonRemoveAll;
+
+        /// <summary>
+        /// One row of the device table per device of the session, by device name
+        /// </summary>
+        private Dictionary<string, TGraphicDevice> GraphicDevices = new Dictionary<string, TGraphicDevice>();
+
+        /// <summary>
+        /// Session whose events this panel follows (the session object changes when a layout is loaded)
+        /// </summary>
+        private TSession AttachedSession = null;
+
+        /// <summary>
+        /// Titles of the device table columns, in the order of the row controls
+        /// </summary>
+        static readonly string[] ColumnTitles = new string[] { "Device", "Protocol", "Control", "Control port", "Rec.", "Debug", "Debug port", "Rec.", "", "", "" };
 
         public event FormGUISessionEvent FormGUIEvent;
         #endregion Fields
@@ -69,6 +88,58 @@ namespace AlraLio
                 textBoxSessionName.Text = objSession.SessionName;
             }
             UpdateGUISessionSetup();
+        }
+
+        /// <summary>
+        /// Follows the events of the current session (connect all, devices changed)
+        /// </summary>
+        private void AttachSession()
+        {
+            TSession session = objSession;
+            if (session == AttachedSession)
+                return;
+            if (AttachedSession != null)
+                AttachedSession.SessionEvt -= Session_SessionEvt;
+            AttachedSession = session;
+            if (AttachedSession != null)
+            {
+                AttachedSession.SessionEvt -= Session_SessionEvt;
+                AttachedSession.SessionEvt += Session_SessionEvt;
+                AttachedSession.formSessionSetup = this;
+            }
+        }
+
+        private void Session_SessionEvt(object sender, TSessionEventArgs e)
+        {
+            if (this.IsDisposed)
+                return;
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke(new Action(() => Session_SessionEvt(sender, e)));
+                return;
+            }
+            switch (e.Event)
+            {
+                case TSessionEventArgs.evt.CONNECT_ALL:
+                    ConnectAllDevices();
+                    break;
+                case TSessionEventArgs.evt.UPDATE_DEVICES:
+                    UpdateGUISessionSetup();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Connects every device of the table that is not connected yet
+        /// </summary>
+        private void ConnectAllDevices()
+        {
+            UpdateGUISessionSetup();
+            foreach (TGraphicDevice gd in GraphicDevices.Values.ToList())
+            {
+                if (!gd.IsVirtual())
+                    gd.ConnectDevice();
+            }
         }
         #endregion Constructors
 
@@ -109,16 +180,77 @@ namespace AlraLio
                 this.BeginInvoke(new Action(UpdateGUISessionSetup));
                 return;
             }
-            listViewDevices.BeginUpdate();
-            listViewDevices.Items.Clear();
-            if (objSession != null)
+            AttachSession();
+            List<string> devices = (objSession != null) ? objSession.LstRovers.ToList() : new List<string>();
+
+            tableDevices.SuspendLayout();
+            // Rows of devices gone from the session are dropped, the others are refreshed
+            foreach (string device in GraphicDevices.Keys.ToList())
             {
-                foreach (string device in objSession.LstRovers)
+                if (!devices.Contains(device) || GNSSStationCore.GSM.Manager.GetRoverInformation(device) == null)
                 {
-                    listViewDevices.Items.Add(device);
+                    RemoveRow(GraphicDevices[device]);
+                    GraphicDevices.Remove(device);
+                }
+                else
+                {
+                    GraphicDevices[device].GDeviceUpdate();
                 }
             }
-            listViewDevices.EndUpdate();
+            foreach (string device in devices)
+            {
+                if (!GraphicDevices.ContainsKey(device) && GNSSStationCore.GSM.Manager.GetRoverInformation(device) != null)
+                {
+                    TGraphicDevice gd = new TGraphicDevice(device);
+                    gd.EventRemoveDeviceFromTable = (name) => RaiseGUIEvent(TSessionGUIEventArgs.evt.REMOVE, name, null);
+                    gd.EventReplaceDeviceFromTable = (name, rsi) => RaiseGUIEvent(TSessionGUIEventArgs.evt.REPLACE, name, rsi);
+                    gd.EventRefreshMainGuiSession = RefreshMainGuiSession;
+                    GraphicDevices.Add(device, gd);
+                }
+            }
+            // The rows follow the order of the session
+            int row = 1;
+            foreach (string device in devices.Where(d => GraphicDevices.ContainsKey(d)))
+            {
+                GraphicDevices[device].RowIndexInTableLayoutPanel = row;
+                Control[] cells = RowControls(GraphicDevices[device]);
+                for (int col = 0; col < cells.Length; col++)
+                    tableDevices.Controls.Add(cells[col], col, row);
+                row++;
+            }
+            tableDevices.RowCount = row + 1;
+            tableDevices.ResumeLayout(true);
+
+            textBoxSessionName.Enabled = (devices.Count == 0);
+            buttonAddDevice.Enabled = (devices.Count < 4);
+            buttonConnectAll.Enabled = (devices.Count > 0);
+            buttonRemoveAll.Enabled = (devices.Count > 0) && !GraphicDevices.Values.Any(gd => gd.IsDeviceConnected);
+        }
+
+        private static Control[] RowControls(TGraphicDevice gd)
+        {
+            return new Control[] { gd.DeviceNameTextBox, gd.ProtocolTextBox,
+                                   gd.ControlPortRadioButton, gd.ControlPortNameTextBox, gd.RecordControlRadioButton,
+                                   gd.DebugPortRadioButton, gd.DebugPortNameTextBox, gd.RecordDebugRadioButton,
+                                   gd.ConnectButton, gd.SettingsButton, gd.DeleteButton };
+        }
+
+        private void RemoveRow(TGraphicDevice gd)
+        {
+            foreach (Control c in RowControls(gd))
+            {
+                if (c != null)
+                    tableDevices.Controls.Remove(c);
+            }
+            gd.Dispose();
+        }
+
+        /// <summary>
+        /// Names of the devices listed in the table
+        /// </summary>
+        public List<string> ListedDevices
+        {
+            get { return GraphicDevices.Keys.ToList(); }
         }
 
         /// <summary>
@@ -126,6 +258,11 @@ namespace AlraLio
         /// </summary>
         public void RefreshMainGuiSession()
         {
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke(new Action(RefreshMainGuiSession));
+                return;
+            }
             UpdateGUISessionSetup();
             if (toolStripMain != null && toolStripMain.Items.Count > 0)
                 toolStripMain.Items[0].Enabled = true; //enable button edit session configuration
@@ -180,8 +317,46 @@ namespace AlraLio
                 objSession.SessionName = textBoxSessionName.Text;
         }
 
+        /// <summary>
+        /// "Add device": the device set up in the dialog joins the session
+        /// </summary>
+        private void buttonAddDevice_Click(object sender, EventArgs e)
+        {
+            FormSetupDevice frmSetupDevice = new FormSetupDevice();
+            if (frmSetupDevice.ShowDialog(this) == DialogResult.OK)
+            {
+                RaiseGUIEvent(TSessionGUIEventArgs.evt.NEW, "", frmSetupDevice.RoverIdentity);
+            }
+            frmSetupDevice.Dispose();
+        }
+
+        private void buttonConnectAll_Click(object sender, EventArgs e)
+        {
+            SelectAllAndConnect();
+        }
+
+        private void buttonRemoveAll_Click(object sender, EventArgs e)
+        {
+            RaiseGUIEvent(TSessionGUIEventArgs.evt.REMOVEALL, "", null);
+        }
+
+        private void FormSessionSetup_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // The panel lives as long as the main window: closing it by hand only hides it
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                this.Hide();
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
+            if (disposing && AttachedSession != null)
+            {
+                AttachedSession.SessionEvt -= Session_SessionEvt;
+                AttachedSession = null;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -195,8 +370,10 @@ namespace AlraLio
         {
             this.labelSessionName = new System.Windows.Forms.Label();
             this.textBoxSessionName = new System.Windows.Forms.TextBox();
-            this.listViewDevices = new System.Windows.Forms.ListView();
-            this.columnDevice = new System.Windows.Forms.ColumnHeader();
+            this.tableDevices = new System.Windows.Forms.TableLayoutPanel();
+            this.buttonAddDevice = new System.Windows.Forms.Button();
+            this.buttonConnectAll = new System.Windows.Forms.Button();
+            this.buttonRemoveAll = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // labelSessionName
@@ -208,38 +385,86 @@ namespace AlraLio
             // 
             // textBoxSessionName
             // 
-            this.textBoxSessionName.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
             this.textBoxSessionName.Location = new System.Drawing.Point(92, 8);
             this.textBoxSessionName.Name = "textBoxSessionName";
             this.textBoxSessionName.Size = new System.Drawing.Size(200, 20);
             this.textBoxSessionName.TabIndex = 0;
             this.textBoxSessionName.TextChanged += new System.EventHandler(this.textBoxSessionName_TextChanged);
             // 
-            // columnDevice
+            // buttonAddDevice
             // 
-            this.columnDevice.Text = "Device";
-            this.columnDevice.Width = 270;
+            this.buttonAddDevice.Image = AlraLio.Properties.Resources.AddDevice16;
+            this.buttonAddDevice.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.buttonAddDevice.Location = new System.Drawing.Point(300, 6);
+            this.buttonAddDevice.Name = "buttonAddDevice";
+            this.buttonAddDevice.Size = new System.Drawing.Size(100, 24);
+            this.buttonAddDevice.TabIndex = 1;
+            this.buttonAddDevice.Text = "Add device";
+            this.buttonAddDevice.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.buttonAddDevice.Click += new System.EventHandler(this.buttonAddDevice_Click);
             // 
-            // listViewDevices
+            // buttonConnectAll
             // 
-            this.listViewDevices.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
-            this.listViewDevices.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] { this.columnDevice });
-            this.listViewDevices.FullRowSelect = true;
-            this.listViewDevices.Location = new System.Drawing.Point(8, 36);
-            this.listViewDevices.Name = "listViewDevices";
-            this.listViewDevices.Size = new System.Drawing.Size(284, 150);
-            this.listViewDevices.TabIndex = 1;
-            this.listViewDevices.View = System.Windows.Forms.View.Details;
+            this.buttonConnectAll.Location = new System.Drawing.Point(406, 6);
+            this.buttonConnectAll.Name = "buttonConnectAll";
+            this.buttonConnectAll.Size = new System.Drawing.Size(100, 24);
+            this.buttonConnectAll.TabIndex = 2;
+            this.buttonConnectAll.Text = "Connect all";
+            this.buttonConnectAll.Click += new System.EventHandler(this.buttonConnectAll_Click);
+            // 
+            // buttonRemoveAll
+            // 
+            this.buttonRemoveAll.Location = new System.Drawing.Point(512, 6);
+            this.buttonRemoveAll.Name = "buttonRemoveAll";
+            this.buttonRemoveAll.Size = new System.Drawing.Size(100, 24);
+            this.buttonRemoveAll.TabIndex = 3;
+            this.buttonRemoveAll.Text = "Remove all";
+            this.buttonRemoveAll.Click += new System.EventHandler(this.buttonRemoveAll_Click);
+            // 
+            // tableDevices
+            // 
+            this.tableDevices.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
+            this.tableDevices.AutoScroll = true;
+            this.tableDevices.CellBorderStyle = System.Windows.Forms.TableLayoutPanelCellBorderStyle.Single;
+            this.tableDevices.ColumnCount = ColumnTitles.Length;
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 110F));
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 80F));
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 50F));
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 100F));
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 36F));
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 50F));
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 100F));
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 36F));
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 34F));
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 34F));
+            this.tableDevices.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 34F));
+            for (int col = 0; col < ColumnTitles.Length; col++)
+            {
+                Label title = new Label();
+                title.Text = ColumnTitles[col];
+                title.Dock = System.Windows.Forms.DockStyle.Fill;
+                title.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+                this.tableDevices.Controls.Add(title, col, 0);
+            }
+            this.tableDevices.Location = new System.Drawing.Point(8, 36);
+            this.tableDevices.Name = "tableDevices";
+            this.tableDevices.RowCount = 2;
+            this.tableDevices.Size = new System.Drawing.Size(690, 150);
+            this.tableDevices.TabIndex = 4;
             // 
             // FormSessionSetup
             // 
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-            this.ClientSize = new System.Drawing.Size(300, 194);
+            this.ClientSize = new System.Drawing.Size(706, 194);
             this.Controls.Add(this.labelSessionName);
             this.Controls.Add(this.textBoxSessionName);
-            this.Controls.Add(this.listViewDevices);
+            this.Controls.Add(this.buttonAddDevice);
+            this.Controls.Add(this.buttonConnectAll);
+            this.Controls.Add(this.buttonRemoveAll);
+            this.Controls.Add(this.tableDevices);
             this.Name = "FormSessionSetup";
             this.Text = "Session";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormSessionSetup_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

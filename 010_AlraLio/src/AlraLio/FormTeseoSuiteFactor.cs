@@ -75,5 +75,22 @@ namespace AlraLio
         {
             this.Hide();
         }
+
+        /// <summary>
+        /// Shows the window in the parent, or hides it when it is shown
+        /// </summary>
+        public virtual void ToggleView(Form parent)
+        {
+            if (this.Visible)
+            {
+                HidePanel();
+            }
+            else
+            {
+                this.MdiParent = parent;
+                ShowPanel();
+                this.Activate();
+            }
+        }
     }
 }
