@@ -13,7 +13,7 @@ namespace AlraLio
     /// </summary>
     public partial class FormDataDock : FormTeseoSuiteFactor
     {
-        private string DeviceName = null;
+        private string _Device = null;
         private ErrorIO log = new ErrorIO(ErrorIO.IconState.WARNING, ErrorIO.MessageBoxState.NONE, Vortex.Collect);
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace AlraLio
 
         public FormDataDock(string devicename)
         {
-            DeviceName = devicename;
+            _Device = devicename;
             InitializeComponent();
 
             this.Text = DeviceName;
@@ -34,6 +34,16 @@ namespace AlraLio
 
             RegisterStationEvent(devicename);
             RegisterDataEvent(devicename);
+        }
+
+        public FormDataDock(Data.TDevice Device)
+            : this(Device.DeviceName)
+        {
+        }
+
+        public string DeviceName
+        {
+            get { return _Device; }
         }
 
         public override void StatusEventHandler(Object sender, GNSSStationStatusEvent evt)

@@ -32,6 +32,11 @@ namespace AlraLio
             RegisterDataEvent(devicename);
         }
 
+        public FormDebugMonitor(Data.TDevice Device)
+            : this(Device.DeviceName)
+        {
+        }
+
         /// <summary>
         /// The title shows "Disconnected" only for the DISCONNECTED state.
         /// </summary>

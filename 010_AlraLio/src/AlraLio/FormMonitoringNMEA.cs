@@ -44,6 +44,11 @@ namespace AlraLio
             RegisterStationEvent(devicename);
         }
 
+        public FormMonitoringNMEA(Data.TDevice Device)
+            : this(Device.DeviceName)
+        {
+        }
+
         #region Properties
         /// <summary>
         /// Text a sentence must hold to be shown; empty shows every sentence.

@@ -77,9 +77,9 @@ namespace AlraLio
         }
 
         /// <summary>
-        /// Shows the window in the parent, or hides it when it is shown
+        /// Shows the window in the main window, or hides it when it is shown
         /// </summary>
-        public virtual void ToggleView(Form parent)
+        public void ToggleView(Form parent)
         {
             if (this.Visible)
             {

@@ -40,8 +40,8 @@ namespace AlraLio.Data
             this.StationName = StationName;
             objDeviceSer = new TStationLayoutSer();
 
-            // An assistance has no debug port and no docked status panel.
-            if (GSM.IAssistance(StationName) == null)
+            // Assistances get no docked panel and no debug monitor, unlike rovers.
+            if (GSM.IRover(StationName) != null)
             {
                 formDebugMonitor = new FormDebugMonitor(StationName);
                 formDataDocking = new FormDataDock(StationName);
@@ -55,13 +55,12 @@ namespace AlraLio.Data
 
         #region Methods
         /// <summary>
-        /// Builds the NMEA monitor when the station has its control port connected.
+        /// Builds the NMEA monitor of a rover that decodes NMEA.
         /// </summary>
         /// <returns>true when the monitor can be shown</returns>
         public bool LoadFormDecodingNmea()
         {
-            GNSSStationRover.Information info = GSM.Manager.GetRoverInformation(StationName);
-            if (info == null || !info.Connected_control || !info.DecoderToString.Contains("NMEA"))
+            if (GSM.IRover(StationName) == null || !GSM.Manager.GetRoverInformation(StationName).DecoderNMEA)
                 return false;
 
             if (formMonitoringNMEA == null || formMonitoringNMEA.IsDisposed)
@@ -70,16 +69,15 @@ namespace AlraLio.Data
         }
 
         /// <summary>
-        /// Builds the RTCM monitor of a rover (Rover true, control port connected with an RTCM
-        /// decoder) or of an assistance (Rover false).
+        /// Builds the RTCM monitor of a rover that decodes RTCM (Rover true) or of an assistance
+        /// (Rover false).
         /// </summary>
         /// <returns>true when the monitor can be shown</returns>
         public bool LoadFormDecodingRTCM(bool Rover)
         {
             if (Rover)
             {
-                GNSSStationRover.Information info = GSM.Manager.GetRoverInformation(StationName);
-                if (info == null || !info.Connected_control || !info.DecoderToString.Contains("RTCM"))
+                if (GSM.IRover(StationName) == null || !GSM.Manager.GetRoverInformation(StationName).DecoderRTCM)
                     return false;
             }
             else if (GSM.IAssistance(StationName) == null)
@@ -93,7 +91,7 @@ namespace AlraLio.Data
         }
 
         /// <summary>
-        /// Closes every window of the station.
+        /// Closes the monitor windows of the station (the session removes its docked panel).
         /// </summary>
         public void closeDevice()
         {
@@ -114,12 +112,6 @@ namespace AlraLio.Data
                 formDebugMonitor.Close();
                 formDebugMonitor.Dispose();
                 formDebugMonitor = null;
-            }
-            if (formDataDocking != null)
-            {
-                formDataDocking.Close();
-                formDataDocking.Dispose();
-                formDataDocking = null;
             }
         }
 
