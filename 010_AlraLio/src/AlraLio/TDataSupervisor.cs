@@ -12,6 +12,7 @@ using log4net;
 using AlraLio.EventManagement;
 using System.Windows.Forms;
 using VersionNumber = Tools.VersionNumber;
+using TPVT = GNSSStationCore.TPVT;
 
 namespace AlraLio
 {

@@ -35,7 +35,7 @@ namespace AlraLio
         /// <summary>
         /// This is the default until discovery sets another version.
         /// </summary>
-        public NMEAStandard.VERSION NMEAversion = NMEAStandard.VERSION.VERSION_2_2;
+        public NMEAStandard.VERSION NMEAversion = NMEAStandard.VERSION.VER_3X;
         
 
         TPortDiscovery.EPortType _PortType;

@@ -760,7 +760,7 @@ namespace AlraLio
                         PortToListen.ProtocolsUsed.Add(TPortDiscovery.EProtocol.E_PROTOCOL_NMEA);
                         stDevVersion.bProtocol_found = true;
                         // The NMEA standard is detected on the decoded text, not on the hex form.
-                        PortToListen.NMEAversion = GNSS.NMEAStandard.NMEAStandardDetection(ToolString.ConvertHEXAString2String(newBBuffer));
+                        PortToListen.NMEAversion = NMEAStandard.NMEAStandardDetection(ToolString.ConvertHEXAString2String(newBBuffer));
                     }
                     else
                         if (strFrame.ToString().Contains(DBG_pattern))

@@ -42,9 +42,9 @@ namespace AlraLio.Controls
         private CheckBox CB_FILTER;
         private ComboBox CB_TYPE;
         private ComboBox CB_OPTION;
-        private TextBox TB_FILTER;
+        private System.Windows.Forms.TextBox TB_FILTER;
         private Label LB_MATCHES;
-        private TextBox TB_VIEW;
+        private System.Windows.Forms.TextBox TB_VIEW;
         private TableLayoutPanel TLP_HEAD;
         private Timer TimerRefresh;
         private System.ComponentModel.IContainer components = null;

@@ -97,7 +97,7 @@ namespace AlraLio.Controls
         private ComboBox CB_DATABITS;
         private ComboBox CB_PARITY;
         private ComboBox CB_STOPBITS;
-        private TextBox TB_READTIMEOUT;
+        private System.Windows.Forms.TextBox TB_READTIMEOUT;
         private CheckBox CB_DTR;
 
         private void InitializeComponent()
