@@ -5,11 +5,35 @@ It makes a pseudo-terminal pair with socat, links the program's end under a name
 SerialPort.GetPortNames lists under Mono (default /dev/ttyUSB0), and takes the receiver's side
 of the line:
 
-  --mode nmea     (default) writes NMEA sentences (GGA, RMC) once a second and answers $PSTM
-                  commands; $PSTMFWUPGRADE (or the bootloader sync word, as after a reset in
-                  recovery) switches it to the firmware-upgrade protocol, and it goes back to
-                  NMEA when the upgrade ends.
+  --mode nmea     (default) writes, once a second, GGA, GSA, GSV, RMC, VTG and the $PSTMTG and
+                  $PSTMCPU lines of a receiver moving round a circular track (see NMEA mode
+                  below) and answers the $PSTM commands; $PSTMFWUPGRADE (or the bootloader sync
+                  word, as after a reset in recovery) switches it to the firmware-upgrade
+                  protocol, and it goes back to NMEA when the upgrade ends.
   --mode upgrade  only the firmware-upgrade protocol (a receiver held in its bootloader).
+
+NMEA mode: the position moves at --speed m/s round a circle of --radius m about --lat/--lon; ten
+GPS satellites are in view, eight used in the fix. Commands (the checksum is optional, a line
+ends with CR LF or LF):
+  $PSTMGETSWVER[,id]          -> $PSTMVER,<text>: id 0 (or none) GNSSLIB, 1 OS20LIB, 2 GPSAPP,
+                                 4 WAASLIB, 6 BINIMG, 7 the chip, 10 SWCFG, 255 all of them;
+                                 another id -> $PSTMVERERROR
+  $PSTMCOLD[,mask] $PSTMWARM $PSTMHOT
+                              -> the fix is lost (GGA quality 0, RMC status V, GSA mode 1) and
+                                 comes back after 8 s, 4 s or 1 s, then $PSTMTTFF,<ms>; a mask
+                                 that is not hexadecimal -> $PSTMCOLDERROR
+  $PSTMSRR                    -> system reset: the current parameters are read back from NVM and
+                                 the fix comes back after 4 s
+  $PSTMGETPAR,<s><id>         -> $PSTMSETPAR,<s><id>,<value> (s: 1 current, 2 default, 3 NVM;
+                                 id 00: every parameter of s); unknown storage or id
+                                 -> $PSTMGETPARERROR
+  $PSTMSETPAR,1<id>,<value>[,<mode>]
+                              -> $PSTMSETPAROK,1<id> (mode 0 replaces, 1 ORs, 2 ANDs the
+                                 hexadecimal value); unknown id, storage other than 1, value not
+                                 hexadecimal or bad mode -> $PSTMSETPARERROR
+  $PSTMSAVEPAR                -> the current parameters go to NVM, $PSTMSAVEPAROK
+  $PSTMRESTOREPAR             -> current and NVM parameters back to default, $PSTMRESTOREPAROK
+  anything else is ignored (logged on standard error).
 
 Firmware-upgrade protocol, device side, as 009_FWUpgrade/src/MainForm.cs drives it:
   sync word F4 01 D5 BC (little-endian 0xBCD501F4) -> answer 73 40 98 83 once; 0xA3 -> 0xCC;
@@ -23,6 +47,7 @@ Firmware-upgrade protocol, device side, as 009_FWUpgrade/src/MainForm.cs drives 
 Usage:
   python3 stubs/receiver/receiver.py [--link /dev/ttyUSB0] [--mode nmea|upgrade]
       [--flash FILE] [--corrupt OFFSET] [--lat 45.07 --lon 7.68 --alt 240] [--version TEXT]
+      [--radius 150 --speed 5]
   --link     path of the program's end (a /dev/ttyUSBn or /dev/ttyACMn name is listed by Mono's
              SerialPort.GetPortNames; any other path, e.g. under /tmp, can still be opened)
   --flash    file the received image is written to (the receiver's flash)
@@ -37,6 +62,7 @@ program with:  MONO_IOMAP=all stubs/receiver/mono-pty mono 009_FWUpgrade/bin/Deb
 
 import argparse
 import datetime
+import math
 import os
 import select
 import signal
@@ -93,6 +119,42 @@ def nmea(body):
     for c in body.encode('ascii'):
         checksum ^= c
     return ('$%s*%02X\r\n' % (body, checksum)).encode('ascii')
+
+
+# Configuration data block of the receiver: parameter id -> default value (hexadecimal text).
+DEFAULT_PARAMETERS = {
+    101: '0', 102: 'a', 104: '0', 105: '1', 121: '0', 122: '0', 124: '0', 125: '0', 126: '1',
+    127: '0', 128: '0', 129: '1', 131: '5', 135: '0', 190: '0', 197: '0', 198: '0', 200: '1a',
+    201: '80000c', 202: '0', 211: '12c', 220: '0', 221: '3e8', 222: '0', 227: '0', 228: '0',
+}
+
+# Software versions by $PSTMGETSWVER id (the GNSSLIB one comes from --version).
+VERSIONS = {1: 'OS20LIB_4.4.0_ARM', 2: 'GPSAPP_2.1.0_ARM', 4: 'WAASLIB_2.18.0_ARM',
+            6: 'BINIMG_4.6.14.1_ARM', 7: 'STA8090_822bc043', 10: 'SWCFG_8306532d'}
+
+# Time to fix after each start command, in seconds.
+RESTART_DELAYS = {'PSTMCOLD': 8.0, 'PSTMWARM': 4.0, 'PSTMHOT': 1.0, 'PSTMSRR': 4.0}
+
+# Satellites in view: PRN -> (elevation, azimuth, C/N0) at the start; they turn slowly in azimuth.
+SATELLITES = [(2, 62, 45, 47), (5, 38, 120, 44), (7, 71, 300, 48), (9, 25, 200, 40),
+              (13, 48, 80, 45), (15, 15, 250, 36), (18, 33, 20, 42), (21, 55, 160, 46),
+              (26, 10, 330, 33), (30, 20, 100, 38)]
+USED = 8
+
+
+def is_hex(text):
+    try:
+        int(text, 16)
+        return True
+    except ValueError:
+        return False
+
+
+def gps_time(now):
+    """GPS week and time of week (s) of a UTC time (18 leap seconds)."""
+    delta = now - datetime.datetime(1980, 1, 6) + datetime.timedelta(seconds=18)
+    seconds = delta.total_seconds()
+    return int(seconds // 604800), seconds % 604800
 
 
 class Abort(Exception):
@@ -152,21 +214,78 @@ class Receiver(object):
         self.pending = b''
         self.talking = threading.Event()
         self.stopped = threading.Event()
+        self.started = time.monotonic()
+        # The first fix comes 2 s after power-up; a start command puts it off again.
+        self.fix_at = self.started + 2.0
+        self.restart_at = None
+        self.parameters = {1: dict(DEFAULT_PARAMETERS), 2: dict(DEFAULT_PARAMETERS),
+                           3: dict(DEFAULT_PARAMETERS)}
         # $PSTM commands: name -> handler(fields). Extend here for more commands.
         self.commands = {
             'PSTMGETSWVER': self.cmd_getswver,
             'PSTMFWUPGRADE': self.cmd_fwupgrade,
+            'PSTMCOLD': self.cmd_restart,
+            'PSTMWARM': self.cmd_restart,
+            'PSTMHOT': self.cmd_restart,
+            'PSTMSRR': self.cmd_restart,
+            'PSTMGETPAR': self.cmd_getpar,
+            'PSTMSETPAR': self.cmd_setpar,
+            'PSTMSAVEPAR': self.cmd_savepar,
+            'PSTMRESTOREPAR': self.cmd_restorepar,
         }
 
     # ---- NMEA mode -------------------------------------------------------------------------
 
+    def position(self, elapsed):
+        """Latitude, longitude (degrees), speed (knots) and course (degrees) on the track."""
+        angle = self.args.speed * elapsed / self.args.radius
+        north = self.args.radius * math.sin(angle)
+        east = self.args.radius * (1 - math.cos(angle))
+        lat = self.args.lat + north / 111320.0
+        lon = self.args.lon + east / (111320.0 * math.cos(math.radians(self.args.lat)))
+        course = math.degrees(math.pi / 2 - angle) % 360.0
+        return lat, lon, self.args.speed * 3600.0 / 1852.0, course
+
     def sentences(self, now):
-        lat, lon = self.args.lat, self.args.lon
-        lat_text = '%02d%07.4f,%s' % (int(abs(lat)), (abs(lat) % 1) * 60, 'N' if lat >= 0 else 'S')
-        lon_text = '%03d%07.4f,%s' % (int(abs(lon)), (abs(lon) % 1) * 60, 'E' if lon >= 0 else 'W')
+        elapsed = time.monotonic() - self.started
+        fixed = time.monotonic() >= self.fix_at
         hms = now.strftime('%H%M%S') + '.%03d' % (now.microsecond // 1000)
-        return (nmea('GPGGA,%s,%s,%s,1,08,0.9,%.1f,M,47.0,M,,' % (hms, lat_text, lon_text, self.args.alt))
-                + nmea('GPRMC,%s,A,%s,%s,0.0,0.0,%s,,,A' % (hms, lat_text, lon_text, now.strftime('%d%m%y'))))
+        out = b''
+        if fixed:
+            lat, lon, knots, course = self.position(elapsed)
+            lat_text = '%02d%07.4f,%s' % (int(abs(lat)), (abs(lat) % 1) * 60, 'N' if lat >= 0 else 'S')
+            lon_text = '%03d%08.5f,%s' % (int(abs(lon)), (abs(lon) % 1) * 60, 'E' if lon >= 0 else 'W')
+            out += nmea('GPGGA,%s,%s,%s,1,%02d,0.9,%.1f,M,47.0,M,,' % (hms, lat_text, lon_text, USED, self.args.alt))
+            used = ','.join('%02d' % sat[0] for sat in SATELLITES[:USED])
+            out += nmea('GPGSA,A,3,%s,,,,,1.6,0.9,1.3' % used)
+        else:
+            knots, course = 0.0, 0.0
+            out += nmea('GPGGA,%s,,,,,0,00,99.0,,M,,M,,' % hms)
+            out += nmea('GPGSA,A,1,,,,,,,,,,,,,99.0,99.0,99.0')
+        # Satellites in view, four a sentence; C/N0 only once they are tracked.
+        count = len(SATELLITES)
+        total = (count + 3) // 4
+        for index in range(total):
+            body = 'GPGSV,%d,%d,%02d' % (total, index + 1, count)
+            for prn, elevation, azimuth, cn0 in SATELLITES[index * 4:index * 4 + 4]:
+                turning = int(azimuth + elapsed / 240.0) % 360
+                snr = ('%02d' % cn0) if elapsed > 1.0 else ''
+                body += ',%02d,%02d,%03d,%s' % (prn, elevation, turning, snr)
+            out += nmea(body)
+        if fixed:
+            out += nmea('GPRMC,%s,A,%s,%s,%.1f,%.1f,%s,,,A' % (hms, lat_text, lon_text, knots, course, now.strftime('%d%m%y')))
+            out += nmea('GPVTG,%.1f,T,,M,%.1f,N,%.1f,K,A' % (course, knots, knots * 1.852))
+        else:
+            out += nmea('GPRMC,%s,V,,,,,,,%s,,,N' % (hms, now.strftime('%d%m%y')))
+            out += nmea('GPVTG,,T,,M,,N,,K,N')
+        week, tow = gps_time(now)
+        out += nmea('PSTMTG,%d,%.1f,%02d,%d,%d,%d,%d' % (week, tow, USED if fixed else 0,
+                                                        int(elapsed * 1000), 1, 0, 1 if fixed else 0))
+        out += nmea('PSTMCPU,%.2f,-1,98' % (20.0 + 5.0 * math.sin(elapsed / 10.0)))
+        if fixed and self.restart_at is not None:
+            out += nmea('PSTMTTFF,%d' % int((self.fix_at - self.restart_at) * 1000))
+            self.restart_at = None
+        return out
 
     def talk(self):
         while not self.stopped.is_set():
@@ -207,8 +326,86 @@ class Receiver(object):
                     return False
         return False
 
+    def answer(self, body):
+        self.line.write(nmea(body))
+
     def cmd_getswver(self, fields):
-        self.line.write(nmea('PSTMVER,%s' % self.args.version))
+        versions = dict(VERSIONS)
+        versions[0] = self.args.version
+        wanted = fields[1] if len(fields) > 1 and fields[1] != '' else '0'
+        if not wanted.isdigit():
+            self.answer('PSTMVERERROR')
+        elif int(wanted) == 255:
+            for key in sorted(versions):
+                self.answer('PSTMVER,%s' % versions[key])
+        elif int(wanted) in versions:
+            self.answer('PSTMVER,%s' % versions[int(wanted)])
+        else:
+            self.answer('PSTMVERERROR')
+        return False
+
+    def cmd_restart(self, fields):
+        name = fields[0]
+        if name == 'PSTMCOLD' and len(fields) > 1 and fields[1] != '' and not is_hex(fields[1]):
+            self.answer('PSTMCOLDERROR')
+            return False
+        if name == 'PSTMSRR':
+            self.parameters[1] = dict(self.parameters[3])
+        now = time.monotonic()
+        self.restart_at = now
+        self.fix_at = now + RESTART_DELAYS[name]
+        log('%s: fix in %.0f s' % (name, RESTART_DELAYS[name]))
+        return False
+
+    def parameter_key(self, text):
+        """(storage, id) of a <s><id> field, None when malformed."""
+        if len(text) < 2 or not text.isdigit() or int(text[0]) not in self.parameters:
+            return None
+        return int(text[0]), int(text[1:])
+
+    def cmd_getpar(self, fields):
+        key = self.parameter_key(fields[1]) if len(fields) > 1 else None
+        if key is None:
+            self.answer('PSTMGETPARERROR')
+            return False
+        storage, ident = key
+        table = self.parameters[storage]
+        if ident == 0:
+            for ident in sorted(table):
+                self.answer('PSTMSETPAR,%d%d,%s' % (storage, ident, table[ident]))
+        elif ident in table:
+            self.answer('PSTMSETPAR,%d%d,%s' % (storage, ident, table[ident]))
+        else:
+            self.answer('PSTMGETPARERROR')
+        return False
+
+    def cmd_setpar(self, fields):
+        key = self.parameter_key(fields[1]) if len(fields) > 2 else None
+        mode = fields[3] if len(fields) > 3 and fields[3] != '' else '0'
+        if (key is None or key[0] != 1 or key[1] not in self.parameters[1]
+                or not is_hex(fields[2]) or mode not in ('0', '1', '2')):
+            self.answer('PSTMSETPARERROR')
+            return False
+        storage, ident = key
+        value = int(fields[2], 16)
+        old = int(self.parameters[1][ident], 16)
+        if mode == '1':
+            value |= old
+        elif mode == '2':
+            value &= old
+        self.parameters[1][ident] = '%x' % value
+        self.answer('PSTMSETPAROK,%d%d' % (storage, ident))
+        return False
+
+    def cmd_savepar(self, fields):
+        self.parameters[3] = dict(self.parameters[1])
+        self.answer('PSTMSAVEPAROK')
+        return False
+
+    def cmd_restorepar(self, fields):
+        self.parameters[1] = dict(self.parameters[2])
+        self.parameters[3] = dict(self.parameters[2])
+        self.answer('PSTMRESTOREPAROK')
         return False
 
     def cmd_fwupgrade(self, fields):
@@ -337,7 +534,9 @@ def main():
     parser.add_argument('--lat', type=float, default=45.0703)
     parser.add_argument('--lon', type=float, default=7.6869)
     parser.add_argument('--alt', type=float, default=240.0)
-    parser.add_argument('--version', default='STANDIN_1.0.0')
+    parser.add_argument('--version', default='GNSSLIB_8.4.18.25_ARM')
+    parser.add_argument('--radius', type=float, default=150.0)
+    parser.add_argument('--speed', type=float, default=5.0)
     args = parser.parse_args()
 
     workdir = tempfile.mkdtemp(prefix='receiver-')
