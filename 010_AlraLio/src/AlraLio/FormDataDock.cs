@@ -14,7 +14,7 @@ namespace AlraLio
     public partial class FormDataDock : FormTeseoSuiteFactor
     {
         private string _Device = null;
-        private ErrorIO log = new ErrorIO(ErrorIO.IconState.WARNING, ErrorIO.MessageBoxState.NONE, Vortex.Collect);
+        private ErrorIO log = new ErrorIO(11, 56, Vortex.Collect);
 
         /// <summary>
         /// Time of the last refresh; the panel is redrawn at most once a second.
@@ -36,11 +36,6 @@ namespace AlraLio
             RegisterDataEvent(devicename);
         }
 
-        public FormDataDock(Data.TDevice Device)
-            : this(Device.DeviceName)
-        {
-        }
-
         public string DeviceName
         {
             get { return _Device; }
@@ -51,7 +46,7 @@ namespace AlraLio
             Action dlg = delegate ()
             {
                 lbDevice.Text = String.Format("{0} : {1}", DeviceName,
-                    (evt.connection == GNSSStationStatusEvent.CONNECTED.DISCONNECTED) ? "disconnected" : "connected");
+                    (evt.connection == GNSSStationStatusEvent.CONNECTED.OFF) ? "disconnected" : "connected");
             };
             try
             {

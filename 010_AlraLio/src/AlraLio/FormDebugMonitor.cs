@@ -15,7 +15,7 @@ namespace AlraLio
     public partial class FormDebugMonitor : FormTeseoSuiteFactor, AlraLio.Serialization.ISerializable
     {
         private string DeviceName = null;
-        private ErrorIO log = new ErrorIO(ErrorIO.IconState.WARNING, ErrorIO.MessageBoxState.NONE, Vortex.Collect);
+        private ErrorIO log = new ErrorIO(11, 57, Vortex.Collect);
 
         /// <summary>
         /// The data event stays registered while the form exists (not only while it is shown), so
@@ -32,11 +32,6 @@ namespace AlraLio
             RegisterDataEvent(devicename);
         }
 
-        public FormDebugMonitor(Data.TDevice Device)
-            : this(Device.DeviceName)
-        {
-        }
-
         /// <summary>
         /// The title shows "Disconnected" only for the DISCONNECTED state.
         /// </summary>
@@ -44,7 +39,7 @@ namespace AlraLio
         {
             Action dlg = delegate ()
             {
-                if (evt.connection == GNSSStationStatusEvent.CONNECTED.DISCONNECTED)
+                if (evt.connection == GNSSStationStatusEvent.CONNECTED.OFF)
                     this.Text = String.Format("Debug monitoring {0} Disconnected", DeviceName);
                 else
                     this.Text = String.Format("Debug monitoring {0}", DeviceName);

@@ -22,7 +22,7 @@ namespace AlraLio
         public const string ALL_TYPES = "ALL";
 
         private string DeviceName = null;
-        private ErrorIO log = new ErrorIO(ErrorIO.IconState.WARNING, ErrorIO.MessageBoxState.NONE, Vortex.Collect);
+        private ErrorIO log = new ErrorIO(11, 59, Vortex.Collect);
         private StreamFilter Filter = null;
         private bool FilterRunning = false;
 
@@ -42,11 +42,6 @@ namespace AlraLio
             cbTypeNmeaMes.SelectedIndex = 0;
 
             RegisterStationEvent(devicename);
-        }
-
-        public FormMonitoringNMEA(Data.TDevice Device)
-            : this(Device.DeviceName)
-        {
         }
 
         #region Properties
@@ -91,7 +86,7 @@ namespace AlraLio
         {
             Action dlg = delegate ()
             {
-                if (evt.connection == GNSSStationStatusEvent.CONNECTED.DISCONNECTED)
+                if (evt.connection == GNSSStationStatusEvent.CONNECTED.OFF)
                     this.Text = String.Format("NMEA monitoring {0} Disconnected", DeviceName);
                 else
                     this.Text = String.Format("NMEA monitoring {0}", DeviceName);

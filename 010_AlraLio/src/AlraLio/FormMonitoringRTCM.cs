@@ -316,7 +316,7 @@ namespace AlraLio
         /// </summary>
         public override void StatusEventHandler(Object sender, GNSSStationStatusEvent evt)
         {
-            if (evt.connection == GNSSStationStatusEvent.CONNECTED.DISCONNECTED)
+            if (evt.connection == GNSSStationStatusEvent.CONNECTED.OFF)
             {
                 this.Text = String.Format("RTCM monitoring {0} Disconnected", DeviceName);
             }
