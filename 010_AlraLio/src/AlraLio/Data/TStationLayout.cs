@@ -7,72 +7,91 @@ using GNSSStationCore;
 namespace AlraLio.Data
 {
     /// <summary>
-    /// The windows of one station of the session (rover or assistance): docked status panel,
-    /// debug monitor, NMEA and RTCM monitors, and their layout saved with the session.
+    /// The window set of one station of the session (rover or assistance): NMEA monitor, RTCM
+    /// monitor, debug monitor and the docked status panel. Its saved fields are kept in
+    /// objDeviceSer (TStationLayoutSer).
     /// </summary>
     public class TStationLayout
     {
-        private string _Device;
-
-        /// <summary> Layout saved with the session </summary>
+        #region Fields
+        /// <summary>
+        /// Saved layout of the station, refreshed by saveDataToBeSerialized and read back by
+        /// initializeAfterDeserialize.
+        /// </summary>
         public TStationLayoutSer objDeviceSer;
 
-        public FormDataDock formDataDocking = null;
-        public FormDebugMonitor formDebugMonitor = null;
         public FormMonitoringNMEA formMonitoringNMEA = null;
+
         public FormMonitoringRTCM formMonitoringRTCM = null;
 
-        /// <summary> Raised when the session panel has to be refreshed </summary>
-        public event DelRefreshGuiSession eventRefreshGuiSession;
+        public FormDebugMonitor formDebugMonitor = null;
 
-        public TStationLayout(string Device)
+        public FormDataDock formDataDocking = null;
+
+        /// <summary>
+        /// Raised when a window of the station changes what the main tool bar shows.
+        /// </summary>
+        public event DelRefreshGuiSession eventRefreshGuiSession = delegate { };
+        #endregion Fields
+
+        #region Constructors
+        public TStationLayout(string StationName)
         {
-            _Device = Device;
+            this.StationName = StationName;
             objDeviceSer = new TStationLayoutSer();
-            eventRefreshGuiSession = new DelRefreshGuiSession(() => { return; });
 
             // Assistances get no docked panel and no debug monitor, unlike rovers.
-            if (GSM.IRover(Device) != null)
+            if (GSM.IRover(StationName) != null)
             {
-                formDataDocking = new FormDataDock(Device);
-                formDebugMonitor = new FormDebugMonitor(Device);
+                formDebugMonitor = new FormDebugMonitor(StationName);
+                formDataDocking = new FormDataDock(StationName);
             }
         }
+        #endregion Constructors
 
+        #region Properties
+        public string StationName { get; private set; }
+        #endregion Properties
+
+        #region Methods
         /// <summary>
-        /// Creates the NMEA monitor of a rover that decodes NMEA; false when there is none
+        /// Builds the NMEA monitor of a rover that decodes NMEA.
         /// </summary>
+        /// <returns>true when the monitor can be shown</returns>
         public bool LoadFormDecodingNmea()
         {
-            if (GSM.IRover(_Device) == null || !GSM.Manager.GetRoverInformation(_Device).DecoderNMEA)
+            if (GSM.IRover(StationName) == null || !GSM.Manager.GetRoverInformation(StationName).DecoderNMEA)
                 return false;
+
             if (formMonitoringNMEA == null || formMonitoringNMEA.IsDisposed)
-                formMonitoringNMEA = new FormMonitoringNMEA(_Device);
+                formMonitoringNMEA = new FormMonitoringNMEA(StationName);
             return true;
         }
 
         /// <summary>
-        /// Creates the RTCM monitor of a rover that decodes RTCM (rover true) or of an assistance
-        /// station (rover false); false when there is none
+        /// Builds the RTCM monitor of a rover that decodes RTCM (Rover true) or of an assistance
+        /// (Rover false).
         /// </summary>
-        public bool LoadFormDecodingRTCM(bool rover)
+        /// <returns>true when the monitor can be shown</returns>
+        public bool LoadFormDecodingRTCM(bool Rover)
         {
-            if (rover)
+            if (Rover)
             {
-                if (GSM.IRover(_Device) == null || !GSM.Manager.GetRoverInformation(_Device).DecoderRTCM)
+                if (GSM.IRover(StationName) == null || !GSM.Manager.GetRoverInformation(StationName).DecoderRTCM)
                     return false;
             }
-            else if (GSM.IAssistance(_Device) == null)
+            else if (GSM.IAssistance(StationName) == null)
             {
                 return false;
             }
+
             if (formMonitoringRTCM == null || formMonitoringRTCM.IsDisposed)
-                formMonitoringRTCM = new FormMonitoringRTCM(_Device);
+                formMonitoringRTCM = new FormMonitoringRTCM(StationName);
             return true;
         }
 
         /// <summary>
-        /// Closes the windows of the station
+        /// Closes the monitor windows of the station (the session removes its docked panel).
         /// </summary>
         public void closeDevice()
         {
@@ -97,27 +116,47 @@ namespace AlraLio.Data
         }
 
         /// <summary>
-        /// Takes the layout of the windows before the session is saved
+        /// Refreshes objDeviceSer from the windows of the station before the session is saved.
         /// </summary>
         public void saveDataToBeSerialized()
         {
-            objDeviceSer = new TStationLayoutSer(_Device);
+            objDeviceSer = new TStationLayoutSer(StationName);
         }
 
         /// <summary>
-        /// Gives the windows back their saved layout after the session is loaded
+        /// Gives back the windows of the station the layout read from the saved session.
         /// </summary>
         public void initializeAfterDeserialize()
         {
             if (objDeviceSer == null)
                 return;
+
+            Form parent = (AppSession.GetApplicationSession().formSessionSetup != null) ? AppSession.GetApplicationSession().formSessionSetup.MdiParent : null;
+
             if (formDebugMonitor != null && objDeviceSer.formDebugMonitorLayout != null)
+            {
+                formDebugMonitor.MdiParent = parent;
                 formDebugMonitor.Deserialize(objDeviceSer.formDebugMonitorLayout);
-            if (objDeviceSer.formMonitoringNMEASer != null && LoadFormDecodingNmea())
+            }
+
+            if (objDeviceSer.formMonitoringNMEASer != null)
+            {
+                if (formMonitoringNMEA == null)
+                    formMonitoringNMEA = new FormMonitoringNMEA(StationName);
+                formMonitoringNMEA.MdiParent = parent;
                 formMonitoringNMEA.Deserialize(objDeviceSer.formMonitoringNMEASer);
-            if (objDeviceSer.formMonitoringRTCMSer != null && LoadFormDecodingRTCM(GSM.IRover(_Device) != null))
+            }
+
+            if (objDeviceSer.formMonitoringRTCMSer != null)
+            {
+                if (formMonitoringRTCM == null)
+                    formMonitoringRTCM = new FormMonitoringRTCM(StationName);
+                formMonitoringRTCM.MdiParent = parent;
                 formMonitoringRTCM.Deserialize(objDeviceSer.formMonitoringRTCMSer);
+            }
+
             eventRefreshGuiSession();
         }
+        #endregion Methods
     }
 }
