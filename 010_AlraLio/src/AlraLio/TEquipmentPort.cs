@@ -4,6 +4,7 @@ using System.IO.Ports;
 using System.Timers;
 using System.Threading;
 using System.Collections.Generic;
+using Tools;
 
 namespace AlraLio
 {

@@ -119,7 +119,7 @@ namespace AlraLio.DataTestPlan
 
         public int getIdCommand()
         {
-            return (int)Tag.ETag.E_TAG_INPUT_APPLICATION_EXECUTE;
+            return (int)TTest.ECommandTest.E_COMMAND_APPLICATION_EXECUTE;
         }
 
         public String getKey()

@@ -50,7 +50,7 @@ namespace AlraLio.DataTestPlan
             E_COM_WAITFOR_SAT_TRACKED,
             E_COM_APPLICATION_REGISTER,
             E_COM_APPLICATION_EXECUTE,
-            E_COM_ALMANAc_DUMP,
+            E_COM_ALMANAC_DUMP,
             E_COM_ALMANAC_LOAD,
             E_COM_LABEL,        // ":"
             E_COM_VAR,          // "@"
@@ -64,6 +64,53 @@ namespace AlraLio.DataTestPlan
             /// keyword search loop.
             /// </summary>
             E_COM_LAST, //toujours en dernier , correspond au nombre d'element dans le tableau
+
+            // names the command classes use for the same entries
+            E_LOOP = E_COM_LOOP, E_DELAY_TIME = E_COM_DELAY, E_RANDOMDELAY = E_COM_RANDOM_DELAY, E_WAITFIX_TC = E_COM_WAITFIX,
+            E_WAITFOR_CONTROL_ECHO_MESSAGE = E_COM_WAITFOR_CONTROL, E_WAITFOR_PARAMETER_ECHO_MESSAGE = E_COM_WAITFOR_PARAMETER,
+        };
+
+        /// <summary>
+        /// Names of the EVecCommandTest entries as the command classes call them (E_CMD_* in TComLog,
+        /// E_COM_* in TComLoop), same values.
+        /// </summary>
+        public enum ECommand
+        {
+            E_CMD_SENDFILE = EVecCommandTest.E_COM_SEND_FILE,                   E_COM_SENDFILE = E_CMD_SENDFILE,
+            E_CMD_SENDCHRS = EVecCommandTest.E_COM_SENDCHRS,                    E_COM_SENDCHAR = E_CMD_SENDCHRS,
+            E_CMD_SEND = EVecCommandTest.E_COM_SEND,                            E_COM_SENDTEXT = E_CMD_SEND,
+            E_COM_ENDLOOP = EVecCommandTest.E_COM_END_LOOP,
+            E_CMD_LOOP = EVecCommandTest.E_COM_LOOP,                            E_COM_LOOP = E_CMD_LOOP, E_LOOP = E_CMD_LOOP,
+            E_CMD_RANDOMDELAY = EVecCommandTest.E_COM_RANDOM_DELAY,             E_COM_RANDOM_DELAY = E_CMD_RANDOMDELAY,
+            E_CMD_DELAY = EVecCommandTest.E_COM_DELAY,                          E_COM_DELAY = E_CMD_DELAY,
+            E_CMD_WAITFIX = EVecCommandTest.E_COM_WAITFIX,                      E_COM_WAIT_FIX = E_CMD_WAITFIX,
+            E_CMD_ENDLOG = EVecCommandTest.E_COM_END_LOG,
+            E_CMD_LOG = EVecCommandTest.E_COM_LOG,                              E_COM_LOG = E_CMD_LOG,
+            E_CMD_WAITCONTROL = EVecCommandTest.E_COM_WAITFOR_CONTROL,          E_COM_WAIT_CONTROL = E_CMD_WAITCONTROL,
+            E_CMD_WAITPARAMETER = EVecCommandTest.E_COM_WAITFOR_PARAMETER,      E_COM_WAIT_PARAMETER = E_CMD_WAITPARAMETER,
+            E_CMD_TTFFERROMARGIN = EVecCommandTest.E_COM_SET_TTFF_ERROR_MARGIN, E_COM_TTFF_ERROR_MARGIN = E_CMD_TTFFERROMARGIN, E_SET_TTFF_ERROR_MARGIN = E_CMD_TTFFERROMARGIN,
+            E_CMD_ACKERRORREPORT = EVecCommandTest.E_COM_SET_ACK_ERROR_REPORT,  E_COM_ACK_ERROR_REPORT = E_CMD_ACKERRORREPORT,
+            E_CMD_WAITSATTRACKED = EVecCommandTest.E_COM_WAITFOR_SAT_TRACKED,   E_COM_WAIT_SATS_TRACKED = E_CMD_WAITSATTRACKED, E_WAITFOR_SAT_TRACKED = E_CMD_WAITSATTRACKED,
+            E_CMD_APP_REGISTER = EVecCommandTest.E_COM_APPLICATION_REGISTER,    E_COM_REGISTER_APP = E_CMD_APP_REGISTER, E_APPLICATION_REGISTER = E_CMD_APP_REGISTER,
+            E_CMD_APP_EXECUTE = EVecCommandTest.E_COM_APPLICATION_EXECUTE,      E_COM_EXECUTE_APP = E_CMD_APP_EXECUTE,
+            E_CMD_DUMP_ALMANAC = EVecCommandTest.E_COM_ALMANAC_DUMP,            E_COM_ALMANAC_DUMP = E_CMD_DUMP_ALMANAC,
+            E_CMD_LOAD_ALMANAC = EVecCommandTest.E_COM_ALMANAC_LOAD,            E_COM_ALMANAC_LOAD = E_CMD_LOAD_ALMANAC,
+            E_CMD_LABEL = EVecCommandTest.E_COM_LABEL,                          E_COM_LABEL = E_CMD_LABEL,
+            E_CMD_VAR = EVecCommandTest.E_COM_VAR,                              E_COM_VAR = E_CMD_VAR,
+            E_CMD_IF = EVecCommandTest.E_COM_IF,                                E_COM_IF = E_CMD_IF,
+            E_CMD_GOTO = EVecCommandTest.E_COM_GOTO,                            E_COM_GOTO = E_CMD_GOTO,
+            E_CMD_GENERICSERIALPORT = EVecCommandTest.E_COM_GENERIC_SERIAL_PORT, E_COM_GENERIC_SERIAL_PORT = E_CMD_GENERICSERIALPORT,
+            E_CMD_COMMENT = EVecCommandTest.E_COM_COMMENT,                      E_COM_COMMENT = E_CMD_COMMENT,
+            E_CMD_LAST = EVecCommandTest.E_COM_LAST
+        };
+
+        /// <summary>
+        /// Names of the EVecCommandTest entries as TComApplicationExecute calls them.
+        /// </summary>
+        public enum ECommandTest
+        {
+            E_COMMAND_LOOP = EVecCommandTest.E_COM_LOOP,
+            E_COMMAND_APPLICATION_EXECUTE = EVecCommandTest.E_COM_APPLICATION_EXECUTE
         };
 
         /// <summary>
@@ -157,7 +204,7 @@ namespace AlraLio.DataTestPlan
             vecCommandTest[(int) EVecCommandTest.E_COM_WAITFOR_SAT_TRACKED]+" [Nb satellites],[duration],[time out]...[OPTION:untracked_included]",
             vecCommandTest[(int) EVecCommandTest.E_COM_APPLICATION_REGISTER]+" [Alias],[Application path]",
             vecCommandTest[(int) EVecCommandTest.E_COM_APPLICATION_EXECUTE]+" [Time out in ms],[Alias],[Application parameters]",
-            vecCommandTest[(int) EVecCommandTest.E_COM_ALMANAc_DUMP]  +" [File name]",
+            vecCommandTest[(int) EVecCommandTest.E_COM_ALMANAC_DUMP]  +" [File name]",
             vecCommandTest[(int)EVecCommandTest.E_COM_ALMANAC_LOAD]+" [File name]",
             vecCommandTest[(int) EVecCommandTest.E_COM_LABEL]  +" [Label]",
             vecCommandTest[(int) EVecCommandTest.E_COM_VAR]  +" [Variable name]",
@@ -477,7 +524,7 @@ namespace AlraLio.DataTestPlan
                                         bRet = objCmdChild.compileCommand(vecTotContentCommand, ref nIndexCurr);
                                     }
                                     break;
-                                case (int)EVecCommandTest.E_COM_ALMANAc_DUMP:                                                                               // découpe et analyse les paramètres de la "ALMANAC_DUMP"
+                                case (int)EVecCommandTest.E_COM_ALMANAC_DUMP:                                                                               // découpe et analyse les paramètres de la "ALMANAC_DUMP"
                                     {
                                         ICommand objCmdChild = new TComAlmanacDump(NameTest, TabControlLog, this);
 
