@@ -254,7 +254,8 @@ namespace AlraLio
                     // The arguments were joined with spaces, so splitting on "--" gives one piece
                     // per option. For example, args {"--s","a.scr","--f","dt"} give "s a.scr " and
                     // "f dt ". The first character is the option letter and the value starts at
-                    // index 2, after the separating space. Values keep the trailing space.
+                    // index 2, after the separating space. The trailing space is cut off the value (a file
+                    // name ending with a space exists only on Windows).
                     _Argues = _FullArgue.Split(split, StringSplitOptions.RemoveEmptyEntries);   
                 }
                 catch (Exception e)
@@ -278,7 +279,7 @@ namespace AlraLio
                         // Return values are not checked here, so later options still run after a
                         // failing one. Each option may overwrite SystemError, so the last failing
                         // option decides the reported code.
-                        OptionSelected(s.ToCharArray()[0], s.Substring(2));
+                        OptionSelected(s.ToCharArray()[0], s.Substring(2).TrimEnd());
                     }
                     else
                     {
@@ -299,6 +300,7 @@ namespace AlraLio
                     RCV_Server = new TCP_Server();
                     RCV_Server.EvtTCPServerCnx += new TCP_Server.TCPSocketEventHandler(RCV_Server_EvtTCPServerCnx);
                     RCV_Server.EvtTCPServerData += new TCP_Server.TCPServerData(RCV_Server_EvtTCPServerData);
+                    RCV_Server.News += new TCP_Server.TCPServerNews(RCV_Server_News);
                     RCV_Server.TCP_Server_Load(RCV_HostName, RCV_Port);
                 }
             }
@@ -315,6 +317,11 @@ namespace AlraLio
         private void RCV_Server_EvtTCPServerCnx(object sender, TCPSocketEventArgs e)
         {
             RCV_CnxSte = e.e;
+        }
+
+        private void RCV_Server_News(object sender, TCPServerEventArgs e)
+        {
+            log.SetInfo(e.News);
         }
         
         void RCV_Server_EvtTCPServerData(object sender, TCPServerEventArgs e)
@@ -462,8 +469,7 @@ namespace AlraLio
                     try
                     {
                         // The port is a short, so values above 32767 fail to parse; "host:40000"
-                        // gives PARAMETER_ERROR. short.Parse accepts the trailing space left on
-                        // the value.
+                        // gives PARAMETER_ERROR.
                         this.RCV_Port = short.Parse(TotSze[1]);
                     }
                     catch (Exception e)
