@@ -211,6 +211,7 @@ namespace AlraLio
             {
                 lstNmeaComChecked.Add(objCom.ToString());
             }
+            mountTestPlanDevices();
             foreach (string strCom in lstNmeaComChecked)
             {
                 TDevice objDevice = objSession.getDeviceWithNmeaCom(strCom);
@@ -377,7 +378,51 @@ namespace AlraLio
                 nResult = (int)TStandAloneTester.SYSTEM_ERROR.TEST_FAIL;
             }
             AppSettings.TestPlanResult = nResult;
+            unmountTestPlanDevices();
             endOfTestPlan(nResult);
+        }
+
+        /// <summary>
+        /// Gives each checked control port to a test plan device for the run: the session's rover
+        /// on the port is suspended and the device opens the port with the rover's settings.
+        /// </summary>
+        private void mountTestPlanDevices()
+        {
+            foreach (string strCom in lstNmeaComChecked)
+            {
+                if (objSession.getDeviceWithNmeaCom(strCom) != null)
+                    continue;
+
+                string strDeviceName = objSession.GetDeviceName(strCom);
+                GNSSStationCore.TSerialSettings objSettings = GNSSStationCore.GSM.Manager.GetRoverID(strDeviceName).MainSerial;
+                objSession.CloseDevice(strCom);
+
+                TDevice objDevice = new TDevice(AppSettings.AppLogView, objSession, TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, strDeviceName, new DeviceInfoSt());
+                objDevice.portCtrl = new TPort(TPort.EPortType.E_CONTROL_PORT, strCom, objSettings.StrBaudRate, objSettings.StrDataBits,
+                                               objSettings.StrParity, objSettings.StrStopBits, objSettings.StrReadTimeout, objSettings.bDTR);
+                if ((objDevice.GetMountingStatus == TDevice.EnumMountStatus.E_NO_ERROR) && objDevice.openPort(objDevice.portCtrl))
+                {
+                    objDevice.startThreadReadNmea();
+                    objSession.DicTestPlanDevices.Add(strCom, objDevice);
+                }
+                else
+                {
+                    objSession.OpenDevice(strCom);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Closes the devices of the run and gives their ports back to the session's rovers
+        /// </summary>
+        private void unmountTestPlanDevices()
+        {
+            foreach (KeyValuePair<string, TDevice> objDevice in objSession.DicTestPlanDevices.ToList())
+            {
+                objDevice.Value.closeDevice();
+                objSession.DicTestPlanDevices.Remove(objDevice.Key);
+                objSession.OpenDevice(objDevice.Key);
+            }
         }
 
         /// <summary>

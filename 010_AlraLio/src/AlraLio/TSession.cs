@@ -258,6 +258,22 @@ namespace AlraLio
             return GetRoverByCtrlPort(PortComName) == null ? false : true;
         }
 
+        /// <summary>
+        /// Devices of a test plan run, keyed by their control (NMEA) port: FormTestPlan mounts one
+        /// on each checked port for the run, while the rover on that port is suspended.
+        /// </summary>
+        public Dictionary<string, TDevice> DicTestPlanDevices = new Dictionary<string, TDevice>();
+
+        /// <summary>
+        /// Device of the test plan on the control port, null if none is mounted there
+        /// </summary>
+        public TDevice getDeviceWithNmeaCom(string strNmeaComIn)
+        {
+            TDevice objDevice = null;
+            DicTestPlanDevices.TryGetValue(strNmeaComIn, out objDevice);
+            return objDevice;
+        }
+
         private GNSSStationCore.GNSSStationRover.Information GetRoverByCtrlPort(string PortComName)
         {
             // Only rovers with Control set take part. If several rovers report the same control

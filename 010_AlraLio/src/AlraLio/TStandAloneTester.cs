@@ -12,6 +12,7 @@ using System.Timers;
 
 using TStandAloneTester_RCV_CommandEventArgs = AlraLio.TStandAloneTester.RCV_CommandEventArgs;
 using SolbeRen;
+using Decoder = GNSSStationCore.Decoder;
 
 namespace AlraLio
 {
@@ -676,7 +677,7 @@ namespace AlraLio
                     // as failed.
                     if (AppSession.GetApplicationSession()?.AddAssitance(AssInst) ?? false)
                     {
-                        if (!GSM.Manager.GetAssistanceInterface(AssInst.AssistanceName).Start(StreamRouter.TYPE.RAW_SERIAL))
+                        if (!GSM.Manager.GetAssistanceInterface(AssInst.AssistanceName).Start(StreamRouter.TYPE.ASSISTANCE))
                         {
                             this._Error = string.Format("Cannot start {0}\nPlease verify port availability", AssInst.AssistanceName);
                             _Runnable = false;
@@ -824,7 +825,7 @@ namespace AlraLio
                 TeseoInfo Info = new TeseoInfo(TestPlanDevices.product_id, new VersionNumber());
                 // The debug port gets a raw-stream decoder only when one is configured. The
                 // version number is left blank.
-                return RoverStationIdentity.Factory(TestPlanDevices.DeviceName, Info, TestPlanDevices.CTRL_PORT, TestPlanDevices.ControlPortProtocol, TestPlanDevices.DEBUG_PORT, TestPlanDevices.DEBUG_PORT != null ? new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.RAW_STREAM } : null, false, "", null);
+                return RoverStationIdentity.Factory(TestPlanDevices.DeviceName, Info, TestPlanDevices.CTRL_PORT, TestPlanDevices.ControlPortProtocol, TestPlanDevices.DEBUG_PORT, TestPlanDevices.DEBUG_PORT != null ? new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.DEBUG } : null, false, "", null);
           
             }
             catch (Exception e)

@@ -3,6 +3,7 @@ namespace AlraLio.DataTestPlan
     using System;
     using System.Windows.Forms;
     using AlraLio.Utils;
+    using TimerCancelator = Tools.TimerCancelator;
 
     /// <summary>
     /// Command Delay

@@ -774,7 +774,7 @@ namespace AlraLio.DataTestPlan
         {
             switch (type)
             {
-                case ETypeFileLog.E_TYPE_LOG_CTRL: return Device.DeviceMode == EDeviceMode.STBIN ? "STBIN" : "NMEA";
+                case ETypeFileLog.E_TYPE_LOG_CTRL: return Device.DeviceMode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY ? "STBIN" : "NMEA";
                 default:
                     return vecTypeFileLog[(int)type];
             }
