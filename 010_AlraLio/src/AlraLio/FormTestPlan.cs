@@ -34,7 +34,6 @@ namespace AlraLio
         public event CloseAndExit _CloseAndExit;
 
         private TTestPlan objTestPlan;
-        private TSession objSession;
         private string strNameTestShown;                                // test shown in the editor
         private bool bTestFailed;                                       // a test of the running plan ended with errors
         private int nTestNewIndex;
@@ -82,7 +81,7 @@ namespace AlraLio
             GoToNextLabel = "";
             strNameTestShown = "";
 
-            objSession = AppSession.GetApplicationSession();
+            TSession objSession = AppSession.GetApplicationSession();
             objTestPlan = new TTestPlan(ref objSession, tabControlLog, treeViewTest);
             foreach (string strHelp in TTest.HelpOnLine)
             {
@@ -117,10 +116,10 @@ namespace AlraLio
             get { return objThreadExecTest.IsBusy; }
         }
 
-        /// <summary> Session whose devices run the plan </summary>
+        /// <summary> Session whose devices run the plan (the application's, which loading a layout replaces) </summary>
         public TSession Session
         {
-            get { return objSession; }
+            get { return AppSession.GetApplicationSession(); }
         }
 
         /// <summary> NMEA (control) ports checked for the run </summary>
@@ -214,7 +213,7 @@ namespace AlraLio
             mountTestPlanDevices();
             foreach (string strCom in lstNmeaComChecked)
             {
-                TDevice objDevice = objSession.getDeviceWithNmeaCom(strCom);
+                TDevice objDevice = Session.getDeviceWithNmeaCom(strCom);
                 if (objDevice != null)
                     objDevice.TestPlanFailure = false;
             }
@@ -270,7 +269,7 @@ namespace AlraLio
             List<TDevice> lstDevice = new List<TDevice>();
             foreach (string strCom in lstNmeaComChecked)
             {
-                TDevice objDevice = objSession.getDeviceWithNmeaCom(strCom);
+                TDevice objDevice = Session.getDeviceWithNmeaCom(strCom);
                 if ((objDevice != null) && (!objDevice.TestPlanFailure))
                     lstDevice.Add(objDevice);
             }
@@ -285,7 +284,7 @@ namespace AlraLio
         {
             foreach (string strCom in lstNmeaComChecked)
             {
-                TDevice objDevice = objSession.getDeviceWithNmeaCom(strCom);
+                TDevice objDevice = Session.getDeviceWithNmeaCom(strCom);
                 if (objDevice != null)
                     objDevice.TestPlanFailure = false;
             }
@@ -299,7 +298,7 @@ namespace AlraLio
         {
             foreach (string strCom in lstNmeaComChecked)
             {
-                TDevice objDevice = objSession.getDeviceWithNmeaCom(strCom);
+                TDevice objDevice = Session.getDeviceWithNmeaCom(strCom);
                 if (objDevice != null)
                     objDevice.ResetTTFFErrorCounter();
             }
@@ -390,24 +389,24 @@ namespace AlraLio
         {
             foreach (string strCom in lstNmeaComChecked)
             {
-                if (objSession.getDeviceWithNmeaCom(strCom) != null)
+                if (Session.getDeviceWithNmeaCom(strCom) != null)
                     continue;
 
-                string strDeviceName = objSession.GetDeviceName(strCom);
+                string strDeviceName = Session.GetDeviceName(strCom);
                 GNSSStationCore.TSerialSettings objSettings = GNSSStationCore.GSM.Manager.GetRoverID(strDeviceName).MainSerial;
-                objSession.CloseDevice(strCom);
+                Session.CloseDevice(strCom);
 
-                TDevice objDevice = new TDevice(AppSettings.AppLogView, objSession, TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, strDeviceName, new DeviceInfoSt());
+                TDevice objDevice = new TDevice(AppSettings.AppLogView, Session, TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, strDeviceName, new DeviceInfoSt());
                 objDevice.portCtrl = new TPort(TPort.EPortType.E_CONTROL_PORT, strCom, objSettings.StrBaudRate, objSettings.StrDataBits,
                                                objSettings.StrParity, objSettings.StrStopBits, objSettings.StrReadTimeout, objSettings.bDTR);
                 if ((objDevice.GetMountingStatus == TDevice.EnumMountStatus.E_NO_ERROR) && objDevice.openPort(objDevice.portCtrl))
                 {
                     objDevice.startThreadReadNmea();
-                    objSession.DicTestPlanDevices.Add(strCom, objDevice);
+                    Session.DicTestPlanDevices.Add(strCom, objDevice);
                 }
                 else
                 {
-                    objSession.OpenDevice(strCom);
+                    Session.OpenDevice(strCom);
                 }
             }
         }
@@ -417,11 +416,11 @@ namespace AlraLio
         /// </summary>
         private void unmountTestPlanDevices()
         {
-            foreach (KeyValuePair<string, TDevice> objDevice in objSession.DicTestPlanDevices.ToList())
+            foreach (KeyValuePair<string, TDevice> objDevice in Session.DicTestPlanDevices.ToList())
             {
                 objDevice.Value.closeDevice();
-                objSession.DicTestPlanDevices.Remove(objDevice.Key);
-                objSession.OpenDevice(objDevice.Key);
+                Session.DicTestPlanDevices.Remove(objDevice.Key);
+                Session.OpenDevice(objDevice.Key);
             }
         }
 

@@ -262,7 +262,18 @@ namespace AlraLio
         /// Devices of a test plan run, keyed by their control (NMEA) port: FormTestPlan mounts one
         /// on each checked port for the run, while the rover on that port is suspended.
         /// </summary>
-        public Dictionary<string, TDevice> DicTestPlanDevices = new Dictionary<string, TDevice>();
+        public Dictionary<string, TDevice> DicTestPlanDevices
+        {
+            // not kept in a saved layout: made again after loading
+            get
+            {
+                if (dicTestPlanDevices == null)
+                    dicTestPlanDevices = new Dictionary<string, TDevice>();
+                return dicTestPlanDevices;
+            }
+        }
+        [NonSerialized]
+        private Dictionary<string, TDevice> dicTestPlanDevices;
 
         /// <summary>
         /// Device of the test plan on the control port, null if none is mounted there
