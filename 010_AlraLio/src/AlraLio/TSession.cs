@@ -258,6 +258,33 @@ namespace AlraLio
             return GetRoverByCtrlPort(PortComName) == null ? false : true;
         }
 
+        /// <summary>
+        /// Devices of a test plan run, keyed by their control (NMEA) port: FormTestPlan mounts one
+        /// on each checked port for the run, while the rover on that port is suspended.
+        /// </summary>
+        public Dictionary<string, TDevice> DicTestPlanDevices
+        {
+            // not kept in a saved layout: made again after loading
+            get
+            {
+                if (dicTestPlanDevices == null)
+                    dicTestPlanDevices = new Dictionary<string, TDevice>();
+                return dicTestPlanDevices;
+            }
+        }
+        [NonSerialized]
+        private Dictionary<string, TDevice> dicTestPlanDevices;
+
+        /// <summary>
+        /// Device of the test plan on the control port, null if none is mounted there
+        /// </summary>
+        public TDevice getDeviceWithNmeaCom(string strNmeaComIn)
+        {
+            TDevice objDevice = null;
+            DicTestPlanDevices.TryGetValue(strNmeaComIn, out objDevice);
+            return objDevice;
+        }
+
         private GNSSStationCore.GNSSStationRover.Information GetRoverByCtrlPort(string PortComName)
         {
             // Only rovers with Control set take part. If several rovers report the same control

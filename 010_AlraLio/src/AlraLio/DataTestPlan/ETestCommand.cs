@@ -1,8 +1,10 @@
+using System;
+
 namespace AlraLio.DataTestPlan
 {
     /// <summary>
-    /// Index in TTest.vecCommandTest of the flow commands (label, variable, condition, jump,
-    /// serial port, comment)
+    /// Names of the TTest.EVecCommandTest entries as the label, variable, IF, GOTO, SERIALPORT and
+    /// comment commands call them, same values.
     /// </summary>
     public enum ETestCommand
     {
@@ -11,6 +13,6 @@ namespace AlraLio.DataTestPlan
         E_CMDTEST_IF = TTest.EVecCommandTest.E_COM_IF,
         E_CMDTEST_GOTO = TTest.EVecCommandTest.E_COM_GOTO,
         E_CMDTEST_TCOMGENERALSERIALPORT = TTest.EVecCommandTest.E_COM_GENERIC_SERIAL_PORT,
-        E_CMDTEST_Comment = TTest.EVecCommandTest.E_COM_COMMENT,
+        E_CMDTEST_Comment = TTest.EVecCommandTest.E_COM_COMMENT
     }
 }
