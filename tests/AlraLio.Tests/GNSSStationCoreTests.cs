@@ -22,7 +22,8 @@ namespace AlraLio.Tests
 
     /// <summary>
     /// GNSSStationCore as 010 drives it: a rover replaying a file port decoded into its metadata,
-    /// a command sent through a router to a port, the RTCM parser on framed messages.
+    /// a command sent through a router to a port, the RTCM parser on framed messages (replayed, and
+    /// from a caster over TCP).
     /// </summary>
     [Collection("GNSSStationCore")]
     public class GNSSStationCoreTests : IDisposable
@@ -46,6 +47,7 @@ namespace AlraLio.Tests
                     SetupLoaded = new Tools.GNSS.GNSSCfgBuilder().LoadSetup(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GNSS", "GNSSSetup.ini"));
             }
         }
+
         private static readonly object SetupLock = new object();
         private static bool SetupLoaded;
 
