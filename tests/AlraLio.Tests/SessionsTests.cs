@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+using AlraLio;
+using AlraLio.Controls;
+using AlraLio.Data;
+using GNSSStationCore;
+using Tools;
+using Xunit;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// Sessions and devices of 010_AlraLio: a rover on the receiver stand-in
+    /// (stubs/receiver/receiver.py on a pseudo-terminal), watched and commanded through the
+    /// program's own classes.
+    /// </summary>
+    [Collection("GNSSStationCore")]
+    public class SessionsTests
+    {
+        [DllImport("__Internal")]
+        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
+
+        static SessionsTests()
+        {
+            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open: same mapping as
+            // stubs/receiver/mono-pty (see FWUpgradeTests).
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
+                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
+            }
+        }
+
+        /// <summary>
+        /// A rover on the stand-in's port: the NMEA feed of its monitor (StreamFilter) gets the
+        /// sentences, its docked status panel the position, a parameter read is answered, a wrong
+        /// parameter gets the error answer, and a cold start (TCmdSystem) loses the fix.
+        /// </summary>
+        [Fact(Skip = "GNSSStationCore's TPort reads the serial port through DataReceived and sets ReceivedBytesThreshold, neither of which Mono 6.8 has: no serial data reaches a rover under Mono (passes with the reader-thread mend of TPort.StartListeningForData)")]
+        public void Rover_OnTheStandIn_IsMonitoredAndAnswersCommands()
+        {
+            using (Rig rig = new Rig("ses1"))
+            {
+                List<string> sentences = rig.Sentences;
+
+                // monitor: the standard sentences and the $PSTM lines come through the filter
+                Assert.True(WaitFor(() => Has(sentences, "$GPGGA,") && Has(sentences, "$GPGSV,") && Has(sentences, "$PSTMTG,"), 8000));
+                // status panel: the position of the reduced PVT is shown
+                Assert.True(WaitFor(() => rig.Dock.GetValue("Latitude") != "", 8000));
+
+                // parameter read of the current configuration, answered by a $PSTMSETPAR
+                Assert.True(GSM.GetProduct(rig.Name).GetNMEAReadCommand(201, ST_Product.STORAGE_TYPE.CURRENT));
+                Assert.True(WaitFor(() => Has(sentences, "$PSTMSETPAR,1201,80000c"), 5000));
+
+                // a parameter the receiver does not have: error answer
+                Assert.True(GSM.GetProduct(rig.Name).GetNMEAReadCommand(999, ST_Product.STORAGE_TYPE.CURRENT));
+                Assert.True(WaitFor(() => Has(sentences, "$PSTMGETPARERROR"), 5000));
+
+                // cold start: the next GGA has no fix
+                int before = Count(sentences);
+                // TCmdSystem is internal to the program: called as the tool bar's cold start calls it
+                typeof(FormDataDock).Assembly.GetType("AlraLio.TCmdSystem").GetMethod("SendColdStart").Invoke(null, new object[] { rig.Name });
+                Assert.True(WaitFor(() => Snapshot(sentences).Skip(before).Any(s => s.StartsWith("$GPGGA,") && s.Split(',')[6] == "0"), 5000));
+            }
+        }
+
+        /// <summary>
+        /// The debug monitor's text box keeps only the lines holding the filter text in FILTER
+        /// mode, every line in SEARCH mode, and only whole lines.
+        /// </summary>
+        [Fact]
+        public void FiltrableTextBox_FiltersWholeLines()
+        {
+            using (FiltrableTextBox box = new FiltrableTextBox())
+            {
+                box.FilteringText = "gga";
+                box.FilteringOption = FiltrableTextBox.EFilteringOptions.CASE_INSENSITIVE;
+                box.FilteringType = FiltrableTextBox.EFilteringType.FILTER;
+                box.FilteringEnabled = true;
+                box.AppendText("$GPGGA,1\r\n$GPRMC,2\r\n$GPG");
+                Flush(box);
+                Assert.Equal("$GPGGA,1" + Environment.NewLine, box.Text);
+
+                // the rest of the line arrives; SEARCH keeps every line
+                box.FilteringType = FiltrableTextBox.EFilteringType.SEARCH;
+                box.AppendText("SV,3\n");
+                Flush(box);
+                Assert.Equal("$GPGGA,1" + Environment.NewLine + "$GPGSV,3" + Environment.NewLine, box.Text);
+
+                // case-sensitive and regular-expression matching
+                box.FilteringOption = FiltrableTextBox.EFilteringOptions.CASE_SENSITIVE;
+                Assert.False(box.IsMatching("$GPGGA,1"));
+                box.FilteringOption = FiltrableTextBox.EFilteringOptions.REGULAR_EXPRESSION;
+                box.FilteringText = "^\\$GP(GGA|RMC)";
+                Assert.True(box.IsMatching("$GPRMC,2"));
+                Assert.False(box.IsMatching("$GPGSV,3"));
+                // an expression that does not parse matches nothing
+                box.FilteringText = "(";
+                Assert.False(box.IsMatching("("));
+            }
+        }
+
+        #region Helpers
+        /// <summary>
+        /// The stand-in on a pseudo-terminal under a temporary folder and a rover on it, with its
+        /// docked status panel and the NMEA feed of its monitor.
+        /// </summary>
+        class Rig : IDisposable
+        {
+            public string Name;
+            public FormDataDock Dock;
+            public List<string> Sentences = new List<string>();
+            readonly string dir;
+            readonly Process receiver;
+            readonly StreamFilter filter;
+
+            public Rig(string name)
+            {
+                // as the program's start-up: settings, NMEA descriptors, GNSS setup
+                if (AppSettings.Settings == null)
+                    AppSettings.Settings = new Preferences();
+                string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
+                AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+                AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
+                LoadGNSSSetup();
+                Name = name + Guid.NewGuid().ToString("N").Substring(0, 6);
+                dir = Path.Combine(Path.GetTempPath(), "sessions-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(dir);
+                AppSettings.Settings.User.LogPath = dir;
+                string link = Path.Combine(dir, "ttySES0");
+                receiver = StartReceiver(link);
+
+                TSerialSettings serial = new TSerialSettings(link, "115200", "8", "None", "One", "500", false);
+                Assert.True(GSM.Manager.AddRover(Name, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()), serial,
+                    new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X }, null, null));
+                Dock = new FormDataDock(Name);
+                filter = new StreamFilter(Name, new TConfiguration(null));
+                filter.NMEA_Msg += (sender, e) => { lock (Sentences) Sentences.Add(e.objMessageIn.Message); };
+                filter.UpdateFilter(filter.NMEAFilter.Keys.ToList());
+                filter.Run();
+                Assert.True(((IGNSSStation)GSM.IRover(Name)).Start());
+            }
+
+            public void Dispose()
+            {
+                try
+                {
+                    filter.Stop();
+                    ((IGNSSStation)GSM.IRover(Name)).Stop();
+                    Dock.Dispose();
+                    GSM.Manager.RemoveRover(Name);
+                }
+                finally
+                {
+                    StopReceiver(receiver);
+                    Directory.Delete(dir, true);
+                }
+            }
+        }
+
+        static readonly object SetupLock = new object();
+        static bool SetupLoaded;
+
+        static void LoadGNSSSetup()
+        {
+            lock (SetupLock)
+            {
+                if (!SetupLoaded)
+                    SetupLoaded = new Tools.GNSS.GNSSCfgBuilder().LoadSetup(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GNSS", "GNSSSetup.ini"));
+            }
+        }
+
+        static List<string> Snapshot(List<string> sentences)
+        {
+            lock (sentences)
+                return sentences.ToList();
+        }
+
+        static int Count(List<string> sentences)
+        {
+            lock (sentences)
+                return sentences.Count;
+        }
+
+        static bool Has(List<string> sentences, string start)
+        {
+            return Snapshot(sentences).Any(s => s != null && s.StartsWith(start));
+        }
+
+        static bool WaitFor(Func<bool> condition, int ms)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < ms)
+            {
+                if (condition())
+                    return true;
+                Thread.Sleep(50);
+            }
+            return condition();
+        }
+
+        /// <summary>
+        /// Runs the text box's refresh as its timer does.
+        /// </summary>
+        static void Flush(FiltrableTextBox box)
+        {
+            typeof(FiltrableTextBox).GetMethod("TimerRefresh_Tick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(box, new object[] { null, EventArgs.Empty });
+        }
+
+        static Process StartReceiver(string link)
+        {
+            string script = Path.Combine(RepositoryRoot(), "stubs", "receiver", "receiver.py");
+            ProcessStartInfo info = new ProcessStartInfo("python3", string.Format("\"{0}\" --link \"{1}\"", script, link));
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            Process receiver = Process.Start(info);
+            Assert.Equal("ready " + link, receiver.StandardOutput.ReadLine());
+            return receiver;
+        }
+
+        static void StopReceiver(Process receiver)
+        {
+            Process.Start("kill", "-TERM " + receiver.Id).WaitForExit();
+            if (!receiver.WaitForExit(5000))
+                receiver.Kill();
+        }
+
+        static string RepositoryRoot()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (dir != null && !File.Exists(Path.Combine(dir, "stubs", "receiver", "receiver.py")))
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            Assert.NotNull(dir);
+            return dir;
+        }
+        #endregion
+    }
+}
