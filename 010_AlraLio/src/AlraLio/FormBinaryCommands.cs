@@ -117,7 +117,7 @@ namespace AlraLio
 		            {
 		                // Only open ports in binary mode are offered, since only they can take
 		                // these frames.
-		                if(device.SerialPortNmea != null && device.SerialPortNmea.IsOpen && device.DeviceMode == TDevice.TDeviceMode.BINARY)
+		                if(device.SerialPortNmea != null && device.SerialPortNmea.IsOpen && device.DeviceMode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
 		                {
 			                CB_CTRL_PORTS.Items.Add(device.DeviceName);
 			                this._LBINDevices.Add(device);

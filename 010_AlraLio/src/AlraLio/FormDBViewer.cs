@@ -354,7 +354,7 @@ namespace AlraLio
                                 // In TAIPEI mode the caption is the compound id split into class
                                 // and message id, as "class|msg". In any other mode the caption
                                 // comes from the NMEA configuration.
-                                if (_ObjDevice.DeviceMode == TDeviceMode.TAIPEI)
+                                if (_ObjDevice.DeviceMode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
                                 {
                                     strLabel = TDataBase.UnCompoundClassId(i).ToString() + "|" + TDataBase.UnCompoundMsgId(i).ToString();
                                 }else

@@ -387,7 +387,7 @@ namespace AlraLio
 		public bool closeDevice()
 		{
 			if(GSM.IRover(AssociatedDevice) != null)
-				return GSM.IRover(AssociatedDevice).Stop(StreamRouter.TYPE.GNSSROVER_NONE);
+				return GSM.IRover(AssociatedDevice).Stop(StreamRouter.TYPE.ALL);
 			return false;
 		}
 		/// <summary>
@@ -444,7 +444,7 @@ namespace AlraLio
                 btnSettings.Enabled = true;
 
     			//alla chiusura elimina informazioni dal rover(disconnette COm e chiude file whlle), ma non disalloca il rover
-				GSM.IRover(AssociatedDevice).Stop(StreamRouter.TYPE.GNSSROVER_NONE);
+				GSM.IRover(AssociatedDevice).Stop(StreamRouter.TYPE.ALL);
 
 			}
 			else
@@ -456,7 +456,7 @@ namespace AlraLio
 				btConnectDevice.Enabled = false;
                 if(cbControlPort.Checked == true)
                 {
-                    if(GSM.IRover(AssociatedDevice).Start(StreamRouter.TYPE.GNSSROVER_CTRL_SUBSCRIBER) == false)
+                    if(GSM.IRover(AssociatedDevice).Start(StreamRouter.TYPE.CONTROL) == false)
                         ToolMessageBoxes.Error("Cannot open control stream");
 					// The actual connection state is read back after Start, so a port that failed
 					// to open also clears its own checkbox and its record checkbox.
@@ -472,7 +472,7 @@ namespace AlraLio
                 }
                 if(cbDebugPort.Checked == true)
                 {
-                    if(GSM.IRover(AssociatedDevice).Start(StreamRouter.TYPE.GNSSROVER_DBG_SUBSCRIBER) == false)
+                    if(GSM.IRover(AssociatedDevice).Start(StreamRouter.TYPE.DEBUG) == false)
                         ToolMessageBoxes.Error("Cannot open debug stream");
                     if (GSM.IRover(AssociatedDevice).GetInformation().Connected_debug == false)
                     {
