@@ -47,9 +47,11 @@ Firmware-upgrade protocol, device side, as 009_FWUpgrade/src/MainForm.cs drives 
 Usage:
   python3 stubs/receiver/receiver.py [--link /dev/ttyUSB0] [--mode nmea|upgrade]
       [--flash FILE] [--corrupt OFFSET] [--lat 45.07 --lon 7.68 --alt 240] [--version TEXT]
-      [--radius 150 --speed 5]
+      [--radius 150 --speed 5] [--debug-link /dev/ttyUSB1]
   --link     path of the program's end (a /dev/ttyUSBn or /dev/ttyACMn name is listed by Mono's
              SerialPort.GetPortNames; any other path, e.g. under /tmp, can still be opened)
+  --debug-link  second port, the receiver's debug port: once a second a "[time][TRK] ..." and a
+             "[time][NAV] ..." trace line
   --flash    file the received image is written to (the receiver's flash)
   --corrupt  flip the byte at OFFSET of each received image, as a line error would: the CRC
              check then fails
@@ -208,8 +210,9 @@ class Line(object):
 
 class Receiver(object):
 
-    def __init__(self, line, args):
+    def __init__(self, line, args, debug=None):
         self.line = line
+        self.debug = debug
         self.args = args
         self.pending = b''
         self.talking = threading.Event()
@@ -287,10 +290,26 @@ class Receiver(object):
             self.restart_at = None
         return out
 
+    def debug_lines(self):
+        """The trace of the debug port: tracking and navigation state."""
+        elapsed = time.monotonic() - self.started
+        fixed = time.monotonic() >= self.fix_at
+        stamp = '[%010.3f]' % elapsed
+        text = '%s[TRK] in view %d, tracked %d, best C/N0 %d\r\n' % (
+            stamp, len(SATELLITES), len(SATELLITES), max(sat[3] for sat in SATELLITES))
+        if fixed:
+            lat, lon, knots, course = self.position(elapsed)
+            text += '%s[NAV] fix 3D, used %d, lat %.6f lon %.6f\r\n' % (stamp, USED, lat, lon)
+        else:
+            text += '%s[NAV] no fix\r\n' % stamp
+        return text.encode('ascii')
+
     def talk(self):
         while not self.stopped.is_set():
             if self.talking.is_set():
                 self.line.offer(self.sentences(datetime.datetime.utcnow()))
+                if self.debug is not None:
+                    self.debug.offer(self.debug_lines())
             self.stopped.wait(1.0)
 
     def nmea_mode(self):
@@ -537,19 +556,23 @@ def main():
     parser.add_argument('--version', default='GNSSLIB_8.4.18.25_ARM')
     parser.add_argument('--radius', type=float, default=150.0)
     parser.add_argument('--speed', type=float, default=5.0)
+    parser.add_argument('--debug-link')
     args = parser.parse_args()
 
     workdir = tempfile.mkdtemp(prefix='receiver-')
     inner = os.path.join(workdir, 'receiver')
-    socat = subprocess.Popen(['socat', 'pty,raw,echo=0,link=%s' % args.link,
-                              'pty,raw,echo=0,link=%s' % inner])
+    links = [(args.link, inner)]
+    if args.debug_link:
+        links.append((args.debug_link, os.path.join(workdir, 'debug')))
+    socats = [subprocess.Popen(['socat', 'pty,raw,echo=0,link=%s' % outer,
+                                'pty,raw,echo=0,link=%s' % own]) for outer, own in links]
     end = time.monotonic() + 10
-    while not (os.path.exists(args.link) and os.path.exists(inner)):
-        if socat.poll() is not None or time.monotonic() > end:
+    while not all(os.path.exists(outer) and os.path.exists(own) for outer, own in links):
+        if any(socat.poll() is not None for socat in socats) or time.monotonic() > end:
             log('socat did not start')
             return 1
         time.sleep(0.05)
-    receiver = Receiver(Line(inner), args)
+    receiver = Receiver(Line(inner), args, Line(links[1][1]) if args.debug_link else None)
 
     def stop(signum, frame):
         receiver.stopped.set()
@@ -560,9 +583,10 @@ def main():
     try:
         receiver.run()
     finally:
-        socat.terminate()
-        socat.wait()
-        for path in (args.link, inner):
+        for socat in socats:
+            socat.terminate()
+            socat.wait()
+        for path in [path for pair in links for path in pair]:
             if os.path.lexists(path):
                 os.unlink(path)
         os.rmdir(workdir)

@@ -38,8 +38,9 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
-        /// A rover on the stand-in's port: the NMEA feed of its monitor (StreamFilter) gets the
-        /// sentences, its docked status panel the position, a parameter read is answered, a wrong
+        /// A rover on the stand-in's ports: the NMEA feed of its monitor (StreamFilter) gets the
+        /// sentences, its docked status panel the position, its debug monitor the debug port's
+        /// trace, a parameter read is answered, a wrong
         /// parameter gets the error answer, and a cold start (TCmdSystem) loses the fix.
         /// </summary>
         [Fact(Skip = "GNSSStationCore's TPort reads the serial port through DataReceived and sets ReceivedBytesThreshold, neither of which Mono 6.8 has: no serial data reaches a rover under Mono (passes with the reader-thread mend of TPort.StartListeningForData)")]
@@ -53,6 +54,9 @@ namespace AlraLio.Tests
                 Assert.True(WaitFor(() => Has(sentences, "$GPGGA,") && Has(sentences, "$GPGSV,") && Has(sentences, "$PSTMTG,"), 8000));
                 // status panel: the position of the reduced PVT is shown
                 Assert.True(WaitFor(() => rig.Dock.GetValue("Latitude") != "", 8000));
+                // debug monitor: the trace of the debug port
+                FiltrableTextBox debugView = (FiltrableTextBox)typeof(FormDebugMonitor).GetField("logViewBox", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(rig.Debug);
+                Assert.True(WaitFor(() => { Flush(debugView); return rig.Debug.DebugText.Contains("][NAV] fix 3D"); }, 8000));
 
                 // parameter read of the current configuration, answered by a $PSTMSETPAR
                 Assert.True(GSM.GetProduct(rig.Name).GetNMEAReadCommand(201, ST_Product.STORAGE_TYPE.CURRENT));
@@ -115,6 +119,7 @@ namespace AlraLio.Tests
         {
             public string Name;
             public FormDataDock Dock;
+            public FormDebugMonitor Debug;
             public List<string> Sentences = new List<string>();
             readonly string dir;
             readonly Process receiver;
@@ -134,12 +139,16 @@ namespace AlraLio.Tests
                 Directory.CreateDirectory(dir);
                 AppSettings.Settings.User.LogPath = dir;
                 string link = Path.Combine(dir, "ttySES0");
-                receiver = StartReceiver(link);
+                string debugLink = Path.Combine(dir, "ttySES1");
+                receiver = StartReceiver(link, debugLink);
 
                 TSerialSettings serial = new TSerialSettings(link, "115200", "8", "None", "One", "500", false);
+                TSerialSettings debugSerial = new TSerialSettings(debugLink, "115200", "8", "None", "One", "500", false);
                 Assert.True(GSM.Manager.AddRover(Name, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()), serial,
-                    new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X }, null, null));
+                    new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X }, debugSerial,
+                    new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.DEBUG }));
                 Dock = new FormDataDock(Name);
+                Debug = new FormDebugMonitor(Name);
                 filter = new StreamFilter(Name, new TConfiguration(null));
                 filter.NMEA_Msg += (sender, e) => { lock (Sentences) Sentences.Add(e.objMessageIn.Message); };
                 filter.UpdateFilter(filter.NMEAFilter.Keys.ToList());
@@ -154,6 +163,7 @@ namespace AlraLio.Tests
                     filter.Stop();
                     ((IGNSSStation)GSM.IRover(Name)).Stop();
                     Dock.Dispose();
+                    Debug.Dispose();
                     GSM.Manager.RemoveRover(Name);
                 }
                 finally
@@ -214,10 +224,10 @@ namespace AlraLio.Tests
                 .Invoke(box, new object[] { null, EventArgs.Empty });
         }
 
-        static Process StartReceiver(string link)
+        static Process StartReceiver(string link, string debugLink)
         {
             string script = Path.Combine(RepositoryRoot(), "stubs", "receiver", "receiver.py");
-            ProcessStartInfo info = new ProcessStartInfo("python3", string.Format("\"{0}\" --link \"{1}\"", script, link));
+            ProcessStartInfo info = new ProcessStartInfo("python3", string.Format("\"{0}\" --link \"{1}\" --debug-link \"{2}\"", script, link, debugLink));
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             Process receiver = Process.Start(info);
