@@ -342,7 +342,7 @@ namespace AlraLio
             {
                 // Only events for this form's device that carry the RTMC request type trigger a
                 // refresh; a null request type is skipped before Contains is called.
-                if ((evt.DeviceName == DeviceName) && (evt.ProductRequestType != null) && evt.ProductRequestType.Contains(MD_Product.REQUEST_TYPE.RTMC))
+                if ((evt.DeviceName == DeviceName) && (evt.ProductRequestType != null) && evt.ProductRequestType.Contains(MD_Product.REQUEST_TYPE.RTCM_MSG))
                 {
                     // Rebuilding the table touches the grid, so the work is packaged as one
                     // delegate and run on the UI thread; Invoke blocks the data thread until the

@@ -520,7 +520,7 @@ namespace AlraLio
                     // the previous display is kept unchanged.
                     if ((NbSats > 0) && (SatInfCopy.Count == 0))
                         return;
-                    LocalDSatInfo = SatInfCopy;
+                    LocalDSatInfo = new SortedDictionary<int, GNSSStationCore.SatInfo>(SatInfCopy);
 
                     // Clearing the history forces every column to be rewritten on this update.
                     if (AppSettings.MotherFrameIntersection())

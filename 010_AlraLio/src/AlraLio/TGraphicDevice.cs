@@ -283,7 +283,7 @@ namespace AlraLio
         {
             try
             {
-                AppSession session = AppSession.GetApplicationSession();
+                TSession session = AppSession.GetApplicationSession();
                 FormSetupDevice frmSetupport = new FormSetupDevice(GSM.Manager.GetRoverID(AssociatedDevice));
                 if(frmSetupport.ShowDialog() == DialogResult.OK)
                 {
@@ -535,7 +535,7 @@ namespace AlraLio
 		}
 		void StartStopControlDataRecorder()
 		{
-			AppSession session = AppSession.GetApplicationSession();
+			TSession session = AppSession.GetApplicationSession();
 			
 			// This toggles recording according to the device's current Record_control flag. The
 			// log directory is created first, and a failure there is logged but recording is still
@@ -564,7 +564,7 @@ namespace AlraLio
 		}
 		void StartStopDebugDataRecorder()
 		{
-			AppSession session = AppSession.GetApplicationSession();
+			TSession session = AppSession.GetApplicationSession();
 
 			// Same toggle as the control recorder, but for the DEBUG channel and the Record_debug
 			// flag.

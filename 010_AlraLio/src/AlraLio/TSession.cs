@@ -365,7 +365,7 @@ namespace AlraLio
             if( 
                 Rover != null && 
                 Rover.Connected_control && 
-                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T5
+                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO5
                 )
                 return true;
             // A disconnected rover gives false even if its configured product is T5.
@@ -383,8 +383,8 @@ namespace AlraLio
             if (
                 Rover != null &&
                 Rover.Connected_control &&
-                (GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T3 ||
-                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T3plus)
+                (GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO3_STA8089 ||
+                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO3_STA8090)
                 )
                 return true;
             return false;
@@ -402,7 +402,7 @@ namespace AlraLio
             if (
                 Rover != null &&
                 Rover.Connected_control &&
-                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T2
+                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO2_STA8088
                 )
                 return true;
             return false;
