@@ -2022,7 +2022,7 @@ namespace AlraLio
 
         private GNSSStationCore.RoverStationIdentity CreateRoverIdentity(string[] VersionsFrames,
                                                    TPortDiscovery Ctrl,
-                                                   GNSSStationCore.TPort Debug)
+                                                   TPort Debug)
         {
             var rover = new RoverStationIdentity();
             var info = new TeseoInfo(VersionsFrames);
@@ -2092,7 +2092,7 @@ namespace AlraLio
 
         private bool AddDetectedRover(string[] VersionsFrames,
                                       TPortDiscovery Ctrl,
-                                      GNSSStationCore.TPort Debug)
+                                      TPort Debug)
         {
             try
             {

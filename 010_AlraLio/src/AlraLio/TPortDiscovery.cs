@@ -12,7 +12,7 @@ namespace AlraLio
     /// Add management about discovery (identify debug and control port, also Protocol used)
     /// </summary>
     [Serializable]
-    public class TPortDiscovery : GNSSStationCore.TPort, IDisposable      
+    public class TPortDiscovery : TPort, IDisposable      
     {
         /// <summary>
         /// COM_ATTRIBUTE_USED port
