@@ -196,9 +196,12 @@ class Line(object):
                         raise Abort('line blocked')
                     select.select([], [self.fd], [], left)
 
-    def offer(self, data):
-        """Writes data if the line takes it now, else drops it (nobody is listening)."""
+    def offer(self, data, still=None):
+        """Writes data if the line takes it now, else drops it (nobody is listening); with an
+        event, only while it is still set (checked under the line's lock)."""
         with self.lock:
+            if still is not None and not still.is_set():
+                return
             try:
                 os.write(self.fd, data)
             except BlockingIOError:
@@ -307,7 +310,8 @@ class Receiver(object):
     def talk(self):
         while not self.stopped.is_set():
             if self.talking.is_set():
-                self.line.offer(self.sentences(datetime.datetime.utcnow()))
+                # Built outside the lock, written only if no upgrade began meanwhile.
+                self.line.offer(self.sentences(datetime.datetime.utcnow()), self.talking)
                 if self.debug is not None:
                     self.debug.offer(self.debug_lines())
             self.stopped.wait(1.0)
