@@ -269,10 +269,21 @@ namespace AlraLio
         }
 
         /// <summary>
-        /// Connects every device of the session
+        /// Selects every port of every device of the session, then connects them all
         /// </summary>
         public void SelectAllAndConnect()
         {
+            UpdateGUISessionSetup();
+            // Every port a device has is selected before the connection
+            foreach (TGraphicDevice gd in GraphicDevices.Values)
+            {
+                if (gd.IsDeviceConnected || gd.IsVirtual())
+                    continue;
+                if (gd.ControlPortRadioButton.Enabled)
+                    gd.ControlPortRadioButton.Checked = true;
+                if (gd.DebugPortRadioButton.Enabled)
+                    gd.DebugPortRadioButton.Checked = true;
+            }
             if (objSession != null)
                 objSession.RequestConnectAllDevices();
             RefreshMainGuiSession();
