@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -28,15 +27,6 @@ namespace AlraLio
         System.ComponentModel.IContainer components = null;
         public BackgroundWorker objThreadExecTest;
         public bool bIsTestLoaded;
-
-        /// <summary> Control ports chosen for the test </summary>
-        public List<string> LstNmeaComChecked = new List<string>();
-        /// <summary> Names of the tests to run, in order </summary>
-        public List<string> LstTestNameToExecute = new List<string>();
-        /// <summary> Label a GOTO asked to jump to, empty when none </summary>
-        public string GoToNextLabel = "";
-        /// <summary> True when the next command waits for the device (WAITFOR_xxx) </summary>
-        public bool IsNextCommandWaitForxxx = false;
 
         /// <summary>
         /// Event used to close the application with an error code
@@ -631,20 +621,6 @@ namespace AlraLio
                 e.Cancel = true;
                 Hide();
             }
-        }
-
-        /// <summary>
-        /// Colours the test of that index with the result of its run
-        /// </summary>
-        public void ColoredTestExecutionResult(Color color, int nIndexTest)
-        {
-        }
-
-        /// <summary>
-        /// Shows the line of a test where the build failed
-        /// </summary>
-        public void highlightLineInRichEditForBuildErrTest(string strNameTest, int nIndexRow)
-        {
         }
 
         protected override void Dispose(bool disposing)

@@ -30,9 +30,27 @@ namespace AlraLio
             {
                 SP.DataReceived += new SerialDataReceivedEventHandler(SP_DataReceived);
                 SP.Open();
+                // Mono's SerialPort never raises DataReceived: a thread polls the port instead
+                if (Type.GetType("Mono.Runtime") != null)
+                    new System.Threading.Thread(PollDataReceived) { IsBackground = true }.Start();
             }
             catch (System.Exception ex) { AppSettings.News(AppEnv.AppModule.TEST_PLAN, "TGenericSerialPort : [open] " + ex.ToString()); return false; }
             return true;
+        }
+        /// <summary>
+        /// Calls SP_DataReceived while bytes wait in the port, until the port is closed.
+        /// </summary>
+        private void PollDataReceived()
+        {
+            try
+            {
+                while (SP.IsOpen)
+                {
+                    if (SP.BytesToRead > 0) { SP_DataReceived(SP, null); }
+                    else { System.Threading.Thread.Sleep(10); }
+                }
+            }
+            catch (System.Exception) { }
         }
         public bool Close()
         {
