@@ -154,7 +154,7 @@ namespace AlraLio.Data
 				{
 					objDecodeBinary = new THandlerBinary();
 					objDecodeBinary.setHandlerRcvData(this);
-					objDynBinFilter = new Filter(this);
+					objDynBinFilter = new Filter(DeviceName);
 					formBinaryMonitor = new FormBinaryMonitor(this);
 					objDecodeNmea = null;
 					objNMEAConfig = null;
@@ -197,12 +197,12 @@ namespace AlraLio.Data
                 objDBSupervisor = new TDataSupervisor(this);
                 objDBSupervisor.RegisterDataBase(objDBBinary);
                 objDBSupervisor._RcvSWVersionMsg += new TDataSupervisor.RcvSWVersionMsg(ReceiveSoftwareVersionInfo);
-                formDataDocking = new FormDataDock(this);
+                formDataDocking = new FormDataDock(DeviceName);
 
 				this.DebugProxy = new DataProxy<string>("TDevice._debugProxy");
 				this._NewDebugEvent += this.DebugProxy.NewDataHandler;
 
-				formDebugMonitor = new FormDebugMonitor(this);
+				formDebugMonitor = new FormDebugMonitor(DeviceName);
 			}
 		}
 		
@@ -317,7 +317,7 @@ namespace AlraLio.Data
 				{
 					objDecodeBinary = new THandlerBinary();
 					objDecodeBinary.setHandlerRcvData(this);
-					objDynBinFilter = new Filter(this);
+					objDynBinFilter = new Filter(DeviceName);
 					formBinaryMonitor = new FormBinaryMonitor(this);
 				}
 				else
@@ -356,12 +356,12 @@ namespace AlraLio.Data
 				objDBSupervisor = new TDataSupervisor(this);
 				objDBSupervisor.RegisterDataBase(objDBBinary, false);
                 objDBSupervisor._RcvSWVersionMsg += new TDataSupervisor.RcvSWVersionMsg(ReceiveSoftwareVersionInfo);
-                formDataDocking = new FormDataDock(this);
+                formDataDocking = new FormDataDock(DeviceName);
 
                 DebugProxy = new DataProxy<string>("TDevice._debugProxy");
                 this._NewDebugEvent += this.DebugProxy.NewDataHandler;
 
-				this.formDebugMonitor = new FormDebugMonitor(this);
+				this.formDebugMonitor = new FormDebugMonitor(DeviceName);
 			}
 		}
 
@@ -371,7 +371,7 @@ namespace AlraLio.Data
 			{
 				if(this.formMonitoringNMEA == null)
 				{
-					this.formMonitoringNMEA = new FormMonitoringNMEA(this);
+					this.formMonitoringNMEA = new FormMonitoringNMEA(DeviceName);
 				}
 				
 				return true;
@@ -457,15 +457,15 @@ namespace AlraLio.Data
 		{			
 			switch (eTypeLogIn) 
 			{
-				case ERetType.INFO:
+				case ERetType.E_RET_INFO:
 					//log4net
 					log.Info(strMessageLogIn);
 					break;
-				case ERetType.WARNING:
+				case ERetType.E_RET_WARNING:
 					//log4net
 					log.Warn(strMessageLogIn);
 					break;
-				case ERetType.ERROR:
+				case ERetType.E_RET_ERROR:
 					//log4net
 					log.Error(strMessageLogIn);
 					break;
@@ -1340,7 +1340,7 @@ namespace AlraLio.Data
 			
 			if((this.portCtrl != null) && (this.objDeviceSer.formMonitoringNMEASer != null))
 			{
-				formMonitoringNMEA = new FormMonitoringNMEA(this);
+				formMonitoringNMEA = new FormMonitoringNMEA(DeviceName);
 				formMonitoringNMEA.MdiParent = formSessionSetupIn.MdiParent;
 				formMonitoringNMEA.Deserialize(objDeviceSer.formMonitoringNMEASer);
 			}
@@ -1388,7 +1388,7 @@ namespace AlraLio.Data
 				{
 					objDecodeBinary = new THandlerBinary();
 					objDecodeBinary.setHandlerRcvData(this);
-					objDynBinFilter = new Filter(this);
+					objDynBinFilter = new Filter(DeviceName);
 					formBinaryMonitor = new FormBinaryMonitor(this);
 				}
 				else
@@ -1417,11 +1417,11 @@ namespace AlraLio.Data
 				objDecodeNmea.EventRefreshNmeaDataBase += this.NmeaProxy.NewDataHandler;
 			}
 			
-			this.formDebugMonitor = new FormDebugMonitor(this);
+			this.formDebugMonitor = new FormDebugMonitor(DeviceName);
             objDBBinary = new TDataBaseBinary(this);
 		    formDBViewer = new FormDBViewer(this, objDBBinary);
 			objDBSupervisor = new TDataSupervisor(this);
-			formDataDocking = new FormDataDock(this);
+			formDataDocking = new FormDataDock(DeviceName);
 			objDBSupervisor.RegisterDataBase(objDBBinary);
 			objDBSupervisor._RcvSWVersionMsg += new TDataSupervisor.RcvSWVersionMsg(ReceiveSoftwareVersionInfo);
 			
