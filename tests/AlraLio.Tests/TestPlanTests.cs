@@ -1,0 +1,305 @@
+// The test-plan classes (FormTestPlan, TStandAloneTester, AlraLio.DataTestPlan) are not in the AlraLio
+// build yet: they wait for the legacy TDevice and the session (TSession, AppSettings, AppSession).
+// These tests ran green against them outside the build; remove this #if and its #endif once
+// those classes build.
+#if TESTPLAN_CLASSES_IN_BUILD
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Windows.Forms;
+using AlraLio.DataTestPlan;
+using Xunit;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// Test plans: a script compiled and run through TTest, the syntax-error path, and the
+    /// unattended run the command line asks for (FormTestPlan with the stand-alone tester), with
+    /// its exit code and its TCP remote control.
+    /// </summary>
+    public class TestPlanTests : IDisposable
+    {
+        private readonly string dir;
+
+        [DllImport("__Internal")]
+        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
+
+        static TestPlanTests()
+        {
+            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open (its DTR/RTS helper takes the
+            // ENOTTY of newer kernels for an error): map that one helper call to isatty, as
+            // FWUpgradeTests does.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
+                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
+            }
+        }
+
+        public TestPlanTests()
+        {
+            dir = Path.Combine(Path.GetTempPath(), "TestPlanTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            AlraLio.AppSettings.AbortTest = false;
+            AppSession.Factory();
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        private string Plan(string name, params string[] lines)
+        {
+            string path = Path.Combine(dir, name + ".txt");
+            File.WriteAllText(path, string.Join("\n", lines));
+            return path;
+        }
+
+        /// <summary>
+        /// The log tabs TLogTestPlan writes to: the build log in tab 0, the run log in tab 1.
+        /// </summary>
+        private static TabControl LogTabs()
+        {
+            TabControl tabs = new TabControl();
+            TabPage build = new TabPage("Build"), run = new TabPage("Run");
+            build.Controls.Add(new TextBox { Multiline = true });
+            run.Controls.Add(new ListBox());
+            tabs.TabPages.Add(build);
+            tabs.TabPages.Add(run);
+            return tabs;
+        }
+
+        private static string BuildLog(TabControl tabs) { return ((TextBox)tabs.TabPages[0].Controls[0]).Text; }
+
+        private static string[] RunLog(TabControl tabs) { return ((ListBox)tabs.TabPages[1].Controls[0]).Items.Cast<object>().Select(o => o.ToString()).ToArray(); }
+
+        private static void PumpUntil(Func<bool> done, int timeoutMs)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!done() && sw.ElapsedMilliseconds < timeoutMs)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        [Fact]
+        public void PlanOfVariablesLoopAndDelayCompilesAndRuns()
+        {
+            using (FormTestPlan form = new FormTestPlan(new string[0]))
+            {
+                TabControl tabs = LogTabs();
+                TTest test = new TTest(tabs) { NameTest = "counting" };
+                string[] lines = { "# three turns", "@turns = 0", "LOOP 3", "  @turns += 1", "  DELAY 20", "ENDLOOP", "RANDOMDELAY 5,10" };
+                int index = 0;
+
+                Assert.True(test.compileCommand(lines, ref index));
+                Assert.Equal(TTest.EStateTest.E_STATE_TEST_COMPILE_OK, test.CompileTestState);
+                Assert.Equal(lines.Length, index);
+                Assert.Contains("Test [counting] compiled successfully", BuildLog(tabs));
+
+                Stopwatch sw = Stopwatch.StartNew();
+                Assert.True(test.executeCommand(form));
+                Assert.True(sw.ElapsedMilliseconds >= 60);
+                Assert.Equal("3", AlraLio.AppSettings.VarCol.Print("turns"));
+                Assert.Contains(RunLog(tabs), l => l.Contains("Execution of test [counting] terminated successfully"));
+            }
+        }
+
+        [Fact]
+        public void SyntaxErrorStopsTheCompileOnItsLine()
+        {
+            TabControl tabs = LogTabs();
+            TTest test = new TTest(tabs) { NameTest = "typo" };
+            string[] lines = { "DELAY 10", "DELAY ten", "DELAY 10" };
+            int index = 0;
+
+            Assert.False(test.compileCommand(lines, ref index));
+            Assert.Equal(1, index);
+            Assert.Equal(TTest.EStateTest.E_STATE_TEST_COMPILE_NOK, test.CompileTestState);
+            Assert.Contains("Syntax error at line [2]:[DELAY ten]", BuildLog(tabs));
+
+            // an unknown keyword, and a block left open at the end of the script
+            index = 0;
+            Assert.False(new TTest(tabs) { NameTest = "unknown" }.compileCommand(new[] { "WAIT 10" }, ref index));
+            index = 0;
+            Assert.False(new TTest(tabs) { NameTest = "open" }.compileCommand(new[] { "LOOP 2", "DELAY 1" }, ref index));
+            Assert.Equal(1, index);
+        }
+
+        [Fact]
+        public void SerialPortCommandsDriveLabEquipmentOnAPty()
+        {
+            // socat makes the two ends of a serial line: the plan opens "equip", the test plays the
+            // lab equipment on "lab"
+            string equip = Path.Combine(dir, "equip"), lab = Path.Combine(dir, "lab"), log = Path.Combine(dir, "equip.log");
+            Process socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + equip + " pty,raw,echo=0,link=" + lab) { UseShellExecute = false });
+            try
+            {
+                PumpUntil(() => File.Exists(equip) && File.Exists(lab), 5000);
+                using (System.IO.Ports.SerialPort labPort = new System.IO.Ports.SerialPort(lab, 9600))
+                using (FormTestPlan form = new FormTestPlan(new string[0]))
+                {
+                    labPort.ReadTimeout = 5000;
+                    labPort.Open();
+                    string heard = null;
+                    System.Threading.Tasks.Task equipment = System.Threading.Tasks.Task.Run(() =>
+                    {
+                        heard = labPort.ReadLine();
+                        labPort.Write("VOLT 3.30\nREADY\n");
+                    });
+
+                    TabControl tabs = LogTabs();
+                    TTest test = new TTest(tabs) { NameTest = "equipment" };
+                    string[] lines =
+                    {
+                        "SERIALPORT " + equip + ",OPEN,9600,8",
+                        "SERIALPORT " + equip + ",LOG," + log,
+                        "SERIALPORT " + equip + ",SEND,\"MEAS:VOLT?\"",
+                        "SERIALPORT " + equip + ",WAITFOR,5000,\"READY\"",
+                        "SERIALPORT " + equip + ",ENDLOG",
+                        "SERIALPORT " + equip + ",CLOSE",
+                    };
+                    int index = 0;
+                    Assert.True(test.compileCommand(lines, ref index));
+                    Assert.True(test.executeCommand(form));
+                    Assert.True(equipment.Wait(5000));
+
+                    Assert.Equal("MEAS:VOLT?", heard);
+                    Assert.Equal(new[] { "VOLT 3.30", "READY" }, File.ReadAllLines(log));
+                }
+            }
+            finally
+            {
+                AlraLio.AppSettings.EquipmentPort.Clear();
+                socat.Kill();
+                socat.WaitForExit();
+            }
+        }
+
+        [Fact]
+        public void UnattendedRunLeavesWithTheTesterCode()
+        {
+            string plan = Plan("unattended", "@n = 1", "DELAY 10");
+            using (FormTestPlan form = new FormTestPlan(new[] { "--s", plan, "--f", "dt" }))
+            {
+                int code = -1;
+                form._CloseAndExit += c => code = c;
+
+                Assert.True(form.GetTesterStatus);
+                Assert.Equal("", form.GetTesterError);
+                Assert.Equal("unattended", AppStandAloneTester.GetInstance().GetTestName);
+
+                Assert.True(form.AddTest());
+                PumpUntil(() => code != -1, 10000);
+                Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.NO_ERROR, code);
+            }
+
+            // a script that does not compile leaves with TEST_FILE_COMPILATION_ERROR
+            plan = Plan("broken", "DELAY 10", "LOOP x");
+            using (FormTestPlan form = new FormTestPlan(new[] { "--s", plan, "--m" }))
+            {
+                int code = -1;
+                form._CloseAndExit += c => code = c;
+                Assert.False(form.AddTest());
+                Assert.False(form.bIsTestLoaded);
+                Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.TEST_FILE_COMPILATION_ERROR, code);
+            }
+        }
+
+        [Fact]
+        public void CommandLineErrorsGiveTheirCodes()
+        {
+            TStandAloneTester tester = new TStandAloneTester(new[] { "--s", Path.Combine(dir, "none.txt"), "--t" });
+            Assert.True(tester.GetActivated);
+            Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.TEST_FILE_DOES_NOT_EXIST, tester.SystemError);
+            Assert.Equal("TEST_FILE_DOES_NOT_EXIST", tester.GetErrorLabel);
+            Assert.True(tester.GetWaitForClosing);
+            Assert.False(tester.GetRunnable);
+
+            tester = new TStandAloneTester(new[] { "--s", Plan("p", "DELAY 1"), "--q", "x" });
+            Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.PARAMETER_ERROR, tester.SystemError);
+            Assert.Equal("Option Unknown", tester.Error);
+
+            tester = new TStandAloneTester(new[] { "--s", Plan("p2", "DELAY 1"), "--f", "dq" });
+            Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.FILENAME_OPTION_UNKNOWN, tester.SystemError);
+            Assert.True(tester.FixFileNameDateTime);
+
+            // a single option does not ask for an unattended run
+            Assert.False(new TStandAloneTester(new[] { "--m" }).GetActivated);
+        }
+
+        [Fact]
+        public void RemoteCommandsComeFromTheTcpServer()
+        {
+            // the tester reads the port as a short: take a free one below 32768
+            int port = 0;
+            Random random = new Random();
+            while (port == 0)
+            {
+                int candidate = random.Next(20000, 32000);
+                TcpListener probe = new TcpListener(IPAddress.Loopback, candidate);
+                try { probe.Start(); port = candidate; }
+                catch (SocketException) { }
+                finally { probe.Stop(); }
+            }
+
+            TStandAloneTester tester = new TStandAloneTester(new[] { "--h", "127.0.0.1:" + port });
+            try
+            {
+                Assert.True(tester.GetActivated);
+                Assert.NotNull(tester.RCV_Server);
+                List<TStandAloneTester.RCV_CommandEventArgs> received = new List<TStandAloneTester.RCV_CommandEventArgs>();
+                tester.EvtRCV_Command += (s, e) => { received.Add(e); tester.ComputeRCV_Error(TStandAloneTester.SYSTEM_ERROR.NO_ERROR); };
+
+                Assert.Equal("0", Exchange(port, "LOAD_TEST /tmp/plan.txt"));
+                Assert.Equal(TStandAloneTester.RCV_CMD.LOAD_TEST, received[0].RCV_Cmd);
+                Assert.Equal("/tmp/plan.txt", received[0].Parameters.Single().Trim());
+
+                Assert.Equal(((int)TStandAloneTester.SYSTEM_ERROR.COMMAND_UNKNOWN).ToString(), Exchange(port, "HELLO"));
+                Assert.Equal(1, received.Count);
+            }
+            finally
+            {
+                tester.RCV_Server.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// One command a connection, as the server answers once and then drops the link.
+        /// </summary>
+        private static string Exchange(int port, string command)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (true)
+            {
+                try
+                {
+                    using (TcpClient client = new TcpClient())
+                    {
+                        client.Connect(IPAddress.Loopback, port);
+                        NetworkStream stream = client.GetStream();
+                        byte[] data = Encoding.ASCII.GetBytes(command);
+                        stream.Write(data, 0, data.Length);
+                        stream.ReadTimeout = 5000;
+                        byte[] answer = new byte[64];
+                        int n = stream.Read(answer, 0, answer.Length);
+                        return Encoding.ASCII.GetString(answer, 0, n);
+                    }
+                }
+                catch (Exception) when (sw.ElapsedMilliseconds < 10000)
+                {
+                    PumpUntil(() => false, 200);
+                }
+            }
+        }
+    }
+}
+#endif
