@@ -656,7 +656,9 @@ namespace AlraLio.Data
 						ConnectedDbg = true;
 						break;
 				}
-				
+				// Mono's SerialPort never raises DataReceived: a thread polls the port instead
+				if (Type.GetType("Mono.Runtime") != null)
+					new Thread(() => pollDataReceived(PortIn)) { IsBackground = true }.Start();
 			}
 			else
 			{
@@ -671,6 +673,28 @@ namespace AlraLio.Data
 		
 		//Stop data reception (de-bind)
 		//Delegates for events can be pluged at runtime
+		/// <summary>
+		/// Calls the port's DataReceived handler while bytes wait in it, until the port is closed.
+		/// </summary>
+		private void pollDataReceived(TPort PortIn)
+		{
+			SerialDataReceivedEventHandler objHandler = (PortIn.PortType == TPort.EPortType.E_DEBUG_PORT) ? objSerialPortDebug_DataReceived
+				: (DeviceMode == EDeviceMode.E_DEVICE_MODE_TEXT) ? (SerialDataReceivedEventHandler)objSerialPortCtrlNMEA_DataReceived : objSerialPortCtrlBinary_DataReceived;
+			try
+			{
+				while (PortIn.SerialPortInstance.IsOpen)
+				{
+					if (PortIn.SerialPortInstance.BytesToRead > 0)
+						objHandler(PortIn.SerialPortInstance, null);
+					else
+						Thread.Sleep(10);
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+		
 		public void StopReceiveSerialData(TPort PortIn)
 		{
 			switch (PortIn.PortType)
