@@ -327,7 +327,7 @@ namespace AlraLio
         public void highlightLineInRichEditForBuildErrTest(string strNameTest, int nIndexLine)
         {
             showTest(strNameTest);
-            highlightLine(nIndexLine, Color.Red);
+            highlightLine(nIndexLine, Color.LightPink, Color.Red);
         }
 
         /// <summary>
@@ -344,7 +344,7 @@ namespace AlraLio
                 case TProgressChangedUserState.EState.E_STATE_HIGHLIGHT_LINE_RICHEDIT_TEST:
                     if (objState.VecParam[0].ToString() != strNameTestShown)
                         showTest(objState.VecParam[0].ToString());
-                    highlightLine((int)objState.VecParam[1], Color.Gainsboro);
+                    highlightLine((int)objState.VecParam[1], Color.Gainsboro, Color.Blue);
                     break;
             }
         }
@@ -518,17 +518,20 @@ namespace AlraLio
         }
 
         /// <summary>
-        /// Clears the previous highlight and colours the line nIndexLine (none if -1)
+        /// Clears the previous highlight and colours the line nIndexLine (none if -1); the text colour
+        /// shows where the background colour of a selection is not drawn (Mono)
         /// </summary>
-        private void highlightLine(int nIndexLine, Color objColor)
+        private void highlightLine(int nIndexLine, Color objBackColor, Color objTextColor)
         {
             richTextBoxTest.SelectAll();
             richTextBoxTest.SelectionBackColor = richTextBoxTest.BackColor;
+            richTextBoxTest.SelectionColor = richTextBoxTest.ForeColor;
             if ((nIndexLine >= 0) && (nIndexLine < richTextBoxTest.Lines.Length))
             {
                 int nStart = richTextBoxTest.GetFirstCharIndexFromLine(nIndexLine);
                 richTextBoxTest.Select(nStart, richTextBoxTest.Lines[nIndexLine].Length);
-                richTextBoxTest.SelectionBackColor = objColor;
+                richTextBoxTest.SelectionBackColor = objBackColor;
+                richTextBoxTest.SelectionColor = objTextColor;
                 richTextBoxTest.ScrollToCaret();
             }
             richTextBoxTest.Select(0, 0);
