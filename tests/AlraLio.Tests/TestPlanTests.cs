@@ -232,6 +232,10 @@ namespace AlraLio.Tests
             Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.FILENAME_OPTION_UNKNOWN, tester.SystemError);
             Assert.True(tester.FixFileNameDateTime);
 
+            // --o names an output directory
+            Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.NO_ERROR, new TStandAloneTester(new[] { "--s", Plan("p3", "DELAY 1"), "--o", dir }).SystemError);
+            Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.OUTPUT_DIRECTORY_DOES_NOT_EXIST, new TStandAloneTester(new[] { "--s", Plan("p4", "DELAY 1"), "--o", Path.Combine(dir, "nodir") }).SystemError);
+
             // a single option does not ask for an unattended run
             Assert.False(new TStandAloneTester(new[] { "--m" }).GetActivated);
         }

@@ -533,7 +533,7 @@ namespace AlraLio
 
                 case 'o':
                     this._OutputLogs = value;
-                    if (!File.Exists(this._OutputLogs))
+                    if (!Directory.Exists(this._OutputLogs))
                     {
                         this.SystemError = (int)SYSTEM_ERROR.OUTPUT_DIRECTORY_DOES_NOT_EXIST;
                         this._Error = "Output directory does not exist";
