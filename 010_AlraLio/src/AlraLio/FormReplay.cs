@@ -6,6 +6,7 @@ using System.IO;
 using System.Diagnostics;
 
 using GNSSStationCore;
+using Decoder = GNSSStationCore.Decoder;
 
 namespace AlraLio
 {
@@ -36,7 +37,7 @@ namespace AlraLio
         void BCKW_Load_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Get for first sequence index
-            MD_Product.Sequence seq = (MD_Product.Sequence)GSM.GetMD_Product(_Device).GetData(MD_Product.REQUEST_TYPE.GET_SEQUENCE);
+            MD_Product.Sequence seq = (MD_Product.Sequence)GSM.GetMD_Product(_Device).GetData(MD_Product.REQUEST_TYPE.SEQUENCE);
             if (seq != null)
             {
                 AppSession.GetApplicationSession().formLogToolBar.LogToolBarInit(seq.SequenceIdx);
@@ -109,29 +110,30 @@ namespace AlraLio
             switch (GSM.IRover(_Device).GetInformation().Decoders[0])
             {
                 // Generic decoder
-                case Decoder.DECODER_TYPE.PATTERN_DETECTION:
-                case Decoder.DECODER_TYPE.RAW_DATA:
-                    GSM.IRover(_Device).Start(StreamRouter.TYPE.READ);
+                case Decoder.DECODER_TYPE.NMEA_3_X:
+                case Decoder.DECODER_TYPE.NMEA_4_10:
+                case Decoder.DECODER_TYPE.DEBUG:
+                    GSM.IRover(_Device).Start(StreamRouter.TYPE.CONTROL);
                     // Generic decoders read to the end in one request, so the bar does not move.
-                    GSM.IRover(_Device).Play(StreamPort.Request.FactoryToEnd(1024,Decoder.MODE.ONESHOOT));
-                    GSM.IRover(_Device).Stop(StreamRouter.TYPE.READ);
+                    GSM.IRover(_Device).Play(StreamPort.Request.FactoryToEnd(1024));
+                    GSM.IRover(_Device).Stop(StreamRouter.TYPE.CONTROL);
                     break;
 
                 // Decoders
-                case Decoder.DECODER_TYPE.DEC_BINARY:
+                case Decoder.DECODER_TYPE.BINARY:
 
                     // Start the stream router
                     // Init the progress bar
-                    GSM.IRover(_Device).Start(StreamRouter.TYPE.READ);
+                    GSM.IRover(_Device).Start(StreamRouter.TYPE.CONTROL);
                     // Tag holds percent per byte, so ComputePBValue only multiplies the read index
                     // by it. A 2,000,000-byte stream gives 0.00005, and read index 1,000,000 shows
                     // 50.
                     PB_LOADING.Tag = (double)100 / GSM.IRover(_Device).GetStreamInfo().Size;
                     // Load the whole stream
-                    while (GSM.IRover(_Device).Play(StreamPort.Request.FactoryToChunk(1024, Decoder.MODE.ONESHOOT_OVERFLOW)))
+                    while (GSM.IRover(_Device).Play(StreamPort.Request.FactoryToChunk(1024)))
                         ComputePBValue(GSM.IRover(_Device).GetStreamInfo().ReadIndex);
 
-                    GSM.IRover(_Device).Stop(StreamRouter.TYPE.READ);
+                    GSM.IRover(_Device).Stop(StreamRouter.TYPE.CONTROL);
                     break;
               
                 default:

@@ -34,7 +34,7 @@ namespace AlraLio.Controls
             }
         }
 
-        static Tools.ErrorIO log = new Tools.ErrorIO(Tools.ApplicationSystem.SOURCES.UI, Tools.ApplicationSystem.REASONS.TRACKBAR,Vortex.Collect);
+        static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.FORM, (int)Tools.ApplicationSystem.ID.REPLAY,Tools.Vortex.Collect);
 
         public Player()
         {
@@ -85,7 +85,7 @@ namespace AlraLio.Controls
         {
             this._device = device;
 
-            GSM.IRover(this._device).Start(StreamRouter.TYPE.REPLAY);
+            GSM.IRover(this._device).Start(StreamRouter.TYPE.CONTROL);
             StreamPort.Info inf = GSM.IRover(this._device).GetStreamInfo();
 
             if (inf != null && inf.IsOpen)
@@ -103,7 +103,7 @@ namespace AlraLio.Controls
                     this.trackBar_ChangeValue();
                     // The stream is opened here only to measure it. Start reopens it when playback
                     // begins.
-                    GSM.IRover(this._device).Stop(StreamRouter.TYPE.REPLAY);
+                    GSM.IRover(this._device).Stop(StreamRouter.TYPE.CONTROL);
                 }
                 catch (Exception e)
                 {
@@ -112,7 +112,7 @@ namespace AlraLio.Controls
             }
             else
             {
-                GSM.IRover(this._device).Stop(StreamRouter.TYPE.REPLAY);
+                GSM.IRover(this._device).Stop(StreamRouter.TYPE.CONTROL);
                 ToolMessageBoxes.Warning("File size is not correct");
                 // Returns before Eject is enabled or playback starts, so the control stays in its
                 // idle state.
@@ -137,7 +137,7 @@ namespace AlraLio.Controls
             // RTCM streams advance by chunk, NMEA streams up to the next trigger label.
             if (GSM.IRover(_device).GetInformation().DecoderRTCM)
             {
-                if (!GSM.IRover(_device).Play(StreamPort.Request.FactoryToChunk()))
+                if (!GSM.IRover(_device).Play(StreamPort.Request.FactoryToChunk(1024)))
                 {
                     this._TmReplay.Stop();
                     this._TmReplay.Enabled = false;
@@ -177,7 +177,7 @@ namespace AlraLio.Controls
 
             if (!GSM.IRover(this._device).GetStreamInfo().IsOpen)
             {
-                GSM.IRover(this._device).Start(StreamRouter.TYPE.REPLAY); //ReOpen FileStream
+                GSM.IRover(this._device).Start(StreamRouter.TYPE.CONTROL); //ReOpen FileStream
             }
 
             this._TmReplay.Elapsed += new ElapsedEventHandler(this._TmReplay_Elapsed);
@@ -230,7 +230,7 @@ namespace AlraLio.Controls
                 this._AsyncWorkerBckgrdTask.Stop();
             }
 
-            GSM.IRover(this._device).Stop(StreamRouter.TYPE.REPLAY);
+            GSM.IRover(this._device).Stop(StreamRouter.TYPE.CONTROL);
 
             AppSession.GetApplicationSession().RemoveDevice(this._device, false);
 
@@ -257,6 +257,12 @@ namespace AlraLio.Controls
             {
                 this._LogRequestSent = true;
                 this._PlayerOpenLogReqEvt(this, new EventArgs());
+                // No rover when the choice was cancelled or the file is not a log.
+                if (GSM.Manager.GetRoverIDs().Count == 0)
+                {
+                    this._LogRequestSent = false;
+                    return;
+                }
                 this.InitPlayer(GSM.Manager.GetRoverIDs()[0].RoverName);
             }
             else
@@ -316,8 +322,8 @@ namespace AlraLio.Controls
                 await Task.Delay(200);
             }
 
-            GSM.IRover(this._device).Stop(StreamRouter.TYPE.REPLAY);
-            GSM.IRover(this._device).Start(StreamRouter.TYPE.REPLAY);
+            GSM.IRover(this._device).Stop(StreamRouter.TYPE.CONTROL);
+            GSM.IRover(this._device).Start(StreamRouter.TYPE.CONTROL);
             this.RefreshTrackBar();
 
             this.btnGoFirst.Enabled = true;
@@ -492,7 +498,7 @@ namespace AlraLio.Controls
 
                     if (GSM.IRover(this._device).GetInformation().DecoderRTCM)
                     {
-                        GSM.IRover(this._device).Play(StreamPort.Request.FactoryToChunk());
+                        GSM.IRover(this._device).Play(StreamPort.Request.FactoryToChunk(1024));
                     }
                     else
                     {

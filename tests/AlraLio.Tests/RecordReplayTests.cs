@@ -1,0 +1,324 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using AlraLio.Forms;
+using AlraLio.Utils;
+using GNSSStationCore;
+using Tools;
+using Xunit;
+using Decoder = GNSSStationCore.Decoder;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// Record and replay of 010: the toolbar's CTRL recorder on a receiver port fed by the test
+    /// (a socat pty pair), the list of files written, the player's replay of a small log into
+    /// the rover's position, and the kind of log a file holds.
+    /// </summary>
+    public class RecordReplayTests : IDisposable
+    {
+        private readonly string dir;
+
+        public RecordReplayTests()
+        {
+            dir = Path.Combine(Path.GetTempPath(), "recreplay_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            if (AppSettings.Settings == null)
+                AppSettings.Settings = new Preferences();
+            string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
+            AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
+            AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+            lock (SetupLock)
+            {
+                if (!SetupLoaded)
+                    SetupLoaded = new Tools.GNSS.GNSSCfgBuilder().LoadSetup(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GNSS", "GNSSSetup.ini"));
+            }
+        }
+        private static readonly object SetupLock = new object();
+        private static bool SetupLoaded;
+
+        public void Dispose()
+        {
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        private static string Nmea(string body)
+        {
+            return "$" + body + "*" + TDecodeNmea.calcCrc(body) + "\r\n";
+        }
+
+        private static readonly string[] Epoch =
+        {
+            Nmea("GPRMC,123519.000,A,4807.038,N,01131.000,E,0.5,54.7,230394,,,A"),
+            Nmea("GPGGA,123519.000,4807.038,N,01131.000,E,1,04,0.9,545.4,M,46.9,M,,"),
+            Nmea("GPGSV,1,1,04,05,40,083,46,12,17,308,41,15,55,130,44,24,70,200,38"),
+        };
+
+        /// <summary> RTCM 3 message 1005 (content left at zero): preamble, length, payload, CRC-24Q </summary>
+        private static byte[] Rtcm1005()
+        {
+            byte[] frame = new byte[3 + 19 + 3];
+            frame[0] = 0xD3; frame[2] = 19; frame[3] = 0x3E; frame[4] = 0xD0;
+            uint crc = 0;
+            for (int i = 0; i < 22; i++)
+            {
+                crc ^= (uint)frame[i] << 16;
+                for (int b = 0; b < 8; b++)
+                {
+                    crc <<= 1;
+                    if ((crc & 0x1000000) != 0)
+                        crc ^= 0x1864CFB;
+                }
+            }
+            frame[22] = (byte)(crc >> 16); frame[23] = (byte)(crc >> 8); frame[24] = (byte)crc;
+            return frame;
+        }
+
+        /// <summary>
+        /// Shows a window on a thread of its own with a message loop, as the main window would,
+        /// runs onShown there, then closes it (unless onShown already did).
+        /// </summary>
+        private static void RunWindow(Func<Form> make, Action<Form> onShown)
+        {
+            Exception error = null;
+            Thread ui = new Thread(() =>
+            {
+                try
+                {
+                    Form form = make();
+                    form.Shown += (s, e) =>
+                    {
+                        try { onShown(form); }
+                        catch (Exception ex) { error = ex; }
+                        if (form.Visible)
+                            form.Close();
+                    };
+                    Application.Run(form);
+                    form.Dispose();
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ui.Join(30000), "the window did not close");
+            if (error != null)
+                throw new Xunit.Sdk.XunitException(error.ToString());
+        }
+
+        private static bool WaitFor(Func<bool> cond, int ms = 5000)
+        {
+            for (int i = 0; i < ms / 50 && !cond(); i++)
+                Thread.Sleep(50);
+            return cond();
+        }
+
+        /// <summary>
+        /// The assistance recorder of the toolbar (TSB_RECORD_ASSISTANCE_Click): CTRL resumed on
+        /// every assistance, then suspended with the "file closed" events collected and listed.
+        /// The assistance is a caster the test runs on loopback.
+        /// </summary>
+        [Fact]
+        public void AssistanceRecordingHoldsWhatTheCasterSentAndIsListed()
+        {
+            // where an Ethernet assistance writes its log (a user setting of GNSSStationCore)
+            System.Configuration.ApplicationSettingsBase coreSettings = (System.Configuration.ApplicationSettingsBase)
+                typeof(GSM).Assembly.GetType("GNSSStationCore.Properties.Settings").GetProperty("Default").GetValue(null);
+            coreSettings["StreamLog"] = dir;
+
+            TcpListener caster = new TcpListener(IPAddress.Loopback, 0);
+            caster.Start();
+            List<TcpClient> clients = new List<TcpClient>();
+            Thread accept = new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        TcpClient c = caster.AcceptTcpClient();
+                        lock (clients) clients.Add(c);
+                    }
+                }
+                catch (SocketException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true };
+            accept.Start();
+
+            string name = "asr_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            EthernetSettings eth = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = ((IPEndPoint)caster.LocalEndpoint).Port.ToString() };
+            Assert.True(GSM.Manager.AddAssistance(AssistanceStationIdentity.Factory(name, eth, new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.RTCM_3_5 })));
+            IGNSSStationAssistance station = GSM.IAssistance(name);
+            try
+            {
+                Assert.True(((IGNSSStation)station).Start(StreamRouter.TYPE.ASSISTANCE));
+                Func<bool> recording = () => GSM.Manager.GetAssistanceInformations()
+                    .Any(info => info.StationName == name && info.Connected && info.Record_Assistance);
+                Assert.False(recording());
+
+                // start: CTRL resumed on every assistance
+                station.Resume(GNSSTag.Factory(null, /* logType */ "CTRL", /* extension */ null));
+                Assert.True(recording());
+
+                Assert.True(WaitFor(() => { lock (clients) return clients.Count > 0; }));
+                byte[] bytes = Rtcm1005().Concat(Rtcm1005()).ToArray();
+                lock (clients)
+                    foreach (TcpClient c in clients)
+                        c.GetStream().Write(bytes, 0, bytes.Length);
+                string live = Directory.GetFiles(dir, "*_RTCM_" + name + ".rtcm").Single();
+                // the decoder sits after the recorder on the route: once it has the frames, so has the file
+                // (GetRtcmMsg copies the statistics while the decoder may add to them: try again then)
+                Assert.True(WaitFor(() =>
+                {
+                    try
+                    {
+                        Dictionary<int, MD_Product.RTCMStatistics> msgs = GSM.GetMD_Product(name).GetRtcmMsg();
+                        return msgs != null && msgs.ContainsKey(1005);
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        return false;
+                    }
+                }), "the assistance stream did not arrive");
+
+                // stop: the "file closed" events name the files written
+                List<string> records = new List<string>();
+                station.RegisterServiceEvent((sender, evt) =>
+                {
+                    foreach (StreamRouterEvent sre in evt.lSRE)
+                        foreach (StreamPortEvent spe in sre.lportevents)
+                            if (spe.Category == GNSSStation.EventCategory.INFO && spe.Media == "IOFILE" && spe.Message == "file closed")
+                                records.Add(spe.Name);
+                });
+                station.Suspend(GNSSTag.Factory(null, /* logType */ "CTRL", /* extension */ null));
+                station.RegisterServiceEvent(null);
+                Assert.False(recording());
+
+                string file = Assert.Single(records);
+                Assert.Equal(live, file);
+                Assert.Equal(bytes, File.ReadAllBytes(file));
+                // and the player takes it for an RTCM log
+                Assert.Equal(FileUtils.EReplayType.E_RTCM_REPLAY, FileUtils.GetFileReplayType(file));
+
+                object[] listed = null;
+                RunWindow(() => new FormOpenFileGenerated(Path.GetDirectoryName(file), records),
+                    list => listed = list.Controls.OfType<ListBox>().Single().Items.Cast<object>().ToArray());
+                Assert.Equal(new object[] { file }, listed);
+            }
+            finally
+            {
+                GSM.Manager.RemoveAssistance(name);
+                caster.Stop();
+                lock (clients)
+                    foreach (TcpClient c in clients)
+                        c.Close();
+            }
+        }
+
+        /// <summary>
+        /// The player's open-log request and its replay ticks: the log is taken for NMEA, the replay
+        /// setup gives the hardware and decoders, a replay rover is added for the file, and each
+        /// tick plays up to the next NMEA trigger until the log ends.
+        /// </summary>
+        [Fact]
+        public void PlayerTicksDriveTheRoverPositionThroughTheLog()
+        {
+            // 20 one-second epochs going north by 0.1' each
+            StringBuilder log = new StringBuilder();
+            for (int i = 0; i < 20; i++)
+            {
+                string t = "1235" + (10 + i).ToString() + ".000";
+                string lat = (4807.038 + 0.1 * i).ToString("0000.000", System.Globalization.CultureInfo.InvariantCulture);
+                log.Append(Nmea("GPRMC," + t + ",A," + lat + ",N,01131.000,E,0.5,54.7,230394,,,A"));
+                log.Append(Nmea("GPGGA," + t + "," + lat + ",N,01131.000,E,1,04,0.9,545.4,M,46.9,M,,"));
+                log.Append(Nmea("GPGSV,1,1,04,05,40,083,46,12,17,308,41,15,55,130,44,24,70,200,38"));
+            }
+            string file = Path.Combine(dir, "walk_" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".txt");
+            File.WriteAllText(file, log.ToString(), Encoding.ASCII);
+            Assert.Equal(FileUtils.EReplayType.E_NMEA_REPLAY, FileUtils.GetFileReplayType(file));
+
+            // the replay setup, left as it opens (generic receiver, NMEA 3.x) and confirmed
+            FormReplaySetup setup = null;
+            DialogResult answer = DialogResult.None;
+            RunWindow(() => setup = new FormReplaySetup(), f =>
+            {
+                f.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                answer = f.DialogResult;
+            });
+            Assert.Equal(DialogResult.OK, answer);
+            Assert.Equal(ST_Product.product.GENERIC, setup.HWType);
+            Assert.Equal(new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X }, setup.Decoders);
+
+            // the session adds a rover that replays the file, named after it
+            string rover = Path.GetFileNameWithoutExtension(file);
+            Assert.True(GSM.Manager.AddReplay(file, new TeseoInfo(setup.HWType, new VersionNumber()), setup.Decoders));
+            try
+            {
+                IGNSSStationRover station = GSM.IRover(rover);
+                Assert.True(((IGNSSStation)station).Start(StreamRouter.TYPE.CONTROL));
+                IMD_GNSS md = GSM.GetMD_GNSS(rover);
+                StreamPort.Request tick = StreamPort.Request.FactoryUntilLabel(AppSettings.Settings.GNSS.NMEATrigger);
+
+                // the position is published once an epoch is closed by the next one
+                Func<double> latitude = () => { try { return md.GetPVT().ValueDecLatitudeIs; } catch (NullReferenceException) { return 0; } };
+
+                Func<int, double> epoch = i => 48 + (7.038 + 0.1 * i) / 60;
+
+                Assert.True(station.Play(tick));
+                Assert.True(WaitFor(() => latitude() != 0), "no position after the first tick");
+                double last = latitude();
+                Assert.InRange(last, epoch(0) - 1e-6, epoch(17));
+
+                // each tick moves the rover on, the last one reaches the end of the log
+                int ticks = 1;
+                while (station.Play(tick))
+                {
+                    Assert.True(++ticks < 20, "the replay did not end");
+                    double before = last;
+                    Assert.True(WaitFor(() => latitude() > before), "a tick did not move the rover");
+                    last = latitude();
+                }
+                Assert.Equal(station.GetStreamInfo().Size, station.GetStreamInfo().ReadIndex);
+                // the last epoch has no next one to close it: the rover stays on the one before
+                Assert.True(WaitFor(() => Math.Abs(latitude() - epoch(18)) < 1e-6), "the rover did not reach the end of the log");
+            }
+            finally
+            {
+                GSM.Manager.RemoveRover(rover);
+            }
+        }
+
+        [Fact]
+        public void ReplayTypeIsFoundInTheHeadOfALog()
+        {
+            // a recording starts wherever the stream was: here inside a sentence
+            string nmea = Path.Combine(dir, "cut.txt");
+            File.WriteAllText(nmea, "4.0,M,,*47\r\n" + string.Concat(Epoch), Encoding.ASCII);
+            Assert.Equal(FileUtils.EReplayType.E_NMEA_REPLAY, FileUtils.GetFileReplayType(nmea));
+
+            // two RTCM 3 frames after the end of a cut one
+            string rtcm = Path.Combine(dir, "base.rtcm");
+            File.WriteAllBytes(rtcm, new byte[] { 0x12, 0x34 }.Concat(Rtcm1005()).Concat(Rtcm1005()).ToArray());
+            Assert.Equal(FileUtils.EReplayType.E_RTCM_REPLAY, FileUtils.GetFileReplayType(rtcm));
+        }
+
+        [Fact]
+        public void AFileThatIsNotALogHasNoReplayType()
+        {
+            string text = Path.Combine(dir, "notes.txt");
+            File.WriteAllText(text, "shopping list: $5 of bread\r\n0xD3 is not a frame\r\n", Encoding.ASCII);
+            Assert.Equal(FileUtils.EReplayType.E_UNKNOWN_REPLAY, FileUtils.GetFileReplayType(text));
+
+            string empty = Path.Combine(dir, "empty.txt");
+            File.WriteAllBytes(empty, new byte[0]);
+            Assert.Equal(FileUtils.EReplayType.E_UNKNOWN_REPLAY, FileUtils.GetFileReplayType(empty));
+        }
+    }
+}
