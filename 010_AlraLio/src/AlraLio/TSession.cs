@@ -258,6 +258,33 @@ namespace AlraLio
             return GetRoverByCtrlPort(PortComName) == null ? false : true;
         }
 
+        /// <summary>
+        /// Devices of a test plan run, keyed by their control (NMEA) port: FormTestPlan mounts one
+        /// on each checked port for the run, while the rover on that port is suspended.
+        /// </summary>
+        public Dictionary<string, TDevice> DicTestPlanDevices
+        {
+            // not kept in a saved layout: made again after loading
+            get
+            {
+                if (dicTestPlanDevices == null)
+                    dicTestPlanDevices = new Dictionary<string, TDevice>();
+                return dicTestPlanDevices;
+            }
+        }
+        [NonSerialized]
+        private Dictionary<string, TDevice> dicTestPlanDevices;
+
+        /// <summary>
+        /// Device of the test plan on the control port, null if none is mounted there
+        /// </summary>
+        public TDevice getDeviceWithNmeaCom(string strNmeaComIn)
+        {
+            TDevice objDevice = null;
+            DicTestPlanDevices.TryGetValue(strNmeaComIn, out objDevice);
+            return objDevice;
+        }
+
         private GNSSStationCore.GNSSStationRover.Information GetRoverByCtrlPort(string PortComName)
         {
             // Only rovers with Control set take part. If several rovers report the same control
@@ -1193,7 +1220,7 @@ namespace AlraLio
             // cleared. TSL entries for assistances are left as they are.
             foreach (var Assistance in lstAssistances)
             {
-                GNSSStationCore.GSM.Manager.GetAssistanceInterface(Assistance).Stop(TYPE.MANUAL);
+                GNSSStationCore.GSM.Manager.GetAssistanceInterface(Assistance).Stop(TYPE.ALL);
                 GNSSStationCore.GSM.Manager.RemoveAssistance(Assistance);
             }
             lstAssistances.Clear();
@@ -1790,7 +1817,7 @@ namespace AlraLio
                 LstRovers.Remove(Devicename);
                 TSL.Remove(Devicename);
 
-                GNSSStationCore.GSM.IRover(Devicename).Stop(TYPE.MANUAL);
+                GNSSStationCore.GSM.IRover(Devicename).Stop(TYPE.ALL);
                 GNSSStationCore.GSM.Manager.RemoveRover(Devicename);
                 formSessionSetup.UpdateGUISessionSetup();
                 // Bulk removal passes skipRefresh so the forms are refreshed once at the end
@@ -1810,7 +1837,7 @@ namespace AlraLio
                 LstAssistances.Remove(AssistanceName);
                 TSL.Remove(AssistanceName);
 
-                GNSSStationCore.GSM.IAssistance(AssistanceName).Stop(TYPE.MANUAL);
+                GNSSStationCore.GSM.IAssistance(AssistanceName).Stop(TYPE.ALL);
                 GNSSStationCore.GSM.Manager.RemoveAssistance(AssistanceName);
                 RefreshForms();
             }
