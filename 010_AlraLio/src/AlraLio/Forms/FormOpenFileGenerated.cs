@@ -33,13 +33,29 @@ namespace AlraLio.Forms
         private void LB_FILES_DoubleClick(object sender, EventArgs e)
         {
             if (LB_FILES.SelectedItem != null && File.Exists((string)LB_FILES.SelectedItem))
-                Process.Start((string)LB_FILES.SelectedItem);
+                OpenWithShell((string)LB_FILES.SelectedItem);
         }
 
         private void BT_OPEN_FOLDER_Click(object sender, EventArgs e)
         {
             if (Directory.Exists(_folder))
-                Process.Start(_folder);
+                OpenWithShell(_folder);
+        }
+
+        /// <summary>
+        /// Opens a file or a folder with the program the system gives it; a system without one
+        /// says so.
+        /// </summary>
+        private void OpenWithShell(string path)
+        {
+            try
+            {
+                Process.Start(path);
+            }
+            catch (System.ComponentModel.Win32Exception ex)
+            {
+                Tools.MessageBoxes.ToolMessageBoxes.Warning(String.Format("Cannot open {0}: {1}", path, ex.Message));
+            }
         }
 
         private void BT_CLOSE_Click(object sender, EventArgs e)

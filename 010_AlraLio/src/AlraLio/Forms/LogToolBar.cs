@@ -12,8 +12,6 @@ namespace AlraLio.Forms
     {
         private System.ComponentModel.IContainer components = null;
         public AlraLio.Controls.Player player;
-        private StatusStrip statusStrip;
-        private ToolStripStatusLabel TSSL_Sequence;
 
         private TSession _objSession;
         private Point LastFormPos;
@@ -30,11 +28,11 @@ namespace AlraLio.Forms
         }
 
         /// <summary>
-        /// A loaded log starts at sequence SequenceIdx: the toolbar shows it and comes up.
+        /// A loaded log starts at sequence SequenceIdx: the title shows it and the toolbar comes up.
         /// </summary>
         public void LogToolBarInit(ulong SequenceIdx)
         {
-            TSSL_Sequence.Text = String.Format("First sequence {0}", SequenceIdx);
+            Text = String.Format("Player [first sequence {0}]", SequenceIdx);
             if (!Visible)
                 ShowPanel();
         }
@@ -44,7 +42,7 @@ namespace AlraLio.Forms
         /// </summary>
         public void LogToolBarReset()
         {
-            TSSL_Sequence.Text = "No log loaded";
+            Text = "Player";
         }
 
         /// <summary>
@@ -114,9 +112,6 @@ namespace AlraLio.Forms
         private void InitializeComponent()
         {
             this.player = new AlraLio.Controls.Player();
-            this.statusStrip = new System.Windows.Forms.StatusStrip();
-            this.TSSL_Sequence = new System.Windows.Forms.ToolStripStatusLabel();
-            this.statusStrip.SuspendLayout();
             this.SuspendLayout();
             // 
             // player
@@ -124,28 +119,13 @@ namespace AlraLio.Forms
             this.player.Dock = System.Windows.Forms.DockStyle.Fill;
             this.player.Location = new System.Drawing.Point(0, 0);
             this.player.Name = "player";
-            this.player.Size = new System.Drawing.Size(494, 32);
+            this.player.Size = new System.Drawing.Size(494, 54);
             this.player.TabIndex = 0;
-            // 
-            // statusStrip
-            // 
-            this.statusStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.TSSL_Sequence});
-            this.statusStrip.Location = new System.Drawing.Point(0, 32);
-            this.statusStrip.Name = "statusStrip";
-            this.statusStrip.Size = new System.Drawing.Size(494, 22);
-            this.statusStrip.SizingGrip = false;
-            // 
-            // TSSL_Sequence
-            // 
-            this.TSSL_Sequence.Name = "TSSL_Sequence";
-            this.TSSL_Sequence.Size = new System.Drawing.Size(90, 17);
             // 
             // LogToolBar
             // 
-            this.ClientSize = new System.Drawing.Size(494, 76);
+            this.ClientSize = new System.Drawing.Size(494, 54);
             this.Controls.Add(this.player);
-            this.Controls.Add(this.statusStrip);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -153,10 +133,7 @@ namespace AlraLio.Forms
             this.ShowIcon = false;
             this.Text = "Player";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.LogToolBar_FormClosing);
-            this.statusStrip.ResumeLayout(false);
-            this.statusStrip.PerformLayout();
             this.ResumeLayout(false);
-            this.PerformLayout();
         }
     }
 }
