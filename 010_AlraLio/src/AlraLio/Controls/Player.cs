@@ -148,7 +148,7 @@ namespace AlraLio.Controls
             }
             else
             {
-                if (!GSM.IRover(_device).Play(StreamPort.Request.FactoryUntilLabel(AppSettings.Settings.GNSS.NMEATrigger)))
+                if (!GSM.IRover(_device).Play(StreamPort.Request.FactoryUntilLabel(Tools.AppSettings.Settings.GNSS.NMEATrigger)))
                 {
                     this._TmReplay.Stop();
                     this._TmReplay.Enabled = false;
@@ -289,7 +289,7 @@ namespace AlraLio.Controls
                 this._AsyncWorkerBckgrdTask.Stop();
             }
 
-            GSM.IRover(this._device).Play(StreamPort.Request.FactoryUntilLabel(AppSettings.Settings.GNSS.NMEATrigger));
+            GSM.IRover(this._device).Play(StreamPort.Request.FactoryUntilLabel(Tools.AppSettings.Settings.GNSS.NMEATrigger));
 
             RefreshTrackBar();
         }
@@ -502,7 +502,7 @@ namespace AlraLio.Controls
                     }
                     else
                     {
-                        GSM.IRover(this._device).Play(StreamPort.Request.FactoryUntilLabel(AppSettings.Settings.GNSS.NMEATrigger));
+                        GSM.IRover(this._device).Play(StreamPort.Request.FactoryUntilLabel(Tools.AppSettings.Settings.GNSS.NMEATrigger));
                     }
 
                     this._AsyncWorkerBckgrdTask.FireUpdateEv(GSM.IRover(this._device).GetStreamInfo().ReadIndex.ToString());
