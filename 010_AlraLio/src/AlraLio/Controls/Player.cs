@@ -148,7 +148,7 @@ namespace AlraLio.Controls
             }
             else
             {
-                if (!GSM.IRover(_device).Play(StreamPort.Request.FactoryUntilLabel(AppSettings.Settings.GNSS.NMEATrigger)))
+                if (!GSM.IRover(_device).Play(StreamPort.Request.FactoryUntilLabel(Tools.AppSettings.Settings.GNSS.NMEATrigger)))
                 {
                     this._TmReplay.Stop();
                     this._TmReplay.Enabled = false;
@@ -257,6 +257,12 @@ namespace AlraLio.Controls
             {
                 this._LogRequestSent = true;
                 this._PlayerOpenLogReqEvt(this, new EventArgs());
+                // No rover when the choice was cancelled or the file is not a log.
+                if (GSM.Manager.GetRoverIDs().Count == 0)
+                {
+                    this._LogRequestSent = false;
+                    return;
+                }
                 this.InitPlayer(GSM.Manager.GetRoverIDs()[0].RoverName);
             }
             else
@@ -283,7 +289,7 @@ namespace AlraLio.Controls
                 this._AsyncWorkerBckgrdTask.Stop();
             }
 
-            GSM.IRover(this._device).Play(StreamPort.Request.FactoryUntilLabel(AppSettings.Settings.GNSS.NMEATrigger));
+            GSM.IRover(this._device).Play(StreamPort.Request.FactoryUntilLabel(Tools.AppSettings.Settings.GNSS.NMEATrigger));
 
             RefreshTrackBar();
         }
@@ -496,7 +502,7 @@ namespace AlraLio.Controls
                     }
                     else
                     {
-                        GSM.IRover(this._device).Play(StreamPort.Request.FactoryUntilLabel(AppSettings.Settings.GNSS.NMEATrigger));
+                        GSM.IRover(this._device).Play(StreamPort.Request.FactoryUntilLabel(Tools.AppSettings.Settings.GNSS.NMEATrigger));
                     }
 
                     this._AsyncWorkerBckgrdTask.FireUpdateEv(GSM.IRover(this._device).GetStreamInfo().ReadIndex.ToString());
