@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Xunit;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// The NMEA-to-KML and NMEA-diagnosis windows of the main program, driven through their own
+    /// handlers (the drop the main window passes on, the convert button) on logs the test writes.
+    /// The test answers the message boxes as a user would and keeps their texts.
+    /// </summary>
+    public class MapKmlDiagnosisTests : IDisposable
+    {
+        private static readonly XNamespace Kml = "http://www.opengis.net/kml/2.2";
+        private readonly string _dir;
+
+        public MapKmlDiagnosisTests()
+        {
+            _dir = Path.Combine(Path.GetTempPath(), "MapKmlDiagnosisTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        #region Logs
+
+        private static string Sentence(string body)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "${0}*{1:X2}", body, drarovel.Nmea.Messages.Message.CalculateCRC(body));
+        }
+
+        /// <summary>Three one-second fixes (GGA, RMC, VTG, GSA, GSV) moving north from lat°07.038' lon°31.000'.</summary>
+        private string WriteLog(string name, int latDeg, int lonDeg)
+        {
+            var lines = new List<string>();
+            for (int i = 0; i < 3; i++)
+            {
+                string time = "12000" + i + ".000";
+                string lat = (latDeg * 100 + 7.038 + i * 0.010).ToString("0000.000", CultureInfo.InvariantCulture);
+                string lon = (lonDeg * 100 + 31.0).ToString("00000.000", CultureInfo.InvariantCulture);
+                lines.Add(Sentence("GPGGA," + time + "," + lat + ",N," + lon + ",E,1,05,0.9,545.4,M,46.9,M,,"));
+                lines.Add(Sentence("GPRMC," + time + ",A," + lat + ",N," + lon + ",E,10.0,0.0,130626,,,A"));
+                lines.Add(Sentence("GPVTG,0.0,T,,M,10.0,N,18.5,K,A"));
+                lines.Add(Sentence("GPGSA,A,3,04,05,09,12,25,,,,,,,,2.5,1.3,2.1"));
+                lines.Add(Sentence("GPGSV,2,1,05,04,45,120,40,05,30,200,38,09,60,050,42,12,20,300,35"));
+                lines.Add(Sentence("GPGSV,2,2,05,25,10,100,30"));
+            }
+            string path = Path.Combine(_dir, name);
+            File.WriteAllText(path, string.Join("\r\n", lines) + "\r\n", Encoding.ASCII);
+            return path;
+        }
+
+        private static void AssertTrack(XDocument doc, int latDeg, int lonDeg)
+        {
+            List<double[]> points = doc.Descendants(Kml + "Placemark")
+                .Select(p => p.Descendants(Kml + "Point").Single().Element(Kml + "coordinates").Value)
+                .Select(c => c.Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray())
+                .ToList();
+            Assert.Equal(3, points.Count);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(lonDeg + 31.0 / 60.0, points[i][0], 6);
+                Assert.Equal(latDeg + (7.038 + i * 0.010) / 60.0, points[i][1], 6);
+                Assert.Equal(545.4, points[i][2], 6);
+            }
+        }
+
+        #endregion
+
+        #region Window driving
+
+        // Mono's WinForms context posts to the first thread that ever made a control; the window
+        // thread of a test posts to its own window.
+        class WindowContext : SynchronizationContext
+        {
+            readonly Control _window;
+            public WindowContext(Control window) { _window = window; }
+            public override void Post(SendOrPostCallback d, object state) { _window.BeginInvoke(d, state); }
+            public override void Send(SendOrPostCallback d, object state) { _window.Invoke(d, state); }
+        }
+
+        static T Field<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+        }
+
+        static void Click(Form form, string handler)
+        {
+            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+        }
+
+        /// <summary>The text of a Mono message box (its only label-like text is kept in a field).</summary>
+        static string MessageText(Form box)
+        {
+            FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+            return f != null ? (string)f.GetValue(box) : box.Text;
+        }
+
+        /// <summary>
+        /// Shows the window on its own thread, runs <paramref name="act"/> once it is shown, answers
+        /// each message box with <paramref name="answer"/> (a button text) and closes the window after
+        /// a box whose text starts with one of <paramref name="lastBoxes"/>. Returns the box texts.
+        /// </summary>
+        static List<string> Drive(Func<Form> make, Action<Form> act, string answer, params string[] lastBoxes)
+        {
+            var texts = new List<string>();
+            Exception error = null;
+            Thread ui = new Thread(() =>
+            {
+                try
+                {
+                    Form window = make();
+                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                    bool finish = false;
+                    timer.Tick += (s, e) =>
+                    {
+                        List<Form> open = Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList();
+                        // The window is closed once the last box is answered and gone.
+                        if (finish && open.Count == 0)
+                        {
+                            timer.Stop();
+                            window.Close();
+                        }
+                        foreach (Form box in open)
+                        {
+                            string text = MessageText(box);
+                            texts.Add(text);
+                            Button b = box.Controls.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == answer)
+                                ?? box.Controls.OfType<Button>().First();
+                            b.PerformClick();
+                            finish |= lastBoxes.Any(t => text.StartsWith(t));
+                        }
+                    };
+                    window.Shown += (s, e) =>
+                    {
+                        WindowsFormsSynchronizationContext.AutoInstall = false;
+                        SynchronizationContext.SetSynchronizationContext(new WindowContext(window));
+                        timer.Start();
+                        act(window);
+                    };
+                    Application.Run(window);
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                finally
+                {
+                    WindowsFormsSynchronizationContext.AutoInstall = true;
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ui.Join(TimeSpan.FromMinutes(3)), "the window did not finish; boxes: " + string.Join(" | ", texts));
+            Assert.Null(error);
+            return texts;
+        }
+
+        #endregion
+
+        #region NMEA to KML
+
+        [Fact]
+        public void Kml_DroppedLogsGiveOneKmlEachWithTheirFixes()
+        {
+            string a = WriteLog("north.nmea", 48, 11);
+            string b = WriteLog("south.nmea", 43, 5);
+
+            // The main window hands the files dropped on its KML button to InjectDragDrop.
+            List<string> boxes = Drive(() => new FormKML(),
+                w => ((FormKML)w).InjectDragDrop(new List<string> { a, b }),
+                "OK", "Generation done", "Application");
+
+            Assert.Equal(new[] { "Generation done" }, boxes);
+            // Default prefix of the window; one KML per log, named after it.
+            string folder = Path.Combine(_dir, "TESEO_SUITE_PRO");
+            AssertTrack(XDocument.Load(Path.Combine(folder, "north.kml")), 48, 11);
+            AssertTrack(XDocument.Load(Path.Combine(folder, "south.kml")), 43, 5);
+        }
+
+        [Fact]
+        public void Kmz_ConvertButtonOnAFolderUsesThePrefixWithDotsReplaced()
+        {
+            WriteLog("north.nmea", 48, 11);
+
+            List<string> boxes = Drive(() => new FormKML(), w =>
+            {
+                Field<TextBox>(w, "TB_FILENAME").Text = _dir;
+                Field<TextBox>(w, "TB_PREFIX").Text = "run.01";
+                Field<CheckBox>(w, "CB_KMZ").Checked = true;
+                Click(w, "BT_CONVERT_Click");
+            }, "OK", "Generation done", "Application", "No file");
+
+            Assert.Equal(new[] { "Generation done" }, boxes);
+            string kmz = Path.Combine(_dir, "run_01", "north.kmz");
+            using (ZipArchive zip = ZipFile.OpenRead(kmz))
+            using (Stream s = zip.GetEntry("doc.kml").Open())
+            {
+                AssertTrack(XDocument.Load(s), 48, 11);
+            }
+        }
+
+        [Fact]
+        public void Kml_NonNmeaFileAndEmptyDropAreRefused()
+        {
+            string text = Path.Combine(_dir, "notes.txt");
+            File.WriteAllText(text, "a plain text file, not a log\r\nline two, with a comma*\r\n");
+
+            List<string> boxes = Drive(() => new FormKML(), w =>
+            {
+                Field<TextBox>(w, "TB_FILENAME").Text = text;
+                Click(w, "BT_CONVERT_Click");
+                ((FormKML)w).InjectDragDrop(new List<string>());
+            }, "OK", "No file found, or file are");
+
+            Assert.Equal(new[] { "No file found, or files are not NMEA type", "No file found, or file are not NMEA type" }, boxes);
+            Assert.Equal(new[] { text }, Directory.GetFileSystemEntries(_dir));
+        }
+
+        #endregion
+
+        #region NMEA diagnosis
+
+        [Fact]
+        public void Diagnosis_DroppedLogsGiveOneHtmlReportEach()
+        {
+            string a = WriteLog("north.nmea", 48, 11);
+            string b = WriteLog("south.nmea", 43, 5);
+
+            // Two reports: the window offers their folder; the user says No.
+            List<string> boxes = Drive(() => new FormDIAGNOSIS(),
+                w => ((FormDIAGNOSIS)w).InjectDragDrop(new List<string> { a, b }),
+                "No", "Generation done", "Application");
+
+            string reports = Path.Combine(_dir, "diagnosis");
+            Assert.Equal(new[] { "Would you like to open directory report " + reports, "Generation done" }, boxes);
+            foreach (string name in new[] { "north", "south" })
+            {
+                string page = File.ReadAllText(Path.Combine(reports, name + ".html"));
+                Assert.Contains("<td>Log duration</td><td>00:00:02</td>", page);
+                Assert.Contains("<td>$GGA<td class=num>3", page);
+                Assert.Contains(Path.GetFileName(name + ".nmea"), page);
+                Assert.True(File.Exists(Path.Combine(reports, name, "gps_sat.csv")));
+            }
+        }
+
+        [Fact]
+        public void Diagnosis_OneLogThroughTheButtonOffersTheReportItself()
+        {
+            string log = WriteLog("north.nmea", 48, 11);
+
+            List<string> boxes = Drive(() => new FormDIAGNOSIS(), w =>
+            {
+                Field<TextBox>(w, "TB_FILENAME").Text = log;
+                Click(w, "BT_CONVERT_Click");
+            }, "No", "Generation done", "Application", "No file");
+
+            Assert.Equal(new[] { "Would you like to open report north.html", "Generation done" }, boxes);
+            Assert.Contains("<td>Sequences</td>", File.ReadAllText(Path.Combine(_dir, "diagnosis", "north.html")));
+        }
+
+        [Fact]
+        public void Diagnosis_NonNmeaFileAndEmptyDropAreRefused()
+        {
+            string text = Path.Combine(_dir, "notes.txt");
+            File.WriteAllText(text, "a plain text file, not a log\r\n");
+
+            List<string> boxes = Drive(() => new FormDIAGNOSIS(), w =>
+            {
+                Field<TextBox>(w, "TB_FILENAME").Text = text;
+                Click(w, "BT_CONVERT_Click");
+                // An empty drop launches nothing and says nothing: the button stays idle.
+                ((FormDIAGNOSIS)w).InjectDragDrop(new List<string>());
+                Assert.Equal("START DIAGNOSIS", Field<Button>(w, "BT_CONVERT").Text);
+                w.BeginInvoke((MethodInvoker)(() => w.Close()));
+            }, "OK");
+
+            Assert.Equal(new[] { "No file found, or files are not NMEA type" }, boxes);
+            Assert.Equal(new[] { text }, Directory.GetFileSystemEntries(_dir));
+        }
+
+        #endregion
+    }
+}
