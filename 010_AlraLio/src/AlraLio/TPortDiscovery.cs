@@ -12,7 +12,7 @@ namespace AlraLio
     /// Add management about discovery (identify debug and control port, also Protocol used)
     /// </summary>
     [Serializable]
-    public class TPortDiscovery : TPort, IDisposable      
+    public class TPortDiscovery : GNSSStationCore.TPort, IDisposable      
     {
         /// <summary>
         /// COM_ATTRIBUTE_USED port
@@ -35,7 +35,7 @@ namespace AlraLio
         /// <summary>
         /// This is the default until discovery sets another version.
         /// </summary>
-        public NMEAStandard.VERSION NMEAversion = NMEAStandard.VERSION.VERSION_2_2;
+        public NMEAStandard.VERSION NMEAversion = NMEAStandard.VERSION.VER_3X;
         
 
         TPortDiscovery.EPortType _PortType;
