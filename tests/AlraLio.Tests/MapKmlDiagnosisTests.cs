@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -16,8 +19,10 @@ namespace AlraLio.Tests
     /// <summary>
     /// The NMEA-to-KML and NMEA-diagnosis windows of the main program, driven through their own
     /// handlers (the drop the main window passes on, the convert button) on logs the test writes.
-    /// The test answers the message boxes as a user would and keeps their texts.
+    /// The test answers the message boxes as a user would and keeps their texts. The report maps
+    /// come from the web stand-in set as proxy, hence the "Web stand-in" collection.
     /// </summary>
+    [Collection("Web stand-in")]
     public class MapKmlDiagnosisTests : IDisposable
     {
         private static readonly XNamespace Kml = "http://www.opengis.net/kml/2.2";
@@ -289,6 +294,99 @@ namespace AlraLio.Tests
 
             Assert.Equal(new[] { "No file found, or files are not NMEA type" }, boxes);
             Assert.Equal(new[] { text }, Directory.GetFileSystemEntries(_dir));
+        }
+
+        /// <summary>The web stand-in on a free loopback port, killed on Dispose.</summary>
+        sealed class WebStandIn : IDisposable
+        {
+            readonly Process process;
+            public readonly int Port;
+
+            public WebStandIn()
+            {
+                var l = new TcpListener(IPAddress.Loopback, 0);
+                l.Start();
+                Port = ((IPEndPoint)l.LocalEndpoint).Port;
+                l.Stop();
+                string script = null;
+                for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null && script == null; dir = dir.Parent)
+                    if (File.Exists(Path.Combine(dir.FullName, "stubs", "webserver", "webserver.py")))
+                        script = Path.Combine(dir.FullName, "stubs", "webserver", "webserver.py");
+                process = Process.Start(new ProcessStartInfo("python3", "\"" + script + "\" " + Port) { UseShellExecute = false, RedirectStandardError = true });
+                process.ErrorDataReceived += (s, e) => { };
+                process.BeginErrorReadLine();
+                for (int i = 0; i < 100; i++)
+                {
+                    try { using (new TcpClient("127.0.0.1", Port)) return; }
+                    catch (SocketException) { Thread.Sleep(100); }
+                }
+                Dispose();
+                throw new Exception("web stand-in did not start");
+            }
+
+            public void Dispose()
+            {
+                if (!process.HasExited) process.Kill();
+                process.WaitForExit();
+            }
+        }
+
+        /// <summary>Runs the window on one log with the map provider setting given, the proxy at the stand-in.</summary>
+        private List<string> DiagnoseWithProvider(string log, string provider, string mapQuestKey)
+        {
+            var settings = AlraLio.Properties.Settings.Default;
+            string oldProvider = settings.SETUP_DIAG_MAP_PROVIDER, oldKey = settings.SETUP_DIAG_KEY_MAP_PROVIDER_MAPQUEST;
+            string tiles = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ValdaRo", "Maps");
+            string[] cached = Directory.Exists(tiles) ? Directory.GetFiles(tiles) : new string[0];
+            try
+            {
+                using (var web = new WebStandIn())
+                {
+                    Tools.ProxyConfig.Type = Tools.ProxyConfig.ProxyType.USER_DEFINED;
+                    Tools.ProxyConfig.Address = "http://127.0.0.1:" + web.Port;
+                    Tools.ProxyConfig.BypassOnLocal = false;
+                    settings.SETUP_DIAG_MAP_PROVIDER = provider;
+                    settings.SETUP_DIAG_KEY_MAP_PROVIDER_MAPQUEST = mapQuestKey;
+                    return Drive(() => new FormDIAGNOSIS(),
+                        w => ((FormDIAGNOSIS)w).InjectDragDrop(new List<string> { log }),
+                        "No", "Generation done", "Application");
+                }
+            }
+            finally
+            {
+                settings.SETUP_DIAG_MAP_PROVIDER = oldProvider;
+                settings.SETUP_DIAG_KEY_MAP_PROVIDER_MAPQUEST = oldKey;
+                if (Directory.Exists(tiles))
+                    foreach (string tile in Directory.GetFiles(tiles).Except(cached))
+                        File.Delete(tile);
+            }
+        }
+
+        [Fact]
+        public void Diagnosis_OpenStreetMapSettingDrawsTheTrackOnServedTiles()
+        {
+            string log = WriteLog("north.nmea", 47, 8);
+
+            List<string> boxes = DiagnoseWithProvider(log, "OSM", "");
+
+            Assert.Equal(new[] { "Would you like to open report north.html", "Generation done" }, boxes);
+            string maps = Path.Combine(_dir, "diagnosis", "north", "Map");
+            using (var preview = new System.Drawing.Bitmap(Path.Combine(maps, "preview.jpg")))
+                Assert.Equal(256, preview.Width);
+            Assert.True(File.Exists(Path.Combine(maps, "map.jpg")));
+        }
+
+        [Fact]
+        public void Diagnosis_MapQuestWithoutAKeyWarnsAndRunsWithoutMaps()
+        {
+            string log = WriteLog("north.nmea", 47, 8);
+
+            List<string> boxes = DiagnoseWithProvider(log, "MapQuest", "short");
+
+            Assert.Equal(new[] { "Map services will not be processed due to key access lack. Please, generate a key on map provider site",
+                "Would you like to open report north.html", "Generation done" }, boxes);
+            Assert.True(File.Exists(Path.Combine(_dir, "diagnosis", "north.html")));
+            Assert.False(Directory.Exists(Path.Combine(_dir, "diagnosis", "north", "Map")));
         }
 
         #endregion
