@@ -181,7 +181,7 @@ namespace AlraLio.Utils
             // fifth callback calls for a retry.
             if (_CurrentRetry > _Retrymax)
             {
-                FireErrorEv("Maximum of retry has been reached", null);
+                FireErrorEv("Maximum of retry has been reached", (Exception)null);
                 FireFinishEv(EResult.KO);
 
                 _state = EState.FINISH; // end of scheduling       

@@ -280,7 +280,7 @@ namespace AlraLio.Utils
                     GSM.IRover(_Device)?.UnRegisterServiceDataEvent(CmdResponse);
                 }
 
-                FireErrorEv("Operation aborted", null);
+                FireErrorEv("Operation aborted", (Exception)null);
             }
         }
         
