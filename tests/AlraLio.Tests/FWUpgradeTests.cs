@@ -67,7 +67,10 @@ namespace AlraLio.Tests
             RunResult run = new RunResult();
             string flash = Path.Combine(dir, "flash.bin");
             string link = Path.Combine(dir, "ttyFW0");
-            string imageFile = Path.Combine(dir, "image.bin");
+            // The image has a folder of its own: under Mono the form's file watcher reports a
+            // change of any file in the image's folder (the flash file here) and reloads the image.
+            Directory.CreateDirectory(Path.Combine(dir, "image"));
+            string imageFile = Path.Combine(dir, "image", "image.bin");
             run.Image = new byte[size];
             new Random(size).NextBytes(run.Image);
             File.WriteAllBytes(imageFile, run.Image);
