@@ -29,7 +29,8 @@ Usage:
   --corrupt  flip the byte at OFFSET of each received image, as a line error would: the CRC
              check then fails
   Prints "ready <link>" on standard output when the line is up; logs to standard error; stops on
-  SIGINT/SIGTERM (removing the link). Needs socat and Python 3.
+  SIGINT/SIGTERM, or when the process that started it ends (removing the link). Needs socat and
+  Python 3.
 
 Mono 6.8 cannot open a pseudo-terminal by itself (see stubs/receiver/mono-pty); start the
 program with:  MONO_IOMAP=all stubs/receiver/mono-pty mono 009_FWUpgrade/bin/Debug/net48/FWUpgrade.exe
@@ -169,7 +170,12 @@ class Receiver(object):
                 + nmea('GPRMC,%s,A,%s,%s,0.0,0.0,%s,,,A' % (hms, lat_text, lon_text, now.strftime('%d%m%y'))))
 
     def talk(self):
+        parent = os.getppid()
         while not self.stopped.is_set():
+            if os.getppid() != parent:
+                # Whoever started it is gone (a test host killed mid-run): stop with it.
+                self.stopped.set()
+                break
             if self.talking.is_set():
                 self.line.offer(self.sentences(datetime.datetime.utcnow()))
             self.stopped.wait(1.0)
