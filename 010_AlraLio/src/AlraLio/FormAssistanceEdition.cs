@@ -6,13 +6,13 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using GNSSStationCore;
-using GNSSStationCore.Decoder;
-using GNSSStationCore.GSM;
+using static GNSSStationCore.Decoder;
+using static GNSSStationCore.GSM;
 using AlraLio.Assistance;
 using AlraLio.Controls;
 using AlraLio.Properties;
 using Tools;
-using Tools.ApplicationSystem;
+using static Tools.ApplicationSystem;
 using Tools.MessageBoxes;
 
 namespace AlraLio
@@ -35,7 +35,7 @@ namespace AlraLio
 
 		private Panel panel1;
 
-		private TextBox TB_ASSISTANCE_NAME;
+		private System.Windows.Forms.TextBox TB_ASSISTANCE_NAME;
 
 		private Label label1;
 
@@ -197,14 +197,14 @@ namespace AlraLio
 					// AS.AssType, which ReadWidgets has just refreshed from the combo box.
 					assistanceStationIdentity = AssistanceStationIdentity.Factory(TB_ASSISTANCE_NAME.Text, ((UARTSetup)TLP_MAIN.GetControlFromPosition(0, 1)).LoadChoice(), new List<DECODER_TYPE>
 					{
-						DECODER_TYPE.NMEA
+						DECODER_TYPE.NMEA_3_X
 					});
 				}
 				else
 				{
 					assistanceStationIdentity = AssistanceStationIdentity.Factory(TB_ASSISTANCE_NAME.Text, ((EthernetSetup)TLP_MAIN.GetControlFromPosition(0, 1)).LoadChoice(), new List<DECODER_TYPE>
 					{
-						DECODER_TYPE.NMEA
+						DECODER_TYPE.NMEA_3_X
 					});
 				}
 				if (AppSession.GetApplicationSession()?.AddAssitance(assistanceStationIdentity) == true)

@@ -7,9 +7,7 @@ using System.IO;
 using System.Globalization;
 using System.Data;
 using log4net;
-using ToolBoxDotNet2;
 using AlraLio.Data;
-using AlraLio.Interface;
 
 namespace AlraLio
 {
@@ -356,7 +354,7 @@ namespace AlraLio
                                 // In TAIPEI mode the caption is the compound id split into class
                                 // and message id, as "class|msg". In any other mode the caption
                                 // comes from the NMEA configuration.
-                                if (_ObjDevice.DeviceMode == TDeviceMode.TAIPEI)
+                                if (_ObjDevice.DeviceMode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
                                 {
                                     strLabel = TDataBase.UnCompoundClassId(i).ToString() + "|" + TDataBase.UnCompoundMsgId(i).ToString();
                                 }else

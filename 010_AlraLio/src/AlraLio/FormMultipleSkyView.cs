@@ -1,5 +1,4 @@
 namespace AlraLio {
-    using DllFactorySettingsLib;
     using GNSSStationCore;
     using static GNSSStationCore.GSM;
     using AlraLio.Serialization;
@@ -12,15 +11,14 @@ namespace AlraLio {
     using System.Runtime.CompilerServices;
     using System.Windows.Forms;
     using Tools;
-    using Tools.ApplicationSystem;
+    using static Tools.ApplicationSystem;
     using Tools.DictionnaryUtils;
-    using Tools.MiscFCT;
 
     public class FormMultipleSkyView : FormTeseoSuiteDesign, ISerializable {
         private TSession _Session;
         private Dictionary<string, TGraphSkyView> _DDeviceSelected;
         private Dictionary<string, TMLC> _DTMLC;
-        private static ErrorIO log = new ErrorIO(Tools.ApplicationSystem.Symbols.Area.MiscFCT, Symbols.objectOrigin.FormMultipleSkyview, new Action<Information>(Vortex.Collect));
+        private static ErrorIO log = new ErrorIO((int)Tools.ApplicationSystem.GroupID.GRAPHICS, (int)Tools.ApplicationSystem.ID.SKY_VIEW, new Action<Information>(Vortex.Collect));
         private TGraphDeviceContextMenu cms;
         private IContainer components;
         private Panel MAIN_PANEL;

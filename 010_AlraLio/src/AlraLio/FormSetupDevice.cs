@@ -4,19 +4,17 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Text;
 
-using FWConfiguration;
 using Tools.Data;
 using Tools;
 using System.IO.Ports;
 using drarovel;
-using Tools.Device;
 
 using AlraLio.Controls;
-using Tools.GessDeviceConnection;
 
 using GNSSStationCore;
-using GNSSStationCore.GNSSStationAssistance;
-using GNSSStationCore.GSM;
+using static GNSSStationCore.GNSSStationAssistance;
+using static GNSSStationCore.GSM;
+using Decoder = GNSSStationCore.Decoder;
 
 
 
@@ -348,11 +346,11 @@ namespace AlraLio
         {
             if (RoverIdentity.MainDecoders != null)
             {
-                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.RTCM35))
+                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.RTCM_3_5))
                     cb_rtcm35.Checked = true;
-                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.NMEA3X))
+                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.NMEA_3_X))
                     cb_nmea3x.Checked = true;
-                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.NMEA410))
+                if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.NMEA_4_10))
                     cb_nmea410.Checked = true;
                 if (RoverIdentity.MainDecoders.Contains<Decoder.DECODER_TYPE>(Decoder.DECODER_TYPE.DEBUG))
                     cb_debug.Checked = true;
@@ -495,7 +493,7 @@ namespace AlraLio
 
                 RoverIdentity.RoverName = tbNameDevice.Text;
                 RoverIdentity.Product = new TeseoInfo(ST_Product.DString2Product[cbHWType.Text],
-                    new VersionNumber(new List<int>() { (int)BinImDigit1.Value, (int)BinImDigit2.Value, (int)BinImDigit3.Value }));
+                    new VersionNumber() { VersionNumbers = new List<int>() { (int)BinImDigit1.Value, (int)BinImDigit2.Value, (int)BinImDigit3.Value } });
 
                 // Unchecking the control port clears MainSerial but leaves MainDecoders as they
                 // were.
@@ -508,11 +506,11 @@ namespace AlraLio
                     // DEBUG.
                     RoverIdentity.MainDecoders = new List<Decoder.DECODER_TYPE>();
                     if (cb_rtcm35.Checked)
-                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.RTCM35);
+                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.RTCM_3_5);
                     if (cb_nmea3x.Checked)
-                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA3X);
+                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_3_X);
                     if (cb_nmea410.Checked)
-                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA410);
+                        RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.NMEA_4_10);
                     if (cb_debug.Checked)
                         RoverIdentity.MainDecoders.Add(Decoder.DECODER_TYPE.DEBUG);
                 }

@@ -4,7 +4,7 @@ using System.IO.Ports;
 using System.Timers;
 using System.Threading;
 using System.Collections.Generic;
-using AppEnv;
+using Tools;
 
 namespace AlraLio
 {

@@ -5,7 +5,6 @@ using GNSSStationCore;
 
 using Tools;
 using Tools.MessageBoxes;
-using Tools.Windows.TableLayoutPanel;
 
 using MapLibrary;
 
@@ -284,7 +283,7 @@ namespace AlraLio
         {
             try
             {
-                AppSession session = AppSession.GetApplicationSession();
+                TSession session = AppSession.GetApplicationSession();
                 FormSetupDevice frmSetupport = new FormSetupDevice(GSM.Manager.GetRoverID(AssociatedDevice));
                 if(frmSetupport.ShowDialog() == DialogResult.OK)
                 {
@@ -388,7 +387,7 @@ namespace AlraLio
 		public bool closeDevice()
 		{
 			if(GSM.IRover(AssociatedDevice) != null)
-				return GSM.IRover(AssociatedDevice).Stop(StreamRouter.TYPE.GNSSROVER_NONE);
+				return GSM.IRover(AssociatedDevice).Stop(StreamRouter.TYPE.ALL);
 			return false;
 		}
 		/// <summary>
@@ -445,7 +444,7 @@ namespace AlraLio
                 btnSettings.Enabled = true;
 
     			//alla chiusura elimina informazioni dal rover(disconnette COm e chiude file whlle), ma non disalloca il rover
-				GSM.IRover(AssociatedDevice).Stop(StreamRouter.TYPE.GNSSROVER_NONE);
+				GSM.IRover(AssociatedDevice).Stop(StreamRouter.TYPE.ALL);
 
 			}
 			else
@@ -457,7 +456,7 @@ namespace AlraLio
 				btConnectDevice.Enabled = false;
                 if(cbControlPort.Checked == true)
                 {
-                    if(GSM.IRover(AssociatedDevice).Start(StreamRouter.TYPE.GNSSROVER_CTRL_SUBSCRIBER) == false)
+                    if(GSM.IRover(AssociatedDevice).Start(StreamRouter.TYPE.CONTROL) == false)
                         ToolMessageBoxes.Error("Cannot open control stream");
 					// The actual connection state is read back after Start, so a port that failed
 					// to open also clears its own checkbox and its record checkbox.
@@ -473,7 +472,7 @@ namespace AlraLio
                 }
                 if(cbDebugPort.Checked == true)
                 {
-                    if(GSM.IRover(AssociatedDevice).Start(StreamRouter.TYPE.GNSSROVER_DBG_SUBSCRIBER) == false)
+                    if(GSM.IRover(AssociatedDevice).Start(StreamRouter.TYPE.DEBUG) == false)
                         ToolMessageBoxes.Error("Cannot open debug stream");
                     if (GSM.IRover(AssociatedDevice).GetInformation().Connected_debug == false)
                     {
@@ -536,7 +535,7 @@ namespace AlraLio
 		}
 		void StartStopControlDataRecorder()
 		{
-			AppSession session = AppSession.GetApplicationSession();
+			TSession session = AppSession.GetApplicationSession();
 			
 			// This toggles recording according to the device's current Record_control flag. The
 			// log directory is created first, and a failure there is logged but recording is still
@@ -565,7 +564,7 @@ namespace AlraLio
 		}
 		void StartStopDebugDataRecorder()
 		{
-			AppSession session = AppSession.GetApplicationSession();
+			TSession session = AppSession.GetApplicationSession();
 
 			// Same toggle as the control recorder, but for the DEBUG channel and the Record_debug
 			// flag.

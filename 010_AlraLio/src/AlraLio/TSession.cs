@@ -1,7 +1,7 @@
 using GNSSStationCore;
-using GNSSStationCore.GSM;
-using GNSSStationCore.GNSSStationRover;
-using GNSSStationCore.StreamRouter;
+using static GNSSStationCore.GSM;
+using static GNSSStationCore.GNSSStationRover;
+using static GNSSStationCore.StreamRouter;
 using AlraLio.Data;
 using AlraLio.Forms;
 using System;
@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using AlraLio.Utils;
 using AlraLio.Serialization;
 using System.Linq.Expressions;
-using Flasher;
 using System.Diagnostics;
 
 namespace AlraLio
@@ -259,6 +258,33 @@ namespace AlraLio
             return GetRoverByCtrlPort(PortComName) == null ? false : true;
         }
 
+        /// <summary>
+        /// Devices of a test plan run, keyed by their control (NMEA) port: FormTestPlan mounts one
+        /// on each checked port for the run, while the rover on that port is suspended.
+        /// </summary>
+        public Dictionary<string, TDevice> DicTestPlanDevices
+        {
+            // not kept in a saved layout: made again after loading
+            get
+            {
+                if (dicTestPlanDevices == null)
+                    dicTestPlanDevices = new Dictionary<string, TDevice>();
+                return dicTestPlanDevices;
+            }
+        }
+        [NonSerialized]
+        private Dictionary<string, TDevice> dicTestPlanDevices;
+
+        /// <summary>
+        /// Device of the test plan on the control port, null if none is mounted there
+        /// </summary>
+        public TDevice getDeviceWithNmeaCom(string strNmeaComIn)
+        {
+            TDevice objDevice = null;
+            DicTestPlanDevices.TryGetValue(strNmeaComIn, out objDevice);
+            return objDevice;
+        }
+
         private GNSSStationCore.GNSSStationRover.Information GetRoverByCtrlPort(string PortComName)
         {
             // Only rovers with Control set take part. If several rovers report the same control
@@ -339,7 +365,7 @@ namespace AlraLio
             if( 
                 Rover != null && 
                 Rover.Connected_control && 
-                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T5
+                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO5
                 )
                 return true;
             // A disconnected rover gives false even if its configured product is T5.
@@ -357,8 +383,8 @@ namespace AlraLio
             if (
                 Rover != null &&
                 Rover.Connected_control &&
-                (GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T3 ||
-                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T3plus)
+                (GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO3_STA8089 ||
+                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO3_STA8090)
                 )
                 return true;
             return false;
@@ -376,7 +402,7 @@ namespace AlraLio
             if (
                 Rover != null &&
                 Rover.Connected_control &&
-                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T2
+                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO2_STA8088
                 )
                 return true;
             return false;
@@ -1194,7 +1220,7 @@ namespace AlraLio
             // cleared. TSL entries for assistances are left as they are.
             foreach (var Assistance in lstAssistances)
             {
-                GNSSStationCore.GSM.Manager.GetAssistanceInterface(Assistance).Stop(TYPE.MANUAL);
+                GNSSStationCore.GSM.Manager.GetAssistanceInterface(Assistance).Stop(TYPE.ALL);
                 GNSSStationCore.GSM.Manager.RemoveAssistance(Assistance);
             }
             lstAssistances.Clear();
@@ -1791,7 +1817,7 @@ namespace AlraLio
                 LstRovers.Remove(Devicename);
                 TSL.Remove(Devicename);
 
-                GNSSStationCore.GSM.IRover(Devicename).Stop(TYPE.MANUAL);
+                GNSSStationCore.GSM.IRover(Devicename).Stop(TYPE.ALL);
                 GNSSStationCore.GSM.Manager.RemoveRover(Devicename);
                 formSessionSetup.UpdateGUISessionSetup();
                 // Bulk removal passes skipRefresh so the forms are refreshed once at the end
@@ -1811,7 +1837,7 @@ namespace AlraLio
                 LstAssistances.Remove(AssistanceName);
                 TSL.Remove(AssistanceName);
 
-                GNSSStationCore.GSM.IAssistance(AssistanceName).Stop(TYPE.MANUAL);
+                GNSSStationCore.GSM.IAssistance(AssistanceName).Stop(TYPE.ALL);
                 GNSSStationCore.GSM.Manager.RemoveAssistance(AssistanceName);
                 RefreshForms();
             }

@@ -10,9 +10,9 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Timers;
 
-using FException = Tools.FileHelperLib.FileHelperException;
 using TStandAloneTester_RCV_CommandEventArgs = AlraLio.TStandAloneTester.RCV_CommandEventArgs;
-using GMap.NET;
+using SolbeRen;
+using Decoder = GNSSStationCore.Decoder;
 
 namespace AlraLio
 {
@@ -255,7 +255,8 @@ namespace AlraLio
                     // The arguments were joined with spaces, so splitting on "--" gives one piece
                     // per option. For example, args {"--s","a.scr","--f","dt"} give "s a.scr " and
                     // "f dt ". The first character is the option letter and the value starts at
-                    // index 2, after the separating space. Values keep the trailing space.
+                    // index 2, after the separating space. The trailing space is cut off the value (a file
+                    // name ending with a space exists only on Windows).
                     _Argues = _FullArgue.Split(split, StringSplitOptions.RemoveEmptyEntries);   
                 }
                 catch (Exception e)
@@ -279,7 +280,7 @@ namespace AlraLio
                         // Return values are not checked here, so later options still run after a
                         // failing one. Each option may overwrite SystemError, so the last failing
                         // option decides the reported code.
-                        OptionSelected(s.ToCharArray()[0], s.Substring(2));
+                        OptionSelected(s.ToCharArray()[0], s.Substring(2).TrimEnd());
                     }
                     else
                     {
@@ -300,6 +301,7 @@ namespace AlraLio
                     RCV_Server = new TCP_Server();
                     RCV_Server.EvtTCPServerCnx += new TCP_Server.TCPSocketEventHandler(RCV_Server_EvtTCPServerCnx);
                     RCV_Server.EvtTCPServerData += new TCP_Server.TCPServerData(RCV_Server_EvtTCPServerData);
+                    RCV_Server.News += new TCP_Server.TCPServerNews(RCV_Server_News);
                     RCV_Server.TCP_Server_Load(RCV_HostName, RCV_Port);
                 }
             }
@@ -316,6 +318,11 @@ namespace AlraLio
         private void RCV_Server_EvtTCPServerCnx(object sender, TCPSocketEventArgs e)
         {
             RCV_CnxSte = e.e;
+        }
+
+        private void RCV_Server_News(object sender, TCPServerEventArgs e)
+        {
+            log.SetInfo(e.News);
         }
         
         void RCV_Server_EvtTCPServerData(object sender, TCPServerEventArgs e)
@@ -463,8 +470,7 @@ namespace AlraLio
                     try
                     {
                         // The port is a short, so values above 32767 fail to parse; "host:40000"
-                        // gives PARAMETER_ERROR. short.Parse accepts the trailing space left on
-                        // the value.
+                        // gives PARAMETER_ERROR.
                         this.RCV_Port = short.Parse(TotSze[1]);
                     }
                     catch (Exception e)
@@ -527,7 +533,7 @@ namespace AlraLio
 
                 case 'o':
                     this._OutputLogs = value;
-                    if (!File.Exists(this._OutputLogs))
+                    if (!Directory.Exists(this._OutputLogs))
                     {
                         this.SystemError = (int)SYSTEM_ERROR.OUTPUT_DIRECTORY_DOES_NOT_EXIST;
                         this._Error = "Output directory does not exist";
@@ -671,7 +677,7 @@ namespace AlraLio
                     // as failed.
                     if (AppSession.GetApplicationSession()?.AddAssitance(AssInst) ?? false)
                     {
-                        if (!GSM.Manager.GetAssistanceInterface(AssInst.AssistanceName).Start(StreamRouter.TYPE.RAW_SERIAL))
+                        if (!GSM.Manager.GetAssistanceInterface(AssInst.AssistanceName).Start(StreamRouter.TYPE.ASSISTANCE))
                         {
                             this._Error = string.Format("Cannot start {0}\nPlease verify port availability", AssInst.AssistanceName);
                             _Runnable = false;
@@ -819,7 +825,7 @@ namespace AlraLio
                 TeseoInfo Info = new TeseoInfo(TestPlanDevices.product_id, new VersionNumber());
                 // The debug port gets a raw-stream decoder only when one is configured. The
                 // version number is left blank.
-                return RoverStationIdentity.Factory(TestPlanDevices.DeviceName, Info, TestPlanDevices.CTRL_PORT, TestPlanDevices.ControlPortProtocol, TestPlanDevices.DEBUG_PORT, TestPlanDevices.DEBUG_PORT != null ? new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.RAW_STREAM } : null, false, "", null);
+                return RoverStationIdentity.Factory(TestPlanDevices.DeviceName, Info, TestPlanDevices.CTRL_PORT, TestPlanDevices.ControlPortProtocol, TestPlanDevices.DEBUG_PORT, TestPlanDevices.DEBUG_PORT != null ? new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.DEBUG } : null, false, "", null);
           
             }
             catch (Exception e)

@@ -4,8 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using System.IO;
 
-using Teseo_Suite;
 using AlraLio.Data;
+using DataArray = Tools.Data.DataArray;
 
 namespace AlraLio.DataTestPlan
 {
@@ -774,7 +774,7 @@ namespace AlraLio.DataTestPlan
         {
             switch (type)
             {
-                case ETypeFileLog.E_TYPE_LOG_CTRL: return Device.DeviceMode == EDeviceMode.STBIN ? "STBIN" : "NMEA";
+                case ETypeFileLog.E_TYPE_LOG_CTRL: return Device.DeviceMode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY ? "STBIN" : "NMEA";
                 default:
                     return vecTypeFileLog[(int)type];
             }

@@ -11,7 +11,7 @@ namespace AlraLio.Utils
     /// <summary>
     /// Schedule trigger NMEA command to board
     /// </summary>
-    public class NMEACmdScheduler : ABackgroundWorker
+    public class NMEACmdScheduler : Tools.Scheduler.AbstractBackGroundWorker
     {
         private string _Device;
         private Queue<string> _task_send_nmeaScript;
@@ -181,7 +181,7 @@ namespace AlraLio.Utils
             // fifth callback calls for a retry.
             if (_CurrentRetry > _Retrymax)
             {
-                FireErrorEv("Maximum of retry has been reached", null);
+                FireErrorEv("Maximum of retry has been reached", (Exception)null);
                 FireFinishEv(EResult.KO);
 
                 _state = EState.FINISH; // end of scheduling       
