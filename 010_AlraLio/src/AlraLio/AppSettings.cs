@@ -374,15 +374,15 @@ namespace AlraLio
             Settings.User.UseCustomNMEAPayload = false;
             Settings.User.CustomNMEAPayloadDir = "";
            
-            Settings.User.STA8088_NMEA_PayloadDirR7 = "NMEA_Payload" + "\\" + "STA8088_7";
-            Settings.User.STA8088_NMEA_PayloadDirR8 = "NMEA_Payload" + "\\" + "STA8088_8";
-            Settings.User.STA8090_NMEA_PayloadDirR8 = "NMEA_Payload" + "\\" + "STA8089_8090";
-            Settings.User.STA8088_STBIN_PayloadDirR7 = "STBIN_Payload" + "\\" + "STA8088_7";
-            Settings.User.STA8088_STBIN_PayloadDirR8 = "STBIN_Payload" + "\\" + "STA8088_8";
-            Settings.User.STA8090_STBIN_PayloadDirR8 = "STBIN_Payload" + "\\" + "STA8089_8090";
+            Settings.User.STA8088_NMEA_PayloadDirR7 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload", "STA8088_7");
+            Settings.User.STA8088_NMEA_PayloadDirR8 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload", "STA8088_8");
+            Settings.User.STA8090_NMEA_PayloadDirR8 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload", "STA8089_8090");
+            Settings.User.STA8088_STBIN_PayloadDirR7 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "STBIN_Payload", "STA8088_7");
+            Settings.User.STA8088_STBIN_PayloadDirR8 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "STBIN_Payload", "STA8088_8");
+            Settings.User.STA8090_STBIN_PayloadDirR8 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "STBIN_Payload", "STA8089_8090");
             
-            Settings.User.ConfigFWSettingDir = "FW_Settings";
-            Settings.User.TestPlanSampleDir = "Tests" + "\\" + "Samples";
+            Settings.User.ConfigFWSettingDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FW_Settings");
+            Settings.User.TestPlanSampleDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Tests", "Samples");
 
             if (!Directory.Exists(Settings.User.STA8088_NMEA_PayloadDirR7))
             {

@@ -83,8 +83,8 @@ namespace AlraLio
 
 		public override void StatusEventHandler(object sender, GNSSStationStatusEvent evt)
 		{
-			connected(evt.connection == GNSSStationStatusEvent.CONNECTED.CONNECT);
-			log.SetInfo("Assistance connection {0}", (object)((evt.connection == GNSSStationStatusEvent.CONNECTED.CONNECT) ? "true" : "false"));
+			connected(evt.connection == GNSSStationStatusEvent.CONNECTED.ON);
+			log.SetInfo("Assistance connection {0}", (object)((evt.connection == GNSSStationStatusEvent.CONNECTED.ON) ? "true" : "false"));
 		}
 
 		private void connected(bool on_off)
@@ -135,7 +135,7 @@ namespace AlraLio
 					AS = (AssistanceSetup)serializer.Deserialize(reader);
 					reader.Close();
 					loaded = true;
-					IAssistance assistanceInterface = Manager.GetAssistanceInterface(AS.AssistanceName);
+					IGNSSStationAssistance assistanceInterface = Manager.GetAssistanceInterface(AS.AssistanceName);
 					if (assistanceInterface != null)
 					{
 						if (assistanceInterface.GetInformation().Connected)
@@ -215,7 +215,7 @@ namespace AlraLio
 					RegisterStationEvent(AS.AssistanceName);
 					// Start runs only after RegisterStationEvent, so the first status event
 					// already reaches StatusEventHandler.
-					if (!((IGNSSStation)Manager.GetAssistanceInterface(AS.AssistanceName)).Start(StreamRouter.TYPE.PARSER_DATA_ROUTER))
+					if (!((IGNSSStation)Manager.GetAssistanceInterface(AS.AssistanceName)).Start(StreamRouter.TYPE.ASSISTANCE))
 					{
 						ToolMessageBoxes.Error($"Cannot start {AS.AssistanceName}\nPlease verify port availability");
 					}
@@ -230,7 +230,7 @@ namespace AlraLio
 			// registered and the button does nothing more.
 			if (Manager.GetAssistanceInformation(AS.AssistanceName).Connected)
 			{
-				((IGNSSStation)Manager.GetAssistanceInterface(AS.AssistanceName)).Stop(StreamRouter.TYPE.PARSER_DATA_ROUTER);
+				((IGNSSStation)Manager.GetAssistanceInterface(AS.AssistanceName)).Stop(StreamRouter.TYPE.ASSISTANCE);
 				UnRegisterStationEvent(AS.AssistanceName);
 				AppSession.GetApplicationSession()?.RemoveAssistance(AS.AssistanceName);
 				connected(on_off: false);

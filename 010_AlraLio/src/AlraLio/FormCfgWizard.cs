@@ -108,7 +108,7 @@ namespace AlraLio
                 // Reading the device configuration only starts when the device has already
                 // supplied APPLICATION_CONFIG_PART2; otherwise the form stays open with no wizard
                 // panel.
-                if ((GNSSStationCore.DeviceEventArgs)GNSSStationCore.GSM.GetMD_Product(_SelectedDevice).GetData(GNSSStationCore.MD_Product.REQUEST_TYPE.APPLICATION_CONFIG_PART2) != null)
+                if ((GNSSStationCore.DeviceEventArgs)GNSSStationCore.GSM.GetMD_Product(_SelectedDevice).GetData(GNSSStationCore.MD_Product.REQUEST_TYPE.SWCONFIGBLOCK) != null)
                 {
                     ShowSplashScreen();
                     // Start is not called here; it runs from SO_OnFinish once both configuration
@@ -312,15 +312,14 @@ namespace AlraLio
                         }
                         SO_unregistered();
                         break;
-                    case Tools.EResult.OKOC.NOK:
-                    case Tools.EResult.OKOC.ERROR:
+                    case Tools.EResult.OKOC.KO:
                         SO_unregistered();
                         Tools.MessageBoxes.ToolMessageBoxes.Error("Cannot read configuration of the target");
                         CloseWizard();
                         break;
                     // ABORT leaves the handlers registered and the form open with the splash still
                     // shown.
-                    case Tools.EResult.OKOC.ABORT:
+                    case Tools.EResult.OKOC.CANCEL:
                         break;
                     default:
                         break;
@@ -598,7 +597,7 @@ namespace AlraLio
                     {
                         if (DMC.GetListofModifiedFWParams().Count > 0)
                         {
-                            FWDataModelPreview FWDMP = new FWDataModelPreview(_FWCfgMngr, DMC, new List<ButtonDashBoard.ButtonDashboardPanel.MODEL> { ButtonDashBoard.ButtonDashboardPanel.MODEL.CANCEL, ButtonDashBoard.ButtonDashboardPanel.MODEL.OK }, true);
+                            Layout.FWDataModelPreview FWDMP = new Layout.FWDataModelPreview(_FWCfgMngr, DMC, new List<ButtonDashBoard.ButtonDashboardPanel.MODEL> { ButtonDashBoard.ButtonDashboardPanel.MODEL.CANCEL, ButtonDashBoard.ButtonDashboardPanel.MODEL.OK }, true);
                             FWDMP.BTEvent += FWDMP_BTEvent;
 
                             Wizardpanellayout.LoadTitle("Review of settings");

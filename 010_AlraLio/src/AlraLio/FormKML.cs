@@ -41,7 +41,7 @@ namespace AlraLio
 		private void FormKML_Load(object sender, EventArgs e)
 		{
 			FormBorderStyle = FormBorderStyle.FixedSingle;
-			Logging.Logger.Instance.ReportLevel = LogLevel.Information;
+			drarovel.Logging.Logger.Instance.ReportLevel = drarovel.Logging.ReportLevels.STANDARD;
 
 			GetVersion();
 

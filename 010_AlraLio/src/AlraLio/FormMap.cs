@@ -347,7 +347,7 @@ namespace AlraLio
                 {
                     Color GColor = new Color();
                     Color DColor = new Color();
-                    if (onLineMap.GetLegend(devname, out GColor, out DColor))
+                    if (onLineMap.GetLegend(devname, ref GColor, ref DColor))
                     {
                         Label lab = new Label();
                         lab.Text = String.Format("GNSS: {0}", devname);
@@ -433,7 +433,7 @@ namespace AlraLio
         {
             try
             {
-                if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.NewPositionTPVT) || evt.EventList.Contains(GNSSStationDataEvent.DataEventType.AllData))
+                if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.PVT) || evt.EventList.Contains(GNSSStationDataEvent.DataEventType.GNSS))
                 {
                     if (this.InvokeRequired)
                     {
@@ -483,7 +483,7 @@ namespace AlraLio
         {
             try
             {
-                if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.AllData))
+                if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.GNSS))
                 {
                     if (this.InvokeRequired)
                     {

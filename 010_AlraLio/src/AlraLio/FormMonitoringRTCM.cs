@@ -316,7 +316,7 @@ namespace AlraLio
         /// </summary>
         public override void StatusEventHandler(Object sender, GNSSStationStatusEvent evt)
         {
-            if (evt.connection == GNSSStationStatusEvent.CONNECTED.DISCONNECTED)
+            if (evt.connection == GNSSStationStatusEvent.CONNECTED.OFF)
             {
                 this.Text = String.Format("RTCM monitoring {0} Disconnected", DeviceName);
             }
@@ -342,7 +342,7 @@ namespace AlraLio
             {
                 // Only events for this form's device that carry the RTMC request type trigger a
                 // refresh; a null request type is skipped before Contains is called.
-                if ((evt.DeviceName == DeviceName) && (evt.ProductRequestType != null) && evt.ProductRequestType.Contains(MD_Product.REQUEST_TYPE.RTMC))
+                if ((evt.DeviceName == DeviceName) && (evt.ProductRequestType != null) && evt.ProductRequestType.Contains(MD_Product.REQUEST_TYPE.RTCM_MSG))
                 {
                     // Rebuilding the table touches the grid, so the work is packaged as one
                     // delegate and run on the UI thread; Invoke blocks the data thread until the

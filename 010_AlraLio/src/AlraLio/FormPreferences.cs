@@ -245,9 +245,9 @@ namespace AlraLio
         /// </summary>
         private void BT_GNSS_TOPOLOGY_Click(object sender, EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.GNSS_TOPOLOGY))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG))
             {
-                Process.Start(AppSettings.Settings.User.GNSSSetupIni);
+                Process.Start(Tools.AppSettings.Settings.User.GNSSSetupIni);
             }
         }
         #endregion Methods

@@ -36,7 +36,7 @@ namespace AlraLio
         void BCKW_Load_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Get for first sequence index
-            MD_Product.Sequence seq = (MD_Product.Sequence)GSM.GetMD_Product(_Device).GetData(MD_Product.REQUEST_TYPE.GET_SEQUENCE);
+            MD_Product.Sequence seq = (MD_Product.Sequence)GSM.GetMD_Product(_Device).GetData(MD_Product.REQUEST_TYPE.SEQUENCE);
             if (seq != null)
             {
                 AppSession.GetApplicationSession().formLogToolBar.LogToolBarInit(seq.SequenceIdx);

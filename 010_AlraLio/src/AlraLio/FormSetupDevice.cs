@@ -14,6 +14,7 @@ using AlraLio.Controls;
 using GNSSStationCore;
 using static GNSSStationCore.GNSSStationAssistance;
 using static GNSSStationCore.GSM;
+using Decoder = GNSSStationCore.Decoder;
 
 
 
@@ -492,7 +493,7 @@ namespace AlraLio
 
                 RoverIdentity.RoverName = tbNameDevice.Text;
                 RoverIdentity.Product = new TeseoInfo(ST_Product.DString2Product[cbHWType.Text],
-                    new VersionNumber(new List<int>() { (int)BinImDigit1.Value, (int)BinImDigit2.Value, (int)BinImDigit3.Value }));
+                    new VersionNumber(string.Join(".", new List<int>() { (int)BinImDigit1.Value, (int)BinImDigit2.Value, (int)BinImDigit3.Value })));
 
                 // Unchecking the control port clears MainSerial but leaves MainDecoders as they
                 // were.

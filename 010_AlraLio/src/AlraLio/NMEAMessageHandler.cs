@@ -205,7 +205,7 @@ namespace AlraLio
 
         private void StreamInput(Object Sender, GNSSStationCore.GNSSStationDataEvent evt)
         {
-            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.NMEAMessages))
+            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.NMEA))
             {
                 List<TMessage> listMsgIn = GSM.GetMD_Product(DeviceName).GetAllNMEAmsg();
 

@@ -52,7 +52,10 @@ namespace AlraLio
 			AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
-			AppDomain.MonitoringIsEnabled = true;
+			// Mono does not implement the resource monitoring of application domains (the setter
+			// throws NotImplementedException there); the program then runs without it.
+			try { AppDomain.MonitoringIsEnabled = true; }
+			catch (NotImplementedException) { }
 			// Run blocks until the main form closes; every step after it is shutdown work.
 			Application.Run( new FormMainAlraLioSuite( args ) );
 

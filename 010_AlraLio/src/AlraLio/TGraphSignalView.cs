@@ -64,40 +64,40 @@ namespace AlraLio
                 // BandID values still find a picture. Any slot left unset stays null, and drawing
                 // it fails inside SignalBarLevel's catch.
                 ColImageFlag = new Image[16];
-                ColImageFlag[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_GPS] = Image.FromFile(AppSettings.GetRessourcesFolder("UsaFlagLong.png"));
+                ColImageFlag[(int)GNSS.Constellation.GPS] = Image.FromFile(AppSettings.GetRessourcesFolder("UsaFlagLong.png"));
                 ColImageFlag[9] = Image.FromFile(AppSettings.GetRessourcesFolder("UsaFlagLong.png"));
                 ColImageFlag[10] = Image.FromFile(AppSettings.GetRessourcesFolder("UsaFlagLong.png"));
-                ColImageFlag[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_GLO] = Image.FromFile(AppSettings.GetRessourcesFolder("RussiaFlagLong.png"));
+                ColImageFlag[(int)GNSS.Constellation.GLONASS] = Image.FromFile(AppSettings.GetRessourcesFolder("RussiaFlagLong.png"));
                 ColImageFlag[13] = Image.FromFile(AppSettings.GetRessourcesFolder("RussiaFlagLong.png"));
-                ColImageFlag[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_QZS] = Image.FromFile(AppSettings.GetRessourcesFolder("QzssFlagLong.png"));
+                ColImageFlag[(int)GNSS.Constellation.QZSS] = Image.FromFile(AppSettings.GetRessourcesFolder("QzssFlagLong.png"));
                 ColImageFlag[6] = Image.FromFile(AppSettings.GetRessourcesFolder("QzssFlagLong.png"));
                 ColImageFlag[7] = Image.FromFile(AppSettings.GetRessourcesFolder("QzssFlagLong.png"));
                 ColImageFlag[8] = Image.FromFile(AppSettings.GetRessourcesFolder("QzssFlagLong.png"));
-                ColImageFlag[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_SBAS] = Image.FromFile(AppSettings.GetRessourcesFolder("SBASFlagLong.png"));
-                ColImageFlag[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_BDS] = Image.FromFile(AppSettings.GetRessourcesFolder("CompassFlagLong.png"));
+                ColImageFlag[(int)GNSS.Constellation.SBAS] = Image.FromFile(AppSettings.GetRessourcesFolder("SBASFlagLong.png"));
+                ColImageFlag[(int)GNSS.Constellation.BEIDOU] = Image.FromFile(AppSettings.GetRessourcesFolder("CompassFlagLong.png"));
                 ColImageFlag[14] = Image.FromFile(AppSettings.GetRessourcesFolder("CompassFlagLong.png"));
-                ColImageFlag[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_GAL] = Image.FromFile(AppSettings.GetRessourcesFolder("GalileoFlagLong.png"));
+                ColImageFlag[(int)GNSS.Constellation.GALILEO] = Image.FromFile(AppSettings.GetRessourcesFolder("GalileoFlagLong.png"));
                 ColImageFlag[11] = Image.FromFile(AppSettings.GetRessourcesFolder("GalileoFlagLong.png"));
                 ColImageFlag[12] = Image.FromFile(AppSettings.GetRessourcesFolder("GalileoFlagLong.png"));
-                ColImageFlag[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_IRN] = Image.FromFile(AppSettings.GetRessourcesFolder("IndiaFlagLongTracked.png"));
+                ColImageFlag[(int)GNSS.Constellation.IRNSS] = Image.FromFile(AppSettings.GetRessourcesFolder("IndiaFlagLongTracked.png"));
 
                 ColImageFlagNotTracked = new Image[16];
-                ColImageFlagNotTracked[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_GPS] = Image.FromFile(AppSettings.GetRessourcesFolder("UsaFlagLongNotTracked.png"));
+                ColImageFlagNotTracked[(int)GNSS.Constellation.GPS] = Image.FromFile(AppSettings.GetRessourcesFolder("UsaFlagLongNotTracked.png"));
                 ColImageFlagNotTracked[9] = Image.FromFile(AppSettings.GetRessourcesFolder("UsaFlagLongNotTracked.png"));
                 ColImageFlagNotTracked[10] = Image.FromFile(AppSettings.GetRessourcesFolder("UsaFlagLongNotTracked.png"));
-                ColImageFlagNotTracked[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_GLO] = Image.FromFile(AppSettings.GetRessourcesFolder("RussiaFlagLongNotTracked.png"));
+                ColImageFlagNotTracked[(int)GNSS.Constellation.GLONASS] = Image.FromFile(AppSettings.GetRessourcesFolder("RussiaFlagLongNotTracked.png"));
                 ColImageFlagNotTracked[13] = Image.FromFile(AppSettings.GetRessourcesFolder("RussiaFlagLongNotTracked.png"));
-                ColImageFlagNotTracked[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_QZS] = Image.FromFile(AppSettings.GetRessourcesFolder("QzssFlagLongNotTracked.png"));
+                ColImageFlagNotTracked[(int)GNSS.Constellation.QZSS] = Image.FromFile(AppSettings.GetRessourcesFolder("QzssFlagLongNotTracked.png"));
                 ColImageFlagNotTracked[6] = Image.FromFile(AppSettings.GetRessourcesFolder("QzssFlagLongNotTracked.png"));
                 ColImageFlagNotTracked[7] = Image.FromFile(AppSettings.GetRessourcesFolder("QzssFlagLongNotTracked.png"));
                 ColImageFlagNotTracked[8] = Image.FromFile(AppSettings.GetRessourcesFolder("QzssFlagLongNotTracked.png"));
-                ColImageFlagNotTracked[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_SBAS] = Image.FromFile(AppSettings.GetRessourcesFolder("SBASFlagLongNotTracked.png"));
-                ColImageFlagNotTracked[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_BDS] = Image.FromFile(AppSettings.GetRessourcesFolder("CompassFlagLongNotTracked.png"));
+                ColImageFlagNotTracked[(int)GNSS.Constellation.SBAS] = Image.FromFile(AppSettings.GetRessourcesFolder("SBASFlagLongNotTracked.png"));
+                ColImageFlagNotTracked[(int)GNSS.Constellation.BEIDOU] = Image.FromFile(AppSettings.GetRessourcesFolder("CompassFlagLongNotTracked.png"));
                 ColImageFlagNotTracked[14] = Image.FromFile(AppSettings.GetRessourcesFolder("CompassFlagLongNotTracked.png"));
-                ColImageFlagNotTracked[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_GAL] = Image.FromFile(AppSettings.GetRessourcesFolder("GalileoFlagLongNotTracked.png"));
+                ColImageFlagNotTracked[(int)GNSS.Constellation.GALILEO] = Image.FromFile(AppSettings.GetRessourcesFolder("GalileoFlagLongNotTracked.png"));
                 ColImageFlagNotTracked[11] = Image.FromFile(AppSettings.GetRessourcesFolder("GalileoFlagLongNotTracked.png"));
                 ColImageFlagNotTracked[12] = Image.FromFile(AppSettings.GetRessourcesFolder("GalileoFlagLongNotTracked.png"));
-                ColImageFlagNotTracked[(int)GNSS.E_GNSS_Constellation.E_CONSTELLATION_IRN] = Image.FromFile(AppSettings.GetRessourcesFolder("IndiaFlagLongNotTracked.png"));
+                ColImageFlagNotTracked[(int)GNSS.Constellation.IRNSS] = Image.FromFile(AppSettings.GetRessourcesFolder("IndiaFlagLongNotTracked.png"));
 
                 // When band descriptions exist, they replace both flag tables. Each array is sized
                 // to the band count and indexed by BandID, so BandIDs must run from 0 to Count-1
@@ -520,7 +520,7 @@ namespace AlraLio
                     // the previous display is kept unchanged.
                     if ((NbSats > 0) && (SatInfCopy.Count == 0))
                         return;
-                    LocalDSatInfo = SatInfCopy;
+                    LocalDSatInfo = new SortedDictionary<int, SatInfo>(SatInfCopy);
 
                     // Clearing the history forces every column to be rewritten on this update.
                     if (AppSettings.MotherFrameIntersection())

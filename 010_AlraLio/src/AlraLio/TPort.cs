@@ -29,6 +29,8 @@ namespace AlraLio
         /// </summary>
         [NonSerialized]
         private SerialPort _serialPort;
+        [NonSerialized]
+        private Action<byte[], ulong> Streamout;
 
 
 
@@ -259,6 +261,51 @@ namespace AlraLio
                     }
                 }//end of is open
             }// lock
+        }
+
+        /// <summary>
+        /// Opens the port and hands every batch of bytes received to streamout (from the GNSS
+        /// station core's TPort)
+        /// </summary>
+        public bool StartReadPort(Action<byte[], ulong> streamout)
+        {
+            try
+            {
+                Streamout = streamout;
+                _serialPort.DataReceived += new SerialDataReceivedEventHandler(objSerialPortRead_DataReceived);
+                return StartListeningForData() == 0;
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex.ToString());
+                return false;
+            }
+        }
+
+        public bool StopReadPort()
+        {
+            try
+            {
+                _serialPort.DataReceived -= new SerialDataReceivedEventHandler(objSerialPortRead_DataReceived);
+                StopListeningForData();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex.ToString());
+                return false;
+            }
+        }
+
+        private void objSerialPortRead_DataReceived(object sender, SerialDataReceivedEventArgs e)
+        {
+            int size = _serialPort.BytesToRead;
+            if (size <= 0)
+                return;
+            byte[] buffer = new byte[size];
+            int read = _serialPort.Read(buffer, 0, size);
+            if (Streamout != null)
+                Streamout(buffer, (ulong)read);
         }
 
         public bool OpenPort()

@@ -171,7 +171,7 @@ namespace AlraLio
                               string strStopBitsIn,
                               string strReadTimeoutIn,
                               bool DTRIn)
-            : base(strNameComIn, strBaudRateIn, strDataBitsIn, strParityIn, strStopBitsIn, strReadTimeoutIn, DTRIn)
+            : base(TPort.EPortType.E_UNKNOWN_PORT_TYPE, strNameComIn, strBaudRateIn, strDataBitsIn, strParityIn, strStopBitsIn, strReadTimeoutIn, DTRIn)
         {
             // init
             thislock = new object();  // Ball lock object

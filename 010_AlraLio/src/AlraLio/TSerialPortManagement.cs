@@ -760,7 +760,7 @@ namespace AlraLio
                         PortToListen.ProtocolsUsed.Add(TPortDiscovery.EProtocol.E_PROTOCOL_NMEA);
                         stDevVersion.bProtocol_found = true;
                         // The NMEA standard is detected on the decoded text, not on the hex form.
-                        PortToListen.NMEAversion = GNSS.NMEAStandard.NMEAStandardDetection(ToolString.ConvertHEXAString2String(newBBuffer));
+                        PortToListen.NMEAversion = Tools.GNSS.NMEAStandard.NMEAStandardDetection(new StringBuilder(ToolString.ConvertHEXAString2String(newBBuffer)));
                     }
                     else
                         if (strFrame.ToString().Contains(DBG_pattern))
@@ -873,7 +873,7 @@ namespace AlraLio
                     // recognised.
                     if ((data != null) && (PortToListen.ProtocolsUsed.Count() == 0))
                     {
-                        rtcmparser.Feed(data, (UInt64)data.Length);
+                        rtcmparser.Feed(data, (UInt64)data.Length, GNSSStationCore.Decoder.MODE.NORMAL);
                         rtcmparser.IsRTCM();
                     }
 

@@ -338,7 +338,7 @@ namespace AlraLio
             if( 
                 Rover != null && 
                 Rover.Connected_control && 
-                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T5
+                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO5
                 )
                 return true;
             // A disconnected rover gives false even if its configured product is T5.
@@ -356,8 +356,8 @@ namespace AlraLio
             if (
                 Rover != null &&
                 Rover.Connected_control &&
-                (GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T3 ||
-                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T3plus)
+                (GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO3_STA8089 ||
+                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO3_STA8090)
                 )
                 return true;
             return false;
@@ -375,7 +375,7 @@ namespace AlraLio
             if (
                 Rover != null &&
                 Rover.Connected_control &&
-                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.T2
+                GNSSStationCore.GSM.Manager.GetRoverInterface(Rover.StationName).GetProductInterface().GetProductID() == ST_Product.product.TESEO2_STA8088
                 )
                 return true;
             return false;

@@ -9,6 +9,7 @@ using GNSSStationCore;
 using System.Threading;
 using System.Windows.Forms;
 using System.Timers;
+using Decoder = GNSSStationCore.Decoder;
 
 using TStandAloneTester_RCV_CommandEventArgs = AlraLio.TStandAloneTester.RCV_CommandEventArgs;
 using SolbeRen;

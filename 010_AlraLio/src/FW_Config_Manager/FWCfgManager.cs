@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using FWDataModel;
 
 namespace FW_Config_Manager
@@ -123,17 +124,30 @@ namespace FW_Config_Manager
         }
 
         /// <summary>
-        /// Saves the listed elements of the data model in a file
+        /// Saves the listed elements of the data model as an XML patch (read back by
+        /// PatchFileLib.PatchFile): the firmware configuration version, then each element id with
+        /// its value
         /// </summary>
         public Result SaveConfigurationInFile(string file, List<UUID> elements)
         {
-            if (_DataModel == null)
-                return Result.ERROR;
-            List<Element> LElement = new List<Element>();
             DataModelInterfaceImpl impl = _DataModel as DataModelInterfaceImpl;
-            if (impl != null)
-                LElement = elements.Select(uuid => impl.GetElementObj(uuid)).Where(e => e != null).ToList();
-            return _DataModel.SerializeUUIDs(file, LElement) ? Result.OK : Result.ERROR;
+            if (impl == null)
+                return Result.ERROR;
+            try
+            {
+                XElement patch = new XElement("Patch", new XElement("SWCfg", impl.GetFWConfigVersion()));
+                foreach (UUID uuid in elements)
+                {
+                    object value = impl.GetElementValue(uuid);
+                    patch.Add(new XElement("UUID", new XAttribute("id", uuid.ID), value == null ? "" : value.ToString()));
+                }
+                new XDocument(patch).Save(file);
+                return Result.OK;
+            }
+            catch (Exception)
+            {
+                return Result.ERROR;
+            }
         }
     }
 }

@@ -9,6 +9,7 @@ using AlraLio.Compression;
 using AlraLio.Utils;
 using Tools;
 using GNSSStationCore;
+using MapLibrary;
 
 namespace AlraLio.CYRIVEL
 {
@@ -695,14 +696,14 @@ namespace AlraLio.CYRIVEL
 		private void SatSeedResponse(object sender, GNSSStationDataEvent evt)
 		{
             // Ignore events without service data
-			if (!evt.EventList.Contains(GNSSStationDataEvent.DataEventType.ServiceData))
+			if (!evt.EventList.Contains(GNSSStationDataEvent.DataEventType.HANDSHAKE))
 				return;
 
 			// Get server data response
 			CYRIVEL_SatSeedEventArgs result = (CYRIVEL_SatSeedEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.SAT_SEED);
 			if (result == null)
 			{
-				result = (CYRIVEL_SatSeedEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.SAT_SEED_V8);
+				result = (CYRIVEL_SatSeedEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.SAT_SEEDV8);
 				if (result == null)
 				{
 					return;
@@ -901,11 +902,11 @@ namespace AlraLio.CYRIVEL
             else
             {
                 cmd = "";
-                if (GSM.GetProduct(_device).GetProductID() == ST_Product.product.LIV)
+                if (GSM.GetProduct(_device).GetProductID() == ST_Product.product.TESEO3_LIV)
                 {
                     cmd = string.Format("$PSTMSTAGPS8PASSGEN,{0},{1},{2}", seedTimestamp, Predictive.RXN_VENDOR_ID_V8_LIV, Predictive.RXNV8_MODEL_ID);
                 }
-                else if (GSM.GetProduct(_device).GetProductID() == ST_Product.product.T3MULTICONSTELLATION || GSM.GetProduct(_device).GetProductID() == ST_Product.product.T3)
+                else if (GSM.GetProduct(_device).GetProductID() == ST_Product.product.TESEO3_STA8090 || GSM.GetProduct(_device).GetProductID() == ST_Product.product.TESEO3_STA8089)
                 {
                     cmd = String.Format("$PSTMSTAGPS8PASSGEN,{0},{1},{2}", seedTimestamp, Predictive.RXN_VENDOR_ID_V8_TESEOIII, Predictive.RXNV8_MODEL_ID);
                 }
@@ -924,10 +925,10 @@ namespace AlraLio.CYRIVEL
 
         private void ReceivePasswordV8(object sender, GNSSStationDataEvent evt)
         {
-            if (!evt.EventList.Contains(GNSSStationDataEvent.DataEventType.ServiceData))
+            if (!evt.EventList.Contains(GNSSStationDataEvent.DataEventType.HANDSHAKE))
                 return;
 
-            CYRIVEL_RcvPasswordGen8EventArgs result = (CYRIVEL_RcvPasswordGen8EventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.RCV_PASSWORD_GEN8);
+            CYRIVEL_RcvPasswordGen8EventArgs result = (CYRIVEL_RcvPasswordGen8EventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.PASSWORD_STAPGSV8);
             if (result != null)
             {
                 if (result.success)
@@ -943,10 +944,10 @@ namespace AlraLio.CYRIVEL
 
         private void ReceivePasswordV7(object sender, GNSSStationDataEvent evt)
 		{
-			if (!evt.EventList.Contains(GNSSStationDataEvent.DataEventType.ServiceData))
+			if (!evt.EventList.Contains(GNSSStationDataEvent.DataEventType.HANDSHAKE))
 				return;
 
-			CYRIVEL_RcvPasswordGenEventArgs result = (CYRIVEL_RcvPasswordGenEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.RCV_PASSWORD_GEN);
+			CYRIVEL_RcvPasswordGenEventArgs result = (CYRIVEL_RcvPasswordGenEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.PASSWORD_STAPGS);
 			if (result != null)
 			{
 				if (result.success)
@@ -1084,11 +1085,11 @@ namespace AlraLio.CYRIVEL
             System.Text.StringBuilder sb   = new System.Text.StringBuilder();
             
             string CID = "";
-            if(((IGNSSStation)GSM.Manager.GetRoverInterface(_device)).GetProductInterface().GetProductID() == ST_Product.product.LIV)
+            if(((IGNSSStation)GSM.Manager.GetRoverInterface(_device)).GetProductInterface().GetProductID() == ST_Product.product.TESEO3_LIV)
             {
                 CID = Predictive.RXN_VENDOR_ID_V8_LIV;
             }
-            else if (((IGNSSStation)GSM.Manager.GetRoverInterface(_device)).GetProductInterface().GetProductID() == ST_Product.product.T3 || ((IGNSSStation)GSM.Manager.GetRoverInterface(_device)).GetProductInterface().GetProductID() == ST_Product.product.T3MULTICONSTELLATION)
+            else if (((IGNSSStation)GSM.Manager.GetRoverInterface(_device)).GetProductInterface().GetProductID() == ST_Product.product.TESEO3_STA8089 || ((IGNSSStation)GSM.Manager.GetRoverInterface(_device)).GetProductInterface().GetProductID() == ST_Product.product.TESEO3_STA8090)
             {
                 CID = Predictive.RXN_VENDOR_ID_V8_TESEOIII;
             }

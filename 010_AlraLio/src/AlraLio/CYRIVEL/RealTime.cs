@@ -1,4 +1,5 @@
 using GNSSStationCore;
+using MapLibrary;
 using AlraLio.Controls;
 using AlraLio.Utils;
 using System;
@@ -981,12 +982,12 @@ namespace AlraLio.CYRIVEL
         /// </summary>
         void DataEvent(Object sender, GNSSStationDataEvent evt)
         {
-            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.CYRIVEL_RcvPasswordGen8))
+            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.HANDSHAKE))
             {
                 // The event only signals that data arrived; the payload is fetched from the
                 // product metadata and cast, so a null result is ignored rather than treated as an
                 // error.
-                CYRIVEL_RcvPasswordGen8EventArgs ev = (CYRIVEL_RcvPasswordGen8EventArgs)((IGNSSStation)GSM.Manager.GetRoverInterface(_device)).GetMetaData().GetProduct().GetData(CYRIVEL_RcvPasswordGen8EventArgs.REQUEST_RCV_PASSW_GEN8);
+                CYRIVEL_RcvPasswordGen8EventArgs ev = (CYRIVEL_RcvPasswordGen8EventArgs)((IGNSSStation)GSM.Manager.GetRoverInterface(_device)).GetMetaData().GetProduct().GetData(MD_Product.REQUEST_TYPE.PASSWORD_STAPGSV8);
                 if (ev != null)
                 {
                     if (!ev.success)

@@ -83,12 +83,12 @@ namespace AlraLio.Forms
             if (binImage == null)
             {
                 //prepare l'affichage de la dataview en passant juste cancel et send
-                FWDMP = new Layout.FWDataModelPreview(FWCfgMgr, DMC, new List<Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL>() { AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.CANCEL, AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.SEND }, useADVPreview: true);
+                FWDMP = new Layout.FWDataModelPreview(FWCfgMgr, DMC, new List<Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL>() { AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.CANCEL, AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.SEND }, true);
             }
             else
             {
                 //prepare l'affichage de la dataview en passant juste cancel et apply
-                FWDMP = new Layout.FWDataModelPreview(FWCfgMgr, DMC, new List<Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL>() { AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.CANCEL, AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.APPLY }, useADVPreview: true);
+                FWDMP = new Layout.FWDataModelPreview(FWCfgMgr, DMC, new List<Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL>() { AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.CANCEL, AlraLio.Layout.ButtonDashBoard.ButtonDashboardPanel.MODEL.APPLY }, true);
             }
 
             FWDMP.BTEvent += FWDMP_BTEvent;
@@ -326,9 +326,9 @@ namespace AlraLio.Forms
                 try
                 {
                     Tools.MessageBoxes.ToolMessageBoxes.Error(errorstring);
-                    // Errors reuse the finish path with OC. The handlers are detached and the form
+                    // Errors reuse the finish path with KO. The handlers are detached and the form
                     // closes, but without the success message.
-                    Nmea_scheduler_OnFinish(task, Tools.EResult.OKOC.OC);
+                    Nmea_scheduler_OnFinish(task, Tools.EResult.OKOC.KO);
                 }
                 catch (Exception ex1)
                 {

@@ -69,9 +69,9 @@ namespace AlraLio.Utils
 
         private void ObjDBSupervisor__RcvFWCfgSetParResp(object sender, GNSSStationDataEvent evt)
         {
-            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.COMMAND_ANSWER))
+            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.HANDSHAKE))
             {
-                DeviceEventArgs tmp = (DeviceEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.GET_FWNMEACMDRESP);
+                DeviceEventArgs tmp = (DeviceEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.SETPAR);
                 if (tmp != null)
                 {
                     if (tmp.ack)
@@ -101,7 +101,7 @@ namespace AlraLio.Utils
                             // index equal to Count is still treated as a valid position.
                             if (current_storage_type_index > _LType.Count())
                             {
-                                FireFinishEv(EResult.OKOC);
+                                FireFinishEv(EResult.OKOC.OK);
                                 _state = EState.FINISH;
                                 return;
                             }
@@ -183,7 +183,7 @@ namespace AlraLio.Utils
             TSConsole.WriteLine("end of NMEA processus scheduler");
             if (_cts.IsCancellationRequested)
             {
-                FireFinishEv(EResult.KO);
+                FireFinishEv(EResult.OKOC.KO);
             }
 
             // The answer handler is removed on every exit, whether the job finished or was

@@ -249,7 +249,7 @@ namespace AlraLio.Utils
                         }
                         else
                         {
-                            FireFinishEv(EResult.OKOC);
+                            FireFinishEv(EResult.OKOC.OK);
                         }
                         break;
                 }
@@ -280,22 +280,22 @@ namespace AlraLio.Utils
                     GSM.IRover(_Device)?.UnRegisterServiceDataEvent(CmdResponse);
                 }
 
-                FireErrorEv("Operation aborted", null);
+                FireErrorEv("Operation aborted", (Exception)null);
             }
         }
         
         private void CmdResponse(object sender, GNSSStationDataEvent evt)
         {
             
-            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.COMMAND_ANSWER))
+            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.HANDSHAKE))
             {
-                DeviceEventArgs tmp = (DeviceEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.GET_NMEASETPARRESP);
+                DeviceEventArgs tmp = (DeviceEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.SETPAR);
                 if (tmp != null)
                 {
                     SetParCmdResponse(this, tmp);
                 }
 
-                tmp = (DeviceEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.GET_NMEASAVEPARRESP);
+                tmp = (DeviceEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.SAVEPAR);
                 if (tmp != null)
                 {
                     SaveParCmdResponse(this, tmp);

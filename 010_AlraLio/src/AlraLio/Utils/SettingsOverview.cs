@@ -162,9 +162,9 @@ namespace AlraLio.Utils
         /// <param name="evt">the data event</param>
         private void EventReceivedDeviceParRsp(object sender, GNSSStationDataEvent evt)
         {
-            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.Data))
+            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.HANDSHAKE))
             {
-                DeviceEventArgs dev = (DeviceEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.PARAM);
+                DeviceEventArgs dev = (DeviceEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.CDBID);
                 if (dev != null)
                 {
                     if (dev.ack)
@@ -286,7 +286,7 @@ namespace AlraLio.Utils
             timout.Dispose();
             // detach to rcv nmea event
             ((IGNSSStation)GSM.IRover(_device))?.UnRegisterServiceDataEvent(new GNSSStation.DataEvent(EventReceivedDeviceFWCfg));
-            FireFinishEv(EResult.OKOC.Success);
+            FireFinishEv(EResult.OKOC.OK);
             // Set after the finish event, so the waiting loop in Task_main exits only once
             // listeners were notified.
             completed = true;
@@ -298,7 +298,7 @@ namespace AlraLio.Utils
             timout.Enabled = false;
             timout.Dispose();
             ((IGNSSStation)GSM.IRover(_device))?.UnRegisterServiceDataEvent(new GNSSStation.DataEvent(EventReceivedDeviceFWCfg));
-            FireFinishEv(EResult.OKOC.Failure);
+            FireFinishEv(EResult.OKOC.KO);
             completed = true;
         }
         /// <summary>
@@ -308,9 +308,9 @@ namespace AlraLio.Utils
         /// <param name="evt">the data event</param>
         private void EventReceivedDeviceFWCfg(object sender, GNSSStationDataEvent evt)
         {
-            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.Data))
+            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.HANDSHAKE))
             {
-                DeviceEventArgs dev = (DeviceEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.FWCFG);
+                DeviceEventArgs dev = (DeviceEventArgs)GSM.GetMD_Product(evt.DeviceName).GetData(MD_Product.REQUEST_TYPE.SWCONFIGBLOCK);
                 if (dev != null)
                 {
                     timout.Stop();

@@ -77,14 +77,11 @@ namespace AlraLio.Wizard
         {
             switch ((Tools.ButtonDashboard.ButtonDashboardPanel.MODEL)evt.type)
             {
-                case Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.Next:
+                case Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.NEXT:
                     _ControlEvent(CONTROL_EVENT.NEXT);
                     break;
-                case Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.Exit:
+                case Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.QUIT:
                     _ControlEvent(CONTROL_EVENT.ABORT);
-                    break;
-                case Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.NextGreen:
-                    _ControlEvent(CONTROL_EVENT.NEXT);
                     break;
             }
         }
@@ -164,20 +161,19 @@ namespace AlraLio.Wizard
             switch(CtrlEventMask)
             {
                 case CONTROL_EVENT.NEXT:
-                    // NEXT alone uses the green Next button, the combined sets use the plain one.
-                    t = new Tools.ButtonDashboard.ButtonDashboardPanel(new List<Tools.ButtonDashboard.ButtonDashboardPanel.MODEL>() { Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.NextGreen});
+                    t = new Tools.ButtonDashboard.ButtonDashboardPanel(new List<Tools.ButtonDashboard.ButtonDashboardPanel.MODEL>() { Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.NEXT});
                     break;
                 case CONTROL_EVENT.PREVIOUS:
-                    t = new Tools.ButtonDashboard.ButtonDashboardPanel(new List<Tools.ButtonDashboard.ButtonDashboardPanel.MODEL>() { Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.Previous});
+                    t = new Tools.ButtonDashboard.ButtonDashboardPanel(new List<Tools.ButtonDashboard.ButtonDashboardPanel.MODEL>() { Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.PREVIOUS});
                     break;
                 case CONTROL_EVENT.ABORT:
-                    t = new Tools.ButtonDashboard.ButtonDashboardPanel(new List<Tools.ButtonDashboard.ButtonDashboardPanel.MODEL>() { Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.Exit });
+                    t = new Tools.ButtonDashboard.ButtonDashboardPanel(new List<Tools.ButtonDashboard.ButtonDashboardPanel.MODEL>() { Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.QUIT });
                     break;
                 case CONTROL_EVENT.ABORT_NEXT:
-                    t = new Tools.ButtonDashboard.ButtonDashboardPanel(new List<Tools.ButtonDashboard.ButtonDashboardPanel.MODEL>() { Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.Next, Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.Exit});
+                    t = new Tools.ButtonDashboard.ButtonDashboardPanel(new List<Tools.ButtonDashboard.ButtonDashboardPanel.MODEL>() { Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.NEXT, Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.QUIT});
                     break;
                 case CONTROL_EVENT.ABORT_PREVIOUS_NEXT:
-                    t = new Tools.ButtonDashboard.ButtonDashboardPanel(new List<Tools.ButtonDashboard.ButtonDashboardPanel.MODEL>() { Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.Previous, Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.Next, Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.Exit });
+                    t = new Tools.ButtonDashboard.ButtonDashboardPanel(new List<Tools.ButtonDashboard.ButtonDashboardPanel.MODEL>() { Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.PREVIOUS, Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.NEXT, Tools.ButtonDashboard.ButtonDashboardPanel.MODEL.QUIT });
                     break;
             }
             // An undefined value leaves t null, so the current dashboard stays as it is.
