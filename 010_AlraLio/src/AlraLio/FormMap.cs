@@ -433,7 +433,7 @@ namespace AlraLio
         {
             try
             {
-                if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.PVT) || evt.EventList.Contains(GNSSStationDataEvent.DataEventType.GNSS))
+                if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.PVT))
                 {
                     if (this.InvokeRequired)
                     {
@@ -483,7 +483,7 @@ namespace AlraLio
         {
             try
             {
-                if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.GNSS))
+                if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.DR))
                 {
                     if (this.InvokeRequired)
                     {

@@ -3,35 +3,34 @@ using System;
 namespace AlraLio
 {
     /// <summary>
-    /// User state of a progress report of the test execution thread: what the test plan window
-    /// must do (EState) and its parameters (test name, line).
+    /// Payload of the test plan worker's ReportProgress: what to show in FormTestPlan and its
+    /// parameters. E_STATE_HIGHLIGHT_LINE_RICHEDIT_TEST takes the test name and the line index to
+    /// highlight in that test's script (-1 clears the highlight).
     /// </summary>
     public class TProgressChangedUserState
     {
         public enum EState
         {
-            /// <summary> Highlight a line of a test: parameters test name, row (-1 for none) </summary>
-            E_STATE_HIGHLIGHT_LINE_RICHEDIT_TEST = 0,
-        }
+            E_STATE_HIGHLIGHT_LINE_RICHEDIT_TEST = 0
+        };
 
         public EState State { get; private set; }
 
-        /// <summary> Parameters following the state </summary>
-        public object[] Params { get; private set; }
+        public object[] VecParam { get; private set; }
 
         public TProgressChangedUserState()
         {
-            Params = new object[0];
+            VecParam = new object[0];
         }
 
         /// <summary>
-        /// First the state, then its parameters
+        /// The first parameter is the state, the rest are its parameters.
         /// </summary>
-        public void setParam(params object[] param)
+        public void setParam(params object[] vecParamIn)
         {
-            State = (EState)param[0];
-            Params = new object[param.Length - 1];
-            Array.Copy(param, 1, Params, 0, param.Length - 1);
+            State = (EState)vecParamIn[0];
+            VecParam = new object[vecParamIn.Length - 1];
+            Array.Copy(vecParamIn, 1, VecParam, 0, VecParam.Length);
         }
     }
 }

@@ -6,33 +6,40 @@ using System.Xml.Linq;
 namespace PatchFileLib
 {
     /// <summary>
-    /// A firmware configuration patch, as FW_Config_Manager.FWCfgManager saves it:
-    /// &lt;Patch&gt;&lt;SWCfg&gt;version&lt;/SWCfg&gt;...&lt;UUID id="..."&gt;value&lt;/UUID&gt;...&lt;/Patch&gt;
+    /// A configuration patch file, as FW_Config_Manager.FWCfgManager.SaveConfigurationInFile
+    /// writes it: the data-model versions it suits (CompliantSWCfg) and one UUID element a
+    /// modified element with its value as text.
     /// </summary>
     public class PatchFile
     {
-        /// <summary> Firmware configuration versions the patch applies to </summary>
-        public List<string> GetCompliantSWCfg { get; private set; }
-
-        /// <summary> Value of each element of the patch, by element id </summary>
+        /// <summary> Element identifier and value of each element of the patch </summary>
         public Dictionary<string, object> GetUUIDValues { get; private set; }
+
+        /// <summary> Data-model versions (FWConfigVersion) the patch suits </summary>
+        public List<string> GetCompliantSWCfg { get; private set; }
 
         public PatchFile()
         {
-            GetCompliantSWCfg = new List<string>();
             GetUUIDValues = new Dictionary<string, object>();
+            GetCompliantSWCfg = new List<string>();
         }
 
         /// <summary>
-        /// Reads the patch file; throws when it is not a readable patch
+        /// Throws when the file cannot be read or holds no data-model version.
         /// </summary>
         public void ReadPatchFile(string file)
         {
             XElement root = XDocument.Load(file).Root;
-            if (root == null || root.Name != "Patch")
-                throw new FormatException("Not a patch file: " + file);
-            GetCompliantSWCfg = root.Elements("SWCfg").Select(e => e.Value.Trim()).ToList();
-            GetUUIDValues = root.Elements("UUID").ToDictionary(e => (string)e.Attribute("id"), e => (object)e.Value);
+            GetCompliantSWCfg = root.Elements("CompliantSWCfg").Select(e => e.Value.Trim()).Where(v => v.Length != 0).ToList();
+            if (GetCompliantSWCfg.Count == 0)
+            {
+                throw new FormatException("No CompliantSWCfg in " + file);
+            }
+            GetUUIDValues = new Dictionary<string, object>();
+            foreach (XElement uuid in root.Elements("UUID"))
+            {
+                GetUUIDValues[uuid.Attribute("ID").Value] = uuid.Attribute("Value").Value;
+            }
         }
     }
 }

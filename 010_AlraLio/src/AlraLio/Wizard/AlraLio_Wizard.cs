@@ -70,7 +70,7 @@ namespace AlraLio.Wizard
         }
 
         /// <summary>
-        /// Both Next and NextGreen raise NEXT; Exit raises ABORT. Other models raise nothing from
+        /// NEXT raises NEXT; QUIT raises ABORT. Other models raise nothing from
         /// this handler.
         /// </summary>
         void DSHBut_BTEvent(object sender, Tools.ButtonDashboard.ButtonEvent evt)
