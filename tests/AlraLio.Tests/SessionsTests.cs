@@ -75,6 +75,76 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// What the stand-in writes on its port, recorded and replayed as a log by a rover (the
+        /// program's replay path, which needs no serial port): its monitor feed (StreamFilter) gets
+        /// the standard and $PSTM sentences, its docked status panel the position and fix.
+        /// </summary>
+        [Fact]
+        public void StandInOutput_ReplayedByARover_ReachesTheMonitorAndTheStatusDock()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "sessions-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                Rig.Setup(dir);
+                string link = Path.Combine(dir, "ttySES0");
+                string rover = "standin" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                string log = Path.Combine(dir, rover + ".txt");
+                Process receiver = StartReceiver(link, null);
+                try
+                {
+                    // three seconds of the receiver's port, read as a file (the first fix comes
+                    // two seconds after power-up)
+                    using (FileStream port = new FileStream(link, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1, false))
+                    using (FileStream file = File.Create(log))
+                    {
+                        byte[] buffer = new byte[4096];
+                        Stopwatch watch = Stopwatch.StartNew();
+                        while (watch.ElapsedMilliseconds < 3500)
+                        {
+                            int n = port.Read(buffer, 0, buffer.Length);
+                            file.Write(buffer, 0, n);
+                        }
+                    }
+                }
+                finally
+                {
+                    StopReceiver(receiver);
+                }
+
+                Assert.True(GSM.Manager.AddReplay(log, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                    new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X }));
+                List<string> sentences = new List<string>();
+                StreamFilter filter = new StreamFilter(rover, new TConfiguration(null));
+                FormDataDock dock = new FormDataDock(rover);
+                try
+                {
+                    filter.NMEA_Msg += (sender, e) => { lock (sentences) sentences.Add(e.objMessageIn.Message); };
+                    filter.UpdateFilter(filter.NMEAFilter.Keys.ToList());
+                    filter.Run();
+                    IGNSSStationRover station = GSM.IRover(rover);
+                    Assert.True(((IGNSSStation)station).Start());
+                    Assert.True(station.Play(StreamPort.Request.FactoryToEnd()));
+
+                    Assert.True(WaitFor(() => Has(sentences, "$GPGGA,") && Has(sentences, "$GPRMC,") && Has(sentences, "$PSTMTG,"), 5000));
+                    // the fix of the replayed epochs: 8 satellites used, a latitude near the track's centre
+                    Assert.True(WaitFor(() => dock.GetValue("Sats used") == "8", 5000));
+                    Assert.StartsWith("45", dock.GetValue("Latitude").TrimStart('+', ' '));
+                }
+                finally
+                {
+                    filter.Stop();
+                    dock.Dispose();
+                    GSM.Manager.RemoveRover(rover);
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
         /// The debug monitor's text box keeps only the lines holding the filter text in FILTER
         /// mode, every line in SEARCH mode, and only whole lines.
         /// </summary>
@@ -127,17 +197,10 @@ namespace AlraLio.Tests
 
             public Rig(string name)
             {
-                // as the program's start-up: settings, NMEA descriptors, GNSS setup
-                if (AppSettings.Settings == null)
-                    AppSettings.Settings = new Preferences();
-                string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
-                AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
-                AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
-                LoadGNSSSetup();
                 Name = name + Guid.NewGuid().ToString("N").Substring(0, 6);
                 dir = Path.Combine(Path.GetTempPath(), "sessions-" + Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(dir);
-                AppSettings.Settings.User.LogPath = dir;
+                Setup(dir);
                 string link = Path.Combine(dir, "ttySES0");
                 string debugLink = Path.Combine(dir, "ttySES1");
                 receiver = StartReceiver(link, debugLink);
@@ -154,6 +217,20 @@ namespace AlraLio.Tests
                 filter.UpdateFilter(filter.NMEAFilter.Keys.ToList());
                 filter.Run();
                 Assert.True(((IGNSSStation)GSM.IRover(Name)).Start());
+            }
+
+            /// <summary>
+            /// As the program's start-up: settings, NMEA descriptors, GNSS setup; logs in dir.
+            /// </summary>
+            public static void Setup(string dir)
+            {
+                if (AppSettings.Settings == null)
+                    AppSettings.Settings = new Preferences();
+                string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
+                AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+                AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
+                AppSettings.Settings.User.LogPath = dir;
+                LoadGNSSSetup();
             }
 
             public void Dispose()
@@ -227,7 +304,10 @@ namespace AlraLio.Tests
         static Process StartReceiver(string link, string debugLink)
         {
             string script = Path.Combine(RepositoryRoot(), "stubs", "receiver", "receiver.py");
-            ProcessStartInfo info = new ProcessStartInfo("python3", string.Format("\"{0}\" --link \"{1}\" --debug-link \"{2}\"", script, link, debugLink));
+            string arguments = string.Format("\"{0}\" --link \"{1}\"", script, link);
+            if (debugLink != null)
+                arguments += string.Format(" --debug-link \"{0}\"", debugLink);
+            ProcessStartInfo info = new ProcessStartInfo("python3", arguments);
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             Process receiver = Process.Start(info);

@@ -16,11 +16,6 @@ namespace AlraLio
         private string _Device = null;
         private ErrorIO log = new ErrorIO(11, 56, Vortex.Collect);
 
-        /// <summary>
-        /// Time of the last refresh; the panel is redrawn at most once a second.
-        /// </summary>
-        private DateTime DTRefresh = DateTime.MinValue;
-
         public FormDataDock(string devicename)
         {
             _Device = devicename;
@@ -66,10 +61,6 @@ namespace AlraLio
         {
             if ((evt.DeviceName != DeviceName) || (evt.EventList == null) || !evt.EventList.Contains(GNSSStationDataEvent.DataEventType.PVT))
                 return;
-            if ((DateTime.Now - DTRefresh).TotalMilliseconds < 999)
-                return;
-            DTRefresh = DateTime.Now;
-
             try
             {
                 TPVT pvt = GSM.GetMD_GNSS(DeviceName).GetPVT();
