@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -28,15 +27,6 @@ namespace AlraLio
         System.ComponentModel.IContainer components = null;
         public BackgroundWorker objThreadExecTest;
         public bool bIsTestLoaded;
-
-        /// <summary> Control ports chosen for the test </summary>
-        public List<string> LstNmeaComChecked = new List<string>();
-        /// <summary> Names of the tests to run, in order </summary>
-        public List<string> LstTestNameToExecute = new List<string>();
-        /// <summary> Label a GOTO asked to jump to, empty when none </summary>
-        public string GoToNextLabel = "";
-        /// <summary> True when the next command waits for the device (WAITFOR_xxx) </summary>
-        public bool IsNextCommandWaitForxxx = false;
 
         /// <summary>
         /// Event used to close the application with an error code
@@ -337,7 +327,7 @@ namespace AlraLio
         public void highlightLineInRichEditForBuildErrTest(string strNameTest, int nIndexLine)
         {
             showTest(strNameTest);
-            highlightLine(nIndexLine, Color.Red);
+            highlightLine(nIndexLine, Color.LightPink, Color.Red);
         }
 
         /// <summary>
@@ -354,7 +344,7 @@ namespace AlraLio
                 case TProgressChangedUserState.EState.E_STATE_HIGHLIGHT_LINE_RICHEDIT_TEST:
                     if (objState.VecParam[0].ToString() != strNameTestShown)
                         showTest(objState.VecParam[0].ToString());
-                    highlightLine((int)objState.VecParam[1], Color.Gainsboro);
+                    highlightLine((int)objState.VecParam[1], Color.Gainsboro, Color.Blue);
                     break;
             }
         }
@@ -528,17 +518,20 @@ namespace AlraLio
         }
 
         /// <summary>
-        /// Clears the previous highlight and colours the line nIndexLine (none if -1)
+        /// Clears the previous highlight and colours the line nIndexLine (none if -1); the text colour
+        /// shows where the background colour of a selection is not drawn (Mono)
         /// </summary>
-        private void highlightLine(int nIndexLine, Color objColor)
+        private void highlightLine(int nIndexLine, Color objBackColor, Color objTextColor)
         {
             richTextBoxTest.SelectAll();
             richTextBoxTest.SelectionBackColor = richTextBoxTest.BackColor;
+            richTextBoxTest.SelectionColor = richTextBoxTest.ForeColor;
             if ((nIndexLine >= 0) && (nIndexLine < richTextBoxTest.Lines.Length))
             {
                 int nStart = richTextBoxTest.GetFirstCharIndexFromLine(nIndexLine);
                 richTextBoxTest.Select(nStart, richTextBoxTest.Lines[nIndexLine].Length);
-                richTextBoxTest.SelectionBackColor = objColor;
+                richTextBoxTest.SelectionBackColor = objBackColor;
+                richTextBoxTest.SelectionColor = objTextColor;
                 richTextBoxTest.ScrollToCaret();
             }
             richTextBoxTest.Select(0, 0);
@@ -631,20 +624,6 @@ namespace AlraLio
                 e.Cancel = true;
                 Hide();
             }
-        }
-
-        /// <summary>
-        /// Colours the test of that index with the result of its run
-        /// </summary>
-        public void ColoredTestExecutionResult(Color color, int nIndexTest)
-        {
-        }
-
-        /// <summary>
-        /// Shows the line of a test where the build failed
-        /// </summary>
-        public void highlightLineInRichEditForBuildErrTest(string strNameTest, int nIndexRow)
-        {
         }
 
         protected override void Dispose(bool disposing)
