@@ -20,8 +20,8 @@ ends with CR LF or LF):
                                  another id -> $PSTMVERERROR
   $PSTMCOLD[,mask] $PSTMWARM $PSTMHOT
                               -> the fix is lost (GGA quality 0, RMC status V, GSA mode 1) and
-                                 comes back after 8 s, 4 s or 1 s, then $PSTMTTFF,<ms>; a mask
-                                 that is not hexadecimal -> $PSTMCOLDERROR
+                                 comes back after 8 s, 4 s or 1 s, then $PSTMTTFF,<ms>; a
+                                 cold start whose mask is not hexadecimal is ignored
   $PSTMSRR                    -> system reset: the current parameters are read back from NVM and
                                  the fix comes back after 4 s
   $PSTMGETPAR,<s><id>         -> $PSTMSETPAR,<s><id>,<value> (s: 1 current, 2 default, 3 NVM;
@@ -370,7 +370,7 @@ class Receiver(object):
     def cmd_restart(self, fields):
         name = fields[0]
         if name == 'PSTMCOLD' and len(fields) > 1 and fields[1] != '' and not is_hex(fields[1]):
-            self.answer('PSTMCOLDERROR')
+            log('%s: mask %r is not hexadecimal: ignored' % (name, fields[1]))
             return False
         if name == 'PSTMSRR':
             self.parameters[1] = dict(self.parameters[3])
