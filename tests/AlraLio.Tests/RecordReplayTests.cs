@@ -81,37 +81,51 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
-        /// Shows a window on a thread of its own with a message loop, as the main window would,
-        /// runs onShown there, then closes it (unless onShown already did).
+        /// The windows of these tests live on one thread that keeps its message loop for the whole
+        /// run, as the program's own window thread does. (Mono's WinForms posts to the first thread
+        /// that made a control: a thread that ended would leave later posts of other tests
+        /// unserved.)
+        /// </summary>
+        private static Control UiThread()
+        {
+            lock (SetupLock)
+            {
+                if (ui == null)
+                {
+                    ManualResetEvent ready = new ManualResetEvent(false);
+                    Thread loop = new Thread(() =>
+                    {
+                        ui = new Control();
+                        ui.CreateControl();
+                        ready.Set();
+                        Application.Run();
+                    }) { IsBackground = true, Name = "windows of RecordReplayTests" };
+                    loop.SetApartmentState(ApartmentState.STA);
+                    loop.Start();
+                    ready.WaitOne();
+                }
+                return ui;
+            }
+        }
+        private static Control ui;
+
+        /// <summary>
+        /// Shows a window as the main window would, runs onShown on it, then closes it (unless
+        /// onShown already did).
         /// </summary>
         private static void RunWindow(Func<Form> make, Action<Form> onShown)
         {
-            Exception error = null;
-            Thread ui = new Thread(() =>
+            UiThread().Invoke((MethodInvoker)(() =>
             {
-                try
+                using (Form form = make())
                 {
-                    Form form = make();
-                    form.Shown += (s, e) =>
-                    {
-                        try { onShown(form); }
-                        catch (Exception ex) { error = ex; }
-                        if (form.Visible)
-                            form.Close();
-                    };
-                    Application.Run(form);
-                    form.Dispose();
+                    form.Show();
+                    Application.DoEvents();
+                    onShown(form);
+                    if (form.Visible)
+                        form.Close();
                 }
-                catch (Exception ex)
-                {
-                    error = ex;
-                }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(30000), "the window did not close");
-            if (error != null)
-                throw new Xunit.Sdk.XunitException(error.ToString());
+            }));
         }
 
         private static bool WaitFor(Func<bool> cond, int ms = 5000)
