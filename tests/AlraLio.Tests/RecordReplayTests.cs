@@ -82,32 +82,32 @@ namespace AlraLio.Tests
 
         /// <summary>
         /// The windows of these tests live on one thread that keeps its message loop for the whole
-        /// run, as the program's own window thread does. (Mono's WinForms posts to the first thread
-        /// that made a control: a thread that ended would leave later posts of other tests
-        /// unserved.)
+        /// run, as the program's own window thread does. It is started when the test assembly
+        /// loads, so it makes the first control of the process: Mono's WinForms posts
+        /// (WindowsFormsSynchronizationContext, BackgroundWorker completions) to the thread that made
+        /// the first control, and a thread that stopped pumping would leave them unserved, in these
+        /// tests and in the others.
         /// </summary>
-        private static Control UiThread()
+        internal static class WindowThread
         {
-            lock (SetupLock)
+            public static Control Ui { get; private set; }
+
+            [System.Runtime.CompilerServices.ModuleInitializer]
+            internal static void Start()
             {
-                if (ui == null)
+                ManualResetEvent ready = new ManualResetEvent(false);
+                Thread loop = new Thread(() =>
                 {
-                    ManualResetEvent ready = new ManualResetEvent(false);
-                    Thread loop = new Thread(() =>
-                    {
-                        ui = new Control();
-                        ui.CreateControl();
-                        ready.Set();
-                        Application.Run();
-                    }) { IsBackground = true, Name = "windows of RecordReplayTests" };
-                    loop.SetApartmentState(ApartmentState.STA);
-                    loop.Start();
-                    ready.WaitOne();
-                }
-                return ui;
+                    Ui = new Control();
+                    Ui.CreateControl();
+                    ready.Set();
+                    Application.Run();
+                }) { IsBackground = true, Name = "windows of the tests" };
+                loop.SetApartmentState(ApartmentState.STA);
+                loop.Start();
+                ready.WaitOne();
             }
         }
-        private static Control ui;
 
         /// <summary>
         /// Shows a window as the main window would, runs onShown on it, then closes it (unless
@@ -115,7 +115,7 @@ namespace AlraLio.Tests
         /// </summary>
         private static void RunWindow(Func<Form> make, Action<Form> onShown)
         {
-            UiThread().Invoke((MethodInvoker)(() =>
+            WindowThread.Ui.Invoke((MethodInvoker)(() =>
             {
                 using (Form form = make())
                 {
@@ -335,4 +335,11 @@ namespace AlraLio.Tests
             Assert.Equal(FileUtils.EReplayType.E_UNKNOWN_REPLAY, FileUtils.GetFileReplayType(empty));
         }
     }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary> The compiler's module-initializer mark, which net48 does not define </summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    internal sealed class ModuleInitializerAttribute : Attribute { }
 }
