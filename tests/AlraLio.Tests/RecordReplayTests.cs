@@ -81,37 +81,51 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
-        /// Shows a window on a thread of its own with a message loop, as the main window would,
-        /// runs onShown there, then closes it (unless onShown already did).
+        /// The windows of these tests live on one thread that keeps its message loop for the whole
+        /// run, as the program's own window thread does. It is started when the test assembly
+        /// loads, so it makes the first control of the process: Mono's WinForms posts
+        /// (WindowsFormsSynchronizationContext, BackgroundWorker completions) to the thread that made
+        /// the first control, and a thread that stopped pumping would leave them unserved, in these
+        /// tests and in the others.
+        /// </summary>
+        internal static class WindowThread
+        {
+            public static Control Ui { get; private set; }
+
+            [System.Runtime.CompilerServices.ModuleInitializer]
+            internal static void Start()
+            {
+                ManualResetEvent ready = new ManualResetEvent(false);
+                Thread loop = new Thread(() =>
+                {
+                    Ui = new Control();
+                    Ui.CreateControl();
+                    ready.Set();
+                    Application.Run();
+                }) { IsBackground = true, Name = "windows of the tests" };
+                loop.SetApartmentState(ApartmentState.STA);
+                loop.Start();
+                ready.WaitOne();
+            }
+        }
+
+        /// <summary>
+        /// Shows a window as the main window would, runs onShown on it, then closes it (unless
+        /// onShown already did).
         /// </summary>
         private static void RunWindow(Func<Form> make, Action<Form> onShown)
         {
-            Exception error = null;
-            Thread ui = new Thread(() =>
+            WindowThread.Ui.Invoke((MethodInvoker)(() =>
             {
-                try
+                using (Form form = make())
                 {
-                    Form form = make();
-                    form.Shown += (s, e) =>
-                    {
-                        try { onShown(form); }
-                        catch (Exception ex) { error = ex; }
-                        if (form.Visible)
-                            form.Close();
-                    };
-                    Application.Run(form);
-                    form.Dispose();
+                    form.Show();
+                    Application.DoEvents();
+                    onShown(form);
+                    if (form.Visible)
+                        form.Close();
                 }
-                catch (Exception ex)
-                {
-                    error = ex;
-                }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(30000), "the window did not close");
-            if (error != null)
-                throw new Xunit.Sdk.XunitException(error.ToString());
+            }));
         }
 
         private static bool WaitFor(Func<bool> cond, int ms = 5000)
@@ -321,4 +335,11 @@ namespace AlraLio.Tests
             Assert.Equal(FileUtils.EReplayType.E_UNKNOWN_REPLAY, FileUtils.GetFileReplayType(empty));
         }
     }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary> The compiler's module-initializer mark, which net48 does not define </summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    internal sealed class ModuleInitializerAttribute : Attribute { }
 }
