@@ -175,6 +175,38 @@ namespace AlraLio.Tests
 
         #endregion
 
+        #region Map view devices
+
+        [Fact]
+        public void MapDevices_SelectionConnectsOnlyTheChosenAndALostDeviceIsDisconnected()
+        {
+            var cdh = new ConnectedDevicesHandlers();
+            var events = new List<string>();
+            cdh._ConnectionEvents += (s, e) => events.Add((e.connected ? "+" : "-") + e.DeviceName);
+            cdh._DeviceUpdateEvents += (s, e) => events.Add(e.Selection ? "select " + e.DeviceNameSelection : "list " + string.Join(",", e.DeviceNames));
+
+            // New devices start disconnected.
+            cdh.UpdateDevices(new List<string> { "rover1", "rover2" });
+            cdh.SelectAllDevices();
+            // Choosing one closes the others; choosing it again sends no second connect.
+            cdh.SelectOneDevice("rover2");
+            cdh.SelectOneDevice("rover2");
+            // rover1 (closed) goes without an event, rover2 (open) is reported closed.
+            cdh.UpdateDevices(new List<string> { "rover3" });
+
+            Assert.Equal(new[]
+            {
+                "list rover1,rover2",
+                "+rover1", "+rover2", "select All devices",
+                "-rover1", "select rover2",
+                "select rover2",
+                "-rover2", "list rover3",
+            }, events);
+            Assert.Equal(new[] { "rover3" }, cdh.GetDevicesNameForSelection());
+        }
+
+        #endregion
+
         #region NMEA to KML
 
         [Fact]
