@@ -1684,9 +1684,9 @@ namespace AlraLio
         {
             string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
 
+            // Inject in FormKML once its dialog is up: ShowDialog returns only when it is closed
+            BeginInvoke((MethodInvoker)(() => formKML.InjectDragDrop(files.ToList<string>())));
             menuTools_NMEA2KML_Click(null, null);
-            // Inject in FormKML
-            formKML.InjectDragDrop(files.ToList<string>());
         }
 
         private void TSB_DIAGNOSIS_DragEnter(object sender, DragEventArgs e)
@@ -1699,9 +1699,9 @@ namespace AlraLio
         {
             string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
 
+            // Inject in FormDIAGNOSIS once its dialog is up: ShowDialog returns only when it is closed
+            BeginInvoke((MethodInvoker)(() => formDiagnosis.InjectDragDrop(files.ToList<string>())));
             nMEALogsDiagnosisToolStripMenuItem_Click(null, null);
-            // Inject in FormDIAGNOSIS
-            formDiagnosis.InjectDragDrop(files.ToList<string>());
         }
 
         private void MemoryLeaks_Tick(object obj, EventArgs e)
