@@ -85,7 +85,7 @@ namespace AlraLio {
         private void DataEvent(object sender, GNSSStationDataEvent evt)
         {
             // Only satellite-info events redraw the plot, and other event types are ignored.
-            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.SatInfo))
+            if (evt.EventList.Contains(GNSSStationDataEvent.DataEventType.GNSS))
                 this.NewRecordEventBinary(GSM.GetMD_GNSS(evt.DeviceName).GetAllInfoSat());
         }
 

@@ -291,7 +291,7 @@ namespace AlraLio
         {
             int indexselected = 1;
             //
-            if (evt.EventList.Contains(GNSSStationCore.GNSSStationDataEvent.DataEventType.ePVT))
+            if (evt.EventList.Contains(GNSSStationCore.GNSSStationDataEvent.DataEventType.PVT))
             {
                 // A receiver whose name is not in _LDevice gets index -1 and is only logged.
                 // Events for devices removed from the view are ignored this way.

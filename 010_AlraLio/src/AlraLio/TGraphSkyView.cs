@@ -317,39 +317,39 @@ namespace AlraLio
                         // Constellations without a case here are never plotted.
                         switch (pair.Value.Sattype.Constellation)
                         {
-                            case GNSS.Constellation.CONST_GPS:
+                            case GNSS.Constellation.GPS:
                                 this.chartSky.Series[0].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
                                 // The label goes on the point just added, which is always the last
                                 // one in the series.
                                 this.chartSky.Series[0].Points[this.chartSky.Series[0].Points.Count - 1].Label = pair.Value.PRN.ToString();
                                 break;
 
-                            case GNSS.Constellation.CONST_GLONASS:
+                            case GNSS.Constellation.GLONASS:
                                 this.chartSky.Series[1].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
                                 this.chartSky.Series[1].Points[this.chartSky.Series[1].Points.Count - 1].Label = pair.Value.PRN.ToString();
                                 break;
 
-                            case GNSS.Constellation.CONST_SBAS:
+                            case GNSS.Constellation.SBAS:
                                 this.chartSky.Series[2].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
                                 this.chartSky.Series[2].Points[this.chartSky.Series[2].Points.Count - 1].Label = pair.Value.PRN.ToString();
                                 break;
 
-                            case GNSS.Constellation.CONST_GALILEO:
+                            case GNSS.Constellation.GALILEO:
                                 this.chartSky.Series[4].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
                                 this.chartSky.Series[4].Points[this.chartSky.Series[4].Points.Count - 1].Label = pair.Value.PRN.ToString();
                                 break;
 
-                            case GNSS.Constellation.CONST_COMPASS:
+                            case GNSS.Constellation.BEIDOU:
                                 this.chartSky.Series[3].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
                                 this.chartSky.Series[3].Points[this.chartSky.Series[3].Points.Count - 1].Label = pair.Value.PRN.ToString();
                                 break;
 
-                            case GNSS.Constellation.CONST_QZSS:
+                            case GNSS.Constellation.QZSS:
                                 this.chartSky.Series[5].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
                                 this.chartSky.Series[5].Points[this.chartSky.Series[5].Points.Count - 1].Label = pair.Value.PRN.ToString();
                                 break;
 
-                            case GNSS.Constellation.CONST_IRNSS:
+                            case GNSS.Constellation.IRNSS:
                                 this.chartSky.Series[6].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
                                 this.chartSky.Series[6].Points[this.chartSky.Series[6].Points.Count - 1].Label = pair.Value.PRN.ToString();
                                 break;

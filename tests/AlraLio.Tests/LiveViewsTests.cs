@@ -1,0 +1,352 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+
+using AlraLio;
+using GNSSStationCore;
+using Tools;
+using Tools.DictionnaryUtils;
+using Xunit;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// The live views of 010_AlraLio (signal level bars, sky view, DR main panel), fed by the
+    /// program's own data path: a recorded NMEA log replayed by a rover fills the station's
+    /// metadata, which the views read as their data events do.
+    /// </summary>
+    [Collection("GNSSStationCore")]
+    public class LiveViewsTests
+    {
+        const string NoCharts = "Mono's System.Windows.Forms.DataVisualization is not implemented (Chart.BeginInit and ChartAreaCollection.Add throw NotImplementedException): the sky view and TChartView's charts cannot be built under Mono";
+
+        // The satellites of the log: PRN, elevation, azimuth, C/N0 (all used for the fix).
+        static readonly int[][] Satellites = { new[] { 5, 45, 120, 42 }, new[] { 12, 30, 250, 35 }, new[] { 25, 70, 45, 48 } };
+
+        /// <summary>
+        /// Signal level: the column of each satellite of the replayed receiver shows its PRN,
+        /// azimuth and elevation, and its bar is painted 2 x C/N0 pixels high; an update sooner
+        /// than a second after the last is dropped, and a receiver with no satellite in view
+        /// empties every column.
+        /// </summary>
+        [Fact]
+        public void SignalLevel_ReplayedReceiver_ShowsEachSatelliteBarAtItsCN0()
+        {
+            using (Replay replay = new Replay())
+            using (TGraphSignalView view = new TGraphSignalView(replay.Rover))
+            using (Form window = new Form())
+            {
+                // the signal level window holding the bars, as FormMultipleSignalLevel sets it
+                Tools.AppSettings.ChildFrame = window;
+                AllSatInfo all = replay.Play();
+                Assert.Equal(Satellites.Length, all.allSatInfo.Count);
+                WaitPastRefresh();
+                view.InvokeaddPointSignalChart(all.sats, all.allSatInfo);
+
+                System.Collections.IList columns = Columns(view);
+                for (int k = 0; k < Satellites.Length; k++)
+                {
+                    int[] sat = Satellites[k];
+                    Panel bar = Bar(columns[k]);
+                    Assert.Equal(sat[0], (int)bar.Tag);
+                    Assert.Equal(new[] { sat[0].ToString(), sat[2].ToString(), sat[1].ToString() },
+                        new[] { Box(columns[k], 0), Box(columns[k], 2), Box(columns[k], 3) });
+                    Assert.Equal(2 * sat[3], BarHeight(bar));
+                }
+                // the columns past the satellites show no bar
+                Assert.Equal(0, (int)Bar(columns[Satellites.Length]).Tag);
+                Assert.Equal("-", Box(columns[Satellites.Length], 0));
+
+                // too soon after the last update: dropped
+                view.InvokeaddPointSignalChart(0, new CloneableDictionary<int, SatInfo>());
+                Assert.Equal(Satellites[0][0], (int)Bar(columns[0]).Tag);
+
+                // a second later, nothing in view: every column empty
+                WaitPastRefresh();
+                view.InvokeaddPointSignalChart(0, new CloneableDictionary<int, SatInfo>());
+                foreach (object column in columns)
+                {
+                    Assert.Equal(0, (int)Bar(column).Tag);
+                    Assert.Equal("-", Box(column, 0));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sky view: each satellite of the replayed receiver is a point at its azimuth and
+        /// elevation, labelled with its PRN; a count with an empty snapshot keeps the points, and
+        /// no satellite in view clears them.
+        /// </summary>
+        [Fact(Skip = NoCharts)]
+        public void SkyView_ReplayedReceiver_PlotsEachSatelliteAtItsAzimuthAndElevation()
+        {
+            using (Replay replay = new Replay())
+            using (TGraphSkyView view = new TGraphSkyView(replay.Rover))
+            {
+                AllSatInfo all = replay.Play();
+                WaitPastRefresh();
+                view.InvokeaddPointSkyChart(all.sats, all.allSatInfo);
+
+                Assert.Equal(Satellites.Select(s => s[0] + ":" + s[2] + "/" + s[1]).OrderBy(s => s),
+                    Points(Chart(view), 0).Select(p => p.Item1 + ":" + p.Item2 + "/" + p.Item3).OrderBy(s => s));
+
+                // a transient (satellites counted, none copied) keeps the plot
+                WaitPastRefresh();
+                view.InvokeaddPointSkyChart(3, new CloneableDictionary<int, SatInfo>());
+                Assert.Equal(Satellites.Length, Points(Chart(view), 0).Count);
+
+                view.InvokeaddPointSkyChart(0, new CloneableDictionary<int, SatInfo>());
+                Assert.Empty(Points(Chart(view), 0));
+            }
+        }
+
+        /// <summary>
+        /// DR main panel: with no device it has no state column and no series; with the replayed
+        /// receiver, the DR data of a sequence reaches its state table (fix, DR mode, speed) and
+        /// the value chosen for each chart is added to the device's series.
+        /// </summary>
+        [Fact(Skip = NoCharts)]
+        public void DRMainPanel_DRDataOfTheReceiver_FillsItsStateAndCharts()
+        {
+            using (Replay replay = new Replay())
+            using (FormDRmain form = new FormDRmain())
+            {
+                DataTable table = Field<DataTable>(form, "_DT");
+                TChartView chart1 = Field<TChartView>(form, "_Chart1");
+                TChartView chart2 = Field<TChartView>(form, "_Chart2");
+
+                // no device: only the labels column, no series
+                form.UpdateDeviceList(new List<string>());
+                Assert.Equal(1, table.Columns.Count);
+                Assert.Equal(0, Series(Chart(chart1)).Count);
+
+                replay.Play();
+                form.UpdateDeviceList(new List<string> { replay.Rover });
+                form.SelectedSerieChart1 = "speed (kph)";
+                form.SelectedSerieChart2 = "gyro rate (Volts)";
+
+                GNSSStationCore.TDRData.DRInfo info = new GNSSStationCore.TDRData.DRInfo();
+                info.FixMode = 3;
+                info.FixUsedNbSats = 3;
+                info.speed = 36.0;
+                info.heading = 90.5;
+                info.LGyroRate = new List<ushort> { 2500, 2510 };
+                GNSSStationCore.TDRData dr = new GNSSStationCore.TDRData();
+                dr.Refresh(info);
+                GSM.GetMD_DR(replay.Rover).SetDR(dr);
+
+                Assert.Equal("3D", table.Rows[0][replay.Rover]);
+                Assert.Equal("3", table.Rows[2][replay.Rover]);
+                Assert.Equal(36.0.ToString("F2"), table.Rows[4][replay.Rover]);
+                Assert.Equal(new[] { 36.0 }, Points(Chart(chart1), replay.Rover).Select(p => p.Item3));
+                Assert.Equal(new[] { 2500.0, 2510.0 }, Points(Chart(chart2), replay.Rover).Select(p => p.Item3));
+
+                // a new value for a chart starts it empty; the saved layout keeps both choices
+                form.SelectedSerieChart1 = "gyro_offset (Volts)";
+                Assert.Empty(Points(Chart(chart1), replay.Rover));
+                AlraLio.Serialization.TFormDRmainSer layout = (AlraLio.Serialization.TFormDRmainSer)form.Serialize();
+                Assert.Equal("gyro_offset (Volts)", layout.SelectedSerieChart1);
+                Assert.Equal("gyro rate (Volts)", layout.SelectedSerieChart2);
+
+                // a device removed from the panel: its DR data is not shown any more
+                form.UpdateDeviceList(new List<string>());
+                GSM.GetMD_DR(replay.Rover).SetDR(dr);
+                Assert.Equal(1, table.Columns.Count);
+            }
+        }
+
+        #region Helpers
+        /// <summary>
+        /// A rover replaying a four-second NMEA log of the satellites above, the settings and GNSS
+        /// setup loaded as at start-up, and the view pictures in the program's resources folder
+        /// (a temporary local data folder).
+        /// </summary>
+        class Replay : IDisposable
+        {
+            public readonly string Rover;
+            readonly string dir;
+            readonly string xdg;
+
+            public Replay()
+            {
+                Rover = "views" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                dir = Path.Combine(Path.GetTempPath(), "views-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(dir);
+                xdg = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", dir);
+                string resources = Tools.AppSettings.GetRessourcesFolder("");
+                Directory.CreateDirectory(resources);
+                foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")))
+                    File.Copy(file, Path.Combine(resources, Path.GetFileName(file)));
+
+                if (Tools.AppSettings.Settings == null)
+                    Tools.AppSettings.Settings = new Tools.Preferences();
+                string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
+                Tools.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+                Tools.AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
+                Tools.AppSettings.Settings.User.LogPath = dir;
+                if (Tools.GNSS.GNSS.LBands == null || Tools.GNSS.GNSS.LBands.Count == 0)
+                    new Tools.GNSS.GNSSCfgBuilder().LoadSetup(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GNSS", "GNSSSetup.ini"));
+
+                string log = Path.Combine(dir, Rover + ".txt");
+                File.WriteAllText(log, Log(), Encoding.ASCII);
+                Assert.True(GSM.Manager.AddReplay(log, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                    new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }));
+            }
+
+            /// <summary>
+            /// Plays the log to its end; the satellites of the last sequence
+            /// </summary>
+            public AllSatInfo Play()
+            {
+                IGNSSStationRover station = GSM.IRover(Rover);
+                Assert.True(((IGNSSStation)station).Start());
+                Assert.True(station.Play(StreamPort.Request.FactoryToEnd()));
+                Assert.True(WaitFor(() => GSM.GetMD_GNSS(Rover).GetAllInfoSat()?.allSatInfo?.Count == Satellites.Length, 5000));
+                return GSM.GetMD_GNSS(Rover).GetAllInfoSat();
+            }
+
+            public void Dispose()
+            {
+                try
+                {
+                    ((IGNSSStation)GSM.IRover(Rover))?.Stop();
+                    GSM.Manager.RemoveRover(Rover);
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("XDG_DATA_HOME", xdg);
+                    Directory.Delete(dir, true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Four epochs a second apart: GGA, GSA, GSV, RMC and the $PSTMTG that closes each
+        /// </summary>
+        static string Log()
+        {
+            StringBuilder log = new StringBuilder();
+            for (int epoch = 0; epoch < 4; epoch++)
+            {
+                string hms = string.Format("1200{0:00}.000", epoch);
+                log.Append(Nmea(string.Format("GPGGA,{0},4500.0000,N,00700.0000,E,1,{1:00},0.9,250.0,M,47.0,M,,", hms, Satellites.Length)));
+                log.Append(Nmea("GPGSA,A,3," + string.Join(",", Satellites.Select(s => s[0].ToString("00"))) + ",,,,,,,,,1.6,0.9,1.3"));
+                StringBuilder gsv = new StringBuilder(string.Format("GPGSV,1,1,{0:00}", Satellites.Length));
+                foreach (int[] s in Satellites)
+                    gsv.AppendFormat(",{0:00},{1:00},{2:000},{3:00}", s[0], s[1], s[2], s[3]);
+                log.Append(Nmea(gsv.ToString()));
+                log.Append(Nmea(string.Format("GPRMC,{0},A,4500.0000,N,00700.0000,E,0.0,0.0,131226,,,A", hms)));
+                log.Append(Nmea(string.Format("PSTMTG,2400,{0}.0,{1:00},{2},1,0,1", 43200 + epoch, Satellites.Length, 1000 * epoch)));
+            }
+            return log.ToString();
+        }
+
+        static string Nmea(string body)
+        {
+            int sum = 0;
+            foreach (char c in body)
+                sum ^= c;
+            return "$" + body + "*" + sum.ToString("X2") + "\r\n";
+        }
+
+        /// <summary>
+        /// The views draw at most once a second (from their construction on)
+        /// </summary>
+        static void WaitPastRefresh()
+        {
+            Thread.Sleep(1050);
+        }
+
+        static bool WaitFor(Func<bool> condition, int ms)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < ms)
+            {
+                if (condition())
+                    return true;
+                Thread.Sleep(50);
+            }
+            return condition();
+        }
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        /// <summary>
+        /// The chart control of a view (TGraphSkyView.chartSky, TChartView.gChart)
+        /// </summary>
+        static object Chart(object view)
+        {
+            FieldInfo field = view.GetType().GetField("chartSky");
+            return field != null ? field.GetValue(view) : view.GetType().GetProperty("gChart").GetValue(view);
+        }
+
+        static System.Collections.IList Series(object chart)
+        {
+            return (System.Collections.IList)chart.GetType().GetProperty("Series").GetValue(chart);
+        }
+
+        /// <summary>
+        /// Label, X and Y of the points of a series of a chart (by index or name), read through
+        /// reflection as the tests do not reference the chart assembly
+        /// </summary>
+        static List<Tuple<string, double, double>> Points(object chart, object serie)
+        {
+            object series = chart.GetType().GetProperty("Series").GetValue(chart);
+            object one = series.GetType().GetProperty("Item", new[] { serie.GetType() }).GetValue(series, new[] { serie });
+            List<Tuple<string, double, double>> points = new List<Tuple<string, double, double>>();
+            foreach (object point in (System.Collections.IEnumerable)one.GetType().GetProperty("Points").GetValue(one))
+            {
+                Type type = point.GetType();
+                points.Add(Tuple.Create((string)type.GetProperty("Label").GetValue(point), (double)type.GetProperty("XValue").GetValue(point),
+                    ((double[])type.GetProperty("YValues").GetValue(point))[0]));
+            }
+            return points;
+        }
+
+        static System.Collections.IList Columns(TGraphSignalView view)
+        {
+            return Field<System.Collections.IList>(view, "CollectionColumns");
+        }
+
+        static Panel Bar(object column)
+        {
+            return ((TGraphSignalView.TColumn)column).SB.Panelbar;
+        }
+
+        static string Box(object column, int index)
+        {
+            return ((TGraphSignalView.TColumn)column).lstEditBox[index].Text;
+        }
+
+        /// <summary>
+        /// Height in pixels of the bar painted in the column's panel (rows of the bar's colour in
+        /// the middle of the panel, counted from the bottom)
+        /// </summary>
+        static int BarHeight(Panel bar)
+        {
+            using (Bitmap bitmap = new Bitmap(bar.Width, bar.Height))
+            {
+                bar.DrawToBitmap(bitmap, new Rectangle(0, 0, bar.Width, bar.Height));
+                Color fill = bitmap.GetPixel(12, bar.Height - 3);
+                int top = bar.Height - 3;
+                while (top > 0 && bitmap.GetPixel(12, top - 1) == fill)
+                    top--;
+                // the image is drawn from HeightMax - 1 - Level down, one row short of Level
+                return bar.Height - 1 - top;
+            }
+        }
+        #endregion
+    }
+}
