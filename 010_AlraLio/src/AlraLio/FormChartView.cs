@@ -102,7 +102,6 @@ namespace AlraLio
             InitializeComponent();
 
             PANEL_CHART.Controls.Add(_ChartView.gChart);
-            _ChartView.ShowChartMajorGrid(CHART_AREA);
             TLP_AXIS.Controls.Add(new TGraphicCtrlXaxis(_ChartView, CHART_AREA), 0, 0);
             TLP_AXIS.Controls.Add(new TGraphicCtrlYAxis(_ChartView, CHART_AREA), 1, 0);
             TLP_AXIS.Controls.Add(new GraphicCtrl(_ChartView, CHART_AREA), 2, 0);

@@ -75,8 +75,6 @@ namespace AlraLio
 
             PANEL_CHART1.Controls.Add(_Chart1.gChart);
             PANEL_CHART2.Controls.Add(_Chart2.gChart);
-            _Chart1.ShowChartMajorGrid(CHART_AREA_1);
-            _Chart2.ShowChartMajorGrid(CHART_AREA_2);
             _Chart1.IsLegendEnabled = true;
             _Chart2.IsLegendEnabled = true;
             cbSerieChart1.Items.AddRange(_Labels.ToArray());
