@@ -60,6 +60,8 @@ namespace AlraLio.Tests
                     Assert.Equal(new[] { sat[0].ToString(), sat[2].ToString(), sat[1].ToString() },
                         new[] { Box(columns[k], 0), Box(columns[k], 2), Box(columns[k], 3) });
                     Assert.Equal(2 * sat[3], BarHeight(bar));
+                    // used for the fix: the GPS picture of GNSSSetup.ini's ImageSignalBarUsedForFix (UsaFlagLong.png)
+                    Assert.Equal(Color.FromArgb(0x20, 0x50, 0xc0).ToArgb(), BarColor(bar).ToArgb());
                 }
                 // the columns past the satellites show no bar
                 Assert.Equal(0, (int)Bar(columns[Satellites.Length]).Tag);
@@ -239,7 +241,8 @@ namespace AlraLio.Tests
             {
                 string hms = string.Format("1200{0:00}.000", epoch);
                 log.Append(Nmea(string.Format("GPGGA,{0},4500.0000,N,00700.0000,E,1,{1:00},0.9,250.0,M,47.0,M,,", hms, Satellites.Length)));
-                log.Append(Nmea("GPGSA,A,3," + string.Join(",", Satellites.Select(s => s[0].ToString("00"))) + ",,,,,,,,,1.6,0.9,1.3"));
+                // twelve satellite fields, then PDOP, HDOP, VDOP
+                log.Append(Nmea("GPGSA,A,3," + string.Join(",", Satellites.Select(s => s[0].ToString("00")).Concat(Enumerable.Repeat("", 12 - Satellites.Length))) + ",1.6,0.9,1.3"));
                 StringBuilder gsv = new StringBuilder(string.Format("GPGSV,1,1,{0:00}", Satellites.Length));
                 foreach (int[] s in Satellites)
                     gsv.AppendFormat(",{0:00},{1:00},{2:000},{3:00}", s[0], s[1], s[2], s[3]);
@@ -336,9 +339,8 @@ namespace AlraLio.Tests
         /// </summary>
         static int BarHeight(Panel bar)
         {
-            using (Bitmap bitmap = new Bitmap(bar.Width, bar.Height))
+            using (Bitmap bitmap = Paint(bar))
             {
-                bar.DrawToBitmap(bitmap, new Rectangle(0, 0, bar.Width, bar.Height));
                 Color fill = bitmap.GetPixel(12, bar.Height - 3);
                 int top = bar.Height - 3;
                 while (top > 0 && bitmap.GetPixel(12, top - 1) == fill)
@@ -346,6 +348,19 @@ namespace AlraLio.Tests
                 // the image is drawn from HeightMax - 1 - Level down, one row short of Level
                 return bar.Height - 1 - top;
             }
+        }
+
+        static Color BarColor(Panel bar)
+        {
+            using (Bitmap bitmap = Paint(bar))
+                return bitmap.GetPixel(12, bar.Height - 3);
+        }
+
+        static Bitmap Paint(Panel bar)
+        {
+            Bitmap bitmap = new Bitmap(bar.Width, bar.Height);
+            bar.DrawToBitmap(bitmap, new Rectangle(0, 0, bar.Width, bar.Height));
+            return bitmap;
         }
         #endregion
     }
