@@ -45,7 +45,9 @@ namespace AlraLio.Tests
             using (Form window = new Form())
             {
                 // the signal level window holding the bars, as FormMultipleSignalLevel sets it
+                // (in the program's AppSettings once that is built, else in Tools')
                 Tools.AppSettings.ChildFrame = window;
+                typeof(TGraphSignalView).Assembly.GetType("AlraLio.AppSettings")?.GetProperty("ChildFrame")?.SetValue(null, window);
                 AllSatInfo all = replay.Play();
                 Assert.Equal(Satellites.Length, all.allSatInfo.Count);
                 WaitPastRefresh();
