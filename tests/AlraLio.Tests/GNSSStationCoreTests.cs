@@ -11,6 +11,10 @@ using Decoder = GNSSStationCore.Decoder;
 
 namespace AlraLio.Tests
 {
+    using AppSettings = Tools.AppSettings;
+    using Preferences = Tools.Preferences;
+    using NMEASettings = GNSSStationCore.NMEASettings;
+
     /// <summary>
     /// The GSM registry, the GNSS setup and AppSettings are process-wide: these tests run on their
     /// own, after the parallel ones.

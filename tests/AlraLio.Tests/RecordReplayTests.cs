@@ -16,6 +16,9 @@ using Decoder = GNSSStationCore.Decoder;
 
 namespace AlraLio.Tests
 {
+    using AppSettings = Tools.AppSettings;
+    using Preferences = Tools.Preferences;
+
     /// <summary>
     /// Record and replay of 010: the toolbar's CTRL recorder on a receiver port fed by the test
     /// (a socat pty pair), the list of files written, the player's replay of a small log into

@@ -224,12 +224,12 @@ namespace AlraLio.Tests
             /// </summary>
             public static void Setup(string dir)
             {
-                if (AppSettings.Settings == null)
-                    AppSettings.Settings = new Preferences();
+                if (Tools.AppSettings.Settings == null)
+                    Tools.AppSettings.Settings = new Tools.Preferences();
                 string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
-                AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
-                AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
-                AppSettings.Settings.User.LogPath = dir;
+                Tools.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+                Tools.AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
+                Tools.AppSettings.Settings.User.LogPath = dir;
                 LoadGNSSSetup();
             }
 

@@ -14,6 +14,10 @@ using Vortex = Tools.Vortex;
 
 namespace AlraLio.Tests
 {
+    using ProxyConfig = Tools.ProxyConfig;
+    using AppSettings = Tools.AppSettings;
+    using Preferences = Tools.Preferences;
+
     /// <summary>
     /// The jobs Tools offers the other parts: the log sink, the settings files, the licence gate and
     /// the cryptor.

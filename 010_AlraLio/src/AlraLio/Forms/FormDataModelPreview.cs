@@ -328,7 +328,7 @@ namespace AlraLio.Forms
                     Tools.MessageBoxes.ToolMessageBoxes.Error(errorstring);
                     // Errors reuse the finish path with OC. The handlers are detached and the form
                     // closes, but without the success message.
-                    Nmea_scheduler_OnFinish(task, Tools.EResult.OKOC.OC);
+                    Nmea_scheduler_OnFinish(task, Tools.EResult.OKOC.KO);
                 }
                 catch (Exception ex1)
                 {
