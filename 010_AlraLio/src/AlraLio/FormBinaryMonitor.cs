@@ -172,21 +172,21 @@ namespace AlraLio
                 // Do nothing here
             };
 
-            this.panelCtrls.Controls.Add(new TInitCmd(this.objDevice));
+            this.panelCtrls.Controls.Add(new TInitCmd(this.objDevice.DeviceName));
 
             // Logger
             objLogView = new AlraLio.Data.TLogView();
             objLogView.setFormLogView(objDevice.ObjLogView.ObjFormLogView);
 
             // Initialize the TreeView for the DynamicFilter
-            trBinDynFilterTree = new TFormFilterUtility.TreeViewBinaryFilter(objDevice, true);
+            trBinDynFilterTree = new TFormFilterUtility.TreeViewBinaryFilter(objDevice.DeviceName, true);
             // The trees must exist before InitializeDynBinaryFilter and
             // InitializeBinMsgViewFilter, which read their checked nodes.
             initializeTreeViewClassMsgId(trBinDynFilterTree, tabBinDynFilter);
             
 
             // Initialize the TreeView for the MessageViewFilter
-            trBinMsgViewFilterTree = new TFormFilterUtility.TreeViewBinaryFilter(objDevice, true);
+            trBinMsgViewFilterTree = new TFormFilterUtility.TreeViewBinaryFilter(objDevice.DeviceName, true);
             initializeTreeViewClassMsgId(trBinMsgViewFilterTree, tabMsgViewFilter);
             
 

@@ -65,8 +65,8 @@ namespace AlraLio
         /// </summary>
         private void FormDBViewer_Load(object sender, EventArgs e)
         {
-            (_DataBaseBinary as TDataBase)._NewSequenceEvent += new NewSequenceEvent(this.NewSequenceEvent);
-            (_DataBaseBinary as TDataBase)._TDataBaseLowLayer._CounterEvent += _TDataBaseLowLayer__CounterEvent;
+            _DataBaseBinary._NewSequenceEvent += new NewSequenceEvent(this.NewSequenceEvent);
+            _DataBaseBinary._TDataBaseLowLayer._CounterEvent += _TDataBaseLowLayer__CounterEvent;
 
             _TC = new TabControl();
             _TC.Size = new Size(PANEL_TAB_DB.Width - 10, PANEL_TAB_DB.Height - 10);
@@ -84,7 +84,7 @@ namespace AlraLio
 
             _DataBaseBinary.FavoriteLoadDefault();
 
-            _SelectableBinaryCOmmand = new TFormFilterUtility.TreeViewBinaryFilter(_ObjDevice,false);
+            _SelectableBinaryCOmmand = new TFormFilterUtility.TreeViewBinaryFilter(_ObjDevice.DeviceName,false);
             _SelectableBinaryCOmmand.initializeTreeViewClassMsgId();
             _SelectableBinaryCOmmand.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             _SelectableBinaryCOmmand.Size = new Size(GB_BinaryTree.Width - 2, GB_BinaryTree.Height - 2);

@@ -138,7 +138,7 @@ namespace AlraLio
                 _SO = null;
                 btCancel.Enabled = false;
                 btRead.Enabled = cbDevice.Items.Count > 0;
-                if (success == Tools.EResult.OKOC.Success)
+                if (success == Tools.EResult.OKOC.OK)
                 {
                     UpdateStatus("Configuration read, writing the reports");
                     so.PrintOutConfigurations();

@@ -152,7 +152,7 @@ namespace AlraLio
         {
             FavSerializable Favorite = new FavSerializable();
 
-            if (_Device.DeviceMode == Data.TDevice.EDeviceMode.E_DEVICE_MODE_BIN)
+            if (_Device.DeviceMode == Data.TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
             {
                 Favorite.NMEA_Bin_Mode = true; /*Binary Decoration */
             }
@@ -185,7 +185,7 @@ namespace AlraLio
 
             // A file saved in binary mode is refused in binary mode if its flag is false, and in
             // text mode if its flag is true. For any other device mode no check is made.
-            if (_Device.DeviceMode == Data.TDevice.EDeviceMode.E_DEVICE_MODE_BIN)
+            if (_Device.DeviceMode == Data.TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
             {
                 if (FavSer.NMEA_Bin_Mode == false)
                     return false; /* the Fav file is not for this mode */
@@ -285,7 +285,7 @@ namespace AlraLio
 
                 _Index = Index;
                 _CompoundId = CompoundID;
-                if (Device.DeviceMode == Data.TDevice.EDeviceMode.E_DEVICE_MODE_BIN)
+                if (Device.DeviceMode == Data.TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
                 {
                     pXmlStruct = (TPayloadXmlStruct)Device.ObjDecodePayloadBin.getPayloadXmlStructOutput(TDataBase.UnCompoundClassId(CompoundID), TDataBase.UnCompoundMsgId(CompoundID));
 
@@ -333,7 +333,7 @@ namespace AlraLio
 
                 _Index = Index;
                 _CompoundId = CompoundID;
-                if (Device.DeviceMode == Data.TDevice.EDeviceMode.E_DEVICE_MODE_BIN)
+                if (Device.DeviceMode == Data.TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
                 {
                     pXmlStruct = (TPayloadXmlStruct)Device.ObjDecodePayloadBin.getPayloadXmlStructOutput(TDataBase.UnCompoundClassId(CompoundID), TDataBase.UnCompoundMsgId(CompoundID));
 

@@ -131,7 +131,7 @@ namespace AlraLio
                     case TypeTranslate.NUMBER:
                         // In binary mode a NUMBER field is parsed as a double, so a decimal point
                         // or exponent is accepted; in text mode it must parse as a long.
-                        if (Mode == TDevice.EDeviceMode.BINARY)
+                        if (Mode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
                             CompareDouble(Value);
                         else
                             CompareInt(Value);
@@ -164,7 +164,7 @@ namespace AlraLio
                     case TypeTranslate.NUMBER:
                         // The mode passed here has to match the one used in Compare, or the
                         // untouched set of extremes (zero) is reported.
-                        if (Mode == TDevice.EDeviceMode.BINARY)
+                        if (Mode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
                         {
                             Min = _DoubleMin.ToString();
                             Max = _DoubleMax.ToString();
@@ -203,7 +203,7 @@ namespace AlraLio
                         return _BoolMax.ToString();
 
                     case TypeTranslate.NUMBER:
-                        if (Mode == TDevice.EDeviceMode.BINARY)
+                        if (Mode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
                             return _DoubleMax.ToString();
                         return _Int64Max.ToString();
 
@@ -226,7 +226,7 @@ namespace AlraLio
                         return _BoolMin.ToString();
 
                     case TypeTranslate.NUMBER:
-                        if (Mode == TDevice.EDeviceMode.BINARY)
+                        if (Mode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
                             return _DoubleMin.ToString();
                         return _Int64Min.ToString();
                         
@@ -391,7 +391,7 @@ namespace AlraLio
             // In binary mode the field types come from the payload description for the class and
             // message identifiers held in the compound. If none exists, the message is marked
             // unknown and updates are ignored.
-            if (Device.DeviceMode == TDevice.EDeviceMode.BINARY)
+            if (Device.DeviceMode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
             {
                 TDataBase.UnCompound(ref _ClassId, ref _MsgId, CompoundID);
                 TPayloadXmlStruct pXMLs = Device.ObjDecodePayloadBin.getPayloadXmlStructOutput(_ClassId, _MsgId);
@@ -410,7 +410,7 @@ namespace AlraLio
             {
                 List<StatsElement> StE = new List<StatsElement>();
 
-                if (Device.DeviceMode == TDevice.EDeviceMode.BINARY)
+                if (Device.DeviceMode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
                 {
                     foreach (string s in _TypeElements)
                         StE.Add(new StatsElement(s));
@@ -442,7 +442,7 @@ namespace AlraLio
                     if (!_LStatElements.ContainsKey(Key))
                     {
                         List<StatsElement> StE = new List<StatsElement>();
-                        if (_Device.DeviceMode == TDevice.EDeviceMode.BINARY)
+                        if (_Device.DeviceMode == TDevice.EDeviceMode.E_DEVICE_MODE_BINARY)
                         {
 
                             foreach (string s in _TypeElements)

@@ -1345,7 +1345,7 @@ namespace AlraLio
             // sequence's values.
             foreach (KeyValuePair<ushort, TDbinRecord> Rec in _TDataBaseLowLayer.GetRecord(SequenceIndex).DRecords)
             {
-                _TFavorite.Update(Rec.Key, Rec.Value);
+                _TFavorite.Update(Rec.Key, Rec.Value, (_LTDBStatistics != null && _LTDBStatistics.ContainsKey(Rec.Key)) ? _LTDBStatistics[Rec.Key] : null);
             }
 
             int j = 0;
@@ -1373,7 +1373,7 @@ namespace AlraLio
                 {
                     foreach (KeyValuePair<ushort, TDbinRecord> Rec in _TDataBaseLowLayer.GetRecord(I).DRecords)
                     {
-                        _TFavorite.Update(Rec.Key, Rec.Value);
+                        _TFavorite.Update(Rec.Key, Rec.Value, (_LTDBStatistics != null && _LTDBStatistics.ContainsKey(Rec.Key)) ? _LTDBStatistics[Rec.Key] : null);
                     }
 
                     if (I == 0)
@@ -1705,7 +1705,7 @@ namespace AlraLio
                     EventArgs.SequenceIndex = _SelectedSequenceIndex;
                     EventArgs.CompoundID = Rec.Key;
                     _NewRecordHandler(this, EventArgs);
-                    _TFavorite.Update(Rec.Key, Rec.Value);
+                    _TFavorite.Update(Rec.Key, Rec.Value, (_LTDBStatistics != null && _LTDBStatistics.ContainsKey(Rec.Key)) ? _LTDBStatistics[Rec.Key] : null);
                 }
 
                 DBEventArgs _DBEventArgs = new DBEventArgs();

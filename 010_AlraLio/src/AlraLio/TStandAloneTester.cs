@@ -13,7 +13,6 @@ using Decoder = GNSSStationCore.Decoder;
 
 using TStandAloneTester_RCV_CommandEventArgs = AlraLio.TStandAloneTester.RCV_CommandEventArgs;
 using SolbeRen;
-using Decoder = GNSSStationCore.Decoder;
 
 namespace AlraLio
 {

@@ -326,9 +326,9 @@ namespace AlraLio.Forms
                 try
                 {
                     Tools.MessageBoxes.ToolMessageBoxes.Error(errorstring);
-                    // Errors reuse the finish path with OC. The handlers are detached and the form
+                    // Errors reuse the finish path with KO. The handlers are detached and the form
                     // closes, but without the success message.
-                    Nmea_scheduler_OnFinish(task, Tools.EResult.OKOC.OC);
+                    Nmea_scheduler_OnFinish(task, Tools.EResult.OKOC.KO);
                 }
                 catch (Exception ex1)
                 {

@@ -127,7 +127,7 @@ namespace AlraLio.Utils
             TSConsole.WriteLine("end of NMEA processus scheduler");
             if (_cts.IsCancellationRequested)
             {
-                FireFinishEv(EResult.KO);
+                FireFinishEv(EResult.OKOC.KO);
             }
         }
 
@@ -147,7 +147,7 @@ namespace AlraLio.Utils
             {
                 // An empty queue, including an empty script from the start, finishes with OKOC
                 // without sending anything.
-                FireFinishEv(EResult.OKOC);
+                FireFinishEv(EResult.OKOC.OK);
                 _state = EState.FINISH; // end of scheduling
                 return false;
             }
@@ -182,7 +182,7 @@ namespace AlraLio.Utils
             if (_CurrentRetry > _Retrymax)
             {
                 FireErrorEv("Maximum of retry has been reached", (Exception)null);
-                FireFinishEv(EResult.KO);
+                FireFinishEv(EResult.OKOC.KO);
 
                 _state = EState.FINISH; // end of scheduling       
 
