@@ -145,7 +145,7 @@ namespace AlraLio.Utils
             }
             else
             {
-                // An empty queue, including an empty script from the start, finishes with OKOC
+                // An empty queue, including an empty script from the start, finishes with OK
                 // without sending anything.
                 FireFinishEv(EResult.OKOC.OK);
                 _state = EState.FINISH; // end of scheduling
