@@ -19,7 +19,7 @@ namespace Tools
     public static class LicenseFeatures
     {
         public enum FEATURES { TESEO_SUITE_PRO, DR_PANEL, DR_WIZARD, PGPS, AGPS_RT, FW_CONFIG, XLOADER,
-                               TEST_PLAN, XML_GENERATION,RTCM_ASSISTANCE }
+                               TEST_PLAN, XML_GENERATION,RTCM_ASSISTANCE, GNSS_TOPOLOGY }
         
         private static Dictionary<FEATURES, bool> DLicencesFeatures = new Dictionary<FEATURES, bool>();
 
@@ -60,6 +60,8 @@ namespace Tools
                     return DLicencesFeatures[FEATURES.TEST_PLAN];
                 case FEATURES.RTCM_ASSISTANCE:
                     return DLicencesFeatures[FEATURES.RTCM_ASSISTANCE];
+                case FEATURES.GNSS_TOPOLOGY:
+                    return DLicencesFeatures[FEATURES.GNSS_TOPOLOGY];
                 default:
                     return false;
             }

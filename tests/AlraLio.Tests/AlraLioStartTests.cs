@@ -68,7 +68,7 @@ namespace AlraLio.Tests
         /// Program.Main builds and shows the main window; Application.Exit closes it without the
         /// exit question, and Main returns 0.
         /// </summary>
-        [Fact(Skip = "Program.cs and FormMainAlraLioSuite.cs are out of the build until Data/TDevice.cs compiles (Utils.STBinCmdUtils and TBASE_SWVER_ID exist nowhere)")]
+        [Fact(Skip = "Under Mono the test host process crashes when Program.Main runs the main window inside it; the start is tried with the README's start command under Xvfb")]
         public void MainWindowOpensAndClosesThroughProgramStart()
         {
             Type program = typeof(AlraLio.Properties.Settings).Assembly.GetType("AlraLio.Program");
@@ -83,6 +83,10 @@ namespace AlraLio.Tests
             while (DateTime.Now < end && !shown)
             {
                 Thread.Sleep(500);
+                // On a first start the program asks to create the default settings: answer OK, as
+                // the user does.
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.IsHandleCreated).ToList())
+                    box.BeginInvoke(new Action(() => ((IButtonControl)box.AcceptButton).PerformClick()));
                 Form mainForm = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "FormMainAlraLioSuite");
                 if (mainForm != null && mainForm.IsHandleCreated)
                 {

@@ -18,7 +18,7 @@ namespace AlraLio
             lProductName.Text = @"Product Name: " + Tools.AppInfo.Name;
             lVersion.Text = @"Version: " + Tools.AppInfo.VersionString + " (" + Tools.AppInfo.Version + ")";
             lProtocolBin.Text =  "ProtocolBinary: " + ProtocolBinary.Info.AssemblyVersion;
-            lDecPayloadBin.Text = "DecodePayloadBinary: " + typeof(DecodePayloadBinary.TDecodePayload).Assembly.GetName().Version.ToString();
+            lDecPayloadBin.Text = "DecodePayloadBinary: " + DecodePayloadBinary.Info.AssemblyVersion;
             lAssemblyVersion.Text = "Assembly Version: " + Tools.AppInfo.AssemblyVersion;
             linkLabelContact.Text = Tools.AppInfo.SupportEmail;
             LoaderUpgrade.Text = "Loader/Upgrade: " + Flasher.FlashBridge.GetVersion();
@@ -78,7 +78,7 @@ namespace AlraLio
             infoSB.Append(ProtocolBinary.Info.AssemblyVersion);
             infoSB.Append("%0A");
             infoSB.Append("Decode%20Payload%20Binary:%20");
-            infoSB.Append(typeof(DecodePayloadBinary.TDecodePayload).Assembly.GetName().Version.ToString());
+            infoSB.Append(DecodePayloadBinary.Info.AssemblyVersion);
             infoSB.Append("%0A");
             infoSB.Append("Assembly%20Version:%20");
             infoSB.Append(Tools.AppInfo.AssemblyVersion);

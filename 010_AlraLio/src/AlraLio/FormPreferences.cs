@@ -245,7 +245,7 @@ namespace AlraLio
         /// </summary>
         private void BT_GNSS_TOPOLOGY_Click(object sender, EventArgs e)
         {
-            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG))
+            if (LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.GNSS_TOPOLOGY))
             {
                 Process.Start(Tools.AppSettings.Settings.User.GNSSSetupIni);
             }
