@@ -32,26 +32,34 @@ namespace AlraLio.Tests
         static readonly int[][] Satellites = { new[] { 5, 45, 120, 42 }, new[] { 12, 30, 250, 35 }, new[] { 25, 70, 45, 48 } };
 
         /// <summary>
-        /// Signal level: the column of each satellite of the replayed receiver shows its PRN,
-        /// azimuth and elevation, and its bar is painted 2 x C/N0 pixels high; an update sooner
-        /// than a second after the last is dropped, and a receiver with no satellite in view
-        /// empties every column.
+        /// Signal level window of the session: with no device it shows no bars and hides when its
+        /// device list empties; with the replayed receiver, the column of each satellite shows its
+        /// PRN, azimuth and elevation and its bar is painted 2 x C/N0 pixels high with the
+        /// used-for-fix picture; no satellite in view empties every column, and an update sooner
+        /// than a second after the last is dropped.
         /// </summary>
         [Fact]
         public void SignalLevel_ReplayedReceiver_ShowsEachSatelliteBarAtItsCN0()
         {
-            using (Replay replay = new Replay())
-            using (TGraphSignalView view = new TGraphSignalView(replay.Rover))
-            using (Form window = new Form())
+            AppSession.Factory(new TSession());
+            using (FormMultipleSignalLevel empty = new FormMultipleSignalLevel(AppSession.GetApplicationSession()))
             {
-                // the signal level window holding the bars, as FormMultipleSignalLevel sets it
-                // (in the program's AppSettings once that is built, else in Tools')
-                Tools.AppSettings.ChildFrame = window;
-                typeof(TGraphSignalView).Assembly.GetType("AlraLio.AppSettings")?.GetProperty("ChildFrame")?.SetValue(null, window);
-                AllSatInfo all = replay.Play();
-                Assert.Equal(Satellites.Length, all.allSatInfo.Count);
+                empty.Show();
+                Pump(100);
+                Assert.Empty(Field<Dictionary<string, TGraphSignalView>>(empty, "_DDeviceSelected"));
+                empty.UpdateDeviceList(new List<string>());
+                Assert.False(empty.Visible);
+            }
+
+            using (Replay replay = new Replay())
+            using (FormMultipleSignalLevel form = new FormMultipleSignalLevel(AppSession.GetApplicationSession()))
+            {
+                form.Show();
+                Pump(100);
+                TGraphSignalView view = Field<Dictionary<string, TGraphSignalView>>(form, "_DDeviceSelected")[replay.Rover];
                 WaitPastRefresh();
-                view.InvokeaddPointSignalChart(all.sats, all.allSatInfo);
+                replay.Play();
+                Pump(1500);
 
                 System.Collections.IList columns = Columns(view);
                 for (int k = 0; k < Satellites.Length; k++)
@@ -69,18 +77,47 @@ namespace AlraLio.Tests
                 Assert.Equal(0, (int)Bar(columns[Satellites.Length]).Tag);
                 Assert.Equal("-", Box(columns[Satellites.Length], 0));
 
-                // too soon after the last update: dropped
-                view.InvokeaddPointSignalChart(0, new CloneableDictionary<int, SatInfo>());
-                Assert.Equal(Satellites[0][0], (int)Bar(columns[0]).Tag);
-
-                // a second later, nothing in view: every column empty
-                WaitPastRefresh();
+                // nothing in view: every column empty
+                CloneableDictionary<int, SatInfo> satellites = GSM.GetMD_GNSS(replay.Rover).GetAllInfoSat().allSatInfo;
                 view.InvokeaddPointSignalChart(0, new CloneableDictionary<int, SatInfo>());
                 foreach (object column in columns)
                 {
                     Assert.Equal(0, (int)Bar(column).Tag);
                     Assert.Equal("-", Box(column, 0));
                 }
+                // too soon after the last update: dropped
+                view.InvokeaddPointSignalChart(0, satellites);
+                Assert.Equal(0, (int)Bar(columns[0]).Tag);
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// Positioning window: the replayed receiver's column shows the position, height, fix and
+        /// time of its last epoch.
+        /// </summary>
+        [Fact]
+        public void Positioning_ReplayedReceiver_ShowsThePVTFields()
+        {
+            AppSession.Factory(new TSession());
+            using (Replay replay = new Replay())
+            using (FormPVT form = new FormPVT())
+            {
+                form.Show();
+                Pump(100);
+                replay.Play();
+                Pump(500);
+
+                DataTable table = Field<DataTable>(form, "_DT");
+                Dictionary<string, string> shown = table.Rows.Cast<DataRow>().ToDictionary(r => (string)r[0], r => r[replay.Rover] as string);
+                Assert.Equal("45°00.0000", shown["Latitude"]);
+                Assert.Equal("N", shown["North/South"]);
+                Assert.Equal("007°00.0000", shown["Longitude"]);
+                Assert.Equal("250.00 m", shown["Altitude"]);
+                Assert.Equal("3", shown["Nb sats used"]);
+                Assert.Equal("3D", shown["Fix Mode"]);
+                // the last epoch is published when the next one would start: the third is the last shown
+                Assert.Equal("120002.000", shown["UTC Time"]);
             }
         }
 
@@ -269,6 +306,19 @@ namespace AlraLio.Tests
         static void WaitPastRefresh()
         {
             Thread.Sleep(1050);
+        }
+
+        /// <summary>
+        /// Runs the window messages for that long (the views update through BeginInvoke)
+        /// </summary>
+        static void Pump(int ms)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
         }
 
         static bool WaitFor(Func<bool> condition, int ms)
