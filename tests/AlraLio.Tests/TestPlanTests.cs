@@ -1,8 +1,3 @@
-// The test-plan classes (FormTestPlan, TStandAloneTester, AlraLio.DataTestPlan) are not in the AlraLio
-// build yet: they wait for the legacy TDevice and the session (TSession, AppSettings, AppSession).
-// These tests ran green against them outside the build; remove this #if and its #endif once
-// those classes build.
-#if TESTPLAN_CLASSES_IN_BUILD
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -268,7 +263,7 @@ namespace AlraLio.Tests
                 Assert.Equal("/tmp/plan.txt", received[0].Parameters.Single().Trim());
 
                 Assert.Equal(((int)TStandAloneTester.SYSTEM_ERROR.COMMAND_UNKNOWN).ToString(), Exchange(port, "HELLO"));
-                Assert.Equal(1, received.Count);
+                Assert.Single(received);
             }
             finally
             {
@@ -306,4 +301,3 @@ namespace AlraLio.Tests
         }
     }
 }
-#endif
