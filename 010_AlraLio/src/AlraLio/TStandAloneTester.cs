@@ -228,7 +228,7 @@ namespace AlraLio
 
             this.CurrentFilePlay = "";
 
-            this.CurrentAssistance = "";
+            this.CurrentAssistance = null;                      // set by --a only: the start loads an assistance when it is not null
 
             this.FixFileNameDateTime = false;
 
