@@ -205,6 +205,94 @@ namespace AlraLio.Tests
             Assert.Equal(new[] { "rover3" }, cdh.GetDevicesNameForSelection());
         }
 
+
+        [Fact]
+        public void Map_ShowsTheReceiverMarkerAtItsFix()
+        {
+            if (Tools.AppSettings.Settings == null)
+                Tools.AppSettings.Settings = new Tools.Preferences();
+            string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
+            Tools.AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
+            Tools.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+            Tools.AppSettings.Settings.User.LogPath = _dir;
+            new Tools.GNSS.GNSSCfgBuilder().LoadSetup(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GNSS", "GNSSSetup.ini"));
+            var lines = new List<string>();
+            for (int i = 0; i < 5; i++)
+            {
+                string t = "12351" + i + ".000";
+                string lat = (4807.038 + i * 0.060).ToString("0000.000", CultureInfo.InvariantCulture);
+                lines.Add(Sentence("GPRMC," + t + ",A," + lat + ",N,01131.000,E,0.5,54.7,230394,,,A"));
+                lines.Add(Sentence("GPGGA," + t + "," + lat + ",N,01131.000,E,1,04,0.9,545.4,M,46.9,M,,"));
+                lines.Add(Sentence("GPGSA,A,3,05,12,15,24,01,02,03,06,07,08,09,10,2.5,1.3,2.1"));
+            }
+            string file = Path.Combine(_dir, "maprover.txt");
+            File.WriteAllText(file, string.Join("\r\n", lines) + "\r\n", Encoding.ASCII);
+            Assert.True(GNSSStationCore.GSM.Manager.AddReplay(file, new GNSSStationCore.TeseoInfo(GNSSStationCore.ST_Product.product.GENERIC, new Tools.VersionNumber()),
+                new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }));
+            var markers = new List<GMap.NET.PointLatLng>();
+            try
+            {
+                Exception error = null;
+                Thread ui = new Thread(() =>
+                {
+                    try
+                    {
+                        // As the session does when its devices change: the map is given the rover.
+                        var map = new FormMap(new TSession());
+                        var gmap = Field<GMap.NET.WindowsForms.GMapControl>(map, "gmap");
+                        var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                        int ticks = 0;
+                        timer.Tick += (s, e) =>
+                        {
+                            markers = gmap.Overlays.SelectMany(o => o.Markers).Select(m => m.Position).ToList();
+                            if (markers.Count > 0 || ++ticks > 50)
+                            {
+                                timer.Stop();
+                                map.Hide();
+                                Application.ExitThread();
+                            }
+                        };
+                        map.Shown += (s, e) =>
+                        {
+                            WindowsFormsSynchronizationContext.AutoInstall = false;
+                            SynchronizationContext.SetSynchronizationContext(new WindowContext(map));
+                            timer.Start();
+                            try
+                            {
+                                map.UpdateDeviceList(new List<string> { "maprover" });
+                                var rover = GNSSStationCore.GSM.IRover("maprover");
+                                ((GNSSStationCore.IGNSSStation)rover).Start();
+                                rover.Play(GNSSStationCore.StreamPort.Request.FactoryToEnd());
+                            }
+                            catch (Exception ex)
+                            {
+                                error = ex;
+                            }
+                        };
+                        Application.Run(map);
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
+                    finally
+                    {
+                        WindowsFormsSynchronizationContext.AutoInstall = true;
+                    }
+                });
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                Assert.True(ui.Join(TimeSpan.FromMinutes(1)), "the map did not finish");
+                Assert.Null(error);
+            }
+            finally
+            {
+                GNSSStationCore.GSM.Manager.RemoveRover("maprover");
+            }
+            Assert.NotEmpty(markers);
+            Assert.Equal(11.0 + 31.0 / 60.0, markers.Last().Lng, 4);
+            Assert.InRange(markers.Last().Lat, 48.0 + 7.038 / 60.0 - 1e-6, 48.0 + 7.278 / 60.0 + 1e-6);
+        }
         #endregion
 
         #region NMEA to KML
