@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Flasher;
+using Xunit;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// Firmware flashing of 010_AlraLio: Flasher.FlashBridge driven as the loader and upgrade
+    /// windows drive it, through the programmer library (its stand-in, stubs/TeseoProgrammer), to the
+    /// receiver stand-in (stubs/receiver/receiver.py) on a pseudo-terminal.
+    /// </summary>
+    public class FlashingTests
+    {
+        class Report
+        {
+            public FlashBridge.STATUS_ITEM Item;
+            public FlashBridge.STATUS_STATE State;
+            public int Progress;
+        }
+
+        [Fact]
+        public void LoaderLoad_ReportsProgressToComplete()
+        {
+            string dir = TempDir();
+            string link = Path.Combine(dir, "tty");
+            string flash = Path.Combine(dir, "flash.bin");
+            byte[] image = Image(dir, 40000);
+            Process receiver = StartReceiver("--link \"" + link + "\" --flash \"" + flash + "\"");
+            try
+            {
+                FlashBridge bridge = new FlashBridge();
+                uint nvmSize = 0;
+                Assert.True(bridge.GetOption(FlashBridge.TARGET.TARGET_TESEO_V, FlashBridge.OPTION.NVM_SIZE, ref nvmSize));
+                bridge.SetupResetGPIO(false, false, 0);
+                List<Report> reports = Run(bridge, () => bridge.Teseo5(Path.Combine(dir, "fw.bin"), "", "", "", link, 115200,
+                    (int)FlashBridge.CMD.LOAD, 0x10000000, 0, (int)FlashBridge.MEMORY_TYPE.NOR_SPI, 0, (int)nvmSize, 1024 * 1024,
+                    true, false, false, false, true), FlashBridge.STATUS_STATE.OK);
+
+                Report last = reports[reports.Count - 1];
+                Assert.Equal(FlashBridge.STATUS_ITEM.COMPLETE, last.Item);
+                Assert.Equal(FlashBridge.STATUS_STATE.OK, last.State);
+                // one report per acknowledged 16 KiB block: 40 %, 81 %, 100 %
+                Assert.Equal(new[] { 40, 81, 100 }, reports.FindAll(r => r.State == FlashBridge.STATUS_STATE.IN_PROGRESS && r.Item == FlashBridge.STATUS_ITEM.COMPLETE).ConvertAll(r => r.Progress).ToArray());
+                Assert.Equal(image, File.ReadAllBytes(flash));
+            }
+            finally
+            {
+                StopReceiver(receiver);
+            }
+        }
+
+        [Fact]
+        public void Upgrade_AnnouncesTheUpgradeAndEndsWithTheReset()
+        {
+            // The STA808x/9x upgrade window: the receiver runs its firmware (NMEA), the library
+            // sends $PSTMFWUPGRADE first and reports SUCCESS states, the last one RESET_AFTER.
+            string dir = TempDir();
+            string link = Path.Combine(dir, "tty");
+            string flash = Path.Combine(dir, "flash.bin");
+            byte[] image = Image(dir, 20000);
+            Process receiver = StartReceiver("--link \"" + link + "\" --flash \"" + flash + "\"");
+            try
+            {
+                FlashBridge bridge = new FlashBridge();
+                Assert.True(FlashBridge.CheckLibrary(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FlashBridge.LIBRARY_NAME)));
+                List<Report> reports = Run(bridge, () => bridge.Update(Path.Combine(dir, "fw.bin"), "", link, 115200, 115200,
+                    0x100000, 0x100000, false, false, false), FlashBridge.STATUS_STATE.SUCCESS);
+
+                Report last = reports[reports.Count - 1];
+                Assert.Equal(FlashBridge.STATUS_ITEM.RESET_AFTER, last.Item);
+                Assert.Contains(reports, r => r.Item == FlashBridge.STATUS_ITEM.COMPLETE && r.State == FlashBridge.STATUS_STATE.RUNNING && r.Progress == 100);
+                Assert.Equal(image, File.ReadAllBytes(flash));
+            }
+            finally
+            {
+                StopReceiver(receiver);
+            }
+        }
+
+        [Fact]
+        public void Load_TimesOutWhenNothingAnswers()
+        {
+            // A line with nobody on its other end: the synchronisation gets no answer.
+            string dir = TempDir();
+            string link = Path.Combine(dir, "tty");
+            Image(dir, 1000);
+            Process socat = Process.Start(new ProcessStartInfo("socat",
+                "pty,raw,echo=0,link=\"" + link + "\" pty,raw,echo=0,link=\"" + Path.Combine(dir, "other") + "\"") { UseShellExecute = false });
+            try
+            {
+                for (int i = 0; i < 100 && !File.Exists(link); i++)
+                    Thread.Sleep(50);
+                FlashBridge bridge = new FlashBridge();
+                List<Report> reports = Run(bridge, () => Load(bridge, Path.Combine(dir, "fw.bin"), link), FlashBridge.STATUS_STATE.ERROR);
+                Assert.Equal(FlashBridge.STATUS_ITEM.TIMEOUT, reports[reports.Count - 1].Item);
+            }
+            finally
+            {
+                socat.Kill();
+                socat.WaitForExit();
+            }
+        }
+
+        [Fact]
+        public void Load_FailsOnAMissingFileOrPortOrABadCrc()
+        {
+            string dir = TempDir();
+            string link = Path.Combine(dir, "tty");
+            Image(dir, 20000);
+            FlashBridge bridge = new FlashBridge();
+
+            List<Report> noFile = Run(bridge, () => Load(bridge, Path.Combine(dir, "none.bin"), link), FlashBridge.STATUS_STATE.ERROR);
+            Assert.Equal(FlashBridge.STATUS_ITEM.ERROR_INVALID_PARAM, noFile[noFile.Count - 1].Item);
+
+            List<Report> noPort = Run(bridge, () => Load(bridge, Path.Combine(dir, "fw.bin"), link), FlashBridge.STATUS_STATE.ERROR);
+            Assert.Equal(FlashBridge.STATUS_ITEM.SET, noPort[noPort.Count - 1].Item);
+
+            // A byte changed on the line: the receiver refuses the image's CRC.
+            Process receiver = StartReceiver("--link \"" + link + "\" --mode upgrade --corrupt 100");
+            try
+            {
+                List<Report> badCrc = Run(bridge, () => Load(bridge, Path.Combine(dir, "fw.bin"), link), FlashBridge.STATUS_STATE.ERROR);
+                Assert.Equal(FlashBridge.STATUS_ITEM.COMPLETE, badCrc[badCrc.Count - 1].Item);
+            }
+            finally
+            {
+                StopReceiver(receiver);
+            }
+        }
+
+        static int Load(FlashBridge bridge, string file, string port)
+        {
+            return bridge.Teseo2(file, "", port, 115200, (int)FlashBridge.CMD.LOAD, 0x20000000, 0,
+                (int)FlashBridge.MEMORY_TYPE.NOR_SPI, 0, 0x100000, 1024 * 1024, false, true, false, false, true);
+        }
+
+        /// <summary>
+        /// Starts the operation (0 when it started) and collects the reports up to the first one in
+        /// the final state (OK/SUCCESS or ERROR) of the item that ends it
+        /// </summary>
+        static List<Report> Run(FlashBridge bridge, Func<int> start, FlashBridge.STATUS_STATE final)
+        {
+            List<Report> reports = new List<Report>();
+            ManualResetEvent done = new ManualResetEvent(false);
+            FlashBridge.LoadProgressHandler handler = (item, state, progress) =>
+            {
+                lock (reports)
+                    reports.Add(new Report { Item = item, State = state, Progress = progress });
+                bool end = state == FlashBridge.STATUS_STATE.ERROR || state == FlashBridge.STATUS_STATE.ABORTED
+                    || (state == final && (item == FlashBridge.STATUS_ITEM.COMPLETE || item == FlashBridge.STATUS_ITEM.RESET_AFTER)
+                        && !(final == FlashBridge.STATUS_STATE.SUCCESS && item == FlashBridge.STATUS_ITEM.COMPLETE));
+                if (end)
+                    done.Set();
+            };
+            bridge.LoadProgress += handler;
+            try
+            {
+                Assert.Equal(0, start());
+                Assert.True(done.WaitOne(30000), "the operation did not end");
+                // the library lets the next operation start once it returned
+                Thread.Sleep(200);
+            }
+            finally
+            {
+                bridge.LoadProgress -= handler;
+            }
+            Assert.Equal(final, reports[reports.Count - 1].State);
+            return reports;
+        }
+
+        static string TempDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "flashing-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        static byte[] Image(string dir, int size)
+        {
+            byte[] image = new byte[size];
+            new Random(size).NextBytes(image);
+            File.WriteAllBytes(Path.Combine(dir, "fw.bin"), image);
+            return image;
+        }
+
+        static Process StartReceiver(string arguments)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "stubs", "receiver", "receiver.py")))
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            ProcessStartInfo info = new ProcessStartInfo("python3",
+                "\"" + Path.Combine(dir, "stubs", "receiver", "receiver.py") + "\" " + arguments);
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            Process receiver = Process.Start(info);
+            Assert.StartsWith("ready ", receiver.StandardOutput.ReadLine());
+            return receiver;
+        }
+
+        static void StopReceiver(Process receiver)
+        {
+            Process.Start("kill", "-TERM " + receiver.Id).WaitForExit();
+            if (!receiver.WaitForExit(5000))
+                receiver.Kill();
+        }
+    }
+}
