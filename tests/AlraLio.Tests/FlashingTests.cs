@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
+using AlraLio.Forms;
 using Flasher;
 using Xunit;
 
@@ -23,23 +26,38 @@ namespace AlraLio.Tests
         }
 
         [Fact]
-        public void LoaderLoad_ReportsProgressToComplete()
+        public void LoaderWindow_LoadsTheFirmwareWithProgressToComplete()
         {
+            // The Teseo III X-Loader window, its START button on a 40000-byte binary (SQI flash,
+            // the default): the program area is erased, the image goes in 16 KiB blocks.
             string dir = TempDir();
             string link = Path.Combine(dir, "tty");
             string flash = Path.Combine(dir, "flash.bin");
             byte[] image = Image(dir, 40000);
             Process receiver = StartReceiver("--link \"" + link + "\" --flash \"" + flash + "\"");
+            AlraLio.AppSession.Factory();
+            FormLoaderTeseoIII form = new FormLoaderTeseoIII(FlashBridge.TARGET.TARGET_TESEO_III_TLF, new List<string> { link },
+                new List<string> { "115200" }, false, Path.Combine(dir, "fw.bin"));
             try
             {
-                FlashBridge bridge = new FlashBridge();
-                uint nvmSize = 0;
-                Assert.True(bridge.GetOption(FlashBridge.TARGET.TARGET_TESEO_V, FlashBridge.OPTION.NVM_SIZE, ref nvmSize));
-                bridge.SetupResetGPIO(false, false, 0);
-                List<Report> reports = Run(bridge, () => bridge.Teseo5(Path.Combine(dir, "fw.bin"), "", "", "", link, 115200,
-                    (int)FlashBridge.CMD.LOAD, 0x10000000, 0, (int)FlashBridge.MEMORY_TYPE.NOR_SPI, 0, (int)nvmSize, 1024 * 1024,
-                    true, false, false, false, true), FlashBridge.STATUS_STATE.OK);
+                form.Show();
+                Field<ComboBox>(form, "CB_PORT").Text = link;
+                List<Report> reports = new List<Report>();
+                Field<FlashBridge>(form, "FFB").LoadProgress += (item, state, progress) =>
+                {
+                    lock (reports)
+                        reports.Add(new Report { Item = item, State = state, Progress = progress });
+                };
+                typeof(FormLoader).GetMethod("BT_START_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
 
+                TextBox status = Field<TextBox>(form, "TB_STATUS");
+                Stopwatch watch = Stopwatch.StartNew();
+                while (status.Text != "Done" && watch.ElapsedMilliseconds < 30000)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+                Assert.Equal("Done", status.Text);
                 Report last = reports[reports.Count - 1];
                 Assert.Equal(FlashBridge.STATUS_ITEM.COMPLETE, last.Item);
                 Assert.Equal(FlashBridge.STATUS_STATE.OK, last.State);
@@ -49,8 +67,14 @@ namespace AlraLio.Tests
             }
             finally
             {
+                form.Close();
                 StopReceiver(receiver);
             }
+        }
+
+        static T Field<T>(FormLoader form, string name)
+        {
+            return (T)typeof(FormLoader).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
         }
 
         [Fact]
