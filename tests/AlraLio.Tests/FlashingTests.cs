@@ -72,35 +72,57 @@ namespace AlraLio.Tests
             }
         }
 
-        static T Field<T>(FormLoader form, string name)
+        static T Field<T>(Form form, string name)
         {
-            return (T)typeof(FormLoader).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            return (T)(form is FormLoader ? typeof(FormLoader) : form.GetType()).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
         }
 
         [Fact]
-        public void Upgrade_AnnouncesTheUpgradeAndEndsWithTheReset()
+        public void UpgradeWindow_AnnouncesTheUpgradeAndEndsWithTheReset()
         {
-            // The STA808x/9x upgrade window: the receiver runs its firmware (NMEA), the library
-            // sends $PSTMFWUPGRADE first and reports SUCCESS states, the last one RESET_AFTER.
+            // The STA808x/9x upgrade window, its START button: the receiver runs its firmware
+            // (NMEA), the library sends $PSTMFWUPGRADE first and reports SUCCESS states, the last
+            // one RESET_AFTER.
             string dir = TempDir();
             string link = Path.Combine(dir, "tty");
             string flash = Path.Combine(dir, "flash.bin");
             byte[] image = Image(dir, 20000);
             Process receiver = StartReceiver("--link \"" + link + "\" --flash \"" + flash + "\"");
+            AlraLio.AppSession.Factory();
+            List<string> bauds = new List<string> { "115200" };
+            FormFirmwareUpgrade form = new FormFirmwareUpgrade(bauds, bauds, bauds, false, "");
             try
             {
-                FlashBridge bridge = new FlashBridge();
                 Assert.True(FlashBridge.CheckLibrary(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FlashBridge.LIBRARY_NAME)));
-                List<Report> reports = Run(bridge, () => bridge.Update(Path.Combine(dir, "fw.bin"), "", link, 115200, 115200,
-                    0x100000, 0x100000, false, false, false), FlashBridge.STATUS_STATE.SUCCESS);
+                form.Show();
+                // the binary box is bound to the last binary of the settings: set once shown
+                Field<TextBox>(form, "TB_BINARY").Text = Path.Combine(dir, "fw.bin");
+                Field<ComboBox>(form, "CB_PORT").Text = link;
+                List<Report> reports = new List<Report>();
+                Field<FlashBridge>(form, "FFB").LoadProgress += (item, state, progress) =>
+                {
+                    lock (reports)
+                        reports.Add(new Report { Item = item, State = state, Progress = progress });
+                };
+                form.GetType().GetMethod("BT_START_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
 
+                TextBox status = Field<TextBox>(form, "TB_STATUS");
+                Stopwatch watch = Stopwatch.StartNew();
+                while (status.Text != "Done" && watch.ElapsedMilliseconds < 30000)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+                Assert.Equal("Done", status.Text);
                 Report last = reports[reports.Count - 1];
                 Assert.Equal(FlashBridge.STATUS_ITEM.RESET_AFTER, last.Item);
+                Assert.Equal(FlashBridge.STATUS_STATE.SUCCESS, last.State);
                 Assert.Contains(reports, r => r.Item == FlashBridge.STATUS_ITEM.COMPLETE && r.State == FlashBridge.STATUS_STATE.RUNNING && r.Progress == 100);
                 Assert.Equal(image, File.ReadAllBytes(flash));
             }
             finally
             {
+                form.Close();
                 StopReceiver(receiver);
             }
         }
