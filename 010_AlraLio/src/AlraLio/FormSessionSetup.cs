@@ -351,16 +351,6 @@ namespace AlraLio
             RaiseGUIEvent(TSessionGUIEventArgs.evt.REMOVEALL, "", null);
         }
 
-        private void FormSessionSetup_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            // The panel lives as long as the main window: closing it by hand only hides it
-            if (e.CloseReason == CloseReason.UserClosing)
-            {
-                e.Cancel = true;
-                this.Hide();
-            }
-        }
-
         protected override void Dispose(bool disposing)
         {
             if (disposing && AttachedSession != null)
@@ -475,7 +465,6 @@ namespace AlraLio
             this.Controls.Add(this.tableDevices);
             this.Name = "FormSessionSetup";
             this.Text = "Session";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormSessionSetup_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
