@@ -13,6 +13,8 @@ using MapLibrary;
 
 namespace AlraLio.CYRIVEL
 {
+	using CYRIVEL_RcvPasswordGenEventArgs = GNSSStationCore.CYRIVEL_RcvPasswordGenEventArgs;
+
 	public class Predictive : CYRIVEL_Task
 	{
 		private static ErrorIO log = new ErrorIO(5, 31, Vortex.Collect);
