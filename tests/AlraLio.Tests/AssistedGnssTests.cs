@@ -1,0 +1,302 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+
+using AlraLio.CYRIVEL;
+using GNSSStationCore;
+using Tools;
+using Xunit;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// Assisted GNSS (CYRIVEL): the predictive job run through AlraLio.CYRIVEL.Predictive, with the
+    /// assistance server played by the web stand-in (stubs/webserver/webserver.py, as the HTTP
+    /// proxy), the seed converted by the converter stand-in (stubs/AGPSConverter) and the $PSTM
+    /// lines kept as the rover's control port receives them. Under Mono no serial port of a rover
+    /// opens (SerialPort.DataReceived, see SessionsTests), so the receiver's control port is a
+    /// test port, and the receiver's answers are handed to the rover's product data as its data
+    /// supervisor does when it decodes them.
+    /// </summary>
+    [Collection("Web stand-in")]
+    public class AssistedGnssTests
+    {
+        [DllImport("__Internal")]
+        static extern IntPtr mono_assembly_get_image(IntPtr assembly);
+        [DllImport("__Internal")]
+        static extern void mono_dllmap_insert(IntPtr image, string dll, string func, string tdll, string tfunc);
+
+        static AssistedGnssTests()
+        {
+            // AlraLio.exe.config maps the converters to the stand-ins beside the program; under the
+            // test runner the program runs from a shadow copy, where they are not: map them for
+            // this assembly to the copies in the test folder.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                Assembly program = typeof(Predictive).Assembly;
+                var field = program.GetType().GetField("_mono_assembly", BindingFlags.Instance | BindingFlags.NonPublic);
+                IntPtr image = mono_assembly_get_image((IntPtr)field.GetValue(program));
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                mono_dllmap_insert(image, "agps_converter_dll.dll", "?agps_converter_main@@YAHHQAPAD@Z", Path.Combine(dir, "agps_converter_dll.dll"), "agps_converter_main");
+                mono_dllmap_insert(image, "agps_converterv8_dll.dll", "?agps_converterv8_main@@YAHHQAPAD@Z", Path.Combine(dir, "agps_converterv8_dll.dll"), "agps_converterv8_main");
+            }
+        }
+
+        /// <summary>
+        /// The seed the server gives is downloaded once the receiver has made the password,
+        /// converted to $PSTMSTAGPSSATSEED commands (one a 32-byte block of the seed) and sent to
+        /// the receiver line by line, each after the receiver's answer to the one before.
+        /// </summary>
+        [Fact]
+        public void PredictiveSeed_IsDownloadedConvertedAndSentToTheReceiver()
+        {
+            byte[] seed = Enumerable.Range(0, 64).Select(i => (byte)(i * 7 + 3)).ToArray();
+            using (Rig rig = new Rig("agps1"))
+            using (WebStandIn web = new WebStandIn())
+            {
+                File.WriteAllBytes(Path.Combine(web.Folder, "RXNPredictedData"), seed);
+                UseProxy(web.Port);
+
+                List<string> errors;
+                Assert.True(rig.Run(out errors), string.Join("; ", errors));
+
+                List<string> lines = rig.Lines();
+                Assert.StartsWith("$PSTMSTAGPSPASSGEN,", lines[0]);
+                string[] sent = lines.Where(l => l.StartsWith("$PSTMSTAGPSSATSEED,")).ToArray();
+                Assert.Equal(2, sent.Length);
+                for (int b = 0; b < 2; b++)
+                {
+                    string hex = BitConverter.ToString(seed, b * 32, 32).Replace("-", "");
+                    string body = string.Format("PSTMSTAGPSSATSEED,{0},{1}", b + 1, hex);
+                    Assert.Equal(string.Format("${0}*{1}", body, TDecodeNmea.calcCrc(body)), sent[b]);
+                }
+                // the request carried the password the receiver made
+                Assert.Contains("pw=" + Rig.Password, web.Log());
+            }
+        }
+
+        /// <summary>
+        /// With the assistance server not answering, the job ends in error after the download and
+        /// nothing but the password request reaches the receiver.
+        /// </summary>
+        [Fact]
+        public void PredictiveSeed_ServerDown_EndsInDownloadError()
+        {
+            using (Rig rig = new Rig("agps2"))
+            {
+                UseProxy(FreePort());
+
+                List<string> errors;
+                Assert.False(rig.Run(out errors));
+                Assert.Contains(errors, e => e.Contains("Error while downloading the binary seed."));
+                Assert.True(rig.Lines().All(l => l.StartsWith("$PSTMSTAGPSPASSGEN,")));
+            }
+        }
+
+        #region Helpers
+        static void UseProxy(int port)
+        {
+            Tools.ProxyConfig.Type = Tools.ProxyConfig.ProxyType.USER_DEFINED;
+            Tools.ProxyConfig.Address = "http://127.0.0.1:" + port;
+            Tools.ProxyConfig.BypassOnLocal = false;
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static string RepositoryRoot()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (dir != null && !File.Exists(Path.Combine(dir, "stubs", "webserver", "webserver.py")))
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            Assert.NotNull(dir);
+            return dir;
+        }
+
+        /// <summary>The web stand-in on a free loopback port, serving a temporary folder.</summary>
+        sealed class WebStandIn : IDisposable
+        {
+            readonly Process process;
+            readonly StringBuilder log = new StringBuilder();
+            public readonly int Port;
+            public readonly string Folder;
+
+            public WebStandIn()
+            {
+                Port = FreePort();
+                Folder = Path.Combine(Path.GetTempPath(), "agnss-web-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(Folder);
+                string script = Path.Combine(RepositoryRoot(), "stubs", "webserver", "webserver.py");
+                var psi = new ProcessStartInfo("python3", "\"" + script + "\" " + Port + " \"" + Folder + "\"")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardError = true,
+                };
+                process = Process.Start(psi);
+                process.ErrorDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
+                process.BeginErrorReadLine();
+                for (int i = 0; i < 100; i++)
+                {
+                    try { using (new TcpClient("127.0.0.1", Port)) return; }
+                    catch (SocketException) { Thread.Sleep(100); }
+                }
+                Dispose();
+                throw new Exception("web stand-in did not start");
+            }
+
+            public string Log()
+            {
+                lock (log) return log.ToString();
+            }
+
+            public void Dispose()
+            {
+                if (!process.HasExited) process.Kill();
+                process.WaitForExit();
+                Directory.Delete(Folder, true);
+            }
+        }
+
+        /// <summary>
+        /// A rover (a replay of an empty log) whose control port is the DevicePort below: what the
+        /// program sends to the receiver is kept line by line, and the password request and each
+        /// seed line get the receiver's answer.
+        /// </summary>
+        sealed class Rig : IDisposable
+        {
+            public const string Password = "5a17c0de";
+            public readonly string Name;
+            readonly string dir;
+            readonly DevicePort port;
+
+            public Rig(string name)
+            {
+                Name = name + Guid.NewGuid().ToString("N").Substring(0, 6);
+                dir = Path.Combine(Path.GetTempPath(), "agnss-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(dir);
+                if (Tools.AppSettings.Settings == null)
+                    Tools.AppSettings.Settings = new Tools.Preferences();
+                string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
+                Tools.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+                Tools.AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
+                Tools.AppSettings.Settings.User.LogPath = dir;
+                if (Tools.GNSS.GNSS.LBands == null || Tools.GNSS.GNSS.LBands.Count == 0)
+                    new Tools.GNSS.GNSSCfgBuilder().LoadSetup(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GNSS", "GNSSSetup.ini"));
+
+                string log = Path.Combine(dir, Name + ".txt");
+                File.WriteAllText(log, "");
+                Assert.True(GSM.Manager.AddReplay(log, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                    new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }));
+                port = new DevicePort(Name);
+                GSM.GetProduct(Name).LoadControleInterface(port);
+            }
+
+            public List<string> Lines()
+            {
+                return port.Lines();
+            }
+
+            /// <summary>The predictive job, GPS only, protocol V7, seed of this hour.</summary>
+            public bool Run(out List<string> errors)
+            {
+                PredictiveConfig config = PredictiveConfig.Default;
+                config.Constellations = new List<AGPSConverter.Constellation> { AGPSConverter.Constellation.GPS };
+                config.SeedFolderPath = dir;
+                config.NmeaFolderPath = dir;
+                config.RetryDelay = 1;
+                var found = new List<string>();
+                bool success = false;
+                var done = new ManualResetEventSlim();
+                Predictive job = new Predictive(config, Name);
+                job.OnError += (t, text, ex) => { lock (found) found.Add(text + (ex == null ? "" : " " + ex.Message)); };
+                job.OnFinish += (t, ok) => { success = ok; done.Set(); };
+                job.Start();
+                Assert.True(done.Wait(60000), "the predictive job did not end");
+                errors = found;
+                return success;
+            }
+
+            public void Dispose()
+            {
+                GSM.Manager.RemoveRover(Name);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
+        /// The receiver's control port as the rover's product writes to it: each command line is
+        /// kept, and the answers the receiver gives ($PSTMSTAGPSPASSRTN, $PSTMSTAGPSSATSEEDOK) are
+        /// handed to the rover's product data as the data supervisor does on decoding them.
+        /// </summary>
+        sealed class DevicePort : IStreamPort
+        {
+            readonly string rover;
+            readonly List<string> lines = new List<string>();
+
+            public DevicePort(string rover) { this.rover = rover; }
+
+            public List<string> Lines()
+            {
+                lock (lines) return lines.ToList();
+            }
+
+            public ulong Write(string data)
+            {
+                foreach (string line in data.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    lock (lines) lines.Add(line);
+                    ThreadPool.QueueUserWorkItem(_ => Answer(line));
+                }
+                return (ulong)data.Length;
+            }
+
+            void Answer(string line)
+            {
+                Thread.Sleep(50);
+                if (line.StartsWith("$PSTMSTAGPSPASSGEN,"))
+                    GSM.GetMD_Product(rover).InsertData(MD_Product.REQUEST_TYPE.PASSWORD_STAPGS,
+                        new GNSSStationCore.CYRIVEL_RcvPasswordGenEventArgs { password = Rig.Password, success = true });
+                else if (line.StartsWith("$PSTMSTAGPSSATSEED,"))
+                    GSM.GetMD_Product(rover).InsertData(MD_Product.REQUEST_TYPE.SAT_SEED,
+                        new CYRIVEL_SatSeedEventArgs { success = true });
+            }
+
+            public ulong Write(byte[] byteArray, ulong length) { return Write(Encoding.ASCII.GetString(byteArray, 0, (int)length)); }
+            public bool IsStreamOpen() { return true; }
+            public object GetDescriptor() { return null; }
+            public ulong Read(ref string data, ulong Maxlength) { return 0; }
+            public ulong Read(ref byte[] byteArray, ulong Maxlength) { return 0; }
+            public bool RegisterReadEvent(Action<byte[], ulong> handler) { return false; }
+            public bool StreamOpen() { return true; }
+            public bool StreamClose() { return true; }
+            public bool IsRecord() { return false; }
+            public bool RegisterServiceEvent(Action<object, StreamPortEvent> act) { return false; }
+            public bool ServiceEvent(object sender, StreamPortEvent evt) { return false; }
+            public bool StreamResume(GNSSTag TAG) { return false; }
+            public bool StreamSuspend(GNSSTag TAG) { return false; }
+            public bool StreamPlay(StreamPort.Request request) { return false; }
+            public StreamPort.Info StreamGetInfo() { return null; }
+            public string media() { return "device"; }
+            public GNSSTag Tag() { return null; }
+            public string GetName() { return rover; }
+            public bool Hook(string Hardware, bool state) { return false; }
+            public GNSSStationCore.Decoder.MODE SetMode(GNSSStationCore.Decoder.MODE mode) { return mode; }
+            public object SetTrigger(object trigger) { return null; }
+        }
+        #endregion
+    }
+}
