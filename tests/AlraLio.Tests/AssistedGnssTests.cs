@@ -272,7 +272,7 @@ namespace AlraLio.Tests
                         new GNSSStationCore.CYRIVEL_RcvPasswordGenEventArgs { password = Rig.Password, success = true });
                 else if (line.StartsWith("$PSTMSTAGPSSATSEED,"))
                     GSM.GetMD_Product(rover).InsertData(MD_Product.REQUEST_TYPE.SAT_SEED,
-                        new CYRIVEL_SatSeedEventArgs { success = true });
+                        new GNSSStationCore.CYRIVEL_SatSeedEventArgs { success = true });
             }
 
             public ulong Write(byte[] byteArray, ulong length) { return Write(Encoding.ASCII.GetString(byteArray, 0, (int)length)); }

@@ -14,6 +14,7 @@ using MapLibrary;
 namespace AlraLio.CYRIVEL
 {
 	using CYRIVEL_RcvPasswordGenEventArgs = GNSSStationCore.CYRIVEL_RcvPasswordGenEventArgs;
+	using CYRIVEL_SatSeedEventArgs = GNSSStationCore.CYRIVEL_SatSeedEventArgs;
 
 	public class Predictive : CYRIVEL_Task
 	{
