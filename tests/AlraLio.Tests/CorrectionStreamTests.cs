@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+using AlraLio;
+using AlraLio.Assistance;
+using AlraLio.Controls;
+using GNSSStationCore;
+using Xunit;
+using Decoder = GNSSStationCore.Decoder;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// The correction stream of 010_AlraLio: an assistance source set up as the assistance form
+    /// sets it up (saved setup, Ethernet control, session, station started on its assistance
+    /// route), fed by the caster stand-in (stubs/caster/caster.py) on loopback. The setup form
+    /// itself is behind the licence gate: its steps are called directly.
+    /// </summary>
+    [Collection("GNSSStationCore")]
+    public class CorrectionStreamTests : IDisposable
+    {
+        private readonly string dir;
+        private readonly TSession session = new TSession();
+
+        public CorrectionStreamTests()
+        {
+            dir = Path.Combine(Path.GetTempPath(), "correction_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            // where an Ethernet assistance writes its stream (a user setting of GNSSStationCore)
+            System.Configuration.ApplicationSettingsBase coreSettings = (System.Configuration.ApplicationSettingsBase)
+                typeof(GSM).Assembly.GetType("GNSSStationCore.Properties.Settings").GetProperty("Default").GetValue(null);
+            coreSettings["StreamLog"] = dir;
+        }
+
+        public void Dispose()
+        {
+            foreach (string name in new List<string>(session.LstAssistances))
+                session.RemoveAssistance(name);
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// The caster's address as the user saves it (an assistance setup of Ethernet type),
+        /// read back through the form's Ethernet control, and handed to the session as the form's
+        /// Connect does.
+        /// </summary>
+        private AssistanceStationIdentity Identity(string name, int port)
+        {
+            AssistanceSetup setup = new AssistanceSetup
+            {
+                AssistanceName = name,
+                AssType = AssistanceSetup.AssistanceType.ETHERNET,
+                EthSetup = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString() },
+            };
+            using (EthernetSetup control = new EthernetSetup(setup.EthSetup))
+                return AssistanceStationIdentity.Factory(name, control.LoadChoice(), new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.RTCM_3_5 });
+        }
+
+        [Fact]
+        public void AssistanceOnTheCaster_ReceivesAndDecodesItsFramesOnceASecond()
+        {
+            int port = FreePort();
+            Process caster = StartCaster(port);
+            try
+            {
+                string name = "caster_" + port;
+                Assert.True(session.AddAssitance(Identity(name, port)));
+                // one assistance a session: a second source is refused
+                Assert.False(session.AddAssitance(Identity(name + "b", port)));
+
+                Assert.True(((IGNSSStation)GSM.IAssistance(name)).Start(StreamRouter.TYPE.ASSISTANCE));
+                Assert.True(GSM.Manager.GetAssistanceInformation(name).Connected);
+
+                // the stand-in sends a 1005 (station position) once a second: framed, checked and
+                // counted by the RTCM decoder, the period shown by the RTCM monitor is a second
+                Assert.True(WaitFor(() => Rtcm(name).ContainsKey(1005) && Rtcm(name)[1005].FreeCounter >= 2, 6000));
+                MD_Product.RTCMStatistics stat = Rtcm(name)[1005];
+                Assert.Equal(new[] { 1005 }, new List<int>(Rtcm(name).Keys).ToArray());
+                double period = (stat.TimeStamp - stat.PreviousTimeStamp).TotalSeconds;
+                Assert.InRange(period, 0.5, 1.5);
+                // the assistance layout holds its RTCM monitor (View assistance)
+                Assert.True(session.TSL[name].LoadFormDecodingRTCM(false));
+            }
+            finally
+            {
+                caster.Kill();
+                caster.WaitForExit(5000);
+                caster.Dispose();
+            }
+        }
+
+        [Fact]
+        public void AssistanceWhereNothingListens_DoesNotStartAndStaysDisconnected()
+        {
+            int port = FreePort();
+            string name = "nocaster_" + port;
+            Assert.True(session.AddAssitance(Identity(name, port)));
+
+            Assert.False(((IGNSSStation)GSM.IAssistance(name)).Start(StreamRouter.TYPE.ASSISTANCE));
+            Assert.False(GSM.Manager.GetAssistanceInformation(name).Connected);
+            Assert.Empty(GSM.GetMD_Product(name).GetRtcmMsg());
+        }
+
+        private static Dictionary<int, MD_Product.RTCMStatistics> Rtcm(string name)
+        {
+            // GetRtcmMsg copies the statistics while the decoder may add to them: try again then
+            for (int i = 0; ; i++)
+            {
+                try { return GSM.GetMD_Product(name).GetRtcmMsg() ?? new Dictionary<int, MD_Product.RTCMStatistics>(); }
+                catch (InvalidOperationException) when (i < 5) { Thread.Sleep(10); }
+            }
+        }
+
+        private static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary> The caster stand-in on 127.0.0.1:port, for a station near Grenoble. </summary>
+        private static Process StartCaster(int port)
+        {
+            string script = Path.Combine(RepositoryRoot(), "stubs", "caster", "caster.py");
+            Process p = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" {port} 45.19 5.72 212.0")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            Assert.StartsWith("listening", p.StandardOutput.ReadLine());
+            return p;
+        }
+
+        private static string RepositoryRoot()
+        {
+            string d = AppDomain.CurrentDomain.BaseDirectory;
+            while (d != null && !File.Exists(Path.Combine(d, "stubs", "caster", "caster.py")))
+                d = Path.GetDirectoryName(d.TrimEnd(Path.DirectorySeparatorChar));
+            return d;
+        }
+
+        private static bool WaitFor(Func<bool> cond, int ms)
+        {
+            for (int i = 0; i < ms / 50 && !cond(); i++)
+                Thread.Sleep(50);
+            return cond();
+        }
+    }
+}
