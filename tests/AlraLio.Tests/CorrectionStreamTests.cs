@@ -4,7 +4,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
+using System.Xml.Serialization;
 
 using AlraLio;
 using AlraLio.Assistance;
@@ -61,36 +63,64 @@ namespace AlraLio.Tests
                 return AssistanceStationIdentity.Factory(name, control.LoadChoice(), new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.RTCM_3_5 });
         }
 
+        /// <summary>
+        /// The assistance form on a saved setup naming the caster: Connect adds the source to the
+        /// session and starts it; the stand-in's 1005, sent once a second, is framed, checked and
+        /// counted by the RTCM decoder with the period the RTCM monitor shows; Connect again
+        /// stops and removes it.
+        /// </summary>
         [Fact]
-        public void AssistanceOnTheCaster_ReceivesAndDecodesItsFramesOnceASecond()
+        public void AssistanceFormOnTheCaster_ReceivesAndDecodesItsFramesOnceASecond()
         {
             int port = FreePort();
+            string name = "caster_" + port;
+            // the user data folder of the form's saved setups (AppSettings.GetLocalUserData)
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+            TSession previous = AppSession.GetApplicationSession();
+            AppSession.Factory(session);
             Process caster = StartCaster(port);
             try
             {
-                string name = "caster_" + port;
-                Assert.True(session.AddAssitance(Identity(name, port)));
-                // one assistance a session: a second source is refused
-                Assert.False(session.AddAssitance(Identity(name + "b", port)));
+                string saved = Path.Combine(Tools.AppSettings.GetLocalUserData(), "Assistance0.xml");
+                Directory.CreateDirectory(Path.GetDirectoryName(saved));
+                using (StreamWriter w = new StreamWriter(saved))
+                    new XmlSerializer(typeof(AssistanceSetup)).Serialize(w, new AssistanceSetup
+                    {
+                        AssistanceName = name,
+                        AssType = AssistanceSetup.AssistanceType.ETHERNET,
+                        EthSetup = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString() },
+                    });
 
-                Assert.True(((IGNSSStation)GSM.IAssistance(name)).Start(StreamRouter.TYPE.ASSISTANCE));
-                Assert.True(GSM.Manager.GetAssistanceInformation(name).Connected);
+                using (FormAssistanceEdition form = new FormAssistanceEdition(0))
+                {
+                    MethodInfo connect = typeof(FormAssistanceEdition).GetMethod("BT_CONNECT_Click", BindingFlags.Instance | BindingFlags.NonPublic);
+                    connect.Invoke(form, new object[] { form, EventArgs.Empty });
+                    Assert.Equal(new[] { name }, session.LstAssistances.ToArray());
+                    Assert.True(GSM.Manager.GetAssistanceInformation(name).Connected);
+                    // one assistance a session: a second source is refused
+                    Assert.False(session.AddAssitance(Identity(name + "b", port)));
 
-                // the stand-in sends a 1005 (station position) once a second: framed, checked and
-                // counted by the RTCM decoder, the period shown by the RTCM monitor is a second
-                Assert.True(WaitFor(() => Rtcm(name).ContainsKey(1005) && Rtcm(name)[1005].FreeCounter >= 2, 6000));
-                MD_Product.RTCMStatistics stat = Rtcm(name)[1005];
-                Assert.Equal(new[] { 1005 }, new List<int>(Rtcm(name).Keys).ToArray());
-                double period = (stat.TimeStamp - stat.PreviousTimeStamp).TotalSeconds;
-                Assert.InRange(period, 0.5, 1.5);
-                // the assistance layout holds its RTCM monitor (View assistance)
-                Assert.True(session.TSL[name].LoadFormDecodingRTCM(false));
+                    Assert.True(WaitFor(() => Rtcm(name).ContainsKey(1005) && Rtcm(name)[1005].FreeCounter >= 2, 6000));
+                    MD_Product.RTCMStatistics stat = Rtcm(name)[1005];
+                    Assert.Equal(new[] { 1005 }, new List<int>(Rtcm(name).Keys).ToArray());
+                    Assert.InRange((stat.TimeStamp - stat.PreviousTimeStamp).TotalSeconds, 0.5, 1.5);
+                    // the assistance layout holds its RTCM monitor (View assistance)
+                    Assert.True(session.TSL[name].LoadFormDecodingRTCM(false));
+
+                    // Connect again: the source is stopped and leaves the session
+                    connect.Invoke(form, new object[] { form, EventArgs.Empty });
+                    Assert.Null(GSM.IAssistance(name));
+                    Assert.Empty(session.LstAssistances);
+                }
             }
             finally
             {
                 caster.Kill();
                 caster.WaitForExit(5000);
                 caster.Dispose();
+                AppSession.Factory(previous);
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             }
         }
 

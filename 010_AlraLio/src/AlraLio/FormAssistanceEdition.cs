@@ -164,7 +164,7 @@ namespace AlraLio
 			AS.EthSetup = null;
 			AS.SerialSetup = new TSerialSettings("");
 			AS.AssType = AssistanceSetup.AssistanceType.UART;
-			TLP_MAIN.Controls.Add((Control)new UARTSetup(AS.SerialSetup));
+			TLP_MAIN.Controls.Add((Control)new UARTSetup(AS.SerialSetup), 0, 1);
 		}
 
 		public void LoadWidgets()
@@ -176,10 +176,10 @@ namespace AlraLio
 			switch (AS.AssType)
 			{
 			case AssistanceSetup.AssistanceType.UART:
-				TLP_MAIN.Controls.Add((Control)new UARTSetup(AS.SerialSetup));
+				TLP_MAIN.Controls.Add((Control)new UARTSetup(AS.SerialSetup), 0, 1);
 				break;
 			case AssistanceSetup.AssistanceType.ETHERNET:
-				TLP_MAIN.Controls.Add((Control)new EthernetSetup(AS.EthSetup));
+				TLP_MAIN.Controls.Add((Control)new EthernetSetup(AS.EthSetup), 0, 1);
 				break;
 			}
 			CB_CONNECT_AT_STARTUP.Checked = AS.ConnectAtStartup;
@@ -204,7 +204,7 @@ namespace AlraLio
 				{
 					assistanceStationIdentity = AssistanceStationIdentity.Factory(TB_ASSISTANCE_NAME.Text, ((EthernetSetup)TLP_MAIN.GetControlFromPosition(0, 1)).LoadChoice(), new List<DECODER_TYPE>
 					{
-						DECODER_TYPE.NMEA_3_X
+						DECODER_TYPE.RTCM_3_5
 					});
 				}
 				if (AppSession.GetApplicationSession()?.AddAssitance(assistanceStationIdentity) == true)
