@@ -28,14 +28,16 @@ namespace AlraLio.Tests
     {
         private readonly string dir;
         private readonly TSession session = new TSession();
+        private readonly System.Configuration.ApplicationSettingsBase coreSettings = (System.Configuration.ApplicationSettingsBase)
+            typeof(GSM).Assembly.GetType("GNSSStationCore.Properties.Settings").GetProperty("Default").GetValue(null);
+        private readonly object streamLog;
 
         public CorrectionStreamTests()
         {
             dir = Path.Combine(Path.GetTempPath(), "correction_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             // where an Ethernet assistance writes its stream (a user setting of GNSSStationCore)
-            System.Configuration.ApplicationSettingsBase coreSettings = (System.Configuration.ApplicationSettingsBase)
-                typeof(GSM).Assembly.GetType("GNSSStationCore.Properties.Settings").GetProperty("Default").GetValue(null);
+            streamLog = coreSettings["StreamLog"];
             coreSettings["StreamLog"] = dir;
         }
 
@@ -43,6 +45,7 @@ namespace AlraLio.Tests
         {
             foreach (string name in new List<string>(session.LstAssistances))
                 session.RemoveAssistance(name);
+            coreSettings["StreamLog"] = streamLog;
             try { Directory.Delete(dir, true); } catch (IOException) { }
         }
 
