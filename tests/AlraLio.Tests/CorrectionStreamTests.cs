@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml.Serialization;
 
 using AlraLio;
@@ -125,6 +126,40 @@ namespace AlraLio.Tests
                 AppSession.Factory(previous);
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             }
+        }
+
+        /// <summary>
+        /// No saved setup: the form offers a serial source; choosing Ethernet puts the caster's
+        /// address fields in the link cell in its place.
+        /// </summary>
+        [Fact]
+        public void AssistanceFormWithoutSetup_OffersSerialThenEthernetInTheLinkCell()
+        {
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+            try
+            {
+                using (FormAssistanceEdition form = new FormAssistanceEdition(0))
+                {
+                    TableLayoutPanel main = (TableLayoutPanel)Field(form, "TLP_MAIN");
+                    Assert.IsType<UARTSetup>(main.GetControlFromPosition(0, 1));
+
+                    ((ComboBox)Field(form, "CB_ASSISTANCE_TYPE")).Text = "ETHERNET";
+                    typeof(FormAssistanceEdition).GetMethod("CB_ASSISTANCE_TYPE_SelectedIndexChanged", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(form, new object[] { form, EventArgs.Empty });
+                    Assert.IsType<EthernetSetup>(main.GetControlFromPosition(0, 1));
+                    Assert.Equal(3, main.Controls.Count);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            }
+        }
+
+        private static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
         }
 
         [Fact]
