@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+
+using AlraLio;
+using AlraLio.Assistance;
+using AlraLio.Controls;
+using GNSSStationCore;
+using Xunit;
+using Decoder = GNSSStationCore.Decoder;
+
+namespace AlraLio.Tests
+{
+    /// <summary>
+    /// The correction stream of 010_AlraLio: an assistance source set up as the assistance form
+    /// sets it up (saved setup, Ethernet control, session, station started on its assistance
+    /// route), fed by the caster stand-in (stubs/caster/caster.py) on loopback. The setup form
+    /// itself is behind the licence gate: its steps are called directly.
+    /// </summary>
+    [Collection("GNSSStationCore")]
+    public class CorrectionStreamTests : IDisposable
+    {
+        private readonly string dir;
+        private readonly TSession session = new TSession();
+        private readonly System.Configuration.ApplicationSettingsBase coreSettings = (System.Configuration.ApplicationSettingsBase)
+            typeof(GSM).Assembly.GetType("GNSSStationCore.Properties.Settings").GetProperty("Default").GetValue(null);
+        private readonly object streamLog;
+
+        public CorrectionStreamTests()
+        {
+            dir = Path.Combine(Path.GetTempPath(), "correction_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            // where an Ethernet assistance writes its stream (a user setting of GNSSStationCore)
+            streamLog = coreSettings["StreamLog"];
+            coreSettings["StreamLog"] = dir;
+        }
+
+        public void Dispose()
+        {
+            foreach (string name in new List<string>(session.LstAssistances))
+                session.RemoveAssistance(name);
+            coreSettings["StreamLog"] = streamLog;
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// The caster's address as the user saves it (an assistance setup of Ethernet type),
+        /// read back through the form's Ethernet control, and handed to the session as the form's
+        /// Connect does.
+        /// </summary>
+        private AssistanceStationIdentity Identity(string name, int port)
+        {
+            AssistanceSetup setup = new AssistanceSetup
+            {
+                AssistanceName = name,
+                AssType = AssistanceSetup.AssistanceType.ETHERNET,
+                EthSetup = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString() },
+            };
+            using (EthernetSetup control = new EthernetSetup(setup.EthSetup))
+                return AssistanceStationIdentity.Factory(name, control.LoadChoice(), new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.RTCM_3_5 });
+        }
+
+        /// <summary>
+        /// The assistance form on a saved setup naming the caster: Connect adds the source to the
+        /// session and starts it; the stand-in's 1005, sent once a second, is framed, checked and
+        /// counted by the RTCM decoder with the period the RTCM monitor shows; Connect again
+        /// stops and removes it.
+        /// </summary>
+        [Fact]
+        public void AssistanceFormOnTheCaster_ReceivesAndDecodesItsFramesOnceASecond()
+        {
+            int port = FreePort();
+            string name = "caster_" + port;
+            // the user data folder of the form's saved setups (AppSettings.GetLocalUserData)
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+            TSession previous = AppSession.GetApplicationSession();
+            AppSession.Factory(session);
+            Process caster = StartCaster(port);
+            try
+            {
+                string saved = Path.Combine(Tools.AppSettings.GetLocalUserData(), "Assistance0.xml");
+                Directory.CreateDirectory(Path.GetDirectoryName(saved));
+                using (StreamWriter w = new StreamWriter(saved))
+                    new XmlSerializer(typeof(AssistanceSetup)).Serialize(w, new AssistanceSetup
+                    {
+                        AssistanceName = name,
+                        AssType = AssistanceSetup.AssistanceType.ETHERNET,
+                        EthSetup = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString() },
+                    });
+
+                using (FormAssistanceEdition form = new FormAssistanceEdition(0))
+                {
+                    MethodInfo connect = typeof(FormAssistanceEdition).GetMethod("BT_CONNECT_Click", BindingFlags.Instance | BindingFlags.NonPublic);
+                    connect.Invoke(form, new object[] { form, EventArgs.Empty });
+                    Assert.Equal(new[] { name }, session.LstAssistances.ToArray());
+                    Assert.True(GSM.Manager.GetAssistanceInformation(name).Connected);
+                    // one assistance a session: a second source is refused
+                    Assert.False(session.AddAssitance(Identity(name + "b", port)));
+
+                    Assert.True(WaitFor(() => Rtcm(name).ContainsKey(1005) && Rtcm(name)[1005].FreeCounter >= 2, 6000));
+                    MD_Product.RTCMStatistics stat = Rtcm(name)[1005];
+                    Assert.Equal(new[] { 1005 }, new List<int>(Rtcm(name).Keys).ToArray());
+                    Assert.InRange((stat.TimeStamp - stat.PreviousTimeStamp).TotalSeconds, 0.5, 1.5);
+                    // the assistance layout holds its RTCM monitor (View assistance)
+                    Assert.True(session.TSL[name].LoadFormDecodingRTCM(false));
+
+                    // Connect again: the source is stopped and leaves the session
+                    connect.Invoke(form, new object[] { form, EventArgs.Empty });
+                    Assert.Null(GSM.IAssistance(name));
+                    Assert.Empty(session.LstAssistances);
+                }
+            }
+            finally
+            {
+                caster.Kill();
+                caster.WaitForExit(5000);
+                caster.Dispose();
+                AppSession.Factory(previous);
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            }
+        }
+
+        /// <summary>
+        /// No saved setup: the form offers a serial source; choosing Ethernet puts the caster's
+        /// address fields in the link cell in its place.
+        /// </summary>
+        [Fact]
+        public void AssistanceFormWithoutSetup_OffersSerialThenEthernetInTheLinkCell()
+        {
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+            try
+            {
+                using (FormAssistanceEdition form = new FormAssistanceEdition(0))
+                {
+                    TableLayoutPanel main = (TableLayoutPanel)Field(form, "TLP_MAIN");
+                    Assert.IsType<UARTSetup>(main.GetControlFromPosition(0, 1));
+
+                    ((ComboBox)Field(form, "CB_ASSISTANCE_TYPE")).Text = "ETHERNET";
+                    typeof(FormAssistanceEdition).GetMethod("CB_ASSISTANCE_TYPE_SelectedIndexChanged", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(form, new object[] { form, EventArgs.Empty });
+                    Assert.IsType<EthernetSetup>(main.GetControlFromPosition(0, 1));
+                    Assert.Equal(3, main.Controls.Count);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            }
+        }
+
+        private static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        [Fact]
+        public void AssistanceWhereNothingListens_DoesNotStartAndStaysDisconnected()
+        {
+            int port = FreePort();
+            string name = "nocaster_" + port;
+            Assert.True(session.AddAssitance(Identity(name, port)));
+
+            Assert.False(((IGNSSStation)GSM.IAssistance(name)).Start(StreamRouter.TYPE.ASSISTANCE));
+            Assert.False(GSM.Manager.GetAssistanceInformation(name).Connected);
+            Assert.Empty(GSM.GetMD_Product(name).GetRtcmMsg());
+        }
+
+        private static Dictionary<int, MD_Product.RTCMStatistics> Rtcm(string name)
+        {
+            // GetRtcmMsg copies the statistics while the decoder may add to them: try again then
+            for (int i = 0; ; i++)
+            {
+                try { return GSM.GetMD_Product(name).GetRtcmMsg() ?? new Dictionary<int, MD_Product.RTCMStatistics>(); }
+                catch (InvalidOperationException) when (i < 5) { Thread.Sleep(10); }
+            }
+        }
+
+        private static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary> The caster stand-in on 127.0.0.1:port, for a station near Grenoble. </summary>
+        private static Process StartCaster(int port)
+        {
+            string script = Path.Combine(RepositoryRoot(), "stubs", "caster", "caster.py");
+            Process p = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" {port} 45.19 5.72 212.0")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            Assert.StartsWith("listening", p.StandardOutput.ReadLine());
+            return p;
+        }
+
+        private static string RepositoryRoot()
+        {
+            string d = AppDomain.CurrentDomain.BaseDirectory;
+            while (d != null && !File.Exists(Path.Combine(d, "stubs", "caster", "caster.py")))
+                d = Path.GetDirectoryName(d.TrimEnd(Path.DirectorySeparatorChar));
+            return d;
+        }
+
+        private static bool WaitFor(Func<bool> cond, int ms)
+        {
+            for (int i = 0; i < ms / 50 && !cond(); i++)
+                Thread.Sleep(50);
+            return cond();
+        }
+    }
+}
