@@ -98,6 +98,9 @@ namespace AlraLio.Tests
             [System.Runtime.CompilerServices.ModuleInitializer]
             internal static void Start()
             {
+                // Tests make windows on their own threads too; Mono's X input-method calls are not
+                // under its Xlib lock, and two threads in them at once crashed the test host.
+                Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
                 ManualResetEvent ready = new ManualResetEvent(false);
                 Thread loop = new Thread(() =>
                 {
