@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -15,6 +16,7 @@ using AlraLio.Controls;
 using GNSSStationCore;
 using Xunit;
 using Decoder = GNSSStationCore.Decoder;
+using WindowThread = AlraLio.Tests.RecordReplayTests.WindowThread;
 
 namespace AlraLio.Tests
 {
@@ -70,56 +72,58 @@ namespace AlraLio.Tests
         /// <summary>
         /// The assistance form on a saved setup naming the caster: Connect adds the source to the
         /// session and starts it; the stand-in's 1005, sent once a second, is framed, checked and
-        /// counted by the RTCM decoder with the period the RTCM monitor shows; Connect again
-        /// stops and removes it.
+        /// counted by the RTCM decoder; View assistance shows it in the RTCM monitor with its
+        /// period; Connect again stops and removes it.
         /// </summary>
         [Fact]
-        public void AssistanceFormOnTheCaster_ReceivesAndDecodesItsFramesOnceASecond()
+        public void AssistanceFormOnTheCaster_ReceivesDecodesAndShowsItsFramesOnceASecond()
         {
             int port = FreePort();
             string name = "caster_" + port;
-            // the user data folder of the form's saved setups (AppSettings.GetLocalUserData)
             string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
             TSession previous = AppSession.GetApplicationSession();
             AppSession.Factory(session);
             Process caster = StartCaster(port);
+            FormAssistanceEdition form = null;
+            Form main = null;
             try
             {
-                string saved = Path.Combine(Tools.AppSettings.GetLocalUserData(), "Assistance0.xml");
-                Directory.CreateDirectory(Path.GetDirectoryName(saved));
-                using (StreamWriter w = new StreamWriter(saved))
-                    new XmlSerializer(typeof(AssistanceSetup)).Serialize(w, new AssistanceSetup
-                    {
-                        AssistanceName = name,
-                        AssType = AssistanceSetup.AssistanceType.ETHERNET,
-                        EthSetup = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString() },
-                    });
+                SaveSetup(name, port, EthernetSettings.PROTOCOL.TCPIP);
+                Ui(() => form = new FormAssistanceEdition(0));
+                Ui(() => Connect(form));
+                Assert.Equal(new[] { name }, session.LstAssistances.ToArray());
+                Assert.True(GSM.Manager.GetAssistanceInformation(name).Connected);
+                // one assistance a session: a second source is refused
+                Assert.False(session.AddAssitance(Identity(name + "b", port)));
 
-                using (FormAssistanceEdition form = new FormAssistanceEdition(0))
+                Assert.True(WaitFor(() => Rtcm(name).ContainsKey(1005) && Rtcm(name)[1005].FreeCounter >= 2, 6000));
+                MD_Product.RTCMStatistics stat = Rtcm(name)[1005];
+                Assert.Equal(new[] { 1005 }, new List<int>(Rtcm(name).Keys).ToArray());
+                Assert.InRange((stat.TimeStamp - stat.PreviousTimeStamp).TotalSeconds, 0.5, 1.5);
+
+                // View assistance (MainViewAssistanceMonitor): the layout's RTCM monitor in the main window
+                Ui(() =>
                 {
-                    MethodInfo connect = typeof(FormAssistanceEdition).GetMethod("BT_CONNECT_Click", BindingFlags.Instance | BindingFlags.NonPublic);
-                    connect.Invoke(form, new object[] { form, EventArgs.Empty });
-                    Assert.Equal(new[] { name }, session.LstAssistances.ToArray());
-                    Assert.True(GSM.Manager.GetAssistanceInformation(name).Connected);
-                    // one assistance a session: a second source is refused
-                    Assert.False(session.AddAssitance(Identity(name + "b", port)));
-
-                    Assert.True(WaitFor(() => Rtcm(name).ContainsKey(1005) && Rtcm(name)[1005].FreeCounter >= 2, 6000));
-                    MD_Product.RTCMStatistics stat = Rtcm(name)[1005];
-                    Assert.Equal(new[] { 1005 }, new List<int>(Rtcm(name).Keys).ToArray());
-                    Assert.InRange((stat.TimeStamp - stat.PreviousTimeStamp).TotalSeconds, 0.5, 1.5);
-                    // the assistance layout holds its RTCM monitor (View assistance)
+                    main = new Form { IsMdiContainer = true };
+                    main.Show();
                     Assert.True(session.TSL[name].LoadFormDecodingRTCM(false));
+                    session.TSL[name].formMonitoringRTCM.ToggleView(main);
+                });
+                DataGridView grid = (DataGridView)Field(session.TSL[name].formMonitoringRTCM, "DGV_RTCM_FRAMES");
+                string[] row = null;
+                Assert.True(WaitFor(() => (row = (string[])WindowThread.Ui.Invoke((Func<string[]>)(() => grid.Rows.Count == 0 ? null
+                    : new[] { (string)grid.Rows[0].Cells[0].Value, (string)grid.Rows[0].Cells[1].Value, (string)grid.Rows[0].Cells[3].Value })))
+                    != null, 4000));
+                Assert.Equal(new[] { "Stationary RTK Reference Station ARP", "1005", "1.0 s" }, row);
 
-                    // Connect again: the source is stopped and leaves the session
-                    connect.Invoke(form, new object[] { form, EventArgs.Empty });
-                    Assert.Null(GSM.IAssistance(name));
-                    Assert.Empty(session.LstAssistances);
-                }
+                // Connect again: the source is stopped and leaves the session
+                Ui(() => Connect(form));
+                Assert.Null(GSM.IAssistance(name));
+                Assert.Empty(session.LstAssistances);
             }
             finally
             {
+                Ui(() => { form?.Dispose(); main?.Dispose(); });
                 caster.Kill();
                 caster.WaitForExit(5000);
                 caster.Dispose();
@@ -129,26 +133,139 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
-        /// No saved setup: the form offers a serial source; choosing Ethernet puts the caster's
-        /// address fields in the link cell in its place.
+        /// A saved setup naming the caster over UDP: the form's Ethernet control shows UDP and
+        /// Connect opens the source over UDP; the caster learns of it from its first datagram and
+        /// sends it its frames. Record assistance (CTRL resumed, then suspended) writes them whole,
+        /// as received, to the file it names.
         /// </summary>
         [Fact]
-        public void AssistanceFormWithoutSetup_OffersSerialThenEthernetInTheLinkCell()
+        public void AssistanceOverUdp_ReceivesTheCasterFramesAndRecordsThem()
+        {
+            int port = FreePort();
+            string name = "udpcaster_" + port;
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            TSession previous = AppSession.GetApplicationSession();
+            AppSession.Factory(session);
+            Process caster = StartCaster(port);
+            FormAssistanceEdition form = null;
+            try
+            {
+                SaveSetup(name, port, EthernetSettings.PROTOCOL.UDP);
+                Ui(() =>
+                {
+                    form = new FormAssistanceEdition(0);
+                    form.Show();
+                    EthernetSetup link = (EthernetSetup)((TableLayoutPanel)Field(form, "TLP_MAIN")).GetControlFromPosition(0, 1);
+                    Assert.Equal("UDP", ((ComboBox)Field(link, "CB_PROTOCOL")).Text);
+                    Connect(form);
+                });
+                Assert.True(GSM.Manager.GetAssistanceInformation(name).Connected);
+                // (the counter is the decoder's count of the message once it is listed)
+                Assert.True(WaitFor(() => Rtcm(name).ContainsKey(1005) && Rtcm(name)[1005].FreeCounter >= 2, 5000), "no frame over UDP");
+
+                IGNSSStationAssistance station = GSM.IAssistance(name);
+                station.Resume(GNSSTag.Factory(null, "CTRL", null));
+                Assert.True(GSM.Manager.GetAssistanceInformation(name).Record_Assistance);
+                ulong counted = Rtcm(name)[1005].FreeCounter;
+                Assert.True(WaitFor(() => Rtcm(name)[1005].FreeCounter >= counted + 2, 4000));
+                List<string> records = new List<string>();
+                station.RegisterServiceEvent((sender, evt) =>
+                {
+                    foreach (StreamRouterEvent sre in evt.lSRE)
+                        foreach (StreamPortEvent spe in sre.lportevents)
+                            if (spe.Media == "IOFILE" && spe.Message == "file closed")
+                                records.Add(spe.Name);
+                });
+                station.Suspend(GNSSTag.Factory(null, "CTRL", null));
+                station.RegisterServiceEvent(null);
+
+                byte[] log = File.ReadAllBytes(Assert.Single(records));
+                // 1005 frames of 25 bytes (preamble, length 19, message, CRC), all alike
+                Assert.True(log.Length >= 2 * 25 && log.Length % 25 == 0, "recorded " + log.Length + " bytes");
+                Assert.Equal(new byte[] { 0xD3, 0x00, 19 }, log.Take(3).ToArray());
+                for (int i = 25; i < log.Length; i += 25)
+                    Assert.Equal(log.Take(25).ToArray(), log.Skip(i).Take(25).ToArray());
+
+                Ui(() => Connect(form));
+                Assert.Null(GSM.IAssistance(name));
+            }
+            finally
+            {
+                Ui(() => form?.Dispose());
+                caster.Kill();
+                caster.WaitForExit(5000);
+                caster.Dispose();
+                AppSession.Factory(previous);
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            }
+        }
+
+        /// <summary>
+        /// The saved assistance setup the form loads (Assistance0.xml in the user data folder,
+        /// AppSettings.GetLocalUserData), here of Ethernet type naming the caster.
+        /// </summary>
+        private void SaveSetup(string name, int port, EthernetSettings.PROTOCOL protocol)
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+            string saved = Path.Combine(Tools.AppSettings.GetLocalUserData(), "Assistance0.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(saved));
+            using (StreamWriter w = new StreamWriter(saved))
+                new XmlSerializer(typeof(AssistanceSetup)).Serialize(w, new AssistanceSetup
+                {
+                    AssistanceName = name,
+                    AssType = AssistanceSetup.AssistanceType.ETHERNET,
+                    EthSetup = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString(), Protocol = protocol },
+                });
+        }
+
+        private static void Connect(FormAssistanceEdition form)
+        {
+            typeof(FormAssistanceEdition).GetMethod("BT_CONNECT_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(form, new object[] { form, EventArgs.Empty });
+        }
+
+        private static void Ui(Action a)
+        {
+            WindowThread.Ui.Invoke((MethodInvoker)(() => a()));
+        }
+
+        /// <summary>
+        /// No saved setup: the form offers a serial source; choosing Ethernet puts the caster's
+        /// address fields in the link cell in its place, and Save keeps the protocol chosen there.
+        /// </summary>
+        [Fact]
+        public void AssistanceFormWithoutSetup_OffersSerialThenEthernetAndSavesTheProtocolChosen()
         {
             string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+            // the user data folder the program makes at its start
+            Directory.CreateDirectory(Tools.AppSettings.GetLocalUserData());
             try
             {
-                using (FormAssistanceEdition form = new FormAssistanceEdition(0))
+                Ui(() =>
                 {
-                    TableLayoutPanel main = (TableLayoutPanel)Field(form, "TLP_MAIN");
-                    Assert.IsType<UARTSetup>(main.GetControlFromPosition(0, 1));
+                    using (FormAssistanceEdition form = new FormAssistanceEdition(0))
+                    {
+                        form.Show();
+                        TableLayoutPanel main = (TableLayoutPanel)Field(form, "TLP_MAIN");
+                        Assert.IsType<UARTSetup>(main.GetControlFromPosition(0, 1));
 
-                    ((ComboBox)Field(form, "CB_ASSISTANCE_TYPE")).Text = "ETHERNET";
-                    typeof(FormAssistanceEdition).GetMethod("CB_ASSISTANCE_TYPE_SelectedIndexChanged", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(form, new object[] { form, EventArgs.Empty });
-                    Assert.IsType<EthernetSetup>(main.GetControlFromPosition(0, 1));
-                    Assert.Equal(3, main.Controls.Count);
+                        ((ComboBox)Field(form, "CB_ASSISTANCE_TYPE")).SelectedItem = "ETHERNET";
+                        EthernetSetup link = Assert.IsType<EthernetSetup>(main.GetControlFromPosition(0, 1));
+                        Assert.Equal(3, main.Controls.Count);
+
+                        ComboBox protocol = (ComboBox)Field(link, "CB_PROTOCOL");
+                        Assert.Equal(new object[] { "TCP IP", "UDP" }, protocol.Items.Cast<object>().ToArray());
+                        protocol.SelectedItem = "UDP";
+                        typeof(FormAssistanceEdition).GetMethod("BT_SAVE_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(form, new object[] { form, EventArgs.Empty });
+                    }
+                });
+                using (StreamReader r = new StreamReader(Path.Combine(Tools.AppSettings.GetLocalUserData(), "Assistance0.xml")))
+                {
+                    AssistanceSetup saved = (AssistanceSetup)new XmlSerializer(typeof(AssistanceSetup)).Deserialize(r);
+                    Assert.Equal(AssistanceSetup.AssistanceType.ETHERNET, saved.AssType);
+                    Assert.Equal(EthernetSettings.PROTOCOL.UDP, saved.EthSetup.Protocol);
                 }
             }
             finally

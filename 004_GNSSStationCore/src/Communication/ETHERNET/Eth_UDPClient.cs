@@ -89,6 +89,9 @@ namespace GNSSStationCore.Communication.ETHERNET
                 {
                     ep = new IPEndPoint(IPAddress.Parse(eth_credentials.ServerAddress), Int32.Parse(eth_credentials.PortName));
                     _UdpClient.Connect(ep);
+                    // A first datagram makes the client known to the server, which sends to it
+                    // from then on (one byte: Mono sends no empty datagram).
+                    _UdpClient.Send(new byte[1], 1);
                     ok = true;
                 }
                 catch (SocketException ex)

@@ -28,6 +28,7 @@ namespace AlraLio.Controls
             // ToList copies the keys because DataSource needs an IList, which a key collection is
             // not.
             this.CB_PROTOCOL.DataSource = EthernetSettings.DString2Protocol.Keys.ToList();
+            this.CB_PROTOCOL.Text = EthernetSettings.DProtocol2String[ES.Protocol];
             this.TB_PORTNAME.Text = ES.PortName;
             this.TB_SERVER_ADDRESS.Text = ES.ServerAddress;
             // The CheckedChanged handler, and so the proxy button's state, runs only if this
@@ -84,7 +85,8 @@ namespace AlraLio.Controls
                 PortName = this.TB_PORTNAME.Text,
                 ProxyUsed = this.CB_USE_PROXY.Checked,
                 ServerAddress = this.TB_SERVER_ADDRESS.Text,
-                ServerCredential = this.CB_CREDENTIALS.Checked
+                ServerCredential = this.CB_CREDENTIALS.Checked,
+                Protocol = EthernetSettings.DString2Protocol[this.CB_PROTOCOL.Text]
             };
 
         }
