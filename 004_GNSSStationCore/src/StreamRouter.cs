@@ -71,18 +71,21 @@ namespace GNSSStationCore
             }
         }
         /// <summary>
-        /// Called by the input port for each chunk read. The lock keeps Add and Remove from
-        /// changing the list while it is being walked. A Write that blocks holds the lock for every
-        /// other output.
+        /// Called by the input port for each chunk read. The outputs are walked in a copy taken
+        /// under the lock, so Add and Remove do not change the list being walked; the writes run
+        /// outside it, as a decoder's write takes the station manager's lock, which is held while
+        /// the manager adds or removes an output (a rover subscribing to an assistance).
         /// </summary>
         public void InDataTransfer(byte[] ByteArray, ulong length)
         {
+            IStreamPort[] outs;
             lock (Lockoutlist)
             {
-                foreach (IStreamPort isp in Outs)
-                {
-                    isp.Write(ByteArray, length);
-                }
+                outs = Outs.ToArray();
+            }
+            foreach (IStreamPort isp in outs)
+            {
+                isp.Write(ByteArray, length);
             }
         }
 

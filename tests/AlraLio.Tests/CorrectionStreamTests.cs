@@ -29,6 +29,20 @@ namespace AlraLio.Tests
     [Collection("GNSSStationCore")]
     public class CorrectionStreamTests : IDisposable
     {
+        [System.Runtime.InteropServices.DllImport("__Internal")]
+        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
+
+        static CorrectionStreamTests()
+        {
+            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open: same mapping as
+            // stubs/receiver/mono-pty (see FWUpgradeTests).
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
+                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
+            }
+        }
+
         private readonly string dir;
         private readonly TSession session = new TSession();
         private readonly System.Configuration.ApplicationSettingsBase coreSettings = (System.Configuration.ApplicationSettingsBase)
@@ -197,6 +211,59 @@ namespace AlraLio.Tests
                 caster.Dispose();
                 AppSession.Factory(previous);
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            }
+        }
+
+        /// <summary>
+        /// A rover of the session taking its corrections from the caster: the assistance route
+        /// hands the stream to the rover's assistance bridge, which decodes it and writes it to
+        /// the rover's assistance port (a pseudo-terminal whose other end the test keeps).
+        /// </summary>
+        [Fact(Skip = "the rover's serial port opens on Mono with the TPort of the sessions issue (not merged yet)")]
+        public void RoverWithTheCasterAsAssistance_GetsTheFramesOnItsAssistancePort()
+        {
+            int port = FreePort();
+            string name = "fwdcaster_" + port;
+            string rover = "fwdrover_" + port;
+            if (Tools.AppSettings.Settings == null)
+                Tools.AppSettings.Settings = new Tools.Preferences();
+            string logPath = Tools.AppSettings.Settings.User.LogPath;
+            Tools.AppSettings.Settings.User.LogPath = dir;
+            string link = Path.Combine(dir, "ttyRTK");
+            string received = Path.Combine(dir, "received.bin");
+            // the receiver's side of the line: what reaches it is kept in a file
+            Process line = Process.Start(new ProcessStartInfo("socat",
+                "-u pty,raw,echo=0,link=\"" + link + "\" CREATE:\"" + received + "\"") { UseShellExecute = false });
+            Process caster = StartCaster(port);
+            try
+            {
+                Assert.True(WaitFor(() => File.Exists(link), 5000));
+                Assert.True(session.AddAssitance(Identity(name, port)));
+                Assert.True(((IGNSSStation)GSM.IAssistance(name)).Start(StreamRouter.TYPE.ASSISTANCE));
+                Assert.True(GSM.Manager.AddRover(rover, new TeseoInfo(ST_Product.product.GENERIC, new Tools.VersionNumber()), null, null, null, null,
+                    true, name, new TSerialSettings(link, "115200", "8", "None", "One", "500", false)));
+                Assert.True(((IGNSSStation)GSM.IRover(rover)).Start());
+
+                Assert.True(WaitFor(() => new FileInfo(received).Length >= 2 * 25, 5000), "no frame on the rover's port");
+                byte[] got = File.ReadAllBytes(received);
+                Assert.Equal(new byte[] { 0xD3, 0x00, 19 }, got.Take(3).ToArray());
+                Assert.Equal(got.Take(25).ToArray(), got.Skip(25).Take(25).ToArray());
+                // the rover's own RTCM decoder has them too
+                Assert.True(Rtcm(rover).ContainsKey(1005));
+            }
+            finally
+            {
+                if (GSM.IRover(rover) != null)
+                {
+                    ((IGNSSStation)GSM.IRover(rover)).Stop();
+                    GSM.Manager.RemoveRover(rover);
+                }
+                caster.Kill();
+                caster.WaitForExit(5000);
+                caster.Dispose();
+                line.Kill();
+                line.WaitForExit(5000);
+                Tools.AppSettings.Settings.User.LogPath = logPath;
             }
         }
 
