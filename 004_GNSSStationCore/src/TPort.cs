@@ -110,8 +110,8 @@ namespace GNSSStationCore
 			_serialPort.Handshake = Handshake;
 			_serialPort.DtrEnable = bDTR;
 
-			// Zero keeps the SerialPort's own threshold rather than setting it.
-			if (ReceivedByteThreshold != 0)
+			// Zero keeps the SerialPort's own threshold rather than setting it (Mono's setter throws).
+			if (ReceivedByteThreshold != 0 && Type.GetType("Mono.Runtime") == null)
 			{
 				_serialPort.ReceivedBytesThreshold = ReceivedByteThreshold;
 			}
@@ -120,6 +120,9 @@ namespace GNSSStationCore
 				_serialPort.Open();
 				// The stamp is seconds, seven fraction digits and offset, e.g. "07.1234567+02:00".
 				log.SetInfo("{0} Open {1}", DateTime.Now.ToString("ss.fffffffK"), InfoSerial);
+				// Mono's SerialPort never raises DataReceived: a thread polls the port instead
+				if (Type.GetType("Mono.Runtime") != null)
+					new Thread(pollDataReceived) { IsBackground = true }.Start();
 			}
 			catch (IOException ex)
 			{
@@ -161,7 +164,8 @@ namespace GNSSStationCore
 					// if it is busy with messages. This burns any messages.
 					// This merely allows the port to close quickly to be
 					// ready for the next comm session.
-					_serialPort.ReceivedBytesThreshold = 40000;
+					if (Type.GetType("Mono.Runtime") == null)
+						_serialPort.ReceivedBytesThreshold = 40000;
 					_serialPort.ReadTimeout = 20000;
 
 					// Close in separate thread
@@ -236,7 +240,7 @@ namespace GNSSStationCore
 			_serialPort.Handshake = Handshake;
 			_serialPort.DtrEnable = bDTR;
 
-			if (ReceivedByteThreshold != 0)
+			if (ReceivedByteThreshold != 0 && Type.GetType("Mono.Runtime") == null)
 			{
 				_serialPort.ReceivedBytesThreshold = ReceivedByteThreshold;
 			}
@@ -320,6 +324,26 @@ namespace GNSSStationCore
 			GC.SuppressFinalize(this);
 		}
 		#endregion IDisposable Members
+
+		/// <summary>
+		/// Calls objSerialPortCtrl_DataReceived while bytes wait in the port, until the port is closed.
+		/// </summary>
+		private void pollDataReceived()
+		{
+			try
+			{
+				while (_serialPort.IsOpen)
+				{
+					if (_serialPort.BytesToRead > 0)
+						objSerialPortCtrl_DataReceived(_serialPort, null);
+					else
+						Thread.Sleep(10);
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
 
 		private void objSerialPortCtrl_DataReceived(object sender, SerialDataReceivedEventArgs e)
 		{

@@ -220,8 +220,8 @@ namespace AlraLio
             // DTR is always forced on here, while OpenPort uses the saved bDTR setting.
             _serialPort.DtrEnable = true;
 
-            // Zero means the threshold was not configured, so the SerialPort default is kept.
-            if (ReceivedByteThreshold != 0)
+            // Zero means the threshold was not configured, so the SerialPort default is kept (Mono's setter throws).
+            if (ReceivedByteThreshold != 0 && Type.GetType("Mono.Runtime") == null)
             {
                 _serialPort.ReceivedBytesThreshold = ReceivedByteThreshold;
             }
@@ -229,6 +229,9 @@ namespace AlraLio
             try
             {
                 _serialPort.Open();
+                // Mono's SerialPort never raises DataReceived: a thread polls the port instead
+                if (Type.GetType("Mono.Runtime") != null)
+                    new System.Threading.Thread(pollDataReceived) { IsBackground = true }.Start();
             }
             catch (System.IO.IOException ex)
             {
@@ -297,6 +300,26 @@ namespace AlraLio
             }
         }
 
+        /// <summary>
+        /// Calls objSerialPortRead_DataReceived while bytes wait in the port, until the port is closed.
+        /// </summary>
+        private void pollDataReceived()
+        {
+            try
+            {
+                while (_serialPort.IsOpen)
+                {
+                    if (_serialPort.BytesToRead > 0)
+                        objSerialPortRead_DataReceived(_serialPort, null);
+                    else
+                        System.Threading.Thread.Sleep(10);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         private void objSerialPortRead_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             int size = _serialPort.BytesToRead;
@@ -330,7 +353,7 @@ namespace AlraLio
             _serialPort.Handshake = Handshake;
             _serialPort.DtrEnable = bDTR;
 
-            if (ReceivedByteThreshold != 0)
+            if (ReceivedByteThreshold != 0 && Type.GetType("Mono.Runtime") == null)
             {
                 _serialPort.ReceivedBytesThreshold = ReceivedByteThreshold;
             }
