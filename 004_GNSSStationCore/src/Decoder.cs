@@ -60,8 +60,8 @@ namespace GNSSStationCore
       Mode = mode;
     }
     /// <summary>
-    /// Returns null for a decoder type not handled below. For the NMEA types teseoinfo must be
-    /// non-null; the other types do not use it.
+    /// Returns null for a decoder type not handled below. For the NMEA types a null teseoinfo (an
+    /// assistance source) takes the default files; the other types do not use it.
     /// </summary>
     public static StreamPort FactoryDecoder(String devicename, DECODER_TYPE decoder_type, IMetaData imd, TeseoInfo teseoinfo = null)
     {
@@ -72,7 +72,7 @@ namespace GNSSStationCore
         case DECODER_TYPE.DEBUG:
           return new DecoderDebug(devicename, imd);
         case DECODER_TYPE.NMEA_3_X:
-          switch (teseoinfo.GetProductID)
+          switch (teseoinfo?.GetProductID)
           {
             case ST_Product.product.GENERIC:
               return new DecoderNMEA(devicename, decoder_type, imd,
@@ -116,7 +116,7 @@ namespace GNSSStationCore
         // Same product and version selection as NMEA_3_X, but with the V4.10 input descriptor; the
         // output descriptor file is shared.
         case DECODER_TYPE.NMEA_4_10:
-          switch (teseoinfo.GetProductID)
+          switch (teseoinfo?.GetProductID)
           {
             case ST_Product.product.GENERIC:
               return new DecoderNMEA_410(devicename, decoder_type, imd,

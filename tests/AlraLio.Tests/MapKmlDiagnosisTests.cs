@@ -393,7 +393,11 @@ namespace AlraLio.Tests
             }, "No", "Generation done", "Application", "No file");
 
             Assert.Equal(new[] { "Would you like to open report north.html", "Generation done" }, boxes);
-            Assert.Contains("<td>Sequences</td>", File.ReadAllText(Path.Combine(_dir, "diagnosis", "north.html")));
+            string page = File.ReadAllText(Path.Combine(_dir, "diagnosis", "north.html"));
+            Assert.Contains("<td>Sequences</td>", page);
+            // the unknown-commands table (a dictionary) fills the list template as the lists do
+            Assert.Contains("<table class=\"list\">\n\t<tr><th>Line<th colspan=2>Detail", page.Replace("\r\n", "\n"));
+            Assert.DoesNotContain("{List", page);
         }
 
         [Fact]

@@ -61,8 +61,8 @@ namespace drarovel.Diagnosis
 
 		public object GetHTMLScope()
 		{
-			// Anonymous object giving DictionnaryTemplate the Header and Content names.
-			return new { Header = DictionnaryHeader, Content = this.RenderContent() };
+			// Anonymous object giving DictionnaryTemplate the ListHeader and ListContent names.
+			return new { ListHeader = DictionnaryHeader, ListContent = this.RenderContent() };
 		}
 
 		public string ToHTML()
