@@ -10,9 +10,21 @@
  * -4 NMEA seed not written.
  */
 #include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 
 #define BLOCK 32
+
+/* The file names are Windows ones ("<folder>\BinarySeed_....bin"): under MONO_IOMAP the program's own
+ * file calls read '\' as the folder separator, and so does this. */
+static void windows_name(char *name)
+{
+	const char *iomap = getenv("MONO_IOMAP");
+	if (iomap != NULL && *iomap != '\0')
+		for (; *name != '\0'; name++)
+			if (*name == '\\')
+				*name = '/';
+}
 
 static int convert(int argc, char **argv, const char *command)
 {
@@ -24,6 +36,8 @@ static int convert(int argc, char **argv, const char *command)
 
 	if (argc < 6 || strcmp(argv[3], "-c") != 0)
 		return -1;
+	windows_name(argv[4]);
+	windows_name(argv[5]);
 	in = fopen(argv[4], "rb");
 	if (in == NULL)
 		return -3;

@@ -12,6 +12,21 @@
 #include <string.h>
 #include <stdlib.h>
 
+/* The file names are Windows ones ("<folder>\rt_data.json"): under MONO_IOMAP the program's own file
+ * calls read '\' as the folder separator, and so does this (into a copy of the name). */
+static const char *windows_name(const char *name, char *copy, size_t size)
+{
+	const char *iomap = getenv("MONO_IOMAP");
+	char *p;
+	if (iomap == NULL || *iomap == '\0')
+		return name;
+	snprintf(copy, size, "%s", name);
+	for (p = copy; *p != '\0'; p++)
+		if (*p == '\\')
+			*p = '/';
+	return copy;
+}
+
 static void put(FILE *out, const char *body)
 {
 	unsigned char cs = 0;
@@ -29,8 +44,11 @@ __attribute__((visibility("default"))) int JSON_2_NMEA(const char *filename, con
 	size_t n;
 	int count = 0;
 	char *p;
+	char json_name[4096], nmea_name[4096];
 
 	(void)useGSM;
+	json = windows_name(json, json_name, sizeof json_name);
+	filename = windows_name(filename, nmea_name, sizeof nmea_name);
 	in = fopen(json, "rb");
 	if (in == NULL)
 		return -1;

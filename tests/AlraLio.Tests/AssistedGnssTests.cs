@@ -55,7 +55,7 @@ namespace AlraLio.Tests
         /// converted to $PSTMSTAGPSSATSEED commands (one a 32-byte block of the seed) and sent to
         /// the receiver line by line, each after the receiver's answer to the one before.
         /// </summary>
-        [Fact(Skip = "On a fresh clone the converter stand-in is not found once the job has changed the working folder (convert error), and the run then stops; it passes where an earlier build left the converters")]
+        [Fact]
         public void PredictiveSeed_IsDownloadedConvertedAndSentToTheReceiver()
         {
             byte[] seed = Enumerable.Range(0, 64).Select(i => (byte)(i * 7 + 3)).ToArray();
