@@ -75,37 +75,54 @@ namespace AlraLio.Tests
 
         private static string[] RunLog(TabControl tabs) { return ((ListBox)tabs.TabPages[1].Controls[0]).Items.Cast<object>().Select(o => o.ToString()).ToArray(); }
 
-        private static void PumpUntil(Func<bool> done, int timeoutMs)
+        private static bool WaitUntil(Func<bool> done, int timeoutMs)
         {
             Stopwatch sw = Stopwatch.StartNew();
             while (!done() && sw.ElapsedMilliseconds < timeoutMs)
-            {
-                Application.DoEvents();
                 System.Threading.Thread.Sleep(10);
-            }
+            return done();
+        }
+
+        /// <summary>
+        /// Runs the part of a test that makes or drives windows on the tests' window thread, where
+        /// the plan worker's completions are posted too; its failure is thrown here.
+        /// </summary>
+        private static void OnUi(Action action)
+        {
+            Exception failure = null;
+            RecordReplayTests.WindowThread.Ui.Invoke((MethodInvoker)(() =>
+            {
+                try { action(); }
+                catch (Exception e) { failure = e; }
+            }));
+            if (failure != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
         [Fact]
         public void PlanOfVariablesLoopAndDelayCompilesAndRuns()
         {
-            using (FormTestPlan form = new FormTestPlan(new string[0]))
+            OnUi(() =>
             {
-                TabControl tabs = LogTabs();
-                TTest test = new TTest(tabs) { NameTest = "counting" };
-                string[] lines = { "# three turns", "@turns = 0", "LOOP 3", "  @turns += 1", "  DELAY 20", "ENDLOOP", "RANDOMDELAY 5,10" };
-                int index = 0;
+                using (FormTestPlan form = new FormTestPlan(new string[0]))
+                {
+                    TabControl tabs = LogTabs();
+                    TTest test = new TTest(tabs) { NameTest = "counting" };
+                    string[] lines = { "# three turns", "@turns = 0", "LOOP 3", "  @turns += 1", "  DELAY 20", "ENDLOOP", "RANDOMDELAY 5,10" };
+                    int index = 0;
 
-                Assert.True(test.compileCommand(lines, ref index));
-                Assert.Equal(TTest.EStateTest.E_STATE_TEST_COMPILE_OK, test.CompileTestState);
-                Assert.Equal(lines.Length, index);
-                Assert.Contains("Test [counting] compiled successfully", BuildLog(tabs));
+                    Assert.True(test.compileCommand(lines, ref index));
+                    Assert.Equal(TTest.EStateTest.E_STATE_TEST_COMPILE_OK, test.CompileTestState);
+                    Assert.Equal(lines.Length, index);
+                    Assert.Contains("Test [counting] compiled successfully", BuildLog(tabs));
 
-                Stopwatch sw = Stopwatch.StartNew();
-                Assert.True(test.executeCommand(form));
-                Assert.True(sw.ElapsedMilliseconds >= 60);
-                Assert.Equal("3", AlraLio.AppSettings.VarCol.Print("turns"));
-                Assert.Contains(RunLog(tabs), l => l.Contains("Execution of test [counting] terminated successfully"));
-            }
+                    Stopwatch sw = Stopwatch.StartNew();
+                    Assert.True(test.executeCommand(form));
+                    Assert.True(sw.ElapsedMilliseconds >= 60);
+                    Assert.Equal("3", AlraLio.AppSettings.VarCol.Print("turns"));
+                    Assert.Contains(RunLog(tabs), l => l.Contains("Execution of test [counting] terminated successfully"));
+                }
+            });
         }
 
         [Fact]
@@ -129,7 +146,7 @@ namespace AlraLio.Tests
             Assert.Equal(1, index);
         }
 
-        [Fact(Skip = "Timing on the pty: the second answer sometimes arrives after the wait in a loaded run")]
+        [Fact]
         public void SerialPortCommandsDriveLabEquipmentOnAPty()
         {
             // socat makes the two ends of a serial line: the plan opens "equip", the test plays the
@@ -138,37 +155,65 @@ namespace AlraLio.Tests
             Process socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + equip + " pty,raw,echo=0,link=" + lab) { UseShellExecute = false });
             try
             {
-                PumpUntil(() => File.Exists(equip) && File.Exists(lab), 5000);
+                Assert.True(WaitUntil(() => File.Exists(equip) && File.Exists(lab), 5000));
                 using (System.IO.Ports.SerialPort labPort = new System.IO.Ports.SerialPort(lab, 9600))
-                using (FormTestPlan form = new FormTestPlan(new string[0]))
                 {
                     labPort.ReadTimeout = 5000;
                     labPort.Open();
                     string heard = null;
+                    bool answering = true;
                     System.Threading.Tasks.Task equipment = System.Threading.Tasks.Task.Run(() =>
                     {
                         heard = labPort.ReadLine();
-                        labPort.Write("VOLT 3.30\nREADY\n");
+                        labPort.Write("VOLT 3.30\n");
+                        // the instrument repeats its state, so the plan's WAITFOR sees it whenever it starts
+                        while (System.Threading.Volatile.Read(ref answering))
+                        {
+                            labPort.Write("READY\n");
+                            System.Threading.Thread.Sleep(100);
+                        }
                     });
 
-                    TabControl tabs = LogTabs();
-                    TTest test = new TTest(tabs) { NameTest = "equipment" };
-                    string[] lines =
+                    long elapsed = 0;
+                    try
                     {
-                        "SERIALPORT " + equip + ",OPEN,9600,8",
-                        "SERIALPORT " + equip + ",LOG," + log,
-                        "SERIALPORT " + equip + ",SEND,\"MEAS:VOLT?\"",
-                        "SERIALPORT " + equip + ",WAITFOR,5000,\"READY\"",
-                        "SERIALPORT " + equip + ",ENDLOG",
-                        "SERIALPORT " + equip + ",CLOSE",
-                    };
-                    int index = 0;
-                    Assert.True(test.compileCommand(lines, ref index));
-                    Assert.True(test.executeCommand(form));
-                    Assert.True(equipment.Wait(5000));
+                        OnUi(() =>
+                        {
+                            using (FormTestPlan form = new FormTestPlan(new string[0]))
+                            {
+                                TabControl tabs = LogTabs();
+                                TTest test = new TTest(tabs) { NameTest = "equipment" };
+                                string[] lines =
+                                {
+                                    "SERIALPORT " + equip + ",OPEN,9600,8",
+                                    "SERIALPORT " + equip + ",LOG," + log,
+                                    "SERIALPORT " + equip + ",SEND,\"MEAS:VOLT?\"",
+                                    "SERIALPORT " + equip + ",WAITFOR,5000,\"READY\"",
+                                    "DELAY 300",
+                                    "SERIALPORT " + equip + ",ENDLOG",
+                                    "SERIALPORT " + equip + ",CLOSE",
+                                };
+                                int index = 0;
+                                Assert.True(test.compileCommand(lines, ref index));
+                                Stopwatch sw = Stopwatch.StartNew();
+                                Assert.True(test.executeCommand(form));
+                                elapsed = sw.ElapsedMilliseconds;
+                            }
+                        });
+                    }
+                    finally
+                    {
+                        System.Threading.Volatile.Write(ref answering, false);
+                        equipment.Wait(5000);
+                    }
 
                     Assert.Equal("MEAS:VOLT?", heard);
-                    Assert.Equal(new[] { "VOLT 3.30", "READY" }, File.ReadAllLines(log));
+                    // WAITFOR ended on READY, not on its 5 s timeout
+                    Assert.True(elapsed < 4000, "the plan ran " + elapsed + " ms");
+                    string[] logged = File.ReadAllLines(log);
+                    Assert.Equal("VOLT 3.30", logged[0]);
+                    Assert.NotEmpty(logged.Skip(1));
+                    Assert.All(logged.Skip(1), l => Assert.Equal("READY", l));
                 }
             }
             finally
@@ -179,34 +224,46 @@ namespace AlraLio.Tests
             }
         }
 
-        [Fact(Skip = "Passes alone; run after the other plan tests in one process it can hang (cause not found yet)")]
+        [Fact]
         public void UnattendedRunLeavesWithTheTesterCode()
         {
             string plan = Plan("unattended", "@n = 1", "DELAY 10");
-            using (FormTestPlan form = new FormTestPlan(new[] { "--s", plan, "--f", "dt" }))
+            FormTestPlan form = null;
+            int code = -1;
+            OnUi(() =>
             {
-                int code = -1;
+                form = new FormTestPlan(new[] { "--s", plan, "--f", "dt" });
                 form._CloseAndExit += c => code = c;
 
                 Assert.True(form.GetTesterStatus);
                 Assert.Equal("", form.GetTesterError);
                 Assert.Equal("unattended", AppStandAloneTester.GetInstance().GetTestName);
-
                 Assert.True(form.AddTest());
-                PumpUntil(() => code != -1, 10000);
+            });
+            try
+            {
+                // the run ends on the worker; its completion, on the window thread, leaves with the code
+                Assert.True(WaitUntil(() => System.Threading.Volatile.Read(ref code) != -1, 10000));
                 Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.NO_ERROR, code);
+            }
+            finally
+            {
+                OnUi(() => form.Dispose());
             }
 
             // a script that does not compile leaves with TEST_FILE_COMPILATION_ERROR
             plan = Plan("broken", "DELAY 10", "LOOP x");
-            using (FormTestPlan form = new FormTestPlan(new[] { "--s", plan, "--m" }))
+            OnUi(() =>
             {
-                int code = -1;
-                form._CloseAndExit += c => code = c;
-                Assert.False(form.AddTest());
-                Assert.False(form.bIsTestLoaded);
-                Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.TEST_FILE_COMPILATION_ERROR, code);
-            }
+                using (form = new FormTestPlan(new[] { "--s", plan, "--m" }))
+                {
+                    code = -1;
+                    form._CloseAndExit += c => code = c;
+                    Assert.False(form.AddTest());
+                    Assert.False(form.bIsTestLoaded);
+                    Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.TEST_FILE_COMPILATION_ERROR, code);
+                }
+            });
         }
 
         [Fact]
@@ -295,7 +352,7 @@ namespace AlraLio.Tests
                 }
                 catch (Exception) when (sw.ElapsedMilliseconds < 10000)
                 {
-                    PumpUntil(() => false, 200);
+                    System.Threading.Thread.Sleep(200);
                 }
             }
         }

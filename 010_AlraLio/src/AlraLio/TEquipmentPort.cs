@@ -125,11 +125,11 @@ namespace AlraLio
         public bool WaitFor(String Pattern, int TimeOut)                  // attend 1 chaine de caracteres du  receveur
         {
             if (Pattern.Length == 0) { return false; }
+            EventTriggerTerminated = new ManualResetEventSlim();                // Event reset
             StringTrigger = Pattern;
             Texe = new System.Timers.Timer(TimeOut);
             Texe.Elapsed += new System.Timers.ElapsedEventHandler(TimElapsed);
             Texe.Enabled = true;
-            EventTriggerTerminated = new ManualResetEventSlim();                // Event reset
             EventTriggerTerminated.Wait();
             return true;
         }
