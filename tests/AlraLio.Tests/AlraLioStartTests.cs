@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
-using System.Windows.Forms;
 using Xunit;
 using CryptorEngine = Tools.CryptorEngine;
 using LicenseFeatures = Tools.LicenseFeatures;
@@ -65,39 +67,211 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
-        /// Program.Main builds and shows the main window; Application.Exit closes it without the
-        /// exit question, and Main returns 0.
+        /// The README's start command: AlraLio.exe started under Mono on the test's display shows
+        /// its main window (the program's own start path, Program.Main). The program runs as its
+        /// own process, with its user settings in a folder of the test (devices not detected at
+        /// start, so no serial port is opened); the first-start question on the GNSS settings, if
+        /// asked, is closed. The window is then ended with the process.
         /// </summary>
-        [Fact(Skip = "Under Mono the test host process crashes when Program.Main runs the main window inside it; the start is tried with the README's start command under Xvfb")]
+        [Fact]
         public void MainWindowOpensAndClosesThroughProgramStart()
         {
-            Type program = typeof(AlraLio.Properties.Settings).Assembly.GetType("AlraLio.Program");
-            Assert.NotNull(program);
-            MethodInfo main = program.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-            object result = null;
-            bool shown = false;
-            Thread ui = new Thread(() => { result = main.Invoke(null, new object[] { new string[0] }); });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            DateTime end = DateTime.Now.AddSeconds(60);
-            while (DateTime.Now < end && !shown)
+            string exe = FindProgram();
+            string dir = Path.Combine(Path.GetTempPath(), "AlraLioStartTests_" + Guid.NewGuid().ToString("N"));
+            string settings = Path.Combine(dir, "config", "DalbeRio", "Teseo_Suite");
+            Directory.CreateDirectory(settings);
+            File.WriteAllText(Path.Combine(settings, "ConfigUser.xml"),
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<UserSettings>\n  <LastSessionLoad>false</LastSessionLoad>\n" +
+                "  <AutoDeviceDetection>false</AutoDeviceDetection>\n</UserSettings>\n");
+
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\"")
             {
-                Thread.Sleep(500);
-                // On a first start the program asks to create the default settings: answer OK, as
-                // the user does.
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.IsHandleCreated).ToList())
-                    box.BeginInvoke(new Action(() => ((IButtonControl)box.AcceptButton).PerformClick()));
-                Form mainForm = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "FormMainAlraLioSuite");
-                if (mainForm != null && mainForm.IsHandleCreated)
+                UseShellExecute = false,
+                WorkingDirectory = dir,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(dir, "config");
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            StringBuilder output = new StringBuilder();
+            string shown = null;
+            IntPtr display = X11.XOpenDisplay(IntPtr.Zero);
+            Assert.True(display != IntPtr.Zero, "no X display (run under xvfb-run)");
+            Process program = null;
+            try
+            {
+                List<IntPtr> before = X11.TopWindows(display).Select(w => w.Item1).ToList();
+                program = new Process { StartInfo = start };
+                program.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                program.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                program.Start();
+                program.BeginOutputReadLine();
+                program.BeginErrorReadLine();
+
+                DateTime end = DateTime.Now.AddSeconds(90);
+                while (shown == null && DateTime.Now < end && !program.HasExited)
                 {
-                    shown = (bool)mainForm.Invoke(new Func<bool>(() => mainForm.Visible));
-                    if (shown)
-                        mainForm.BeginInvoke(new Action(Application.Exit));
+                    Thread.Sleep(500);
+                    foreach (Tuple<IntPtr, string> window in X11.TopWindows(display).Where(w => !before.Contains(w.Item1)))
+                    {
+                        if (window.Item2 == "GNSS Settings")
+                            X11.Close(display, window.Item1);
+                        else if (window.Item2.StartsWith("Teseo-Suite") && !window.Item2.EndsWith("loading..."))
+                            shown = window.Item2;
+                    }
+                }
+                Assert.False(program.HasExited, "the program ended before its window showed:\n" + output);
+                Assert.True(shown != null, "no main window within 90 s:\n" + output);
+                Assert.Contains("Application starts with no args", output.ToString());
+            }
+            finally
+            {
+                if (program != null)
+                {
+                    if (!program.HasExited)
+                        program.Kill();
+                    program.WaitForExit(10000);
+                    program.Dispose();
+                }
+                X11.XCloseDisplay(display);
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        /// <summary>
+        /// The program as the README starts it (010_AlraLio/bin/&lt;configuration&gt;/net48), or else the
+        /// copy beside the tests.
+        /// </summary>
+        private static string FindProgram()
+        {
+            // CodeBase: the test runner loads shadow copies, Location names the copy.
+            string beside = new Uri(typeof(AlraLio.Properties.Settings).Assembly.CodeBase).LocalPath;
+            DirectoryInfo bin = new DirectoryInfo(Path.GetDirectoryName(beside));
+            for (DirectoryInfo d = bin; d != null; d = d.Parent)
+            {
+                if (File.Exists(Path.Combine(d.FullName, "AlraLio.sln")))
+                {
+                    string built = Path.Combine(d.FullName, "010_AlraLio", "bin", bin.Parent.Name, bin.Name, "AlraLio.exe");
+                    return File.Exists(built) ? built : beside;
                 }
             }
-            Assert.True(shown);
-            Assert.True(ui.Join(30000));
-            Assert.Equal(0, result);
+            return beside;
+        }
+
+        /// <summary>
+        /// The few Xlib calls that find the program's top-level windows on the display and close a
+        /// question box as its window-manager close button does (WM_DELETE_WINDOW).
+        /// </summary>
+        private static class X11
+        {
+            [DllImport("libX11.so.6")]
+            public static extern IntPtr XOpenDisplay(IntPtr name);
+            [DllImport("libX11.so.6")]
+            public static extern int XCloseDisplay(IntPtr display);
+            [DllImport("libX11.so.6")]
+            private static extern IntPtr XDefaultRootWindow(IntPtr display);
+            [DllImport("libX11.so.6")]
+            private static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+            [DllImport("libX11.so.6")]
+            private static extern int XFetchName(IntPtr display, IntPtr window, out IntPtr name);
+            [DllImport("libX11.so.6")]
+            private static extern int XGetWindowAttributes(IntPtr display, IntPtr window, out XWindowAttributes attributes);
+            [DllImport("libX11.so.6")]
+            private static extern int XFree(IntPtr data);
+            [DllImport("libX11.so.6")]
+            private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+            [DllImport("libX11.so.6")]
+            private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XClientMessageEvent e);
+            [DllImport("libX11.so.6")]
+            private static extern int XSync(IntPtr display, bool discard);
+            [DllImport("libX11.so.6")]
+            private static extern IntPtr XSetErrorHandler(ErrorHandler handler);
+            [DllImport("libX11.so.6")]
+            private static extern IntPtr XSetErrorHandler(IntPtr handler);
+
+            private delegate int ErrorHandler(IntPtr display, IntPtr error);
+            // A window that closes while it is read gives an X error; the default handler would end
+            // the test host, this one ignores it.
+            private static readonly ErrorHandler ignore = (d, e) => 0;
+
+            [StructLayout(LayoutKind.Sequential)]
+            private struct XWindowAttributes
+            {
+                public int x, y, width, height, border_width, depth;
+                public IntPtr visual, root;
+                public int c_class, bit_gravity, win_gravity, backing_store;
+                public IntPtr backing_planes, backing_pixel;
+                public int save_under;
+                public IntPtr colormap;
+                public int map_installed, map_state;
+                public IntPtr all_event_masks, your_event_mask, do_not_propagate_mask;
+                public int override_redirect;
+                public IntPtr screen;
+            }
+
+            [StructLayout(LayoutKind.Sequential)]
+            private struct XClientMessageEvent
+            {
+                public int type;
+                public IntPtr serial;
+                public int send_event;
+                public IntPtr display, window, message_type;
+                public int format;
+                public IntPtr l0, l1, l2, l3, l4;
+                // the rest of the XEvent union (24 longs)
+                public IntPtr p0, p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11, p12;
+            }
+
+            /// <summary> The mapped children of the root window, with their names. </summary>
+            public static List<Tuple<IntPtr, string>> TopWindows(IntPtr display)
+            {
+                List<Tuple<IntPtr, string>> windows = new List<Tuple<IntPtr, string>>();
+                IntPtr previous = XSetErrorHandler(ignore);
+                try
+                {
+                    IntPtr root, parent, children;
+                    int count;
+                    if (XQueryTree(display, XDefaultRootWindow(display), out root, out parent, out children, out count) == 0)
+                        return windows;
+                    for (int i = 0; i < count; i++)
+                    {
+                        IntPtr window = Marshal.ReadIntPtr(children, i * IntPtr.Size);
+                        XWindowAttributes attributes;
+                        IntPtr name;
+                        if (XGetWindowAttributes(display, window, out attributes) == 0 || attributes.map_state != 2)
+                            continue;
+                        if (XFetchName(display, window, out name) != 0 && name != IntPtr.Zero)
+                        {
+                            windows.Add(Tuple.Create(window, Marshal.PtrToStringAnsi(name)));
+                            XFree(name);
+                        }
+                    }
+                    if (children != IntPtr.Zero)
+                        XFree(children);
+                    XSync(display, false);
+                }
+                finally
+                {
+                    XSetErrorHandler(previous);
+                }
+                return windows;
+            }
+
+            public static void Close(IntPtr display, IntPtr window)
+            {
+                XClientMessageEvent e = new XClientMessageEvent
+                {
+                    type = 33, // ClientMessage
+                    window = window,
+                    message_type = XInternAtom(display, "WM_PROTOCOLS", false),
+                    format = 32,
+                    l0 = XInternAtom(display, "WM_DELETE_WINDOW", false),
+                };
+                IntPtr previous = XSetErrorHandler(ignore);
+                XSendEvent(display, window, false, IntPtr.Zero, ref e);
+                XSync(display, false);
+                XSetErrorHandler(previous);
+            }
         }
     }
 }

@@ -4,7 +4,7 @@ namespace AlraLio
     using System.Xml.Serialization;
     using System.IO;
     using System.Windows.Forms;
-    using Crypto;
+    using CryptoParamStorage = Tools.CryptoParamStorage;
 
     /// <summary>
     /// Holds GNSS and user preferences; the constructor restores both, falling back to defaults and
