@@ -37,6 +37,8 @@ namespace AlraLio.Tests
             string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
             AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
             AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+            // the rovers' working files (their data base) go to the user's log folder
+            AppSettings.Settings.User.LogPath = dir;
             lock (SetupLock)
             {
                 if (!SetupLoaded)
@@ -276,9 +278,38 @@ namespace AlraLio.Tests
             Assert.Equal(ST_Product.product.GENERIC, setup.HWType);
             Assert.Equal(new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X }, setup.Decoders);
 
-            // the session adds a rover that replays the file, named after it
+            // the session adds a rover that replays the file, named after it, and its panel lists
+            // it (player_PlayerOpenLogReqEvt: AddRover, ForceUpdate, RefreshMainGuiSession)
             string rover = Path.GetFileNameWithoutExtension(file);
-            Assert.True(GSM.Manager.AddReplay(file, new TeseoInfo(setup.HWType, new VersionNumber()), setup.Decoders));
+            RoverStationIdentity identity = new RoverStationIdentity
+            {
+                FileReplay = file,
+                RoverName = rover,
+                Product = new TeseoInfo(setup.HWType, new VersionNumber()),
+                MainDecoders = setup.Decoders,
+            };
+            TSession previous = AppSession.GetApplicationSession();
+            TSession session = null;
+            FormSessionSetup panel = null;
+            bool added = false;
+            int rows = 0;
+            WindowThread.Ui.Invoke((MethodInvoker)(() =>
+            {
+                session = new TSession { _FLPMainDock = new FlowLayoutPanel() };
+                AppSession.Factory(session);
+                ToolStrip noToolStrip = null;
+                AlraLio.Data.TConfiguration noConfiguration = null;
+                panel = new FormSessionSetup(ref noToolStrip, null, ref noConfiguration);
+                added = session.AddRover(identity);
+                session.ForceUpdate();
+                panel.RefreshMainGuiSession();
+                Application.DoEvents();
+                panel.RefreshMainGuiSession();
+                rows = ((System.Collections.IDictionary)typeof(FormSessionSetup)
+                    .GetField("GraphicDevices", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel)).Count;
+            }));
+            Assert.True(added);
+            Assert.Equal(1, rows);
             try
             {
                 IGNSSStationRover station = GSM.IRover(rover);
@@ -311,7 +342,12 @@ namespace AlraLio.Tests
             }
             finally
             {
-                GSM.Manager.RemoveRover(rover);
+                WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                {
+                    session.RemoveDevice(rover, true);
+                    panel.Dispose();
+                    AppSession.Factory(previous);
+                }));
             }
         }
 

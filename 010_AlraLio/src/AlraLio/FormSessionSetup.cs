@@ -184,7 +184,8 @@ namespace AlraLio
             List<string> devices = (objSession != null) ? objSession.LstRovers.ToList() : new List<string>();
 
             tableDevices.SuspendLayout();
-            // Rows of devices gone from the session are dropped, the others are refreshed
+            // Rows of devices gone from the session are dropped, the others are refreshed (a replay's
+            // row has no serial settings to show)
             foreach (string device in GraphicDevices.Keys.ToList())
             {
                 if (!devices.Contains(device) || GNSSStationCore.GSM.Manager.GetRoverInformation(device) == null)
@@ -192,7 +193,7 @@ namespace AlraLio
                     RemoveRow(GraphicDevices[device]);
                     GraphicDevices.Remove(device);
                 }
-                else
+                else if (!GraphicDevices[device].IsVirtual())
                 {
                     GraphicDevices[device].GDeviceUpdate();
                 }
