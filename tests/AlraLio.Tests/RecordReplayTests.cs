@@ -143,6 +143,87 @@ namespace AlraLio.Tests
             return cond();
         }
 
+        [System.Runtime.InteropServices.DllImport("__Internal")]
+        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
+
+        /// <summary>
+        /// The control recorder of the toolbar (tsMainStartStopRecorderNmea_Click) on a rover whose
+        /// port is one end of a socat pty pair the test writes to: CTRL resumed, the sentences
+        /// decoded, CTRL suspended with the "file closed" events collected; the file holds the
+        /// sentences written meanwhile, as they were written.
+        /// </summary>
+        [Fact]
+        public void ControlRecordingOfARoverHoldsTheSentencesItReceived()
+        {
+            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open: the mapping of stubs/receiver/mono-pty
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
+                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
+            }
+            string port = Path.Combine(dir, "ttyREC0"), line = Path.Combine(dir, "ttyREC1");
+            System.Diagnostics.Process socat = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat",
+                "pty,raw,echo=0,link=" + port + " pty,raw,echo=0,link=" + line) { UseShellExecute = false });
+            string name = "rec_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            try
+            {
+                Assert.True(WaitFor(() => File.Exists(port) && File.Exists(line)), "no pty pair");
+                Assert.True(GSM.Manager.AddRover(name, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                    new TSerialSettings(port, "115200", "8", "None", "One", "500", false),
+                    new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X }, null, null));
+                IGNSSStationRover rover = GSM.IRover(name);
+                Assert.True(((IGNSSStation)rover).Start(StreamRouter.TYPE.CONTROL));
+                Func<bool> recording = () => GSM.Manager.GetRoverInformations()
+                    .Any(info => info.StationName == name && info.Connected_control && info.Record_control);
+                Assert.False(recording());
+
+                rover.Resume(GNSSTag.Factory(null, /* logType */ "CTRL", /* extension */ null));
+                Assert.True(recording());
+
+                // two epochs: the first is published once the second begins
+                string sent = string.Concat(Epoch)
+                    + Nmea("GPRMC,123520.000,A,4807.038,N,01131.000,E,0.5,54.7,230394,,,A")
+                    + Nmea("GPGGA,123520.000,4807.038,N,01131.000,E,1,04,0.9,545.4,M,46.9,M,,");
+                IMD_GNSS md = GSM.GetMD_GNSS(name);
+                using (FileStream other = new FileStream(line, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1, false))
+                {
+                    byte[] bytes = Encoding.ASCII.GetBytes(sent);
+                    other.Write(bytes, 0, bytes.Length);
+                    other.Flush();
+                    // the decoder sits after the recorder on the route: once it has the fix, so has the file
+                    Assert.True(WaitFor(() => { try { return md.GetPVT().ValueDecLatitudeIs != 0; } catch (NullReferenceException) { return false; } }),
+                        "the rover decoded nothing");
+                }
+
+                List<string> records = new List<string>();
+                rover.RegisterServiceEvent((sender, evt) =>
+                {
+                    foreach (StreamRouterEvent sre in evt.lSRE)
+                        foreach (StreamPortEvent spe in sre.lportevents)
+                            if (spe.Category == GNSSStation.EventCategory.INFO && spe.Media == "IOFILE" && spe.Message == "file closed")
+                                records.Add(spe.Name);
+                });
+                rover.Suspend(GNSSTag.Factory(null, /* logType */ "CTRL", /* extension */ null));
+                rover.RegisterServiceEvent(null);
+                Assert.False(recording());
+
+                string file = Assert.Single(records);
+                Assert.Equal(dir, Path.GetDirectoryName(file));
+                // in order and whole up to the suspend: at least the epoch the rover published and
+                // the sentence that closed it
+                string recorded = File.ReadAllText(file, Encoding.ASCII);
+                Assert.StartsWith(recorded, sent);
+                Assert.StartsWith(string.Concat(Epoch) + Nmea("GPRMC,123520.000,A,4807.038,N,01131.000,E,0.5,54.7,230394,,,A"), recorded);
+                Assert.Equal(FileUtils.EReplayType.E_NMEA_REPLAY, FileUtils.GetFileReplayType(file));
+            }
+            finally
+            {
+                GSM.Manager.RemoveRover(name);
+                socat.Kill();
+                socat.WaitForExit();
+            }
+        }
+
         /// <summary>
         /// The assistance recorder of the toolbar (TSB_RECORD_ASSISTANCE_Click): CTRL resumed on
         /// every assistance, then suspended with the "file closed" events collected and listed.
