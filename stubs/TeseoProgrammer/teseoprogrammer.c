@@ -8,7 +8,8 @@
  *   <eraseNVM, programOnly, dump, baudCode, size, crc, nvmOffset, nvmSize>; 'J' until 0xCC, then
  *   0xCC (initialised), 0xCC after the program erase unless programOnly, 0xCC after the NVM erase
  *   if eraseNVM; the image in 16 KiB blocks, 0xCC after each; then 0xCC (CRC ok) or 0xEE.
- * Progress goes to the caller's callback from what the receiver acknowledged:
+ * Progress goes to the caller's callback from what the receiver acknowledged (SET running 0 %
+ * at the start, 100 % once initialised; COMPLETE running after each block, then done):
  *   callback(item, phase, percent), item as FlashBridge.STATUS_ITEM (0 SET, 1 ERROR_INVALID_PARAM,
  *   2 TIMEOUT, 3 DUMP, 4 RESET_AFTER, 5 COMPLETE), phase 0 running, 1 done, 2 error, 3 aborted.
  * The protocol has no plain read of the flash: a dump command ends with a DUMP error.
@@ -333,7 +334,8 @@ EXPORT int tp_run(const char *file, const char *log, const char *port, int softw
 			return finish(fd, cb, IT_TIMEOUT, PH_ERROR, 0);
 		}
 	}
-	cb(IT_SET, PH_DONE, 0);
+	/* the set-up is a step of the operation: a loader window takes SET done for the end of a Set command */
+	cb(IT_SET, PH_RUNNING, 100);
 	if (!programOnly && wait_ack(fd, 30.0) != 1) {
 		free(image);
 		return finish(fd, cb, IT_TIMEOUT, PH_ERROR, 0);

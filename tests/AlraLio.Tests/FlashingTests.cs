@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -25,7 +26,7 @@ namespace AlraLio.Tests
             public int Progress;
         }
 
-        [Fact(Skip = "In the whole run the loader window cannot open the stand-in port (status SET), then its error box blocks the run; it passes alone")]
+        [Fact]
         public void LoaderWindow_LoadsTheFirmwareWithProgressToComplete()
         {
             // The Teseo III X-Loader window, its START button on a 40000-byte binary (SQI flash,
@@ -35,46 +36,19 @@ namespace AlraLio.Tests
             string flash = Path.Combine(dir, "flash.bin");
             byte[] image = Image(dir, 40000);
             Process receiver = StartReceiver("--link \"" + link + "\" --flash \"" + flash + "\"");
-            AlraLio.AppSession.Factory();
-            FormLoaderTeseoIII form = new FormLoaderTeseoIII(FlashBridge.TARGET.TARGET_TESEO_III_TLF, new List<string> { link },
-                new List<string> { "115200" }, false, Path.Combine(dir, "fw.bin"));
             try
             {
-                form.Show();
-                Field<ComboBox>(form, "CB_PORT").Text = link;
-                List<Report> reports = new List<Report>();
-                Field<FlashBridge>(form, "FFB").LoadProgress += (item, state, progress) =>
-                {
-                    lock (reports)
-                        reports.Add(new Report { Item = item, State = state, Progress = progress });
-                };
-                typeof(FormLoader).GetMethod("BT_START_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
-
-                TextBox status = Field<TextBox>(form, "TB_STATUS");
-                Stopwatch watch = Stopwatch.StartNew();
-                while (status.Text != "Done" && watch.ElapsedMilliseconds < 30000)
-                {
-                    Application.DoEvents();
-                    Thread.Sleep(20);
-                }
-                Assert.Equal("Done", status.Text);
-                Report last = reports[reports.Count - 1];
-                Assert.Equal(FlashBridge.STATUS_ITEM.COMPLETE, last.Item);
-                Assert.Equal(FlashBridge.STATUS_STATE.OK, last.State);
+                AlraLio.AppSession.Factory();
+                List<Report> reports = RunWindow(() => new FormLoaderTeseoIII(FlashBridge.TARGET.TARGET_TESEO_III_TLF, new List<string> { link },
+                    new List<string> { "115200" }, false, Path.Combine(dir, "fw.bin")), typeof(FormLoader), link, FlashBridge.STATUS_STATE.OK);
                 // one report per acknowledged 16 KiB block: 40 %, 81 %, 100 %
                 Assert.Equal(new[] { 40, 81, 100 }, reports.FindAll(r => r.State == FlashBridge.STATUS_STATE.IN_PROGRESS && r.Item == FlashBridge.STATUS_ITEM.COMPLETE).ConvertAll(r => r.Progress).ToArray());
                 Assert.Equal(image, File.ReadAllBytes(flash));
             }
             finally
             {
-                form.Close();
                 StopReceiver(receiver);
             }
-        }
-
-        static T Field<T>(Form form, string name)
-        {
-            return (T)(form is FormLoader ? typeof(FormLoader) : form.GetType()).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
         }
 
         [Fact]
@@ -88,43 +62,96 @@ namespace AlraLio.Tests
             string flash = Path.Combine(dir, "flash.bin");
             byte[] image = Image(dir, 20000);
             Process receiver = StartReceiver("--link \"" + link + "\" --flash \"" + flash + "\"");
-            AlraLio.AppSession.Factory();
-            List<string> bauds = new List<string> { "115200" };
-            FormFirmwareUpgrade form = new FormFirmwareUpgrade(bauds, bauds, bauds, false, "");
             try
             {
+                AlraLio.AppSession.Factory();
                 Assert.True(FlashBridge.CheckLibrary(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FlashBridge.LIBRARY_NAME)));
-                form.Show();
-                // the binary box is bound to the last binary of the settings: set once shown
-                Field<TextBox>(form, "TB_BINARY").Text = Path.Combine(dir, "fw.bin");
-                Field<ComboBox>(form, "CB_PORT").Text = link;
-                List<Report> reports = new List<Report>();
-                Field<FlashBridge>(form, "FFB").LoadProgress += (item, state, progress) =>
-                {
-                    lock (reports)
-                        reports.Add(new Report { Item = item, State = state, Progress = progress });
-                };
-                form.GetType().GetMethod("BT_START_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
-
-                TextBox status = Field<TextBox>(form, "TB_STATUS");
-                Stopwatch watch = Stopwatch.StartNew();
-                while (status.Text != "Done" && watch.ElapsedMilliseconds < 30000)
-                {
-                    Application.DoEvents();
-                    Thread.Sleep(20);
-                }
-                Assert.Equal("Done", status.Text);
-                Report last = reports[reports.Count - 1];
-                Assert.Equal(FlashBridge.STATUS_ITEM.RESET_AFTER, last.Item);
-                Assert.Equal(FlashBridge.STATUS_STATE.SUCCESS, last.State);
+                List<string> bauds = new List<string> { "115200" };
+                List<Report> reports = RunWindow(() => new FormFirmwareUpgrade(bauds, bauds, bauds, false, ""), typeof(FormFirmwareUpgrade), link,
+                    FlashBridge.STATUS_STATE.SUCCESS, Path.Combine(dir, "fw.bin"));
+                Assert.Equal(FlashBridge.STATUS_ITEM.RESET_AFTER, reports[reports.Count - 1].Item);
                 Assert.Contains(reports, r => r.Item == FlashBridge.STATUS_ITEM.COMPLETE && r.State == FlashBridge.STATUS_STATE.RUNNING && r.Progress == 100);
                 Assert.Equal(image, File.ReadAllBytes(flash));
             }
             finally
             {
-                form.Close();
                 StopReceiver(receiver);
             }
+        }
+
+        /// <summary>
+        /// Makes the window on the tests' window thread, picks the port (and the binary, set once
+        /// shown: the upgrade window binds its box to the settings), clicks START and waits (30 s at
+        /// most) for the report that ends the operation, in the final state; the window then shows
+        /// "Done". An error box the window opens is answered, so it cannot hold the run.
+        /// </summary>
+        static List<Report> RunWindow(Func<Form> make, Type formClass, string port, FlashBridge.STATUS_STATE final, string binary = null)
+        {
+            Control ui = RecordReplayTests.WindowThread.Ui;
+            List<Report> reports = new List<Report>();
+            ManualResetEvent done = new ManualResetEvent(false);
+            Form form = null;
+            try
+            {
+                ui.Invoke((MethodInvoker)(() =>
+                {
+                    form = make();
+                    form.Show();
+                    if (binary != null)
+                        Field<TextBox>(form, formClass, "TB_BINARY").Text = binary;
+                    Field<ComboBox>(form, formClass, "CB_PORT").Text = port;
+                    Field<FlashBridge>(form, formClass, "FFB").LoadProgress += (item, state, progress) =>
+                    {
+                        lock (reports)
+                            reports.Add(new Report { Item = item, State = state, Progress = progress });
+                        if (state == FlashBridge.STATUS_STATE.ERROR || state == FlashBridge.STATUS_STATE.ABORTED || state == FlashBridge.STATUS_STATE.ABORT
+                            || (state == final && (item == FlashBridge.STATUS_ITEM.RESET_AFTER || (item == FlashBridge.STATUS_ITEM.COMPLETE && final == FlashBridge.STATUS_STATE.OK))))
+                            done.Set();
+                    };
+                    formClass.GetMethod("BT_START_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+                }));
+                Stopwatch watch = Stopwatch.StartNew();
+                while (!done.WaitOne(100) && watch.ElapsedMilliseconds < 30000)
+                    ui.Invoke((MethodInvoker)AnswerBoxes);
+                Assert.True(done.WaitOne(0), "the operation did not end");
+                string status = null;
+                for (int i = 0; i < 50 && status != "Done"; i++)
+                {
+                    ui.Invoke((MethodInvoker)(() =>
+                    {
+                        AnswerBoxes();
+                        status = Field<TextBox>(form, formClass, "TB_STATUS").Text;
+                    }));
+                    Thread.Sleep(100);
+                }
+                lock (reports)
+                {
+                    Assert.Equal(final, reports[reports.Count - 1].State);
+                    Assert.Equal("Done", status);
+                    return new List<Report>(reports);
+                }
+            }
+            finally
+            {
+                ui.Invoke((MethodInvoker)(() =>
+                {
+                    AnswerBoxes();
+                    if (form != null)
+                        form.Dispose();
+                }));
+            }
+        }
+
+        /// <summary> Answers the message boxes open on the window thread (their default button) </summary>
+        static void AnswerBoxes()
+        {
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.IsHandleCreated).ToList())
+                box.BeginInvoke(new Action(() => ((IButtonControl)box.AcceptButton).PerformClick()));
+        }
+
+        static T Field<T>(Form form, Type formClass, string name)
+        {
+            return (T)formClass.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
         }
 
         [Fact]
