@@ -33,6 +33,23 @@ ends with CR LF or LF):
                                  hexadecimal or bad mode -> $PSTMSETPARERROR
   $PSTMSAVEPAR                -> the current parameters go to NVM, $PSTMSAVEPAROK
   $PSTMRESTOREPAR             -> current and NVM parameters back to default, $PSTMRESTOREPAROK
+  $PSTMSTAGPSPASSGEN,<GPS time>,<vendor id>,<device id>
+                              -> $PSTMSTAGPSPASSRTN,<password> (predictive assistance, V7)
+  $PSTMSTAGPS8PASSGEN,<GPS time>,<vendor id>,<model id>
+                              -> $PSTMSTAGPS8PASSRTN,<password>,<product id> (V8, real time);
+                                 the password is made from the request and the chip's id, the
+                                 product id is the chip's id; a time that is not a number or an
+                                 empty id -> $PSTMSTAGPSPASSGENERROR ($PSTMSTAGPS8PASSGENERROR)
+  $PSTMSTAGPSSATSEED,<block>,<hex>  $PSTMSTAGPSSEEDPKT,<block>,<hex>
+                              -> $PSTMSTAGPSSATSEEDOK ($PSTMSTAGPSSEEDPKTOK): one block of the
+                                 predicted seed kept; block not a number or data not whole bytes
+                                 of hexadecimal -> $PSTMSTAGPSSATSEEDERROR ($PSTMSTAGPSSEEDPKTERROR)
+  $PSTMEPHEM,<sat>,<bytes>,<hex>  $PSTMALMANAC,<sat>,<bytes>,<hex>
+                              -> $PSTMEPHEMOK ($PSTMALMANACOK): the satellite's data kept; a
+                                 byte count that is not the data's -> $PSTMEPHEMERROR
+                                 ($PSTMALMANACERROR)
+  $PSTMINITTIME,<day>,<month>,<year>,<hour>,<minute>,<second>
+                              -> $PSTMINITTIMEOK; not a date and time -> $PSTMINITTIMEERROR
   anything else is ignored (logged on standard error).
 
 Firmware-upgrade protocol, device side, as 009_FWUpgrade/src/MainForm.cs drives it:
@@ -65,6 +82,7 @@ program with:  MONO_IOMAP=all stubs/receiver/mono-pty mono 009_FWUpgrade/bin/Deb
 
 import argparse
 import datetime
+import hashlib
 import math
 import os
 import select
@@ -239,7 +257,18 @@ class Receiver(object):
             'PSTMSETPAR': self.cmd_setpar,
             'PSTMSAVEPAR': self.cmd_savepar,
             'PSTMRESTOREPAR': self.cmd_restorepar,
+            'PSTMSTAGPSPASSGEN': self.cmd_passgen,
+            'PSTMSTAGPS8PASSGEN': self.cmd_passgen,
+            'PSTMSTAGPSSATSEED': self.cmd_seed,
+            'PSTMSTAGPSSEEDPKT': self.cmd_seed,
+            'PSTMEPHEM': self.cmd_satdata,
+            'PSTMALMANAC': self.cmd_satdata,
+            'PSTMINITTIME': self.cmd_inittime,
         }
+        # Assistance data received: seed blocks by number, ephemeris and almanac by satellite.
+        self.seed = {}
+        self.ephemeris = {}
+        self.almanac = {}
 
     # ---- NMEA mode -------------------------------------------------------------------------
 
@@ -435,6 +464,57 @@ class Receiver(object):
         self.parameters[1] = dict(self.parameters[2])
         self.parameters[3] = dict(self.parameters[2])
         self.answer('PSTMRESTOREPAROK')
+        return False
+
+    def cmd_passgen(self, fields):
+        if len(fields) != 4 or not fields[1].isdigit() or fields[2] == '' or fields[3] == '':
+            self.answer(fields[0] + 'ERROR')
+            return False
+        chip = VERSIONS[7].split('_')[-1]
+        digest = hashlib.sha256(','.join(fields[1:] + [chip]).encode('ascii')).hexdigest()
+        password = digest[:16]
+        if fields[0] == 'PSTMSTAGPSPASSGEN':
+            self.answer('PSTMSTAGPSPASSRTN,%s' % password)
+        else:
+            self.answer('PSTMSTAGPS8PASSRTN,%s,%s' % (password, chip))
+        return False
+
+    @staticmethod
+    def hex_bytes(text):
+        """The bytes of a hexadecimal text, None when it is not whole bytes of hexadecimal."""
+        try:
+            return bytes.fromhex(text) if len(text) % 2 == 0 and text else None
+        except ValueError:
+            return None
+
+    def cmd_seed(self, fields):
+        data = self.hex_bytes(fields[2]) if len(fields) == 3 and fields[1].isdigit() else None
+        if data is None:
+            self.answer(fields[0] + 'ERROR')
+            return False
+        self.seed[int(fields[1])] = data
+        self.answer(fields[0] + 'OK')
+        return False
+
+    def cmd_satdata(self, fields):
+        data = None
+        if len(fields) == 4 and fields[1].isdigit() and fields[2].isdigit():
+            data = self.hex_bytes(fields[3])
+        if data is None or len(data) != int(fields[2]):
+            self.answer(fields[0] + 'ERROR')
+            return False
+        (self.ephemeris if fields[0] == 'PSTMEPHEM' else self.almanac)[int(fields[1])] = data
+        self.answer(fields[0] + 'OK')
+        return False
+
+    def cmd_inittime(self, fields):
+        try:
+            day, month, year, hour, minute, second = (int(f) for f in fields[1:])
+            datetime.datetime(year, month, day, hour, minute, second)
+        except ValueError:
+            self.answer('PSTMINITTIMEERROR')
+            return False
+        self.answer('PSTMINITTIMEOK')
         return False
 
     def cmd_fwupgrade(self, fields):
