@@ -99,14 +99,36 @@ namespace AlraLio
             if (session == AttachedSession)
                 return;
             if (AttachedSession != null)
+            {
                 AttachedSession.SessionEvt -= Session_SessionEvt;
+                AttachedSession.SuspendPort -= Session_SuspendPort;
+                AttachedSession.ResumePort -= Session_ResumePort;
+            }
             AttachedSession = session;
             if (AttachedSession != null)
             {
                 AttachedSession.SessionEvt -= Session_SessionEvt;
                 AttachedSession.SessionEvt += Session_SessionEvt;
+                AttachedSession.SuspendPort -= Session_SuspendPort;
+                AttachedSession.SuspendPort += Session_SuspendPort;
+                AttachedSession.ResumePort -= Session_ResumePort;
+                AttachedSession.ResumePort += Session_ResumePort;
                 AttachedSession.formSessionSetup = this;
             }
+        }
+
+        /// <summary>
+        /// Another tool takes the control port of a device (test plan, firmware upgrade, loader):
+        /// the device's control stream is stopped until ResumePort
+        /// </summary>
+        private void Session_SuspendPort(object sender, TSessionEventArgs e)
+        {
+            GSM.IRover(e.Device).Stop(StreamRouter.TYPE.CONTROL);
+        }
+
+        private void Session_ResumePort(object sender, TSessionEventArgs e)
+        {
+            GSM.IRover(e.Device).Start(StreamRouter.TYPE.CONTROL);
         }
 
         private void Session_SessionEvt(object sender, TSessionEventArgs e)

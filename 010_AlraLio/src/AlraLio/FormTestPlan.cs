@@ -394,9 +394,19 @@ namespace AlraLio
 
                 string strDeviceName = Session.GetDeviceName(strCom);
                 GNSSStationCore.TSerialSettings objSettings = GNSSStationCore.GSM.Manager.GetRoverID(strDeviceName).MainSerial;
+                // the device takes the software versions the rover read at its detection
+                // ($PSTMVER lines), which choose its NMEA payload
+                GNSSStationCore.TeseoInfo objInfo = GNSSStationCore.GSM.GetProduct(strDeviceName).GetInfo();
+                DeviceInfoSt objDeviceInfo = new DeviceInfoSt(((objInfo == null) || (objInfo.Versions == null)) ? new string[0]
+                                                                : objInfo.Versions.Values.Select(Version => "$PSTMVER," + Version.ToString()).ToArray());
+                if (objDeviceInfo.BIN_IMG_INFO == null)
+                {
+                    objTestPlan.writeBuildLog(TLogTestPlan.ETypeLog.E_TYPELOG_ERROR, "No software version known for " + strDeviceName + " on " + strCom);
+                    continue;
+                }
                 Session.CloseDevice(strCom);
 
-                TDevice objDevice = new TDevice(AppSettings.AppLogView, Session, TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, strDeviceName, new DeviceInfoSt());
+                TDevice objDevice = new TDevice(AppSettings.AppLogView, Session, TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, strDeviceName, objDeviceInfo);
                 objDevice.portCtrl = new TPort(TPort.EPortType.E_CONTROL_PORT, strCom, objSettings.StrBaudRate, objSettings.StrDataBits,
                                                objSettings.StrParity, objSettings.StrStopBits, objSettings.StrReadTimeout, objSettings.bDTR);
                 if ((objDevice.GetMountingStatus == TDevice.EnumMountStatus.E_NO_ERROR) && objDevice.openPort(objDevice.portCtrl))
