@@ -99,14 +99,36 @@ namespace AlraLio
             if (session == AttachedSession)
                 return;
             if (AttachedSession != null)
+            {
                 AttachedSession.SessionEvt -= Session_SessionEvt;
+                AttachedSession.SuspendPort -= Session_SuspendPort;
+                AttachedSession.ResumePort -= Session_ResumePort;
+            }
             AttachedSession = session;
             if (AttachedSession != null)
             {
                 AttachedSession.SessionEvt -= Session_SessionEvt;
                 AttachedSession.SessionEvt += Session_SessionEvt;
+                AttachedSession.SuspendPort -= Session_SuspendPort;
+                AttachedSession.SuspendPort += Session_SuspendPort;
+                AttachedSession.ResumePort -= Session_ResumePort;
+                AttachedSession.ResumePort += Session_ResumePort;
                 AttachedSession.formSessionSetup = this;
             }
+        }
+
+        /// <summary>
+        /// Another tool takes the control port of a device (test plan, firmware upgrade, loader):
+        /// the device's control stream is stopped until ResumePort
+        /// </summary>
+        private void Session_SuspendPort(object sender, TSessionEventArgs e)
+        {
+            GSM.IRover(e.Device).Stop(StreamRouter.TYPE.CONTROL);
+        }
+
+        private void Session_ResumePort(object sender, TSessionEventArgs e)
+        {
+            GSM.IRover(e.Device).Start(StreamRouter.TYPE.CONTROL);
         }
 
         private void Session_SessionEvt(object sender, TSessionEventArgs e)
@@ -184,7 +206,8 @@ namespace AlraLio
             List<string> devices = (objSession != null) ? objSession.LstRovers.ToList() : new List<string>();
 
             tableDevices.SuspendLayout();
-            // Rows of devices gone from the session are dropped, the others are refreshed
+            // Rows of devices gone from the session are dropped, the others are refreshed (a replay's
+            // row has no serial settings to show)
             foreach (string device in GraphicDevices.Keys.ToList())
             {
                 if (!devices.Contains(device) || GNSSStationCore.GSM.Manager.GetRoverInformation(device) == null)
@@ -192,7 +215,7 @@ namespace AlraLio
                     RemoveRow(GraphicDevices[device]);
                     GraphicDevices.Remove(device);
                 }
-                else
+                else if (!GraphicDevices[device].IsVirtual())
                 {
                     GraphicDevices[device].GDeviceUpdate();
                 }
