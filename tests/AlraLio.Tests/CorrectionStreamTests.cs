@@ -215,11 +215,12 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
-        /// A rover of the session taking its corrections from the caster: the assistance route
-        /// hands the stream to the rover's assistance bridge, which decodes it and writes it to
-        /// the rover's assistance port (a pseudo-terminal whose other end the test keeps).
+        /// A rover taking its corrections from the caster, added while the assistance streams (the
+        /// device setup offers only assistances already there): the assistance route hands the
+        /// stream to the rover's assistance bridge, which decodes it and writes it to the rover's
+        /// assistance port (a pseudo-terminal whose other end the test keeps).
         /// </summary>
-        [Fact(Skip = "the rover's serial port opens on Mono with the TPort of the sessions issue (not merged yet)")]
+        [Fact]
         public void RoverWithTheCasterAsAssistance_GetsTheFramesOnItsAssistancePort()
         {
             int port = FreePort();
@@ -244,7 +245,7 @@ namespace AlraLio.Tests
                     true, name, new TSerialSettings(link, "115200", "8", "None", "One", "500", false)));
                 Assert.True(((IGNSSStation)GSM.IRover(rover)).Start());
 
-                Assert.True(WaitFor(() => new FileInfo(received).Length >= 2 * 25, 5000), "no frame on the rover's port");
+                Assert.True(WaitFor(() => File.Exists(received) && new FileInfo(received).Length >= 2 * 25, 5000), "no frame on the rover's port");
                 byte[] got = File.ReadAllBytes(received);
                 Assert.Equal(new byte[] { 0xD3, 0x00, 19 }, got.Take(3).ToArray());
                 Assert.Equal(got.Take(25).ToArray(), got.Skip(25).Take(25).ToArray());
