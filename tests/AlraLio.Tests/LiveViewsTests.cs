@@ -26,8 +26,6 @@ namespace AlraLio.Tests
     [Collection("GNSSStationCore")]
     public class LiveViewsTests
     {
-        const string NoCharts = "Mono's System.Windows.Forms.DataVisualization is not implemented (Chart.BeginInit and ChartAreaCollection.Add throw NotImplementedException): the sky view and TChartView's charts cannot be built under Mono";
-
         // The satellites of the log: PRN, elevation, azimuth, C/N0 (all used for the fix).
         static readonly int[][] Satellites = { new[] { 5, 45, 120, 42 }, new[] { 12, 30, 250, 35 }, new[] { 25, 70, 45, 48 } };
 
@@ -126,7 +124,7 @@ namespace AlraLio.Tests
         /// elevation, labelled with its PRN; a count with an empty snapshot keeps the points, and
         /// no satellite in view clears them.
         /// </summary>
-        [Fact(Skip = NoCharts)]
+        [Fact]
         public void SkyView_ReplayedReceiver_PlotsEachSatelliteAtItsAzimuthAndElevation()
         {
             using (Replay replay = new Replay())
@@ -154,7 +152,7 @@ namespace AlraLio.Tests
         /// receiver, the DR data of a sequence reaches its state table (fix, DR mode, speed) and
         /// the value chosen for each chart is added to the device's series.
         /// </summary>
-        [Fact(Skip = NoCharts)]
+        [Fact]
         public void DRMainPanel_DRDataOfTheReceiver_FillsItsStateAndCharts()
         {
             using (Replay replay = new Replay())
@@ -166,8 +164,8 @@ namespace AlraLio.Tests
 
                 // no device: only the labels column, no series
                 form.UpdateDeviceList(new List<string>());
-                Assert.Equal(1, table.Columns.Count);
-                Assert.Equal(0, Series(Chart(chart1)).Count);
+                Assert.Single(table.Columns);
+                Assert.Empty(Series(Chart(chart1)));
 
                 replay.Play();
                 form.UpdateDeviceList(new List<string> { replay.Rover });
@@ -200,7 +198,7 @@ namespace AlraLio.Tests
                 // a device removed from the panel: its DR data is not shown any more
                 form.UpdateDeviceList(new List<string>());
                 GSM.GetMD_DR(replay.Rover).SetDR(dr);
-                Assert.Equal(1, table.Columns.Count);
+                Assert.Single(table.Columns);
             }
         }
 
