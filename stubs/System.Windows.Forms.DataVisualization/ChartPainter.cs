@@ -317,7 +317,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
             using (Brush text = new SolidBrush(Color.Black))
             {
                 // rings at the radial labels, spokes every 30 degrees
-                double ring = Nice((max - min) / 3);
+                double ring = area.AxisY.Interval > 0 ? area.AxisY.Interval : RingStep((max - min) / 3);
                 foreach (double v in Ticks(min, max, ring))
                 {
                     float rr = r(v);
@@ -436,6 +436,19 @@ namespace System.Windows.Forms.DataVisualization.Charting
             double power = Math.Pow(10, Math.Floor(Math.Log10(raw)));
             double f = raw / power;
             return (f <= 1 ? 1 : f <= 2 ? 2 : f <= 5 ? 5 : 10) * power;
+        }
+
+        /// <summary>
+        /// 1, 2, 3 or 5 times a power of ten, at least the given size (three rings of 30 for an
+        /// elevation from 0 to 90)
+        /// </summary>
+        static double RingStep(double raw)
+        {
+            if (!(raw > 0) || double.IsInfinity(raw))
+                return 1;
+            double power = Math.Pow(10, Math.Floor(Math.Log10(raw)));
+            double f = raw / power;
+            return (f <= 1 ? 1 : f <= 2 ? 2 : f <= 3 ? 3 : f <= 5 ? 5 : 10) * power;
         }
 
         /// <summary>

@@ -8,6 +8,9 @@ namespace System.Windows.Forms.DataVisualization.Charting
     /// </summary>
     public class DataPoint
     {
+        internal Series Series;
+        Color color;
+
         public DataPoint()
         {
             YValues = new double[1];
@@ -24,6 +27,20 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public double XValue { get; set; }
         public double[] YValues { get; set; }
         public string Label { get; set; }
-        public Color Color { get; set; }
+        /// <summary>
+        /// A new colour paints the chart again
+        /// </summary>
+        public Color Color
+        {
+            get { return color; }
+            set
+            {
+                if (value == color)
+                    return;
+                color = value;
+                if (Series != null)
+                    Series.Changed();
+            }
+        }
     }
 }

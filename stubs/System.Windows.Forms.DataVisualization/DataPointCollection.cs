@@ -40,7 +40,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
             IEnumerator x = xValue.GetEnumerator();
             IEnumerator y = yValue.GetEnumerator();
             while (x.MoveNext() && y.MoveNext())
-                Items.Add(new DataPoint(ToDouble(x.Current), ToDouble(y.Current)));
+                Items.Add(new DataPoint(ToDouble(x.Current), ToDouble(y.Current)) { Series = series });
             series.Changed();
         }
 
@@ -87,12 +87,14 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         protected override void InsertItem(int index, DataPoint item)
         {
+            item.Series = series;
             base.InsertItem(index, item);
             series.Changed();
         }
 
         protected override void SetItem(int index, DataPoint item)
         {
+            item.Series = series;
             base.SetItem(index, item);
             series.Changed();
         }
