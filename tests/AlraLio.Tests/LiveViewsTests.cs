@@ -19,7 +19,7 @@ using Xunit;
 namespace AlraLio.Tests
 {
     /// <summary>
-    /// The live views of 010_AlraLio (signal level bars, sky view, DR main panel), fed by the
+    /// The live views of 010_AlraLio (signal level bars, positioning, sky view, chart view, DR main panel), fed by the
     /// program's own data path: a recorded NMEA log replayed by a rover fills the station's
     /// metadata, which the views read as their data events do.
     /// </summary>
@@ -144,6 +144,32 @@ namespace AlraLio.Tests
 
                 view.InvokeaddPointSkyChart(0, new CloneableDictionary<int, SatInfo>());
                 Assert.Empty(Points(Chart(view), 0));
+            }
+        }
+
+        /// <summary>
+        /// Chart view: with no device it has no series; the replayed receiver's series gets the
+        /// chosen value (its latitude) of each epoch published, and another value starts it empty.
+        /// </summary>
+        [Fact]
+        public void ChartView_ReplayedReceiver_ChartsTheChosenValueOfEachEpoch()
+        {
+            AppSession.Factory(new TSession());
+            using (FormChartView empty = new FormChartView(AppSession.GetApplicationSession()))
+                Assert.Empty(Series(Chart(Field<TChartView>(empty, "_ChartView"))));
+
+            using (Replay replay = new Replay())
+            using (FormChartView form = new FormChartView(AppSession.GetApplicationSession()))
+            {
+                TChartView chart = Field<TChartView>(form, "_ChartView");
+                form.SelectedSerie = "Latitude (deg)";
+                replay.Play();
+                // the last epoch is published when the next one would start: three of the four
+                Assert.True(WaitFor(() => Points(Chart(chart), replay.Rover).Count == 3, 2000));
+                Assert.All(Points(Chart(chart), replay.Rover), p => Assert.Equal(45.0, p.Item3, 6));
+
+                form.SelectedSerie = "Altitude (m)";
+                Assert.Empty(Points(Chart(chart), replay.Rover));
             }
         }
 
