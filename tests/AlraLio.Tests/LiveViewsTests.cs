@@ -15,13 +15,15 @@ using GNSSStationCore;
 using Tools;
 using Tools.DictionnaryUtils;
 using Xunit;
+using WindowThread = AlraLio.Tests.RecordReplayTests.WindowThread;
 
 namespace AlraLio.Tests
 {
     /// <summary>
     /// The live views of 010_AlraLio (signal level bars, positioning, sky view, chart view, DR main panel), fed by the
     /// program's own data path: a recorded NMEA log replayed by a rover fills the station's
-    /// metadata, which the views read as their data events do.
+    /// metadata, which the views read as their data events do. The views are made on the tests'
+    /// window thread.
     /// </summary>
     [Collection("GNSSStationCore")]
     public class LiveViewsTests
@@ -40,54 +42,61 @@ namespace AlraLio.Tests
         public void SignalLevel_ReplayedReceiver_ShowsEachSatelliteBarAtItsCN0()
         {
             AppSession.Factory(new TSession());
-            using (FormMultipleSignalLevel empty = new FormMultipleSignalLevel(AppSession.GetApplicationSession()))
+            Ui(() =>
             {
-                empty.Show();
-                Pump(100);
-                Assert.Empty(Field<Dictionary<string, TGraphSignalView>>(empty, "_DDeviceSelected"));
-                empty.UpdateDeviceList(new List<string>());
-                Assert.False(empty.Visible);
-            }
+                using (FormMultipleSignalLevel empty = new FormMultipleSignalLevel(AppSession.GetApplicationSession()))
+                {
+                    empty.Show();
+                    Application.DoEvents();
+                    Assert.Empty(Field<Dictionary<string, TGraphSignalView>>(empty, "_DDeviceSelected"));
+                    empty.UpdateDeviceList(new List<string>());
+                    Assert.False(empty.Visible);
+                }
+            });
 
             using (Replay replay = new Replay())
-            using (FormMultipleSignalLevel form = new FormMultipleSignalLevel(AppSession.GetApplicationSession()))
+            using (Shown<FormMultipleSignalLevel> shown = new Shown<FormMultipleSignalLevel>(() => new FormMultipleSignalLevel(AppSession.GetApplicationSession())))
             {
-                form.Show();
-                Pump(100);
-                TGraphSignalView view = Field<Dictionary<string, TGraphSignalView>>(form, "_DDeviceSelected")[replay.Rover];
+                TGraphSignalView view = Field<Dictionary<string, TGraphSignalView>>(shown.Form, "_DDeviceSelected")[replay.Rover];
                 WaitPastRefresh();
                 replay.Play();
-                Pump(1500);
-
-                System.Collections.IList columns = Columns(view);
-                for (int k = 0; k < Satellites.Length; k++)
-                {
-                    int[] sat = Satellites[k];
-                    Panel bar = Bar(columns[k]);
-                    Assert.Equal(sat[0], (int)bar.Tag);
-                    Assert.Equal(new[] { sat[0].ToString(), sat[2].ToString(), sat[1].ToString() },
-                        new[] { Box(columns[k], 0), Box(columns[k], 2), Box(columns[k], 3) });
-                    Assert.Equal(2 * sat[3], BarHeight(bar));
-                    // used for the fix: the GPS picture of GNSSSetup.ini's ImageSignalBarUsedForFix (UsaFlagLong.png)
-                    Assert.Equal(Color.FromArgb(0x20, 0x50, 0xc0).ToArgb(), BarColor(bar).ToArgb());
-                }
-                // the columns past the satellites show no bar
-                Assert.Equal(0, (int)Bar(columns[Satellites.Length]).Tag);
-                Assert.Equal("-", Box(columns[Satellites.Length], 0));
-
-                // nothing in view: every column empty
-                CloneableDictionary<int, SatInfo> satellites = GSM.GetMD_GNSS(replay.Rover).GetAllInfoSat().allSatInfo;
-                view.InvokeaddPointSignalChart(0, new CloneableDictionary<int, SatInfo>());
-                foreach (object column in columns)
-                {
-                    Assert.Equal(0, (int)Bar(column).Tag);
-                    Assert.Equal("-", Box(column, 0));
-                }
-                // too soon after the last update: dropped
-                view.InvokeaddPointSignalChart(0, satellites);
-                Assert.Equal(0, (int)Bar(columns[0]).Tag);
-                form.Close();
+                Thread.Sleep(1500);
+                Ui(() => SignalColumns(replay, view));
             }
+        }
+
+        /// <summary>
+        /// The columns of the signal view after the replay (on the window thread)
+        /// </summary>
+        static void SignalColumns(Replay replay, TGraphSignalView view)
+        {
+            System.Collections.IList columns = Columns(view);
+            for (int k = 0; k < Satellites.Length; k++)
+            {
+                int[] sat = Satellites[k];
+                Panel bar = Bar(columns[k]);
+                Assert.Equal(sat[0], (int)bar.Tag);
+                Assert.Equal(new[] { sat[0].ToString(), sat[2].ToString(), sat[1].ToString() },
+                    new[] { Box(columns[k], 0), Box(columns[k], 2), Box(columns[k], 3) });
+                Assert.Equal(2 * sat[3], BarHeight(bar));
+                // used for the fix: the GPS picture of GNSSSetup.ini's ImageSignalBarUsedForFix (UsaFlagLong.png)
+                Assert.Equal(Color.FromArgb(0x20, 0x50, 0xc0).ToArgb(), BarColor(bar).ToArgb());
+            }
+            // the columns past the satellites show no bar
+            Assert.Equal(0, (int)Bar(columns[Satellites.Length]).Tag);
+            Assert.Equal("-", Box(columns[Satellites.Length], 0));
+
+            // nothing in view: every column empty
+            CloneableDictionary<int, SatInfo> satellites = GSM.GetMD_GNSS(replay.Rover).GetAllInfoSat().allSatInfo;
+            view.InvokeaddPointSignalChart(0, new CloneableDictionary<int, SatInfo>());
+            foreach (object column in columns)
+            {
+                Assert.Equal(0, (int)Bar(column).Tag);
+                Assert.Equal("-", Box(column, 0));
+            }
+            // too soon after the last update: dropped
+            view.InvokeaddPointSignalChart(0, satellites);
+            Assert.Equal(0, (int)Bar(columns[0]).Tag);
         }
 
         /// <summary>
@@ -99,15 +108,13 @@ namespace AlraLio.Tests
         {
             AppSession.Factory(new TSession());
             using (Replay replay = new Replay())
-            using (FormPVT form = new FormPVT())
+            using (Shown<FormPVT> form = new Shown<FormPVT>(() => new FormPVT()))
             {
-                form.Show();
-                Pump(100);
                 replay.Play();
-                Pump(500);
+                Thread.Sleep(500);
 
-                DataTable table = Field<DataTable>(form, "_DT");
-                Dictionary<string, string> shown = table.Rows.Cast<DataRow>().ToDictionary(r => (string)r[0], r => r[replay.Rover] as string);
+                DataTable table = Field<DataTable>(form.Form, "_DT");
+                Dictionary<string, string> shown = Ui(() => table.Rows.Cast<DataRow>().ToDictionary(r => (string)r[0], r => r[replay.Rover] as string));
                 Assert.Equal("45°00.0000", shown["Latitude"]);
                 Assert.Equal("N", shown["North/South"]);
                 Assert.Equal("007°00.0000", shown["Longitude"]);
@@ -127,24 +134,27 @@ namespace AlraLio.Tests
         [Fact]
         public void SkyView_ReplayedReceiver_PlotsEachSatelliteAtItsAzimuthAndElevation()
         {
-            using (Replay replay = new Replay())
-            using (TGraphSkyView view = new TGraphSkyView(replay.Rover))
+            Ui(() =>
             {
-                AllSatInfo all = replay.Play();
-                WaitPastRefresh();
-                view.InvokeaddPointSkyChart(all.sats, all.allSatInfo);
+                using (Replay replay = new Replay())
+                using (TGraphSkyView view = new TGraphSkyView(replay.Rover))
+                {
+                    AllSatInfo all = replay.Play();
+                    WaitPastRefresh();
+                    view.InvokeaddPointSkyChart(all.sats, all.allSatInfo);
 
-                Assert.Equal(Satellites.Select(s => s[0] + ":" + s[2] + "/" + s[1]).OrderBy(s => s),
-                    Points(Chart(view), 0).Select(p => p.Item1 + ":" + p.Item2 + "/" + p.Item3).OrderBy(s => s));
+                    Assert.Equal(Satellites.Select(s => s[0] + ":" + s[2] + "/" + s[1]).OrderBy(s => s),
+                        Points(Chart(view), 0).Select(p => p.Item1 + ":" + p.Item2 + "/" + p.Item3).OrderBy(s => s));
 
-                // a transient (satellites counted, none copied) keeps the plot
-                WaitPastRefresh();
-                view.InvokeaddPointSkyChart(3, new CloneableDictionary<int, SatInfo>());
-                Assert.Equal(Satellites.Length, Points(Chart(view), 0).Count);
+                    // a transient (satellites counted, none copied) keeps the plot
+                    WaitPastRefresh();
+                    view.InvokeaddPointSkyChart(3, new CloneableDictionary<int, SatInfo>());
+                    Assert.Equal(Satellites.Length, Points(Chart(view), 0).Count);
 
-                view.InvokeaddPointSkyChart(0, new CloneableDictionary<int, SatInfo>());
-                Assert.Empty(Points(Chart(view), 0));
-            }
+                    view.InvokeaddPointSkyChart(0, new CloneableDictionary<int, SatInfo>());
+                    Assert.Empty(Points(Chart(view), 0));
+                }
+            });
         }
 
         /// <summary>
@@ -155,22 +165,25 @@ namespace AlraLio.Tests
         public void ChartView_ReplayedReceiver_ChartsTheChosenValueOfEachEpoch()
         {
             AppSession.Factory(new TSession());
-            using (FormChartView empty = new FormChartView(AppSession.GetApplicationSession()))
-                Assert.Empty(Series(Chart(Field<TChartView>(empty, "_ChartView"))));
-
-            using (Replay replay = new Replay())
-            using (FormChartView form = new FormChartView(AppSession.GetApplicationSession()))
+            Ui(() =>
             {
-                TChartView chart = Field<TChartView>(form, "_ChartView");
-                form.SelectedSerie = "Latitude (deg)";
-                replay.Play();
-                // the last epoch is published when the next one would start: three of the four
-                Assert.True(WaitFor(() => Points(Chart(chart), replay.Rover).Count == 3, 2000));
-                Assert.All(Points(Chart(chart), replay.Rover), p => Assert.Equal(45.0, p.Item3, 6));
+                using (FormChartView empty = new FormChartView(AppSession.GetApplicationSession()))
+                    Assert.Empty(Series(Chart(Field<TChartView>(empty, "_ChartView"))));
 
-                form.SelectedSerie = "Altitude (m)";
-                Assert.Empty(Points(Chart(chart), replay.Rover));
-            }
+                using (Replay replay = new Replay())
+                using (FormChartView form = new FormChartView(AppSession.GetApplicationSession()))
+                {
+                    TChartView chart = Field<TChartView>(form, "_ChartView");
+                    form.SelectedSerie = "Latitude (deg)";
+                    replay.Play();
+                    // the last epoch is published when the next one would start: three of the four
+                    Assert.True(WaitFor(() => Points(Chart(chart), replay.Rover).Count == 3, 2000));
+                    Assert.All(Points(Chart(chart), replay.Rover), p => Assert.Equal(45.0, p.Item3, 6));
+
+                    form.SelectedSerie = "Altitude (m)";
+                    Assert.Empty(Points(Chart(chart), replay.Rover));
+                }
+            });
         }
 
         /// <summary>
@@ -181,51 +194,54 @@ namespace AlraLio.Tests
         [Fact]
         public void DRMainPanel_DRDataOfTheReceiver_FillsItsStateAndCharts()
         {
-            using (Replay replay = new Replay())
-            using (FormDRmain form = new FormDRmain())
+            Ui(() =>
             {
-                DataTable table = Field<DataTable>(form, "_DT");
-                TChartView chart1 = Field<TChartView>(form, "_Chart1");
-                TChartView chart2 = Field<TChartView>(form, "_Chart2");
+                using (Replay replay = new Replay())
+                using (FormDRmain form = new FormDRmain())
+                {
+                    DataTable table = Field<DataTable>(form, "_DT");
+                    TChartView chart1 = Field<TChartView>(form, "_Chart1");
+                    TChartView chart2 = Field<TChartView>(form, "_Chart2");
 
-                // no device: only the labels column, no series
-                form.UpdateDeviceList(new List<string>());
-                Assert.Single(table.Columns);
-                Assert.Empty(Series(Chart(chart1)));
+                    // no device: only the labels column, no series
+                    form.UpdateDeviceList(new List<string>());
+                    Assert.Single(table.Columns);
+                    Assert.Empty(Series(Chart(chart1)));
 
-                replay.Play();
-                form.UpdateDeviceList(new List<string> { replay.Rover });
-                form.SelectedSerieChart1 = "speed (kph)";
-                form.SelectedSerieChart2 = "gyro rate (Volts)";
+                    replay.Play();
+                    form.UpdateDeviceList(new List<string> { replay.Rover });
+                    form.SelectedSerieChart1 = "speed (kph)";
+                    form.SelectedSerieChart2 = "gyro rate (Volts)";
 
-                GNSSStationCore.TDRData.DRInfo info = new GNSSStationCore.TDRData.DRInfo();
-                info.FixMode = 3;
-                info.FixUsedNbSats = 3;
-                info.speed = 36.0;
-                info.heading = 90.5;
-                info.LGyroRate = new List<ushort> { 2500, 2510 };
-                GNSSStationCore.TDRData dr = new GNSSStationCore.TDRData();
-                dr.Refresh(info);
-                GSM.GetMD_DR(replay.Rover).SetDR(dr);
+                    GNSSStationCore.TDRData.DRInfo info = new GNSSStationCore.TDRData.DRInfo();
+                    info.FixMode = 3;
+                    info.FixUsedNbSats = 3;
+                    info.speed = 36.0;
+                    info.heading = 90.5;
+                    info.LGyroRate = new List<ushort> { 2500, 2510 };
+                    GNSSStationCore.TDRData dr = new GNSSStationCore.TDRData();
+                    dr.Refresh(info);
+                    GSM.GetMD_DR(replay.Rover).SetDR(dr);
 
-                Assert.Equal("3D", table.Rows[0][replay.Rover]);
-                Assert.Equal("3", table.Rows[2][replay.Rover]);
-                Assert.Equal(36.0.ToString("F2"), table.Rows[4][replay.Rover]);
-                Assert.Equal(new[] { 36.0 }, Points(Chart(chart1), replay.Rover).Select(p => p.Item3));
-                Assert.Equal(new[] { 2500.0, 2510.0 }, Points(Chart(chart2), replay.Rover).Select(p => p.Item3));
+                    Assert.Equal("3D", table.Rows[0][replay.Rover]);
+                    Assert.Equal("3", table.Rows[2][replay.Rover]);
+                    Assert.Equal(36.0.ToString("F2"), table.Rows[4][replay.Rover]);
+                    Assert.Equal(new[] { 36.0 }, Points(Chart(chart1), replay.Rover).Select(p => p.Item3));
+                    Assert.Equal(new[] { 2500.0, 2510.0 }, Points(Chart(chart2), replay.Rover).Select(p => p.Item3));
 
-                // a new value for a chart starts it empty; the saved layout keeps both choices
-                form.SelectedSerieChart1 = "gyro_offset (Volts)";
-                Assert.Empty(Points(Chart(chart1), replay.Rover));
-                AlraLio.Serialization.TFormDRmainSer layout = (AlraLio.Serialization.TFormDRmainSer)form.Serialize();
-                Assert.Equal("gyro_offset (Volts)", layout.SelectedSerieChart1);
-                Assert.Equal("gyro rate (Volts)", layout.SelectedSerieChart2);
+                    // a new value for a chart starts it empty; the saved layout keeps both choices
+                    form.SelectedSerieChart1 = "gyro_offset (Volts)";
+                    Assert.Empty(Points(Chart(chart1), replay.Rover));
+                    AlraLio.Serialization.TFormDRmainSer layout = (AlraLio.Serialization.TFormDRmainSer)form.Serialize();
+                    Assert.Equal("gyro_offset (Volts)", layout.SelectedSerieChart1);
+                    Assert.Equal("gyro rate (Volts)", layout.SelectedSerieChart2);
 
-                // a device removed from the panel: its DR data is not shown any more
-                form.UpdateDeviceList(new List<string>());
-                GSM.GetMD_DR(replay.Rover).SetDR(dr);
-                Assert.Single(table.Columns);
-            }
+                    // a device removed from the panel: its DR data is not shown any more
+                    form.UpdateDeviceList(new List<string>());
+                    GSM.GetMD_DR(replay.Rover).SetDR(dr);
+                    Assert.Single(table.Columns);
+                }
+            });
         }
 
         #region Helpers
@@ -332,16 +348,42 @@ namespace AlraLio.Tests
             Thread.Sleep(1050);
         }
 
-        /// <summary>
-        /// Runs the window messages for that long (the views update through BeginInvoke)
-        /// </summary>
-        static void Pump(int ms)
+        static void Ui(Action action)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (watch.ElapsedMilliseconds < ms)
+            WindowThread.Ui.Invoke((MethodInvoker)(() => action()));
+        }
+
+        static T Ui<T>(Func<T> function)
+        {
+            return (T)WindowThread.Ui.Invoke(function);
+        }
+
+        /// <summary>
+        /// A view shown on the window thread, whose updates (BeginInvoke) that thread runs while
+        /// the test waits; closed and disposed there
+        /// </summary>
+        class Shown<T> : IDisposable where T : Form
+        {
+            public readonly T Form;
+
+            public Shown(Func<T> make)
             {
-                Application.DoEvents();
-                Thread.Sleep(20);
+                Form = Ui(() =>
+                {
+                    T form = make();
+                    form.Show();
+                    Application.DoEvents();
+                    return form;
+                });
+            }
+
+            public void Dispose()
+            {
+                Ui(() =>
+                {
+                    Form.Close();
+                    Form.Dispose();
+                });
             }
         }
 
