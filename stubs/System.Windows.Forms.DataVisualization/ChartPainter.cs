@@ -185,6 +185,19 @@ namespace System.Windows.Forms.DataVisualization.Charting
             if (plot.Width < 10 || plot.Height < 10)
                 return layout;
             layout.Plot = plot;
+            // fewer labels where they would overlap
+            if (area.AxisX.Interval <= 0)
+                while (xTicks.Count > 2 && plot.Width / (float)xTicks.Count < xTicks.Max(v => g.MeasureString(Label(v, dates, xFormat), xFont).Width) + 6)
+                {
+                    xStep = dates ? DateStep(xStep * 1.01) : Nice(xStep * 1.01);
+                    xTicks = Ticks(layout.XMin, layout.XMax, xStep);
+                }
+            if (area.AxisY.Interval <= 0)
+                while (yTicks.Count > 2 && plot.Height / (float)yTicks.Count < yFont.GetHeight(g) + 4)
+                {
+                    yStep = Nice(yStep * 1.01);
+                    yTicks = Ticks(layout.YMin, layout.YMax, yStep);
+                }
 
             if (!area.BackColor.IsEmpty)
                 FillBack(plot, area.BackColor, area.BackSecondaryColor, area.BackGradientStyle, false);
