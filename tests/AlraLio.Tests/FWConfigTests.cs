@@ -150,17 +150,21 @@ namespace AlraLio.Tests
             Assert.Equal(FWConfigEngine.OPERATION_RESULT.NO_ERROR, engine.WriteFirwareSettings(bin, output, config));
             Assert.Equal(FWConfigEngine.OPERATION_RESULT.OK, engine.WriteFirwareSettings(output, output, "134", 11, 2));
 
-            // Read back through the read form.
-            using (var form = new AlraLio.FormReadSWConfig())
+            // Read back through the read form (on the tests' window thread).
+            Dictionary<string, string> rows = null;
+            RecordReplayTests.WindowThread.Ui.Invoke((MethodInvoker)(() =>
             {
-                form.Show();
-                form.Clear();
-                All(form).OfType<TextBox>().Single(t => t.Name == "tbBinFile").Text = output;
-                All(form).OfType<Button>().Single(b => b.Name == "btRead").PerformClick();
-                var rows = All(form).OfType<ListView>().Single().Items.Cast<ListViewItem>()
-                    .ToDictionary(i => i.SubItems[0].Text, i => i.SubItems[1].Text);
-                Assert.Equal(new Dictionary<string, string> { { "102", "9" }, { "200", "1" }, { "305", "F6" }, { "999", "7" }, { "134", "0B" } }, rows);
-            }
+                using (var form = new AlraLio.FormReadSWConfig())
+                {
+                    form.Show();
+                    form.Clear();
+                    All(form).OfType<TextBox>().Single(t => t.Name == "tbBinFile").Text = output;
+                    All(form).OfType<Button>().Single(b => b.Name == "btRead").PerformClick();
+                    rows = All(form).OfType<ListView>().Single().Items.Cast<ListViewItem>()
+                        .ToDictionary(i => i.SubItems[0].Text, i => i.SubItems[1].Text);
+                }
+            }));
+            Assert.Equal(new Dictionary<string, string> { { "102", "9" }, { "200", "1" }, { "305", "F6" }, { "999", "7" }, { "134", "0B" } }, rows);
         }
 
         [Fact]
