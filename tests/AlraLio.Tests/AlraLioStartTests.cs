@@ -68,10 +68,11 @@ namespace AlraLio.Tests
 
         /// <summary>
         /// The README's start command: AlraLio.exe started under Mono on the test's display shows
-        /// its main window (the program's own start path, Program.Main). The program runs as its
-        /// own process, with its user settings in a folder of the test (devices not detected at
-        /// start, so no serial port is opened); the first-start question on the GNSS settings, if
-        /// asked, is closed. The window is then ended with the process.
+        /// its main window (Program.Main's own start path); closing that window asks whether to
+        /// exit, and Yes ends the program normally with code 0. The program runs as its own
+        /// process, with its user settings in a folder of the test (devices not detected at start,
+        /// so no serial port is opened); the first-start question on the GNSS settings, if asked,
+        /// is closed.
         /// </summary>
         [Fact]
         public void MainWindowOpensAndClosesThroughProgramStart()
@@ -94,7 +95,6 @@ namespace AlraLio.Tests
             start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(dir, "config");
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             StringBuilder output = new StringBuilder();
-            string shown = null;
             IntPtr display = X11.XOpenDisplay(IntPtr.Zero);
             Assert.True(display != IntPtr.Zero, "no X display (run under xvfb-run)");
             Process program = null;
@@ -108,8 +108,11 @@ namespace AlraLio.Tests
                 program.BeginOutputReadLine();
                 program.BeginErrorReadLine();
 
+                // The main window: titled with the product name, the splash screen's title ends
+                // with "loading...".
+                Tuple<IntPtr, string> main = null;
                 DateTime end = DateTime.Now.AddSeconds(90);
-                while (shown == null && DateTime.Now < end && !program.HasExited)
+                while (main == null && DateTime.Now < end && !program.HasExited)
                 {
                     Thread.Sleep(500);
                     foreach (Tuple<IntPtr, string> window in X11.TopWindows(display).Where(w => !before.Contains(w.Item1)))
@@ -117,12 +120,29 @@ namespace AlraLio.Tests
                         if (window.Item2 == "GNSS Settings")
                             X11.Close(display, window.Item1);
                         else if (window.Item2.StartsWith("Teseo-Suite") && !window.Item2.EndsWith("loading..."))
-                            shown = window.Item2;
+                            main = window;
                     }
                 }
                 Assert.False(program.HasExited, "the program ended before its window showed:\n" + output);
-                Assert.True(shown != null, "no main window within 90 s:\n" + output);
-                Assert.Contains("Application starts with no args", output.ToString());
+                Assert.True(main != null, "no main window within 90 s:\n" + output);
+
+                // Closed as by its close button: the exit question (titled like the window) is
+                // answered Yes.
+                X11.Close(display, main.Item1);
+                end = DateTime.Now.AddSeconds(60);
+                while (DateTime.Now < end && !program.WaitForExit(500))
+                {
+                    foreach (Tuple<IntPtr, string> window in X11.TopWindows(display).Where(w => w.Item2 == main.Item2 && w.Item1 != main.Item1 && !before.Contains(w.Item1)))
+                    {
+                        IntPtr yes = X11.Find(display, window.Item1, "Yes");
+                        if (yes != IntPtr.Zero)
+                            X11.Click(display, yes);
+                    }
+                }
+                Assert.True(program.HasExited, "the program did not end after Yes:\n" + output);
+                program.WaitForExit();
+                Assert.Equal(0, program.ExitCode);
+                Assert.Contains("Application exit normaly.", output.ToString());
             }
             finally
             {
@@ -159,8 +179,8 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
-        /// The few Xlib calls that find the program's top-level windows on the display and close a
-        /// question box as its window-manager close button does (WM_DELETE_WINDOW).
+        /// The few Xlib calls that find the program's windows on the display, close one as a
+        /// window manager's close button does (WM_DELETE_WINDOW) and click a button in it.
         /// </summary>
         private static class X11
         {
@@ -181,7 +201,7 @@ namespace AlraLio.Tests
             [DllImport("libX11.so.6")]
             private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
             [DllImport("libX11.so.6")]
-            private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XClientMessageEvent e);
+            private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XEvent e);
             [DllImport("libX11.so.6")]
             private static extern int XSync(IntPtr display, bool discard);
             [DllImport("libX11.so.6")]
@@ -209,68 +229,139 @@ namespace AlraLio.Tests
                 public IntPtr screen;
             }
 
+            /// <summary>
+            /// The head of an XEvent (24 longs): a ClientMessage uses message_type (in root's place),
+            /// format (in subwindow's) and five longs from time on; a ButtonPress/Release the
+            /// window, root, coordinates, state and button.
+            /// </summary>
             [StructLayout(LayoutKind.Sequential)]
-            private struct XClientMessageEvent
+            private struct XEvent
             {
                 public int type;
                 public IntPtr serial;
                 public int send_event;
-                public IntPtr display, window, message_type;
-                public int format;
-                public IntPtr l0, l1, l2, l3, l4;
-                // the rest of the XEvent union (24 longs)
-                public IntPtr p0, p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11, p12;
+                public IntPtr display, window, root, subwindow, time;
+                public int x, y, x_root, y_root;
+                public int state, button, same_screen;
+                public IntPtr p0, p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11;
             }
 
-            /// <summary> The mapped children of the root window, with their names. </summary>
-            public static List<Tuple<IntPtr, string>> TopWindows(IntPtr display)
+            private static T Ignoring<T>(IntPtr display, Func<T> calls)
             {
-                List<Tuple<IntPtr, string>> windows = new List<Tuple<IntPtr, string>>();
                 IntPtr previous = XSetErrorHandler(ignore);
                 try
                 {
-                    IntPtr root, parent, children;
-                    int count;
-                    if (XQueryTree(display, XDefaultRootWindow(display), out root, out parent, out children, out count) == 0)
-                        return windows;
-                    for (int i = 0; i < count; i++)
-                    {
-                        IntPtr window = Marshal.ReadIntPtr(children, i * IntPtr.Size);
-                        XWindowAttributes attributes;
-                        IntPtr name;
-                        if (XGetWindowAttributes(display, window, out attributes) == 0 || attributes.map_state != 2)
-                            continue;
-                        if (XFetchName(display, window, out name) != 0 && name != IntPtr.Zero)
-                        {
-                            windows.Add(Tuple.Create(window, Marshal.PtrToStringAnsi(name)));
-                            XFree(name);
-                        }
-                    }
-                    if (children != IntPtr.Zero)
-                        XFree(children);
+                    T result = calls();
                     XSync(display, false);
+                    return result;
                 }
                 finally
                 {
                     XSetErrorHandler(previous);
                 }
-                return windows;
+            }
+
+            private static List<IntPtr> Children(IntPtr display, IntPtr window)
+            {
+                List<IntPtr> list = new List<IntPtr>();
+                IntPtr root, parent, children;
+                int count;
+                if (XQueryTree(display, window, out root, out parent, out children, out count) == 0)
+                    return list;
+                for (int i = 0; i < count; i++)
+                    list.Add(Marshal.ReadIntPtr(children, i * IntPtr.Size));
+                if (children != IntPtr.Zero)
+                    XFree(children);
+                return list;
+            }
+
+            private static string Name(IntPtr display, IntPtr window)
+            {
+                IntPtr name;
+                if (XFetchName(display, window, out name) == 0 || name == IntPtr.Zero)
+                    return null;
+                string text = Marshal.PtrToStringAnsi(name);
+                XFree(name);
+                return text;
+            }
+
+            /// <summary> The mapped children of the root window, with their names. </summary>
+            public static List<Tuple<IntPtr, string>> TopWindows(IntPtr display)
+            {
+                return Ignoring(display, () =>
+                {
+                    List<Tuple<IntPtr, string>> windows = new List<Tuple<IntPtr, string>>();
+                    foreach (IntPtr window in Children(display, XDefaultRootWindow(display)))
+                    {
+                        XWindowAttributes attributes;
+                        if (XGetWindowAttributes(display, window, out attributes) == 0 || attributes.map_state != 2)
+                            continue;
+                        string name = Name(display, window);
+                        if (name != null)
+                            windows.Add(Tuple.Create(window, name));
+                    }
+                    return windows;
+                });
+            }
+
+            /// <summary> A window below this one named as the control's text (Mono names them so). </summary>
+            public static IntPtr Find(IntPtr display, IntPtr window, string name)
+            {
+                return Ignoring(display, () =>
+                {
+                    foreach (IntPtr child in Children(display, window))
+                    {
+                        if (Name(display, child) == name)
+                            return child;
+                        IntPtr found = Find(display, child, name);
+                        if (found != IntPtr.Zero)
+                            return found;
+                    }
+                    return IntPtr.Zero;
+                });
             }
 
             public static void Close(IntPtr display, IntPtr window)
             {
-                XClientMessageEvent e = new XClientMessageEvent
+                Ignoring(display, () =>
                 {
-                    type = 33, // ClientMessage
-                    window = window,
-                    message_type = XInternAtom(display, "WM_PROTOCOLS", false),
-                    format = 32,
-                    l0 = XInternAtom(display, "WM_DELETE_WINDOW", false),
-                };
-                IntPtr previous = XSetErrorHandler(ignore);
-                XSendEvent(display, window, false, IntPtr.Zero, ref e);
-                XSync(display, false);
-                XSetErrorHandler(previous);
+                    XEvent e = new XEvent
+                    {
+                        type = 33, // ClientMessage
+                        window = window,
+                        root = XInternAtom(display, "WM_PROTOCOLS", false),
+                        subwindow = (IntPtr)32,
+                        time = XInternAtom(display, "WM_DELETE_WINDOW", false),
+                    };
+                    return XSendEvent(display, window, false, IntPtr.Zero, ref e);
+                });
+            }
+
+            /// <summary> A left click in a control: press and release in its client window (its first child). </summary>
+            public static void Click(IntPtr display, IntPtr control)
+            {
+                Ignoring(display, () =>
+                {
+                    IntPtr client = Children(display, control).DefaultIfEmpty(control).First();
+                    foreach (int type in new[] { 4, 5 }) // ButtonPress, ButtonRelease
+                    {
+                        XEvent e = new XEvent
+                        {
+                            type = type,
+                            window = client,
+                            root = XDefaultRootWindow(display),
+                            x = 5,
+                            y = 5,
+                            state = type == 5 ? 0x100 : 0, // Button1Mask while released
+                            button = 1,
+                            same_screen = 1,
+                        };
+                        XSendEvent(display, client, false, IntPtr.Zero, ref e);
+                        XSync(display, false);
+                        Thread.Sleep(200);
+                    }
+                    return 0;
+                });
             }
         }
     }
