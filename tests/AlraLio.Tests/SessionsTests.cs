@@ -43,7 +43,7 @@ namespace AlraLio.Tests
         /// trace, a parameter read is answered, a wrong
         /// parameter gets the error answer, and a cold start (TCmdSystem) loses the fix.
         /// </summary>
-        [Fact(Skip = "GNSSStationCore's TPort reads the serial port through DataReceived and sets ReceivedBytesThreshold, neither of which Mono 6.8 has: no serial data reaches a rover under Mono (passes with the reader-thread mend of TPort.StartListeningForData)")]
+        [Fact]
         public void Rover_OnTheStandIn_IsMonitoredAndAnswersCommands()
         {
             using (Rig rig = new Rig("ses1"))

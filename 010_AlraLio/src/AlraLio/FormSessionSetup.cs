@@ -130,15 +130,21 @@ namespace AlraLio
         }
 
         /// <summary>
-        /// Connects every device of the table that is not connected yet
+        /// Selects every port of each device of the table that is not connected yet, then connects it
+        /// (the rows' refresh leaves the ports of a device not connected unselected)
         /// </summary>
         private void ConnectAllDevices()
         {
             UpdateGUISessionSetup();
             foreach (TGraphicDevice gd in GraphicDevices.Values.ToList())
             {
-                if (!gd.IsVirtual())
-                    gd.ConnectDevice();
+                if (gd.IsDeviceConnected || gd.IsVirtual())
+                    continue;
+                if (gd.ControlPortRadioButton.Enabled)
+                    gd.ControlPortRadioButton.Checked = true;
+                if (gd.DebugPortRadioButton.Enabled)
+                    gd.DebugPortRadioButton.Checked = true;
+                gd.ConnectDevice();
             }
         }
         #endregion Constructors
@@ -269,21 +275,11 @@ namespace AlraLio
         }
 
         /// <summary>
-        /// Selects every port of every device of the session, then connects them all
+        /// Selects every port of every device of the session, then connects them all (ConnectAllDevices,
+        /// on the session's connect-all event)
         /// </summary>
         public void SelectAllAndConnect()
         {
-            UpdateGUISessionSetup();
-            // Every port a device has is selected before the connection
-            foreach (TGraphicDevice gd in GraphicDevices.Values)
-            {
-                if (gd.IsDeviceConnected || gd.IsVirtual())
-                    continue;
-                if (gd.ControlPortRadioButton.Enabled)
-                    gd.ControlPortRadioButton.Checked = true;
-                if (gd.DebugPortRadioButton.Enabled)
-                    gd.DebugPortRadioButton.Checked = true;
-            }
             if (objSession != null)
                 objSession.RequestConnectAllDevices();
             RefreshMainGuiSession();

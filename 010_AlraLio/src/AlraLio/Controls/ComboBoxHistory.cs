@@ -75,6 +75,11 @@ namespace AlraLio.Controls
         /// <param name="txt">Optional text to put in the history. Otherwise, it will be the Text object </param>
         public void ForceValidated(string txt = null)
         {
+            // Mono raises SelectedIndexChanged on the refresh below even when the selection stays,
+            // which calls back here: without this the calls never end (stack overflow).
+            if (Validating)
+                return;
+            Validating = true;
             HM.AddItem(txt == null ? Text.Trim() : txt.Trim()); 
             DataSource = HM.GetHistoryDisplay;
             // The binding manager is refreshed so the list reflects the rebuilt data source at
@@ -82,7 +87,9 @@ namespace AlraLio.Controls
             DataManager.Refresh();
             Refresh();
             THistoryContents.Save(HistoryLocationStorage, HM.GetHistoryDisplay, dummy);
+            Validating = false;
         }
+        private bool Validating;
     }   // ComboBoxHistory
 
 }
