@@ -70,7 +70,7 @@ namespace AlraLio
             // 
             this.LBL_INFO.Location = new System.Drawing.Point(12, 12);
             this.LBL_INFO.Name = "LBL_INFO";
-            this.LBL_INFO.Size = new System.Drawing.Size(400, 40);
+            this.LBL_INFO.Size = new System.Drawing.Size(400, 44);
             this.LBL_INFO.Text = "No GNSS receiver was found on the serial ports.\nConnect an X-NUCLEO-GNSS board, or start a session from the File menu.";
             // 
             // LB_BOARDS

@@ -347,6 +347,17 @@ namespace AlraLio
             RaiseGUIEvent(TSessionGUIEventArgs.evt.REMOVEALL, "", null);
         }
 
+        private void FormSessionSetup_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // The panel lives as long as the main window: closing it by hand only hides it. The
+            // main window takes it from the session before closing it to put a new one in its place.
+            if (e.CloseReason == CloseReason.UserClosing && objSession != null && objSession.formSessionSetup == this)
+            {
+                e.Cancel = true;
+                this.Hide();
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && AttachedSession != null)
@@ -461,6 +472,7 @@ namespace AlraLio
             this.Controls.Add(this.tableDevices);
             this.Name = "FormSessionSetup";
             this.Text = "Session";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormSessionSetup_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
