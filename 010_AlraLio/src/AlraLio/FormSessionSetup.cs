@@ -152,15 +152,21 @@ namespace AlraLio
         }
 
         /// <summary>
-        /// Connects every device of the table that is not connected yet
+        /// Selects every port of each device of the table that is not connected yet, then connects it
+        /// (the rows' refresh leaves the ports of a device not connected unselected)
         /// </summary>
         private void ConnectAllDevices()
         {
             UpdateGUISessionSetup();
             foreach (TGraphicDevice gd in GraphicDevices.Values.ToList())
             {
-                if (!gd.IsVirtual())
-                    gd.ConnectDevice();
+                if (gd.IsDeviceConnected || gd.IsVirtual())
+                    continue;
+                if (gd.ControlPortRadioButton.Enabled)
+                    gd.ControlPortRadioButton.Checked = true;
+                if (gd.DebugPortRadioButton.Enabled)
+                    gd.DebugPortRadioButton.Checked = true;
+                gd.ConnectDevice();
             }
         }
         #endregion Constructors
@@ -292,21 +298,11 @@ namespace AlraLio
         }
 
         /// <summary>
-        /// Selects every port of every device of the session, then connects them all
+        /// Selects every port of every device of the session, then connects them all (ConnectAllDevices,
+        /// on the session's connect-all event)
         /// </summary>
         public void SelectAllAndConnect()
         {
-            UpdateGUISessionSetup();
-            // Every port a device has is selected before the connection
-            foreach (TGraphicDevice gd in GraphicDevices.Values)
-            {
-                if (gd.IsDeviceConnected || gd.IsVirtual())
-                    continue;
-                if (gd.ControlPortRadioButton.Enabled)
-                    gd.ControlPortRadioButton.Checked = true;
-                if (gd.DebugPortRadioButton.Enabled)
-                    gd.DebugPortRadioButton.Checked = true;
-            }
             if (objSession != null)
                 objSession.RequestConnectAllDevices();
             RefreshMainGuiSession();
@@ -372,6 +368,17 @@ namespace AlraLio
         private void buttonRemoveAll_Click(object sender, EventArgs e)
         {
             RaiseGUIEvent(TSessionGUIEventArgs.evt.REMOVEALL, "", null);
+        }
+
+        private void FormSessionSetup_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // The panel lives as long as the main window: closing it by hand only hides it. The
+            // main window takes it from the session before closing it to put a new one in its place.
+            if (e.CloseReason == CloseReason.UserClosing && objSession != null && objSession.formSessionSetup == this)
+            {
+                e.Cancel = true;
+                this.Hide();
+            }
         }
 
         protected override void Dispose(bool disposing)
@@ -488,6 +495,7 @@ namespace AlraLio
             this.Controls.Add(this.tableDevices);
             this.Name = "FormSessionSetup";
             this.Text = "Session";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormSessionSetup_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
