@@ -338,6 +338,22 @@ namespace AlraLio.Tests
         }
 
         [Fact]
+        public void Kml_AFixNeedsItsVtgForSpeedAndHeading()
+        {
+            string a = WriteLog("north.nmea", 48, 11);
+            // the same fixes without their VTG sentence
+            File.WriteAllLines(a, File.ReadAllLines(a).Where(l => !l.StartsWith("$GPVTG")));
+
+            List<string> boxes = Drive(() => new FormKML(),
+                w => ((FormKML)w).InjectDragDrop(new List<string> { a }),
+                "OK", "Generation done", "Application");
+
+            Assert.Equal(new[] { "Generation done" }, boxes);
+            XDocument doc = XDocument.Load(Path.Combine(_dir, "TESEO_SUITE_PRO", "north.kml"));
+            Assert.Empty(doc.Descendants(Kml + "Placemark"));
+        }
+
+        [Fact]
         public void Kml_NonNmeaFileAndEmptyDropAreRefused()
         {
             string text = Path.Combine(_dir, "notes.txt");
