@@ -82,6 +82,13 @@ namespace AlraLio.Forms
             ProxyConfig.Username = TB_USER.Text;
             ProxyConfig.Password = TB_PASSWORD.Text;
             ProxyConfig.SaveCredentials = CB_SAVE_CREDENTIALS.Checked;
+            // the web downloads of the libraries (the diagnosis maps) read Tools' copy
+            Tools.ProxyConfig.Type = (Tools.ProxyConfig.ProxyType)ProxyConfig.Type;
+            Tools.ProxyConfig.Address = ProxyConfig.Address;
+            Tools.ProxyConfig.BypassOnLocal = ProxyConfig.BypassOnLocal;
+            Tools.ProxyConfig.UseCredentials = ProxyConfig.UseCredentials;
+            Tools.ProxyConfig.Username = ProxyConfig.Username;
+            Tools.ProxyConfig.Password = ProxyConfig.Password;
 
             AppSettings.Settings.SaveUserSettings(AppSettings.Settings.User);
 
