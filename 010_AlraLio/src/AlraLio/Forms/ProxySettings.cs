@@ -82,7 +82,7 @@ namespace AlraLio.Forms
             ProxyConfig.Username = TB_USER.Text;
             ProxyConfig.Password = TB_PASSWORD.Text;
             ProxyConfig.SaveCredentials = CB_SAVE_CREDENTIALS.Checked;
-            // the web downloads of the libraries (the diagnosis maps) read Tools' copy
+            // The downloads (MapLibrary.TWebReq: maps, assistance data) go through Tools' proxy.
             Tools.ProxyConfig.Type = (Tools.ProxyConfig.ProxyType)ProxyConfig.Type;
             Tools.ProxyConfig.Address = ProxyConfig.Address;
             Tools.ProxyConfig.BypassOnLocal = ProxyConfig.BypassOnLocal;
