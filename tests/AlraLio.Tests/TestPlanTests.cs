@@ -266,6 +266,106 @@ namespace AlraLio.Tests
             });
         }
 
+        /// <summary>
+        /// The unattended run on a receiver: the rover of the session on the receiver stand-in (with
+        /// the versions its detection reads), the session panel that frees its port for the plan,
+        /// and a plan that sends a command to it; the tester leaves with 0, the plan's log file of
+        /// the device is made and the rover has its port back.
+        /// </summary>
+        [Fact]
+        public void UnattendedPlanRunsOnTheReceiver()
+        {
+            string link = Path.Combine(dir, "ttyTP0"), rover = "planrover" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string plan = Plan("onreceiver", "SEND \"$PSTMGETPAR,1201\"", "DELAY 300");
+            if (AlraLio.AppSettings.Settings == null)
+                AlraLio.AppSettings.Settings = new AlraLio.Preferences();
+            string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
+            string logPath = AlraLio.AppSettings.Settings.User.LogPath, payloadPath = AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8;
+            AlraLio.AppSettings.Settings.User.LogPath = dir;
+            AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+            if (Tools.AppSettings.Settings == null)
+                Tools.AppSettings.Settings = new Tools.Preferences();
+            Tools.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+            Tools.AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
+            new Tools.GNSS.GNSSCfgBuilder().LoadSetup(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GNSS", "GNSSSetup.ini"));
+
+            List<string> heard = new List<string>();
+            Process receiver = StartReceiver(link, heard);
+            FormSessionSetup panel = null;
+            FormTestPlan form = null;
+            int code = -1;
+            try
+            {
+                // the rover as the detection adds it: its $PSTMVER lines give the product and versions
+                GNSSStationCore.TeseoInfo info = new GNSSStationCore.TeseoInfo(new[] { "$PSTMVER,GNSSLIB_8.4.18.25_ARM", "$PSTMVER,BINIMG_4.6.14.1_ARM", "$PSTMVER,STA8090_822bc043" });
+                Assert.True(GNSSStationCore.GSM.Manager.AddRover(rover, info, new GNSSStationCore.TSerialSettings(link, "115200", "8", "None", "One", "500", false),
+                    new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }, null, null));
+                Assert.True(((GNSSStationCore.IGNSSStation)GNSSStationCore.GSM.IRover(rover)).Start(GNSSStationCore.StreamRouter.TYPE.CONTROL));
+
+                OnUi(() =>
+                {
+                    ToolStrip toolStrip = new ToolStrip();
+                    AlraLio.Data.TConfiguration configuration = new AlraLio.Data.TConfiguration(null);
+                    panel = new FormSessionSetup(ref toolStrip, null, ref configuration);
+                    form = new FormTestPlan(new[] { "--s", plan, "--f", "dt" });
+                    form._CloseAndExit += c => code = c;
+                    Assert.True(form.AddTest());
+                    Assert.Equal(new[] { link }, form.LstNmeaComChecked);
+                });
+
+                Assert.True(WaitUntil(() => System.Threading.Volatile.Read(ref code) != -1, 30000), "the plan did not end");
+                Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.NO_ERROR, code);
+                lock (heard)
+                    Assert.Contains(heard, l => l.Contains("command: $PSTMGETPAR,1201"));
+                // the plan's log of the device, in the log folder
+                Assert.Single(Directory.GetFiles(dir, "*_" + rover + "_onreceiver.txt"));
+                // the rover has its port back
+                Assert.True(WaitUntil(() => GNSSStationCore.GSM.Manager.GetRoverInformation(rover).Connected_control, 5000));
+            }
+            finally
+            {
+                OnUi(() =>
+                {
+                    if (form != null) form.Dispose();
+                    if (panel != null) panel.Dispose();
+                });
+                if (GNSSStationCore.GSM.Manager.GetRoverInformation(rover) != null)
+                {
+                    ((GNSSStationCore.IGNSSStation)GNSSStationCore.GSM.IRover(rover)).Stop();
+                    GNSSStationCore.GSM.Manager.RemoveRover(rover);
+                }
+                AlraLio.AppSettings.Settings.User.LogPath = logPath;
+                AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payloadPath;
+                StopReceiver(receiver);
+            }
+        }
+
+        private static Process StartReceiver(string link, List<string> heard)
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (root != null && !File.Exists(Path.Combine(root, "stubs", "receiver", "receiver.py")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            Assert.NotNull(root);
+            ProcessStartInfo start = new ProcessStartInfo("python3", string.Format("\"{0}\" --link \"{1}\"", Path.Combine(root, "stubs", "receiver", "receiver.py"), link))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            Process receiver = Process.Start(start);
+            receiver.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (heard) heard.Add(e.Data); };
+            receiver.BeginErrorReadLine();
+            Assert.Equal("ready " + link, receiver.StandardOutput.ReadLine());
+            return receiver;
+        }
+
+        private static void StopReceiver(Process receiver)
+        {
+            Process.Start("kill", "-TERM " + receiver.Id).WaitForExit();
+            if (!receiver.WaitForExit(5000))
+                receiver.Kill();
+        }
+
         [Fact]
         public void CommandLineErrorsGiveTheirCodes()
         {
