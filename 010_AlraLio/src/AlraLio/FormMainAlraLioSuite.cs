@@ -1861,6 +1861,7 @@ namespace AlraLio
 
                         AppStandAloneTester.GetInstance().ComputeRCV_Error(TStandAloneTester.SYSTEM_ERROR.NO_ERROR);
                         LeaveTimer = new System.Timers.Timer(2000);
+                        LeaveTimer.SynchronizingObject = this;      // the leave closes the windows: on their thread
                         LeaveTimer.Elapsed += new ElapsedEventHandler(LeaveTimer_Elapsed);
                         LeaveTimer.Enabled = true;
                         break;

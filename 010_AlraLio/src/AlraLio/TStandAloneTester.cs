@@ -730,7 +730,7 @@ namespace AlraLio
 
                 foreach (string device in SessionBuild)
                 {
-                    RoverStationIdentity x = BuildDevice(device);
+                    RoverStationIdentity x = BuildDevice(device.Trim());
 
                     // SystemError must be NO_ERROR on entry; otherwise even a device that loads is
                     // rejected. BuildDevice sets SystemError when it fails. Devices added before a
