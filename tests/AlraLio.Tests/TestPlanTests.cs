@@ -267,8 +267,8 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
-        /// The unattended run on a receiver: the rover of the session on the receiver stand-in (with
-        /// the versions its detection reads), the session panel that frees its port for the plan,
+        /// The unattended run on a receiver: the rover of the session on the receiver stand-in, the
+        /// session panel that frees its port for the plan (whose device reads the receiver's versions),
         /// and a plan that sends a command to it; the tester leaves with 0, the plan's log file of
         /// the device is made and the rover has its port back.
         /// </summary>
@@ -296,8 +296,9 @@ namespace AlraLio.Tests
             int code = -1;
             try
             {
-                // the rover as the detection adds it: its $PSTMVER lines give the product and versions
-                GNSSStationCore.TeseoInfo info = new GNSSStationCore.TeseoInfo(new[] { "$PSTMVER,GNSSLIB_8.4.18.25_ARM", "$PSTMVER,BINIMG_4.6.14.1_ARM", "$PSTMVER,STA8090_822bc043" });
+                // the rover as a device file (--d) or a layout (--c) gives it: a product, no versions,
+                // which the plan's device then asks the receiver for
+                GNSSStationCore.TeseoInfo info = new GNSSStationCore.TeseoInfo(GNSSStationCore.ST_Product.product.TESEO3_STA8090, new Tools.VersionNumber());
                 Assert.True(GNSSStationCore.GSM.Manager.AddRover(rover, info, new GNSSStationCore.TSerialSettings(link, "115200", "8", "None", "One", "500", false),
                     new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }, null, null));
                 Assert.True(((GNSSStationCore.IGNSSStation)GNSSStationCore.GSM.IRover(rover)).Start(GNSSStationCore.StreamRouter.TYPE.CONTROL));
@@ -316,7 +317,10 @@ namespace AlraLio.Tests
                 Assert.True(WaitUntil(() => System.Threading.Volatile.Read(ref code) != -1, 30000), "the plan did not end");
                 Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.NO_ERROR, code);
                 lock (heard)
+                {
+                    Assert.Contains(heard, l => l.Contains("command: $PSTMGETSWVER,255"));
                     Assert.Contains(heard, l => l.Contains("command: $PSTMGETPAR,1201"));
+                }
                 // the plan's log of the device, in the log folder
                 Assert.Single(Directory.GetFiles(dir, "*_" + rover + "_onreceiver.txt"));
                 // the rover has its port back

@@ -2197,9 +2197,21 @@ namespace AlraLio
                     formSessionSetup.textBoxSessionName.Enabled = false;
                 }
 
-                foreach (string strDeviceName in AppSession.GetApplicationSession().LstRovers)
+                // the session keeps its rovers and station layouts apart from TSL, which is not
+                // serialized: both are made again, as LoadLayoutFile does
+                objSession._FLPMainDock = FLPMain;
+                foreach (GNSSStationCore.RoverStationIdentity RSI in objSession.lstSerializedRovers)
                 {
-                    AppSession.GetApplicationSession().TSL[strDeviceName].initializeAfterDeserialize();
+                    GNSSStationCore.GSM.Manager.AddRover(RSI);
+                }
+                objSession.TSL = new Dictionary<string, AlraLio.Data.TStationLayout>();
+                for (int idx = 0; idx < objSession.TSLDeviceNameSerialized.Count; idx++)
+                {
+                    string strDeviceName = objSession.TSLDeviceNameSerialized[idx];
+                    objSession.TSL.Add(strDeviceName, new AlraLio.Data.TStationLayout(strDeviceName));
+                    objSession.TSL[strDeviceName].objDeviceSer = objSession.TSLSerialized[idx];
+                    objSession.TSL[strDeviceName].initializeAfterDeserialize();
+                    objSession.AddDockingToPanel(objSession.TSL[strDeviceName].formDataDocking);
                 }
 
                 if (!bSession)

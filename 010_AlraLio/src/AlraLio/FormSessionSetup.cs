@@ -379,6 +379,8 @@ namespace AlraLio
             if (disposing && AttachedSession != null)
             {
                 AttachedSession.SessionEvt -= Session_SessionEvt;
+                AttachedSession.SuspendPort -= Session_SuspendPort;
+                AttachedSession.ResumePort -= Session_ResumePort;
                 AttachedSession = null;
             }
             if (disposing && (components != null))

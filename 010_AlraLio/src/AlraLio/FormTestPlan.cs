@@ -395,16 +395,23 @@ namespace AlraLio
                 string strDeviceName = Session.GetDeviceName(strCom);
                 GNSSStationCore.TSerialSettings objSettings = GNSSStationCore.GSM.Manager.GetRoverID(strDeviceName).MainSerial;
                 // the device takes the software versions the rover read at its detection
-                // ($PSTMVER lines), which choose its NMEA payload
+                // ($PSTMVER lines), which choose its NMEA payload; a rover set up from a device file
+                // or a layout has none: the receiver is asked once its rover has freed the port
                 GNSSStationCore.TeseoInfo objInfo = GNSSStationCore.GSM.GetProduct(strDeviceName).GetInfo();
                 DeviceInfoSt objDeviceInfo = new DeviceInfoSt(((objInfo == null) || (objInfo.Versions == null)) ? new string[0]
                                                                 : objInfo.Versions.Values.Select(Version => "$PSTMVER," + Version.ToString()).ToArray());
+                Session.CloseDevice(strCom);
+                if (!objDeviceInfo.IsBINIMG)
+                {
+                    objDeviceInfo = new DeviceInfoSt(readDeviceVersions(new TPort(TPort.EPortType.E_CONTROL_PORT, strCom, objSettings.StrBaudRate, objSettings.StrDataBits,
+                                                                                  objSettings.StrParity, objSettings.StrStopBits, objSettings.StrReadTimeout, objSettings.bDTR)));
+                }
                 if (objDeviceInfo.BIN_IMG_INFO == null)
                 {
-                    objTestPlan.writeBuildLog(TLogTestPlan.ETypeLog.E_TYPELOG_ERROR, "No software version known for " + strDeviceName + " on " + strCom);
+                    objTestPlan.writeBuildLog(TLogTestPlan.ETypeLog.E_TYPELOG_ERROR, "No software version read from " + strDeviceName + " on " + strCom);
+                    Session.OpenDevice(strCom);
                     continue;
                 }
-                Session.CloseDevice(strCom);
 
                 TDevice objDevice = new TDevice(AppSettings.AppLogView, Session, TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, strDeviceName, objDeviceInfo);
                 objDevice.portCtrl = new TPort(TPort.EPortType.E_CONTROL_PORT, strCom, objSettings.StrBaudRate, objSettings.StrDataBits,
@@ -419,6 +426,51 @@ namespace AlraLio
                     Session.OpenDevice(strCom);
                 }
             }
+        }
+
+        /// <summary>
+        /// Asks the receiver on the port for its software versions, as the port detection does
+        /// ($PSTMGETSWVER,255), and gives the $PSTMVER lines it answers within two seconds
+        /// </summary>
+        private static string[] readDeviceVersions(TPort objPort)
+        {
+            List<string> lstVersion = new List<string>();
+            if (!objPort.OpenPort())
+                return lstVersion.ToArray();
+            try
+            {
+                System.IO.Ports.SerialPort objSerialPort = objPort.SerialPortInstance;
+                string strReceived = "";
+                objSerialPort.Write("$PSTMGETSWVER,255\r\n");
+                System.Diagnostics.Stopwatch objWatch = System.Diagnostics.Stopwatch.StartNew();
+                while ((objWatch.ElapsedMilliseconds < 2000) && !lstVersion.Any(Version => Version.Contains("BINIMG")))
+                {
+                    if (objSerialPort.BytesToRead == 0)
+                    {
+                        System.Threading.Thread.Sleep(20);
+                        continue;
+                    }
+                    byte[] vecBytes = new byte[objSerialPort.BytesToRead];
+                    strReceived += System.Text.Encoding.ASCII.GetString(vecBytes, 0, objSerialPort.Read(vecBytes, 0, vecBytes.Length));
+                    int nEndLine;
+                    while ((nEndLine = strReceived.IndexOf('\n')) >= 0)
+                    {
+                        string strLine = strReceived.Substring(0, nEndLine).Trim();
+                        strReceived = strReceived.Substring(nEndLine + 1);
+                        if (strLine.StartsWith("$PSTMVER,"))
+                            lstVersion.Add(strLine);
+                    }
+                }
+            }
+            catch (Exception objException)
+            {
+                AppSettings.News(AppEnv.AppModule.TEST_PLAN, "readDeviceVersions: " + objException.Message);
+            }
+            finally
+            {
+                objPort.closePort();
+            }
+            return lstVersion.ToArray();
         }
 
         /// <summary>
