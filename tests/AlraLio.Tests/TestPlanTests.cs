@@ -25,11 +25,16 @@ namespace AlraLio.Tests
         [DllImport("__Internal")]
         static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
 
-        static TestPlanTests()
+        /// <summary>
+        /// Mono 6.8 refuses a pseudo-terminal in SerialPort.Open (its DTR/RTS helper takes the
+        /// ENOTTY of newer kernels for an error): that one helper call is mapped to isatty, as
+        /// stubs/receiver/mono-pty does for the program. Done when the test assembly loads: Mono
+        /// binds the helper at its first call, so a mapping made after any serial port of any
+        /// test was opened comes too late.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void MapPseudoTerminalSignals()
         {
-            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open (its DTR/RTS helper takes the
-            // ENOTTY of newer kernels for an error): map that one helper call to isatty, as
-            // FWUpgradeTests does.
             if (Type.GetType("Mono.Runtime") != null)
             {
                 mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
