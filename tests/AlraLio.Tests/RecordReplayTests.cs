@@ -95,9 +95,6 @@ namespace AlraLio.Tests
         /// </summary>
         internal static class WindowThread
         {
-            [System.Runtime.InteropServices.DllImport("__Internal")]
-            static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
-
             public static Control Ui { get; private set; }
 
             [System.Runtime.CompilerServices.ModuleInitializer]
@@ -106,14 +103,6 @@ namespace AlraLio.Tests
                 // Tests make windows on their own threads too; Mono's X input-method calls are not
                 // under its Xlib lock, and two threads in them at once crashed the test host.
                 Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
-                // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open (its helper set_signal takes the
-                // ENOTTY of newer kernels for an error); the first port opened fixes that for the whole
-                // run, so it is mapped to isatty before any test can open one.
-                if (Type.GetType("Mono.Runtime") != null)
-                {
-                    mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
-                    mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
-                }
                 ManualResetEvent ready = new ManualResetEvent(false);
                 Thread loop = new Thread(() =>
                 {
