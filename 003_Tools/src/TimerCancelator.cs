@@ -5,21 +5,24 @@ using System.Timers;
 namespace Tools
 {
     /// <summary>
-    /// A wait or a sleep that can be cancelled. PlugAndPlayWait calls the handler once after the
-    /// delay unless Cancel comes first; Reload starts the delay again. PlugAndPlaySleep blocks the
+    /// A wait or a sleep that can be cancelled. PlugAndPlayWait blocks the caller until the delay
+    /// ends, calling the handler then, or until Cancel comes first; Reload starts the delay again. PlugAndPlaySleep blocks the
     /// caller for the delay, or until Cancel is called from another thread.
     /// </summary>
     public class TimerCancelator
     {
         private System.Timers.Timer Timer = null;
         private ManualResetEventSlim SleepEvent = null;
+        private ManualResetEventSlim WaitEvent = null;
         private CancelatorManager Manager = null;
         private object _LockTimer = new object();
 
         public void PlugAndPlayWait(int ms, ElapsedEventHandler handler, CancelatorManager manager = null)
         {
+            ManualResetEventSlim ended = new ManualResetEventSlim(false);
             lock (_LockTimer)
             {
+                WaitEvent = ended;
                 Manager = manager;
                 if (Manager != null)
                     Manager.Register(this);
@@ -27,8 +30,10 @@ namespace Tools
                 Timer.AutoReset = false;
                 Timer.Elapsed += Timer_Elapsed;
                 Timer.Elapsed += handler;
+                Timer.Elapsed += (s, e) => ended.Set();
                 Timer.Start();
             }
+            ended.Wait();
         }
 
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
@@ -81,6 +86,8 @@ namespace Tools
                 }
                 if (SleepEvent != null)
                     SleepEvent.Set();
+                if (WaitEvent != null)
+                    WaitEvent.Set();
                 if (Manager != null)
                     Manager.Unregister(this);
             }

@@ -637,8 +637,8 @@ namespace GNSSStationCore
         }
 
         /// <summary>
-        /// Arms the fix timer and returns right away; the result object is filled in later by the
-        /// timeout or by stopAndSignalTimerWaitFixDevice. TTFF_PSTM and the last no-fix text are
+        /// Arms the fix timer and returns when the result object is filled in, by the timeout or
+        /// by stopAndSignalTimerWaitFixDevice. TTFF_PSTM and the last no-fix text are
         /// cleared so values from an earlier attempt are not reused.
         /// </summary>
         public TWaitFixRet waitFixDevice()
