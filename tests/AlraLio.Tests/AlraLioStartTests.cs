@@ -127,16 +127,26 @@ namespace AlraLio.Tests
                 Assert.True(main != null, "no main window within 90 s:\n" + output);
 
                 // Closed as by its close button: the exit question (titled like the window) is
-                // answered Yes.
-                X11.Close(display, main.Item1);
+                // answered Yes. A close that comes while the window is still loading goes unseen,
+                // so it is sent again until the question shows.
                 end = DateTime.Now.AddSeconds(60);
+                DateTime closeAgain = DateTime.Now;
                 while (DateTime.Now < end && !program.WaitForExit(500))
                 {
+                    bool asked = false;
                     foreach (Tuple<IntPtr, string> window in X11.TopWindows(display).Where(w => w.Item2 == main.Item2 && w.Item1 != main.Item1 && !before.Contains(w.Item1)))
                     {
                         IntPtr yes = X11.Find(display, window.Item1, "Yes");
                         if (yes != IntPtr.Zero)
+                        {
+                            asked = true;
                             X11.Click(display, yes);
+                        }
+                    }
+                    if (!asked && DateTime.Now >= closeAgain)
+                    {
+                        X11.Close(display, main.Item1);
+                        closeAgain = DateTime.Now.AddSeconds(5);
                     }
                 }
                 Assert.True(program.HasExited, "the program did not end after Yes:\n" + output);
