@@ -109,7 +109,20 @@ namespace AlraLio.Tests
                     Ui = new Control();
                     Ui.CreateControl();
                     ready.Set();
-                    Application.Run();
+                    // A control touched from another thread can break Mono's X event handling
+                    // ("Collection was modified" in the expose code): the loop goes on after it
+                    // instead of ending the test host.
+                    for (bool running = true; running; )
+                    {
+                        try
+                        {
+                            Application.Run();
+                            running = false;
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
                 }) { IsBackground = true, Name = "windows of the tests" };
                 loop.SetApartmentState(ApartmentState.STA);
                 loop.Start();
