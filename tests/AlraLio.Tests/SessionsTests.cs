@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Windows.Forms;
 
 using AlraLio;
 using AlraLio.Controls;
@@ -12,6 +13,7 @@ using AlraLio.Data;
 using GNSSStationCore;
 using Tools;
 using Xunit;
+using WindowThread = AlraLio.Tests.RecordReplayTests.WindowThread;
 
 namespace AlraLio.Tests
 {
@@ -26,10 +28,15 @@ namespace AlraLio.Tests
         [DllImport("__Internal")]
         static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
 
-        static SessionsTests()
+        /// <summary>
+        /// Mono 6.8 refuses a pseudo-terminal in SerialPort.Open: same mapping as
+        /// stubs/receiver/mono-pty (see FWUpgradeTests). Made when the test assembly loads: Mono binds
+        /// the helper at its first call, so a port opened by an earlier test before the mapping
+        /// left every later pseudo-terminal refused (in the whole run).
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void MapPtyHelper()
         {
-            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open: same mapping as
-            // stubs/receiver/mono-pty (see FWUpgradeTests).
             if (Type.GetType("Mono.Runtime") != null)
             {
                 mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
@@ -145,6 +152,78 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// Automatic port detection as the tool bar runs it (TSerialPortManagement): the stand-in's
+        /// port is found as a control port with the receiver's versions; the session takes the
+        /// detected receiver and asks to connect all its devices, and the session panel opens the
+        /// port of the new device (its row had no port selected). A port with nothing behind it is
+        /// not taken for a receiver: the no-device path.
+        /// </summary>
+        [Fact]
+        public void Detection_FindsTheStandIn_AndConnectAllOpensItsPort()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "sessions-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Rig.Setup(dir);
+            string link = Path.Combine(dir, "ttySES0");
+            string silent = Path.Combine(dir, "ttySES9");
+            Process receiver = StartReceiver(link, null);
+            Process nothing = Process.Start(new ProcessStartInfo("socat", string.Format("pty,link={0},raw,echo=0 pty,raw,echo=0", silent)) { UseShellExecute = false });
+            TSession previous = AppSession.GetApplicationSession();
+            TSession session = null;
+            FormSessionSetup panel = null;
+            string rover = "detected" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            try
+            {
+                Assert.True(WaitFor(() => File.Exists(silent), 5000));
+                object detection = Detect(silent, link);
+                TPortDiscovery port = Assert.Single(DetectionResult<List<TPortDiscovery>>(detection, "GetCtrlPorts"));
+                Assert.Equal(link, port.StrNameCom);
+                Assert.Empty(DetectionResult<List<TPortDiscovery>>(detection, "GetDbgPorts"));
+                Assert.Contains(port.RawVersionInfo, v => v.Contains("BINIMG_"));
+
+                // the detected receiver joins the session (as the main window's AddDetectedRover)
+                RoverStationIdentity identity = new RoverStationIdentity
+                {
+                    RoverName = rover,
+                    Product = new TeseoInfo(port.RawVersionInfo.ToArray()),
+                    MainSerial = port.GetSettings,
+                    MainDecoders = new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X },
+                };
+                bool added = false;
+                WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                {
+                    session = new TSession { _FLPMainDock = new FlowLayoutPanel() };
+                    AppSession.Factory(session);
+                    ToolStrip noToolStrip = null;
+                    AlraLio.Data.TConfiguration noConfiguration = null;
+                    panel = new FormSessionSetup(ref noToolStrip, null, ref noConfiguration);
+                    added = session.AddRover(identity);
+                    session.ForceUpdate();
+                    session.RequestConnectAllDevices();
+                }));
+                Assert.True(added);
+                Assert.True(WaitFor(() => GSM.Manager.GetRoverInformation(rover).Connected_control, 5000));
+
+                // with only the silent port, nothing is found
+                Assert.Equal(0, DetectionResult<int>(Detect(silent), "NbPortsFound"));
+            }
+            finally
+            {
+                WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                {
+                    if (session != null && session.LstRovers.Contains(rover))
+                        session.RemoveDevice(rover, true);
+                    if (panel != null)
+                        panel.Dispose();
+                    AppSession.Factory(previous);
+                }));
+                StopReceiver(receiver);
+                StopReceiver(nothing);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
         /// The debug monitor's text box keeps only the lines holding the filter text in FILTER
         /// mode, every line in SEARCH mode, and only whole lines.
         /// </summary>
@@ -193,7 +272,7 @@ namespace AlraLio.Tests
             public List<string> Sentences = new List<string>();
             readonly string dir;
             readonly Process receiver;
-            readonly StreamFilter filter;
+            StreamFilter filter;
 
             public Rig(string name)
             {
@@ -204,7 +283,20 @@ namespace AlraLio.Tests
                 string link = Path.Combine(dir, "ttySES0");
                 string debugLink = Path.Combine(dir, "ttySES1");
                 receiver = StartReceiver(link, debugLink);
+                try
+                {
+                    Start(link, debugLink);
+                }
+                catch
+                {
+                    StopReceiver(receiver);
+                    Directory.Delete(dir, true);
+                    throw;
+                }
+            }
 
+            void Start(string link, string debugLink)
+            {
                 TSerialSettings serial = new TSerialSettings(link, "115200", "8", "None", "One", "500", false);
                 TSerialSettings debugSerial = new TSerialSettings(debugLink, "115200", "8", "None", "One", "500", false);
                 Assert.True(GSM.Manager.AddRover(Name, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()), serial,
@@ -249,6 +341,30 @@ namespace AlraLio.Tests
                     Directory.Delete(dir, true);
                 }
             }
+        }
+
+        /// <summary>
+        /// The tool bar's detection (TSerialPortManagement is internal to the program) on the given
+        /// ports instead of every port of the machine.
+        /// </summary>
+        static object Detect(params string[] ports)
+        {
+            // the detection's first speed is the program's setting
+            if (AlraLio.AppSettings.Settings == null)
+                AlraLio.AppSettings.Settings = new AlraLio.Preferences();
+            Type type = typeof(FormDataDock).Assembly.GetType("AlraLio.TSerialPortManagement");
+            object detection = Activator.CreateInstance(type, new object[] { true });
+            // the machine's own ports, taken as free by the constructor, are left out
+            ((List<TPortDiscovery>)type.GetProperty("GetFreePorts").GetValue(detection)).Clear();
+            type.GetProperty("PortNameCollection").SetValue(detection, ports);
+            Assert.True(((System.Threading.Tasks.Task)type.GetMethod("StartAsynchronousSearchFreePort").Invoke(detection, null)).Wait(10000));
+            type.GetMethod("StartPortDetection").Invoke(detection, null);
+            return detection;
+        }
+
+        static T DetectionResult<T>(object detection, string property)
+        {
+            return (T)detection.GetType().GetProperty(property).GetValue(detection);
         }
 
         static readonly object SetupLock = new object();
