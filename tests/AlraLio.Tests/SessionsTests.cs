@@ -28,15 +28,11 @@ namespace AlraLio.Tests
         [DllImport("__Internal")]
         static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
 
-        /// <summary>
-        /// Mono 6.8 refuses a pseudo-terminal in SerialPort.Open: same mapping as
-        /// stubs/receiver/mono-pty (see FWUpgradeTests). Made when the test assembly loads: Mono binds
-        /// the helper at its first call, so a port opened by an earlier test before the mapping
-        /// left every later pseudo-terminal refused (in the whole run).
-        /// </summary>
-        [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void MapPtyHelper()
+        static SessionsTests()
         {
+            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open: same mapping as
+            // stubs/receiver/mono-pty (see FWUpgradeTests; TestPlanTests makes it when the
+            // test assembly loads).
             if (Type.GetType("Mono.Runtime") != null)
             {
                 mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
