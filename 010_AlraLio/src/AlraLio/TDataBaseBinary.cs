@@ -6,7 +6,7 @@ using System.Globalization;
 using log4net;
 using AlraLio;
 using AlraLio.Data;
-using AlraLio.EventManagement;
+using Tools;
 using DecodePayloadBinary;
 using System.Text.RegularExpressions;
 using System.Linq;

@@ -9,7 +9,7 @@ using AlraLio.Utils;
 using AlraLio.Data;
 using Tools.DictionnaryUtils;
 using log4net;
-using AlraLio.EventManagement;
+using Tools;
 using System.Windows.Forms;
 using VersionNumber = Tools.VersionNumber;
 using TPVT = GNSSStationCore.TPVT;

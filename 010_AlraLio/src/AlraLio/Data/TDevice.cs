@@ -12,7 +12,7 @@ using System.IO.Ports;
 using System.Collections.Generic;
 using System.Threading;
 using System.Globalization;
-using AlraLio.EventManagement;
+using Tools;
 using AlraLio.Utils;
 using AlraLio.Data;
 using System.Runtime.Serialization.Formatters.Binary;
