@@ -19,11 +19,12 @@ ends with CR LF or LF):
                                  4 WAASLIB, 6 BINIMG, 7 the chip, 10 SWCFG, 255 all of them;
                                  another id -> $PSTMVERERROR
   $PSTMCOLD[,mask] $PSTMWARM $PSTMHOT
-                              -> the fix is lost (GGA quality 0, RMC status V, GSA mode 1) and
-                                 comes back after 8 s, 4 s or 1 s, then $PSTMTTFF,<ms>; a
+                              -> the receiver restarts: its $PSTMVER lines (as $PSTMGETSWVER,255
+                                 answers), the fix is lost (GGA quality 0, RMC status V, GSA mode
+                                 1) and comes back after 8 s, 4 s or 1 s, then $PSTMTTFF,<ms>; a
                                  cold start whose mask is not hexadecimal is ignored
-  $PSTMSRR                    -> system reset: the current parameters are read back from NVM and
-                                 the fix comes back after 4 s
+  $PSTMSRR                    -> system reset: the current parameters are read back from NVM, the
+                                 $PSTMVER lines, and the fix comes back after 4 s
   $PSTMGETPAR,<s><id>         -> $PSTMSETPAR,<s><id>,<value> (s: 1 current, 2 default, 3 NVM;
                                  id 00: every parameter of s); unknown storage or id
                                  -> $PSTMGETPARERROR
@@ -413,7 +414,8 @@ class Receiver(object):
         self.restart_at = now
         self.fix_at = now + RESTART_DELAYS[name]
         log('%s: fix in %.0f s' % (name, RESTART_DELAYS[name]))
-        return False
+        # a restarting receiver prints its versions, which start the program's time-to-fix count
+        return self.cmd_getswver([name, '255'])
 
     def parameter_key(self, text):
         """(storage, id) of a <s><id> field, None when malformed."""
