@@ -134,6 +134,9 @@ namespace AlraLio.Tests
                 while (DateTime.Now < end && !program.WaitForExit(500))
                 {
                     bool asked = false;
+                    // The first-start question can also come after the main window has its title.
+                    foreach (Tuple<IntPtr, string> window in X11.TopWindows(display).Where(w => w.Item2 == "GNSS Settings" && !before.Contains(w.Item1)))
+                        X11.Close(display, window.Item1);
                     foreach (Tuple<IntPtr, string> window in X11.TopWindows(display).Where(w => w.Item2 == main.Item2 && w.Item1 != main.Item1 && !before.Contains(w.Item1)))
                     {
                         IntPtr yes = X11.Find(display, window.Item1, "Yes");
