@@ -29,20 +29,6 @@ namespace AlraLio.Tests
     [Collection("GNSSStationCore")]
     public class CorrectionStreamTests : IDisposable
     {
-        [System.Runtime.InteropServices.DllImport("__Internal")]
-        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
-
-        static CorrectionStreamTests()
-        {
-            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open: same mapping as
-            // stubs/receiver/mono-pty (see FWUpgradeTests).
-            if (Type.GetType("Mono.Runtime") != null)
-            {
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
-            }
-        }
-
         private readonly string dir;
         private readonly TSession session = new TSession();
         private readonly System.Configuration.ApplicationSettingsBase coreSettings = (System.Configuration.ApplicationSettingsBase)

@@ -17,21 +17,6 @@ namespace AlraLio.Tests
     /// </summary>
     public class FWUpgradeTests
     {
-        [DllImport("__Internal")]
-        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
-
-        static FWUpgradeTests()
-        {
-            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open (its DTR/RTS helper takes the
-            // ENOTTY of newer kernels for an error): map that one helper call to isatty, as
-            // stubs/receiver/mono-pty does for a program run.
-            if (Type.GetType("Mono.Runtime") != null)
-            {
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
-            }
-        }
-
         [Fact]
         public void Upgrade_WritesTheImageToTheReceiver()
         {

@@ -20,22 +20,6 @@ namespace AlraLio.Tests
     /// </summary>
     public class FlashingTests
     {
-        [DllImport("__Internal")]
-        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
-
-        static FlashingTests()
-        {
-            // The windows open the port themselves once done (the loader probes it, the upgrade
-            // window reopens it): Mono 6.8 refuses a pseudo-terminal in SerialPort.Open, and the
-            // first call fixes its DTR/RTS helper for the whole run, so map that helper call to
-            // isatty first, as FWUpgradeTests does.
-            if (Type.GetType("Mono.Runtime") != null)
-            {
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
-            }
-        }
-
         class Report
         {
             public FlashBridge.STATUS_ITEM Item;

@@ -156,9 +156,6 @@ namespace AlraLio.Tests
             return cond();
         }
 
-        [System.Runtime.InteropServices.DllImport("__Internal")]
-        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
-
         /// <summary>
         /// The control recorder of the toolbar (tsMainStartStopRecorderNmea_Click) on a rover whose
         /// port is one end of a socat pty pair the test writes to: CTRL resumed, the sentences
@@ -168,12 +165,6 @@ namespace AlraLio.Tests
         [Fact]
         public void ControlRecordingOfARoverHoldsTheSentencesItReceived()
         {
-            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open: the mapping of stubs/receiver/mono-pty
-            if (Type.GetType("Mono.Runtime") != null)
-            {
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
-            }
             string port = Path.Combine(dir, "ttyREC0"), line = Path.Combine(dir, "ttyREC1");
             System.Diagnostics.Process socat = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat",
                 "pty,raw,echo=0,link=" + port + " pty,raw,echo=0,link=" + line) { UseShellExecute = false });

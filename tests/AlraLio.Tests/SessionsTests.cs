@@ -25,21 +25,6 @@ namespace AlraLio.Tests
     [Collection("GNSSStationCore")]
     public class SessionsTests
     {
-        [DllImport("__Internal")]
-        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
-
-        static SessionsTests()
-        {
-            // Mono 6.8 refuses a pseudo-terminal in SerialPort.Open: same mapping as
-            // stubs/receiver/mono-pty (see FWUpgradeTests; TestPlanTests makes it when the
-            // test assembly loads).
-            if (Type.GetType("Mono.Runtime") != null)
-            {
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libc.so.6", "isatty");
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
-            }
-        }
-
         /// <summary>
         /// A rover on the stand-in's ports: the NMEA feed of its monitor (StreamFilter) gets the
         /// sentences, its docked status panel the position, its debug monitor the debug port's
