@@ -281,13 +281,17 @@ namespace AlraLio.Tests
         public void UnattendedPlanRunsOnTheReceiver()
         {
             string link = Path.Combine(dir, "ttyTP0"), rover = "planrover" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            string plan = Plan("onreceiver", "SEND \"$PSTMGETPAR,1201\"", "DELAY 300");
+            // a hot start gives the fix back after 1 s and then $PSTMTTFF,1000
+            string plan = Plan("onreceiver", "SEND \"$PSTMGETPAR,1201\"", "DELAY 300", "SEND \"$PSTMHOT\"", "WAITFIX 15000",
+                               "SEND \"$PSTMHOT\"", "WAITFOR_CONTROL $PSTMTTFF,15000", "WAITFOR_PARAMETER $GPGGA,5,1,15000");
             if (AlraLio.AppSettings.Settings == null)
                 AlraLio.AppSettings.Settings = new AlraLio.Preferences();
             string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
             string logPath = AlraLio.AppSettings.Settings.User.LogPath, payloadPath = AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8;
             AlraLio.AppSettings.Settings.User.LogPath = dir;
-            AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
+            // the devices of a plan read the descriptors of the program's payload folder, as AlraLio.AppSettings.Load sets them
+            AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = Path.Combine(payload, "STA8089_8090");
+            AlraLio.AppSettings.NoKey = "Nom";
             if (Tools.AppSettings.Settings == null)
                 Tools.AppSettings.Settings = new Tools.Preferences();
             Tools.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
@@ -319,15 +323,20 @@ namespace AlraLio.Tests
                     Assert.Equal(new[] { link }, form.LstNmeaComChecked);
                 });
 
-                Assert.True(WaitUntil(() => System.Threading.Volatile.Read(ref code) != -1, 30000), "the plan did not end");
+                Assert.True(WaitUntil(() => System.Threading.Volatile.Read(ref code) != -1, 60000), "the plan did not end");
                 Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.NO_ERROR, code);
                 lock (heard)
                 {
                     Assert.Contains(heard, l => l.Contains("command: $PSTMGETSWVER,255"));
                     Assert.Contains(heard, l => l.Contains("command: $PSTMGETPAR,1201"));
                 }
-                // the plan's log of the device, in the log folder
-                Assert.Single(Directory.GetFiles(dir, "*_" + rover + "_onreceiver.txt"));
+                // the plan's log of the device, in the log folder: the time to fix the receiver reported and
+                // its fixed GGA, then each wait ended by its sentence, before its timeout
+                string[] waits = File.ReadAllLines(Assert.Single(Directory.GetFiles(dir, "*_" + rover + "_onreceiver.txt")));
+                Assert.Equal(3, waits.Length);
+                Assert.StartsWith("Ms [1000] Loop [] Sentence [$GPGGA,", waits[0]);
+                Assert.Contains(",E,1,08,", waits[0]);
+                Assert.All(waits.Skip(1), w => Assert.True(int.Parse(w.Substring(4, w.IndexOf(']') - 4)) < 15000, w));
                 // the rover has its port back
                 Assert.True(WaitUntil(() => GNSSStationCore.GSM.Manager.GetRoverInformation(rover).Connected_control, 5000));
             }
