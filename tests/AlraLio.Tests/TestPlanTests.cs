@@ -282,7 +282,7 @@ namespace AlraLio.Tests
         {
             string link = Path.Combine(dir, "ttyTP0"), rover = "planrover" + Guid.NewGuid().ToString("N").Substring(0, 6);
             // a hot start gives the fix back after 1 s and then $PSTMTTFF,1000
-            string plan = Plan("onreceiver", "SEND \"$PSTMGETPAR,1201\"", "DELAY 300", "SEND \"$PSTMHOT\"", "WAITFIX 15000",
+            string plan = Plan("onreceiver", "SEND \"$PSTMGETPAR,1201\"", "DELAY 300", "LOG CTRL, \"" + dir + "\", \"fix.nmea\"", "SEND \"$PSTMHOT\"", "WAITFIX 15000", "ENDLOG",
                                "SEND \"$PSTMHOT\"", "WAITFOR_CONTROL $PSTMTTFF,15000", "WAITFOR_PARAMETER $GPGGA,5,1,15000");
             if (AlraLio.AppSettings.Settings == null)
                 AlraLio.AppSettings.Settings = new AlraLio.Preferences();
@@ -337,6 +337,8 @@ namespace AlraLio.Tests
                 Assert.StartsWith("Ms [1000] Loop [] Sentence [$GPGGA,", waits[0]);
                 Assert.Contains(",E,1,08,", waits[0]);
                 Assert.All(waits.Skip(1), w => Assert.True(int.Parse(w.Substring(4, w.IndexOf(']') - 4)) < 15000, w));
+                // the LOG block's file holds what the receiver sent while it ran
+                Assert.Contains("$PSTMVER,", File.ReadAllText(Assert.Single(Directory.GetFiles(dir, "*_fix.nmea"))));
                 // the rover has its port back
                 Assert.True(WaitUntil(() => GNSSStationCore.GSM.Manager.GetRoverInformation(rover).Connected_control, 5000));
             }

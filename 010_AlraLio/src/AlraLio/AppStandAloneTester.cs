@@ -19,8 +19,9 @@ namespace AlraLio
         public static void Factory(string[] args)
         {
             // Every call replaces the previous tester with a new one built from the given
-            // arguments; GetInstance returns null before the first call.
-            TSAT = new TStandAloneTester(args);
+            // arguments; GetInstance returns null before the first call. The decoder and the
+            // test-plan logs read it as AppSettings.Tester.
+            TSAT = AppSettings.Tester = new TStandAloneTester(args);
         }
 
         /// <summary>

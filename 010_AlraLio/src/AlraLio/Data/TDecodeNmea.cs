@@ -123,7 +123,7 @@ namespace AlraLio.Data
         // When the setting is on, any buffered text containing "PSTMVER" restarts the device's
         // TTFF. Because the check runs on the whole buffer, it fires on every call until that text
         // has been removed.
-        if (strBBuffer.ToString().IndexOf("PSTMVER") != -1 && AppStandAloneTester.GetInstance().PSTMVERinString )
+        if (strBBuffer.ToString().IndexOf("PSTMVER") != -1 && AppSettings.Tester.PSTMVERinString )
         {
           AppSettings.Trace(AppEnv.AppModule.GPS_DATA, "Teseo-Suite: $PSTMVER");
           // objDevice is null until Device is set, so data must not be added before a device is
