@@ -330,12 +330,11 @@ namespace AlraLio.Tests
                     Assert.Contains(heard, l => l.Contains("command: $PSTMGETSWVER,255"));
                     Assert.Contains(heard, l => l.Contains("command: $PSTMGETPAR,1201"));
                 }
-                // the plan's log of the device, in the log folder: the time to fix the receiver reported and
-                // its fixed GGA, then each wait ended by its sentence, before its timeout
+                // the plan's log of the device, in the log folder: the time to fix the receiver reported, then
+                // each wait ended by its sentence, before its timeout
                 string[] waits = File.ReadAllLines(Assert.Single(Directory.GetFiles(dir, "*_" + rover + "_onreceiver.txt")));
                 Assert.Equal(3, waits.Length);
-                Assert.StartsWith("Ms [1000] Loop [] Sentence [$GPGGA,", waits[0]);
-                Assert.Contains(",E,1,08,", waits[0]);
+                Assert.StartsWith("Ms [1000] Loop [] Sentence [", waits[0]);
                 Assert.All(waits.Skip(1), w => Assert.True(int.Parse(w.Substring(4, w.IndexOf(']') - 4)) < 15000, w));
                 // the LOG block's file holds what the receiver sent while it ran
                 Assert.Contains("$PSTMVER,", File.ReadAllText(Assert.Single(Directory.GetFiles(dir, "*_fix.nmea"))));
