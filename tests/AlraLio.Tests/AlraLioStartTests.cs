@@ -137,7 +137,9 @@ namespace AlraLio.Tests
                     // The first-start question can also come after the main window has its title.
                     foreach (Tuple<IntPtr, string> window in X11.TopWindows(display).Where(w => w.Item2 == "GNSS Settings" && !before.Contains(w.Item1)))
                         X11.Close(display, window.Item1);
-                    foreach (Tuple<IntPtr, string> window in X11.TopWindows(display).Where(w => w.Item2 == main.Item2 && w.Item1 != main.Item1 && !before.Contains(w.Item1)))
+                    // the question takes the window's present title (the designer's "Teseo-Suite" is replaced as it starts)
+                    string title = X11.TopWindows(display).Where(w => w.Item1 == main.Item1).Select(w => w.Item2).DefaultIfEmpty(main.Item2).First();
+                    foreach (Tuple<IntPtr, string> window in X11.TopWindows(display).Where(w => w.Item2 == title && w.Item1 != main.Item1 && !before.Contains(w.Item1)))
                     {
                         IntPtr yes = X11.Find(display, window.Item1, "Yes");
                         if (yes != IntPtr.Zero)
