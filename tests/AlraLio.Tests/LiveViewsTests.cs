@@ -208,7 +208,8 @@ namespace AlraLio.Tests
                     Assert.Single(table.Columns);
                     Assert.Empty(Series(Chart(chart1)));
 
-                    replay.Play();
+                    // the rover's DR data as the test sets it: its log is not played, whose decoding would
+                    // refresh the same data meanwhile
                     form.UpdateDeviceList(new List<string> { replay.Rover });
                     form.SelectedSerieChart1 = "speed (kph)";
                     form.SelectedSerieChart2 = "gyro rate (Volts)";
