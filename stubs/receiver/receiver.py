@@ -280,7 +280,7 @@ class Receiver(object):
         east = self.args.radius * (1 - math.cos(angle))
         lat = self.args.lat + north / 111320.0
         lon = self.args.lon + east / (111320.0 * math.cos(math.radians(self.args.lat)))
-        course = math.degrees(math.pi / 2 - angle) % 360.0
+        course = math.degrees(angle) % 360.0
         return lat, lon, self.args.speed * 3600.0 / 1852.0, course
 
     def sentences(self, now):
