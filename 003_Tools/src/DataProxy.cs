@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace AlraLio.EventManagement
+namespace Tools
 {
     /// <summary>
     /// Fans each incoming item out to three kinds of receiver: synchronous and append receivers get
@@ -12,6 +12,27 @@ namespace AlraLio.EventManagement
     [Serializable()]
     public class DataProxy<DataType>
     {
+        /// <summary>
+        /// What NewDataHandler does with an item when the buffer holds none to dispatch: with
+        /// No__Block__If__Empty it returns at once and never waits for data.
+        /// </summary>
+        public enum QueueBehavior
+        {
+            No__Block__If__Empty
+        }
+
+        /// <summary>
+        /// data class constructor
+        /// </summary>
+        /// <param name="instancerIn">data class</param>
+        /// <param name="behaviorIn">queue behavior</param>
+        /// <param name="delayIn">delay type</param>
+        public DataProxy(string instancerIn, QueueBehavior behaviorIn, int delayIn = 0)
+            : this(instancerIn, delayIn)
+        {
+            this.Behavior = behaviorIn;
+        }
+
         /// <summary>
         /// data class constructor
         /// </summary>
@@ -365,5 +386,7 @@ namespace AlraLio.EventManagement
         public FakeAppendEvent AppendEvent { get; set; }
 
         public int Delay { get; set; }
+
+        public QueueBehavior Behavior { get; private set; }
     }
 }
