@@ -514,6 +514,10 @@ namespace AlraLio.Tests
             using (var preview = new System.Drawing.Bitmap(Path.Combine(maps, "preview.jpg")))
                 Assert.Equal(256, preview.Width);
             Assert.True(File.Exists(Path.Combine(maps, "map.jpg")));
+            // the report shows both, by their paths from its own folder
+            string page = File.ReadAllText(Path.Combine(_dir, "diagnosis", "north.html"));
+            Assert.Contains("<img alt=\"track preview\" src=\"./north/Map/preview.jpg\" />", page);
+            Assert.Contains("<img alt=\"track map\" src=\"./north/Map/map.jpg\" />", page);
         }
 
         [Fact]
@@ -525,7 +529,7 @@ namespace AlraLio.Tests
 
             Assert.Equal(new[] { "Map services will not be processed due to key access lack. Please, generate a key on map provider site",
                 "Would you like to open report north.html", "Generation done" }, boxes);
-            Assert.True(File.Exists(Path.Combine(_dir, "diagnosis", "north.html")));
+            Assert.DoesNotContain("track map", File.ReadAllText(Path.Combine(_dir, "diagnosis", "north.html")));
             Assert.False(Directory.Exists(Path.Combine(_dir, "diagnosis", "north", "Map")));
         }
 
