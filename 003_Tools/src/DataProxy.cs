@@ -155,8 +155,9 @@ namespace Tools
         public void UnregisterSynchronousReceiver(SynchronousReceiver<DataType>.DataProcessor receiver)
         {
             for (int i = 0; i < synchronousReceivers.Count; ++i){
-                // Equals(DataProcessor) compares the receiver's processor with the delegate. When a
-                // match is found, only the first one is removed.
+                // This compares a receiver object with a delegate. It matches only if the
+                // receiver's Equals override handles delegates. When a match is found, only the
+                // first one is removed.
                 if (synchronousReceivers[i].Equals(receiver)) {
                     synchronousReceivers[i].ClearQueue();
                     synchronousReceivers[i].Dispose();
