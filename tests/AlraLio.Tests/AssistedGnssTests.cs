@@ -47,6 +47,7 @@ namespace AlraLio.Tests
                 string dir = AppDomain.CurrentDomain.BaseDirectory;
                 mono_dllmap_insert(image, "agps_converter_dll.dll", "?agps_converter_main@@YAHHQAPAD@Z", Path.Combine(dir, "agps_converter_dll.dll"), "agps_converter_main");
                 mono_dllmap_insert(image, "agps_converterv8_dll.dll", "?agps_converterv8_main@@YAHHQAPAD@Z", Path.Combine(dir, "agps_converterv8_dll.dll"), "agps_converterv8_main");
+                mono_dllmap_insert(image, "Ephemeris_tool_RT_dll.dll", "?JSON_2_NMEA@@YAHPBD0DH@Z", Path.Combine(dir, "Ephemeris_tool_RT_dll.dll"), "JSON_2_NMEA");
             }
         }
 
@@ -98,6 +99,49 @@ namespace AlraLio.Tests
                 Assert.False(rig.Run(out errors));
                 Assert.Contains(errors, e => e.Contains("Error while downloading the binary seed."));
                 Assert.True(rig.Lines().All(l => l.StartsWith("$PSTMSTAGPSPASSGEN,")));
+            }
+        }
+
+        /// <summary>
+        /// Stop while the job waits to send the second seed block ends it with its cancel message
+        /// and sends no more lines; a new job then sends the whole seed.
+        /// </summary>
+        [Fact]
+        public void PredictiveSeed_Stop_EndsTheJobAndANewStartWorks()
+        {
+            using (Rig rig = new Rig("agps3"))
+            using (WebStandIn web = new WebStandIn())
+            {
+                File.WriteAllBytes(Path.Combine(web.Folder, "RXNPredictedData"), new byte[64]);
+                UseProxy(web.Port);
+
+                List<string> errors;
+                rig.Run(out errors, null, "Send command in 3 seconds");
+                Assert.Contains("Cancel Predictive GPS worker.", rig.Updates);
+                Assert.Single(rig.Lines(), l => l.StartsWith("$PSTMSTAGPSSATSEED,"));
+                Assert.True(rig.Run(out errors), string.Join("; ", errors));
+                Assert.Equal(3, rig.Lines().Count(l => l.StartsWith("$PSTMSTAGPSSATSEED,")));
+            }
+        }
+
+        /// <summary>
+        /// The real-time job with "Warm start" chosen in its panel sends the warm start before the
+        /// converted ephemerides.
+        /// </summary>
+        [Fact]
+        public void RealTime_WarmStartChosen_IsSentBeforeTheData()
+        {
+            using (Rig rig = new Rig("agps4"))
+            using (var panel = new AlraLio.Controls.RealTimeAGNSSPanel { DownloadRTData = false, TransferToDevice = true, WarmRestart = true,
+                Constellation_GPS = true, Constellation_GLONASS = false, Constellation_GALILEO = false, Constellation_BEIDOU = false, EphemerisDirectory = rig.Dir })
+            {
+                File.WriteAllText(Path.Combine(rig.Dir, "rt_data.json"), "[{\"sat\": 5, \"data\": \"0A0B\"}]");
+                Type realTime = typeof(Predictive).Assembly.GetType("AlraLio.CYRIVEL.RealTime");
+                List<string> errors;
+                Assert.True(rig.Run(out errors, (CYRIVEL_Task)Activator.CreateInstance(realTime, panel.GetConfiguration(), rig.Name)), string.Join("; ", errors));
+                List<string> lines = rig.Lines();
+                Assert.Equal("$PSTMWARM*" + TDecodeNmea.calcCrc("PSTMWARM"), lines[0]);
+                Assert.StartsWith("$PSTMEPHEM,5,2,0A0B*", lines[1]);
             }
         }
 
@@ -180,6 +224,7 @@ namespace AlraLio.Tests
         {
             public const string Password = "5a17c0de";
             public readonly string Name;
+            public readonly List<string> Updates = new List<string>();
             readonly string dir;
             readonly DevicePort port;
 
@@ -210,8 +255,11 @@ namespace AlraLio.Tests
                 return port.Lines();
             }
 
-            /// <summary>The predictive job, GPS only, protocol V7, seed of this hour.</summary>
-            public bool Run(out List<string> errors)
+            public string Dir { get { return dir; } }
+
+            /// <summary>The job (by default the predictive one, GPS only, protocol V7, seed of this
+            /// hour), stopped at the first update holding stopAt.</summary>
+            public bool Run(out List<string> errors, CYRIVEL_Task job = null, string stopAt = null)
             {
                 PredictiveConfig config = PredictiveConfig.Default;
                 config.Constellations = new List<AGPSConverter.Constellation> { AGPSConverter.Constellation.GPS };
@@ -221,11 +269,12 @@ namespace AlraLio.Tests
                 var found = new List<string>();
                 bool success = false;
                 var done = new ManualResetEventSlim();
-                Predictive job = new Predictive(config, Name);
+                job = job ?? new Predictive(config, Name);
+                job.OnUpdate += (t, text) => { lock (Updates) Updates.Add(text); if (stopAt != null && text.Contains(stopAt)) t.Stop(); };
                 job.OnError += (t, text, ex) => { lock (found) found.Add(text + (ex == null ? "" : " " + ex.Message)); };
                 job.OnFinish += (t, ok) => { success = ok; done.Set(); };
                 job.Start();
-                Assert.True(done.Wait(60000), "the predictive job did not end");
+                Assert.True(done.Wait(60000), "the job did not end");
                 errors = found;
                 return success;
             }

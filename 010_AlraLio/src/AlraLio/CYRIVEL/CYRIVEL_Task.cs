@@ -69,8 +69,7 @@ namespace AlraLio.CYRIVEL
         #region Task Methods
 
         /// <summary>
-        /// A caller-supplied source lets one token cancel several jobs; Stop disposes whichever
-        /// source ends up in use.
+        /// A caller-supplied source lets one token cancel several jobs.
         /// </summary>
         public virtual void Start(CancellationTokenSource cts = null)
         {
@@ -80,6 +79,7 @@ namespace AlraLio.CYRIVEL
                 // current run.
                 _errors.Clear();
                 _state = EState.START;
+                IsRunning = true;
                 _schedulerCancellation =  (cts == null) ? new CancellationTokenSource() : cts;
                 _backgroundTask = new Task(delegate()
                     {
@@ -93,21 +93,14 @@ namespace AlraLio.CYRIVEL
         }
 
         /// <summary>
-        /// Does nothing unless IsRunning is true, and this class never sets it true, so a subclass
-        /// has to.
+        /// Does nothing unless a job runs (from Start to its finish event). The job sees the
+        /// cancellation at its next state and stops; the source stays, as the job still reads it.
         /// </summary>
         public virtual void Stop()
         {
             if (IsRunning)
             {
                 _schedulerCancellation.Cancel();
-                // Waits for the task before disposing it, since a task that has not finished
-                // cannot be disposed.
-                _backgroundTask.Wait();
-                _backgroundTask.Dispose();
-                _schedulerCancellation.Dispose();
-                _backgroundTask = null;
-                _schedulerCancellation = null;
             }
         }
 
@@ -118,7 +111,7 @@ namespace AlraLio.CYRIVEL
 
         /// <summary>
         /// Async void, so the wrapping task completes at the first await, and exceptions thrown
-        /// after it do not reach Wait in Stop.
+        /// after it reach no caller.
         /// </summary>
         protected virtual async void Task_main()
         {
@@ -174,6 +167,7 @@ namespace AlraLio.CYRIVEL
 
         protected void FireFinishEv(bool success = true)
         {
+            IsRunning = false;
             OnFinish(this, success);
         }
 

@@ -684,8 +684,9 @@ namespace AlraLio.CYRIVEL
 				}
 				_task_send_count++;
 
-				// send
-				GSM.GetProduct(_device).SendCtrlCommand(line);
+				// send, unless the job was stopped while waiting
+				if (!_schedulerCancellation.IsCancellationRequested)
+					GSM.GetProduct(_device).SendCtrlCommand(line);
 
 			}
 			else

@@ -239,15 +239,13 @@ namespace AlraLio.CYRIVEL
                                 _task_send_locker = new Mutex();
                             }
 
-                            // With the acquisition option set, a restart is sent and a fix-wait
+                            // With a cold or warm start chosen, that restart is sent and a fix-wait
                             // task started before the data is sent, so the time to first fix is
                             // measured from the restart and includes the assistance transfer.
-                            if ((_config.Options & (uint)RTOption.Acq) != 0)
+                            if (RTOption.IsCold(_config.Options) || RTOption.IsWarm(_config.Options))
                             {
                                 string hotStartCmd = "";
-                                // This repeats the outer test, so inside this block the command is
-                                // always the cold start with argument 15.
-                                if ((_config.Options & (uint)RTOption.Acq) != 0)
+                                if (RTOption.IsCold(_config.Options))
                                 {
                                     hotStartCmd = "$PSTMCOLD,15";
                                 }
@@ -260,7 +258,7 @@ namespace AlraLio.CYRIVEL
                                 GSM.GetTrigger(_device).TestPlanFailure = false;
                                 GSM.GetTrigger(_device).MsWaitFix = 60 * 1000;
                                 // The fix wait runs in parallel with sending; Task_SendToDevice
-                                // waits on TaskWaitForFix only when the same option is set,
+                                // waits on TaskWaitForFix only when the same restart is set,
                                 // keeping the two in step.
                                 TaskWaitForFix = Task<TWaitFixRet>.Factory.StartNew(GSM.GetTrigger(_device).waitFixDevice, CancellationToken.None);
 
@@ -591,7 +589,7 @@ namespace AlraLio.CYRIVEL
                     }
                 }
 
-                if ((_config.Options & (uint)RTOption.Acq) != 0)
+                if (RTOption.IsCold(_config.Options) || RTOption.IsWarm(_config.Options))
                 {
                     // Blocks until the fix wait ends, bounded by the 60 s MsWaitFix set when the
                     // restart was sent.
