@@ -12,5 +12,9 @@ namespace GNSSStationCore
         AllSatInfo GetAllInfoSat();
         void SetPVT(TPVT tpvt);
         void SetAllSatInfo(AllSatInfo allsatinfo);
+        /// <summary>
+        /// The reference position the device's 2D and 3D accuracy are measured against
+        /// </summary>
+        Tools.TPositionAccuracy PositionAccuracy { get; }
     }
 }

@@ -26,6 +26,11 @@ namespace GNSSStationCore
         public MD_GNSS(string devicename) {   DeviceName = devicename; }
 
         /// <summary>
+        /// One for all the decoders of the device; the positioning view sets its reference.
+        /// </summary>
+        public TPositionAccuracy PositionAccuracy { get; } = new TPositionAccuracy("4055.04798", "01416.55162", "88.4330700090124");
+
+        /// <summary>
         /// Throws before the first SetPVT; the copy shares lists with the stored object, see
         /// TPVT.ShallowCopy.
         /// </summary>

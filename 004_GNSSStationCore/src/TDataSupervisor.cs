@@ -148,9 +148,9 @@ namespace GNSSStationCore
             _TPVT = new TPVT();
             _DRdata = new TDRData();
             _DRInfo = new TDRData.DRInfo();
-            // The fixed reference position that every 2D and 3D accuracy value is measured
-            // against.
-            objPositionAcc = new TPositionAccuracy("4055.04798", "01416.55162", "88.4330700090124");
+            // The reference position that every 2D and 3D accuracy value is measured against:
+            // the device's own, set from the positioning view.
+            objPositionAcc = IMD.GetGNSS().PositionAccuracy;
             _Device = Device;
             _LockObj = new Object();
 
@@ -1617,8 +1617,8 @@ namespace GNSSStationCore
                     _PVT.Long = buil.ToString();
                 }
 
-                // The accuracy is measured against the fixed reference point given to
-                // objPositionAcc in the constructor. It is recomputed on every position sentence.
+                // The accuracy is measured against the device's reference position
+                // (objPositionAcc). It is recomputed on every position sentence.
                 _PVT._2DPosAccuracy = this.objPositionAcc.calcError2DInMeters(_PVT.dLat, _PVT.dLong);
                 // The 3D error needs an altitude, and that only exists once a GGA in this sequence
                 // has set AltitudeMSL.

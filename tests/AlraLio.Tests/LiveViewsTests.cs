@@ -245,6 +245,27 @@ namespace AlraLio.Tests
             });
         }
 
+        /// <summary>
+        /// Tool bar "View Sky View" in a session built by hand (the device added after start-up,
+        /// when the start found no device and made no sky view): the sky view of the session's
+        /// device opens; a second click hides it.
+        /// </summary>
+        [Fact]
+        public void MainWindow_SkyViewButton_OpensTheSkyViewOfTheDevicesAddedByHand()
+        {
+            using (MainWindow main = new MainWindow())
+            using (Replay replay = new Replay(true))
+            {
+                TSession session = AppSession.GetApplicationSession();
+                Assert.Null(session.formMultipleSkyView);
+                Ui(() => main.Get<ToolStripButton>("tsMainViewSkyView").PerformClick());
+                Assert.True(Ui(() => session.formMultipleSkyView?.Visible == true));
+                Assert.Equal(new[] { replay.Rover }, Field<Dictionary<string, TGraphSkyView>>(session.formMultipleSkyView, "_DDeviceSelected").Keys);
+                Ui(() => main.Get<ToolStripButton>("tsMainViewSkyView").PerformClick());
+                Assert.False(Ui(() => session.formMultipleSkyView.Visible));
+            }
+        }
+
         #region Helpers
         /// <summary>
         /// A rover replaying a four-second NMEA log of the satellites above, the settings and GNSS
@@ -256,9 +277,13 @@ namespace AlraLio.Tests
             public readonly string Rover;
             readonly string dir;
             readonly string xdg;
+            readonly bool session;
 
-            public Replay()
+            /// <param name="session">added as a device of the session (TSession.AddRover), as the
+            /// user adds one, rather than to the station registry only</param>
+            public Replay(bool session = false)
             {
+                this.session = session;
                 Rover = "views" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 dir = Path.Combine(Path.GetTempPath(), "views-" + Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(dir);
@@ -280,8 +305,10 @@ namespace AlraLio.Tests
 
                 string log = Path.Combine(dir, Rover + ".txt");
                 File.WriteAllText(log, Log(), Encoding.ASCII);
-                Assert.True(GSM.Manager.AddReplay(log, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
-                    new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }));
+                RoverStationIdentity device = RoverStationIdentity.Factory(log, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                    new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X });
+                Assert.True(session ? Ui(() => AppSession.GetApplicationSession().AddRover(device))
+                    : GSM.Manager.AddReplay(device.FileReplay, device.Product, device.MainDecoders));
             }
 
             /// <summary>
@@ -300,6 +327,8 @@ namespace AlraLio.Tests
             {
                 try
                 {
+                    if (session)
+                        Ui(() => AppSession.GetApplicationSession().RemoveDevice(Rover));
                     ((IGNSSStation)GSM.IRover(Rover))?.Stop();
                     GSM.Manager.RemoveRover(Rover);
                 }
@@ -385,6 +414,55 @@ namespace AlraLio.Tests
                     Form.Close();
                     Form.Dispose();
                 });
+            }
+        }
+
+        /// <summary>
+        /// The program's main window as Program.Main makes it, on the window thread, with the user
+        /// settings of a folder of the test (no last layout, no detection at start-up: the session
+        /// starts empty); the GNSS settings are saved first if missing, as the first start's
+        /// question does. Its session, settings and user folder are given back after.
+        /// </summary>
+        class MainWindow : IDisposable
+        {
+            public readonly FormMainAlraLioSuite Form;
+            readonly string dir = Path.Combine(Path.GetTempPath(), "main-" + Guid.NewGuid().ToString("N"));
+            readonly string xdg = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            readonly TSession session = AppSession.GetApplicationSession();
+            readonly Tools.Preferences settings = Tools.AppSettings.Settings;
+
+            public MainWindow()
+            {
+                Directory.CreateDirectory(Path.Combine(dir, "DalbeRio", "Teseo_Suite"));
+                File.WriteAllText(Path.Combine(dir, "DalbeRio", "Teseo_Suite", "ConfigUser.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<UserSettings>\n" +
+                    "  <LastSessionLoad>false</LastSessionLoad>\n  <AutoDeviceDetection>false</AutoDeviceDetection>\n</UserSettings>\n");
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+                Tools.Preferences first = new Tools.Preferences();
+                if (!first.GNSSSettingsStatus)
+                    first.SaveGNSSSettings(first.GNSS);
+                Form = Ui(() => new FormMainAlraLioSuite(new string[0]));
+            }
+
+            /// <summary>
+            /// A control of the window (its designer field)
+            /// </summary>
+            public T Get<T>(string name)
+            {
+                return Field<T>(Form, name);
+            }
+
+            public void Dispose()
+            {
+                Ui(() =>
+                {
+                    AppSession.GetApplicationSession().releaseSession();
+                    Form.Dispose();
+                });
+                if (session != null)
+                    AppSession.Factory(session);
+                Tools.AppSettings.Settings = settings;
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", xdg);
+                Directory.Delete(dir, true);
             }
         }
 

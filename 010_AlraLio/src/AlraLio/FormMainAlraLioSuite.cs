@@ -1207,7 +1207,14 @@ namespace AlraLio
         {
             try
             {
-                objSession.formMultipleSkyView.ToggleView(this);
+                if (objSession.formMultipleSkyView == null)
+                {
+                    objSession.MultipleSky(true, this);
+                }
+                else
+                {
+                    objSession.formMultipleSkyView.ToggleView(this);
+                }
             }
             catch (Exception exc)
             {
@@ -1261,7 +1268,8 @@ namespace AlraLio
         /// <param name="e"></param>
         private void toolStripMain_MouseUp(object sender, MouseEventArgs e)
         {
-            toolStripMain.ContextMenuStrip.Hide();
+            if (e.Button != MouseButtons.Right)
+                toolStripMain.ContextMenuStrip.Hide();
         }
 
         /// <summary>
@@ -1275,13 +1283,8 @@ namespace AlraLio
             {
                 // right button is pressed
                 // searching the corresponding button
-                ToolStrip strip = toolStripMain.ContextMenuStrip.SourceControl as ToolStrip;
-                ToolStripItem item = null;
-                if (strip != null)
-                {
-                    Point ptMouse = strip.PointToClient(Control.MousePosition);
-                    item = strip.GetItemAt(ptMouse);
-                }
+                ToolStrip strip = toolStripMain;
+                ToolStripItem item = sender as ToolStripItem;
                 
                 if (null != strip)
                 {

@@ -84,6 +84,8 @@ namespace AlraLio
         private void FormPVT_Load(object sender, EventArgs e)
         {
             LocateGraph();
+            // The reference set here is the one the accuracy of the devices shown is measured against
+            NewAntPosEvent += (lat, lon, hei) => _LDevice.ForEach(Device => GSM.GetMD_GNSS(Device).PositionAccuracy.SetNewAntRefPosition(lat, lon, hei));
 
             //
             try

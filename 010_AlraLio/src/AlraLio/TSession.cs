@@ -805,6 +805,7 @@ namespace AlraLio
                 if (formDRmain == null)
                 {
                     formDRmain = new FormDRmain();
+                    formDRmain.UpdateDeviceList((List<string>)(getListDeviceWithControlPort()));
                     formDRmain.MdiParent = form;
                     formDRmain.WindowState = FormWindowState.Normal;
                     formDRmain.Show();
