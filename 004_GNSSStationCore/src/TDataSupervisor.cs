@@ -1773,7 +1773,6 @@ namespace GNSSStationCore
             short GPSQual = 0;
             try
             {
-                ComputeNMEAPosition(SequenceIndex, Compound);
                 if (_TDB.RecordValue(SequenceIndex, Compound, "Nom", "HDOP").Length != 0)
                 {
                     ComputeNMEAxDOP(0.0, Double.Parse(_TDB.RecordValue(SequenceIndex, Compound, "Nom", "HDOP"), CultureInfo.InvariantCulture), 0.0);
@@ -1813,6 +1812,8 @@ namespace GNSSStationCore
                     _PVT.IsAltitudeMSL = true;
                     _DRInfo.AltitudeMSL = _PVT.AltitudeMSL;
                 }
+                // After the altitude, which the 3D accuracy needs
+                ComputeNMEAPosition(SequenceIndex, Compound);
                 _PVT.GPSQual = GPSQual;
             }
             catch (Exception e) { log.SetError(e); }

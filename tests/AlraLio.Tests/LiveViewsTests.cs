@@ -127,6 +127,37 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// Positioning window, Set Reference Position: the reference entered (0.1' north of the
+        /// log's position, 10 m below it) is the one the shown receiver's 2D and 3D accuracy are
+        /// measured against.
+        /// </summary>
+        [Fact]
+        public void Positioning_SetReferencePosition_MeasuresTheAccuracyAgainstIt()
+        {
+            AppSession.Factory(new TSession());
+            using (Replay replay = new Replay())
+            using (Shown<FormPVT> form = new Shown<FormPVT>(() => new FormPVT()))
+            {
+                Ui(() =>
+                {
+                    Field<MaskedTextBox>(form.Form, "mtbLatAnt").Text = "4500.1000000";
+                    Field<MaskedTextBox>(form.Form, "mtbLonAnt").Text = "00700.0000000";
+                    Field<TextBox>(form.Form, "tbHeightAnt").Text = "240.0";
+                    Field<Button>(form.Form, "btnRefPos").PerformClick();
+                });
+                replay.Play();
+                Thread.Sleep(500);
+
+                DataTable table = Field<DataTable>(form.Form, "_DT");
+                Dictionary<string, double> shown = Ui(() => table.Rows.Cast<DataRow>().Where(r => ((string)r[0]).EndsWith("D Acc."))
+                    .ToDictionary(r => (string)r[0], r => double.Parse(((string)r[replay.Rover]).Replace(" m", ""), System.Globalization.CultureInfo.InvariantCulture)));
+                // 0.1' of latitude is 185.5 m
+                Assert.InRange(shown["2D Acc."], 185.0, 186.0);
+                Assert.Equal(Math.Sqrt(shown["2D Acc."] * shown["2D Acc."] + 100), shown["3D Acc."], 3);
+            }
+        }
+
+        /// <summary>
         /// Sky view: each satellite of the replayed receiver is a point at its azimuth and
         /// elevation, labelled with its PRN; a count with an empty snapshot keeps the points, and
         /// no satellite in view clears them.
@@ -263,6 +294,56 @@ namespace AlraLio.Tests
                 Assert.Equal(new[] { replay.Rover }, Field<Dictionary<string, TGraphSkyView>>(session.formMultipleSkyView, "_DDeviceSelected").Keys);
                 Ui(() => main.Get<ToolStripButton>("tsMainViewSkyView").PerformClick());
                 Assert.False(Ui(() => session.formMultipleSkyView.Visible));
+            }
+        }
+
+        /// <summary>
+        /// Right-click on the tool bar's positioning button (the button's mouse-up, then the tool
+        /// bar's): its menu lists the connected device; the device picked gets its own positioning
+        /// window.
+        /// </summary>
+        [Fact]
+        public void MainWindow_RightClickOnAViewButton_OpensTheWindowOfTheDevicePicked()
+        {
+            using (MainWindow main = new MainWindow())
+            using (Replay replay = new Replay(true))
+            {
+                Assert.True(((IGNSSStation)GSM.IRover(replay.Rover)).Start());
+                ContextMenuStrip menu = main.Get<ContextMenuStrip>("cms_MainBar");
+                MouseEventArgs right = new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0);
+                Ui(() =>
+                {
+                    typeof(ToolStripItem).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main.Get<ToolStripItem>("tsMainViewPositioning"), new object[] { right });
+                    typeof(ToolStrip).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main.Get<ToolStrip>("toolStripMain"), new object[] { right });
+                    Application.DoEvents();
+                });
+                Assert.True(Ui(() => menu.Visible));
+                ToolStripItem device = Assert.Single(menu.Items.Cast<ToolStripItem>());
+                Assert.Equal(replay.Rover, device.Text);
+
+                Ui(() => device.PerformClick());
+                FormPVT pvt = AppSession.GetApplicationSession().formPVT;
+                Assert.True(Ui(() => pvt.Visible));
+                Assert.Equal(new[] { replay.Rover }, Field<List<string>>(pvt, "_LDevice"));
+            }
+        }
+
+        /// <summary>
+        /// DR > Main panel (TSession.DRMainPanelLoad, started behind the DR_PANEL gate) in a session
+        /// with a device: the panel opens with the device's state column and chart series.
+        /// </summary>
+        [Fact]
+        public void DRMainPanel_OpenedFromTheSession_ListsItsDevices()
+        {
+            using (MainWindow main = new MainWindow())
+            using (Replay replay = new Replay(true))
+            {
+                TSession session = AppSession.GetApplicationSession();
+                Ui(() => session.DRMainPanelLoad(true, main.Form));
+                Assert.True(Ui(() => session.formDRmain.Visible));
+                Assert.Equal(new[] { "DR", replay.Rover }, Field<DataTable>(session.formDRmain, "_DT").Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                Assert.Single(Series(Chart(Field<TChartView>(session.formDRmain, "_Chart1"))));
+                Assert.Single(Series(Chart(Field<TChartView>(session.formDRmain, "_Chart2"))));
             }
         }
 
