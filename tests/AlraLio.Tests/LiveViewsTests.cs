@@ -127,6 +127,37 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// Positioning window, Set Reference Position: the reference entered (0.1' north of the
+        /// log's position, 10 m below it) is the one the shown receiver's 2D and 3D accuracy are
+        /// measured against.
+        /// </summary>
+        [Fact]
+        public void Positioning_SetReferencePosition_MeasuresTheAccuracyAgainstIt()
+        {
+            AppSession.Factory(new TSession());
+            using (Replay replay = new Replay())
+            using (Shown<FormPVT> form = new Shown<FormPVT>(() => new FormPVT()))
+            {
+                Ui(() =>
+                {
+                    Field<MaskedTextBox>(form.Form, "mtbLatAnt").Text = "4500.1000000";
+                    Field<MaskedTextBox>(form.Form, "mtbLonAnt").Text = "00700.0000000";
+                    Field<TextBox>(form.Form, "tbHeightAnt").Text = "240.0";
+                    Field<Button>(form.Form, "btnRefPos").PerformClick();
+                });
+                replay.Play();
+                Thread.Sleep(500);
+
+                DataTable table = Field<DataTable>(form.Form, "_DT");
+                Dictionary<string, double> shown = Ui(() => table.Rows.Cast<DataRow>().Where(r => ((string)r[0]).EndsWith("D Acc."))
+                    .ToDictionary(r => (string)r[0], r => double.Parse(((string)r[replay.Rover]).Replace(" m", ""), System.Globalization.CultureInfo.InvariantCulture)));
+                // 0.1' of latitude is 185.5 m
+                Assert.InRange(shown["2D Acc."], 185.0, 186.0);
+                Assert.Equal(Math.Sqrt(shown["2D Acc."] * shown["2D Acc."] + 100), shown["3D Acc."], 3);
+            }
+        }
+
+        /// <summary>
         /// Sky view: each satellite of the replayed receiver is a point at its azimuth and
         /// elevation, labelled with its PRN; a count with an empty snapshot keeps the points, and
         /// no satellite in view clears them.
@@ -245,6 +276,77 @@ namespace AlraLio.Tests
             });
         }
 
+        /// <summary>
+        /// Tool bar "View Sky View" in a session built by hand (the device added after start-up,
+        /// when the start found no device and made no sky view): the sky view of the session's
+        /// device opens; a second click hides it.
+        /// </summary>
+        [Fact]
+        public void MainWindow_SkyViewButton_OpensTheSkyViewOfTheDevicesAddedByHand()
+        {
+            using (MainWindow main = new MainWindow())
+            using (Replay replay = new Replay(true))
+            {
+                TSession session = AppSession.GetApplicationSession();
+                Assert.Null(session.formMultipleSkyView);
+                Ui(() => main.Get<ToolStripButton>("tsMainViewSkyView").PerformClick());
+                Assert.True(Ui(() => session.formMultipleSkyView?.Visible == true));
+                Assert.Equal(new[] { replay.Rover }, Field<Dictionary<string, TGraphSkyView>>(session.formMultipleSkyView, "_DDeviceSelected").Keys);
+                Ui(() => main.Get<ToolStripButton>("tsMainViewSkyView").PerformClick());
+                Assert.False(Ui(() => session.formMultipleSkyView.Visible));
+            }
+        }
+
+        /// <summary>
+        /// Right-click on the tool bar's positioning button (the button's mouse-up, then the tool
+        /// bar's): its menu lists the connected device; the device picked gets its own positioning
+        /// window.
+        /// </summary>
+        [Fact]
+        public void MainWindow_RightClickOnAViewButton_OpensTheWindowOfTheDevicePicked()
+        {
+            using (MainWindow main = new MainWindow())
+            using (Replay replay = new Replay(true))
+            {
+                Assert.True(((IGNSSStation)GSM.IRover(replay.Rover)).Start());
+                ContextMenuStrip menu = main.Get<ContextMenuStrip>("cms_MainBar");
+                MouseEventArgs right = new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0);
+                Ui(() =>
+                {
+                    typeof(ToolStripItem).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main.Get<ToolStripItem>("tsMainViewPositioning"), new object[] { right });
+                    typeof(ToolStrip).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main.Get<ToolStrip>("toolStripMain"), new object[] { right });
+                    Application.DoEvents();
+                });
+                Assert.True(Ui(() => menu.Visible));
+                ToolStripItem device = Assert.Single(menu.Items.Cast<ToolStripItem>());
+                Assert.Equal(replay.Rover, device.Text);
+
+                Ui(() => device.PerformClick());
+                FormPVT pvt = AppSession.GetApplicationSession().formPVT;
+                Assert.True(Ui(() => pvt.Visible));
+                Assert.Equal(new[] { replay.Rover }, Field<List<string>>(pvt, "_LDevice"));
+            }
+        }
+
+        /// <summary>
+        /// DR > Main panel (TSession.DRMainPanelLoad, started behind the DR_PANEL gate) in a session
+        /// with a device: the panel opens with the device's state column and chart series.
+        /// </summary>
+        [Fact]
+        public void DRMainPanel_OpenedFromTheSession_ListsItsDevices()
+        {
+            using (MainWindow main = new MainWindow())
+            using (Replay replay = new Replay(true))
+            {
+                TSession session = AppSession.GetApplicationSession();
+                Ui(() => session.DRMainPanelLoad(true, main.Form));
+                Assert.True(Ui(() => session.formDRmain.Visible));
+                Assert.Equal(new[] { "DR", replay.Rover }, Field<DataTable>(session.formDRmain, "_DT").Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                Assert.Single(Series(Chart(Field<TChartView>(session.formDRmain, "_Chart1"))));
+                Assert.Single(Series(Chart(Field<TChartView>(session.formDRmain, "_Chart2"))));
+            }
+        }
+
         #region Helpers
         /// <summary>
         /// A rover replaying a four-second NMEA log of the satellites above, the settings and GNSS
@@ -256,9 +358,13 @@ namespace AlraLio.Tests
             public readonly string Rover;
             readonly string dir;
             readonly string xdg;
+            readonly bool session;
 
-            public Replay()
+            /// <param name="session">added as a device of the session (TSession.AddRover), as the
+            /// user adds one, rather than to the station registry only</param>
+            public Replay(bool session = false)
             {
+                this.session = session;
                 Rover = "views" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 dir = Path.Combine(Path.GetTempPath(), "views-" + Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(dir);
@@ -280,8 +386,10 @@ namespace AlraLio.Tests
 
                 string log = Path.Combine(dir, Rover + ".txt");
                 File.WriteAllText(log, Log(), Encoding.ASCII);
-                Assert.True(GSM.Manager.AddReplay(log, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
-                    new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }));
+                RoverStationIdentity device = RoverStationIdentity.Factory(log, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                    new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X });
+                Assert.True(session ? Ui(() => AppSession.GetApplicationSession().AddRover(device))
+                    : GSM.Manager.AddReplay(device.FileReplay, device.Product, device.MainDecoders));
             }
 
             /// <summary>
@@ -300,6 +408,8 @@ namespace AlraLio.Tests
             {
                 try
                 {
+                    if (session)
+                        Ui(() => AppSession.GetApplicationSession().RemoveDevice(Rover));
                     ((IGNSSStation)GSM.IRover(Rover))?.Stop();
                     GSM.Manager.RemoveRover(Rover);
                 }
@@ -385,6 +495,55 @@ namespace AlraLio.Tests
                     Form.Close();
                     Form.Dispose();
                 });
+            }
+        }
+
+        /// <summary>
+        /// The program's main window as Program.Main makes it, on the window thread, with the user
+        /// settings of a folder of the test (no last layout, no detection at start-up: the session
+        /// starts empty); the GNSS settings are saved first if missing, as the first start's
+        /// question does. Its session, settings and user folder are given back after.
+        /// </summary>
+        class MainWindow : IDisposable
+        {
+            public readonly FormMainAlraLioSuite Form;
+            readonly string dir = Path.Combine(Path.GetTempPath(), "main-" + Guid.NewGuid().ToString("N"));
+            readonly string xdg = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            readonly TSession session = AppSession.GetApplicationSession();
+            readonly Tools.Preferences settings = Tools.AppSettings.Settings;
+
+            public MainWindow()
+            {
+                Directory.CreateDirectory(Path.Combine(dir, "DalbeRio", "Teseo_Suite"));
+                File.WriteAllText(Path.Combine(dir, "DalbeRio", "Teseo_Suite", "ConfigUser.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<UserSettings>\n" +
+                    "  <LastSessionLoad>false</LastSessionLoad>\n  <AutoDeviceDetection>false</AutoDeviceDetection>\n</UserSettings>\n");
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+                Tools.Preferences first = new Tools.Preferences();
+                if (!first.GNSSSettingsStatus)
+                    first.SaveGNSSSettings(first.GNSS);
+                Form = Ui(() => new FormMainAlraLioSuite(new string[0]));
+            }
+
+            /// <summary>
+            /// A control of the window (its designer field)
+            /// </summary>
+            public T Get<T>(string name)
+            {
+                return Field<T>(Form, name);
+            }
+
+            public void Dispose()
+            {
+                Ui(() =>
+                {
+                    AppSession.GetApplicationSession().releaseSession();
+                    Form.Dispose();
+                });
+                if (session != null)
+                    AppSession.Factory(session);
+                Tools.AppSettings.Settings = settings;
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", xdg);
+                Directory.Delete(dir, true);
             }
         }
 
