@@ -68,8 +68,8 @@ namespace AlraLio.Tests
 
         /// <summary>
         /// The README's start command: AlraLio.exe started under Mono on the test's display shows
-        /// its main window (Program.Main's own start path); closing that window asks whether to
-        /// exit, and Yes ends the program normally with code 0. The program runs as its own
+        /// its main window (Program.Main's own start path); with the log view open in it, closing
+        /// that window asks whether to exit, and Yes ends the program normally with code 0. The program runs as its own
         /// process, with its user settings in a folder of the test (devices not detected at start,
         /// so no serial port is opened); the first-start question on the GNSS settings, if asked,
         /// is closed.
@@ -125,6 +125,16 @@ namespace AlraLio.Tests
                 }
                 Assert.False(program.HasExited, "the program ended before its window showed:\n" + output);
                 Assert.True(main != null, "no main window within 90 s:\n" + output);
+
+                // View > View Log (Alt+V, Up to its last item, Enter): the log view, a child window of the
+                // main window, stays open for the exit (its own close only hides it).
+                end = DateTime.Now.AddSeconds(60);
+                while (X11.Find(display, main.Item1, "Log") == IntPtr.Zero && DateTime.Now < end && !program.HasExited)
+                {
+                    X11.Keys(display, main.Item1, "Escape", "Alt_L+v", "Up", "Return");
+                    Thread.Sleep(3000);
+                }
+                Assert.True(X11.Find(display, main.Item1, "Log") != IntPtr.Zero, "no log view:\n" + output);
 
                 // Closed as by its close button: the exit question (titled like the window) is
                 // answered Yes. A close that comes while the window is still loading goes unseen,
@@ -349,6 +359,41 @@ namespace AlraLio.Tests
                         time = XInternAtom(display, "WM_DELETE_WINDOW", false),
                     };
                     return XSendEvent(display, window, false, IntPtr.Zero, ref e);
+                });
+            }
+
+            [DllImport("libX11.so.6")]
+            private static extern IntPtr XStringToKeysym(string name);
+            [DllImport("libX11.so.6")]
+            private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+
+            /// <summary> Keys pressed and released in the window, each "Key" or "Alt_L+key" (Alt held: Mod1Mask). </summary>
+            public static void Keys(IntPtr display, IntPtr window, params string[] keys)
+            {
+                Ignoring(display, () =>
+                {
+                    foreach (string key in keys)
+                    {
+                        string[] names = key.Split('+');
+                        int state = names.Length > 1 ? 0x8 : 0;
+                        foreach (int type in new[] { 2, 3 }) // KeyPress, KeyRelease
+                            foreach (string name in type == 2 ? names : Enumerable.Reverse(names))
+                            {
+                                XEvent e = new XEvent
+                                {
+                                    type = type,
+                                    window = window,
+                                    root = XDefaultRootWindow(display),
+                                    state = name == names[0] && type == 2 ? 0 : state,
+                                    button = XKeysymToKeycode(display, XStringToKeysym(name)),
+                                    same_screen = 1,
+                                };
+                                XSendEvent(display, window, false, IntPtr.Zero, ref e);
+                                XSync(display, false);
+                                Thread.Sleep(200);
+                            }
+                    }
+                    return 0;
                 });
             }
 

@@ -1494,6 +1494,9 @@ namespace AlraLio
                             }
 
                             Application.Exit();
+                            // Application.Exit has closed every form, this one too: its own close goes no further
+                            // (Mono would raise the Closed events of the MDI children already gone).
+                            e.Cancel = true;
                         }
                         else
                         {
