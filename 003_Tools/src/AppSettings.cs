@@ -553,6 +553,14 @@ namespace Tools
 
             
             Settings = new Preferences();
+            // The saved proxy is in force from the start: the downloads read ProxyConfig.
+            ProxyConfig.Type = Settings.User.ProxyType;
+            ProxyConfig.Address = Settings.User.ProxyAddress;
+            ProxyConfig.BypassOnLocal = Settings.User.ProxyBypassOnLocal;
+            ProxyConfig.UseCredentials = Settings.User.ProxyUseCredentials;
+            ProxyConfig.Username = Settings.User.ProxyUserId;
+            ProxyConfig.Password = Settings.User.ProxyUserPwd;
+            ProxyConfig.SaveCredentials = Settings.User.ProxySaveCredentials;
 
 
             Settings.User.UseCustomNMEAPayload = false;

@@ -331,8 +331,8 @@ namespace AlraLio.Tests
         static object Detect(params string[] ports)
         {
             // the detection's first speed is the program's setting
-            if (AlraLio.AppSettings.Settings == null)
-                AlraLio.AppSettings.Settings = new AlraLio.Preferences();
+            if (Tools.AppSettings.Settings == null)
+                Tools.AppSettings.Settings = new Tools.Preferences();
             Type type = typeof(FormDataDock).Assembly.GetType("AlraLio.TSerialPortManagement");
             object detection = Activator.CreateInstance(type, new object[] { true });
             // the machine's own ports, taken as free by the constructor, are left out

@@ -287,13 +287,14 @@ namespace AlraLio.Tests
             if (AlraLio.AppSettings.Settings == null)
                 AlraLio.AppSettings.Settings = new AlraLio.Preferences();
             string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
-            string logPath = AlraLio.AppSettings.Settings.User.LogPath, payloadPath = AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8;
-            AlraLio.AppSettings.Settings.User.LogPath = dir;
+            string payloadPath = AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8;
             // the devices of a plan read the descriptors of the program's payload folder, as AlraLio.AppSettings.Load sets them
             AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = Path.Combine(payload, "STA8089_8090");
             AlraLio.AppSettings.NoKey = "Nom";
             if (Tools.AppSettings.Settings == null)
                 Tools.AppSettings.Settings = new Tools.Preferences();
+            string logPath = Tools.AppSettings.Settings.User.LogPath;
+            Tools.AppSettings.Settings.User.LogPath = dir;
             Tools.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payload;
             Tools.AppSettings.Settings.User.STA8100_NMEA_PayloadDirR9 = payload;
             new Tools.GNSS.GNSSCfgBuilder().LoadSetup(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GNSS", "GNSSSetup.ini"));
@@ -353,7 +354,7 @@ namespace AlraLio.Tests
                     ((GNSSStationCore.IGNSSStation)GNSSStationCore.GSM.IRover(rover)).Stop();
                     GNSSStationCore.GSM.Manager.RemoveRover(rover);
                 }
-                AlraLio.AppSettings.Settings.User.LogPath = logPath;
+                Tools.AppSettings.Settings.User.LogPath = logPath;
                 AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payloadPath;
                 StopReceiver(receiver);
             }

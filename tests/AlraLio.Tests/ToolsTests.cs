@@ -174,6 +174,77 @@ namespace AlraLio.Tests
             }
         }
 
+        /// <summary> A control of a dialog of the program, by its name. </summary>
+        private static T Find<T>(System.Windows.Forms.Form form, string name) where T : System.Windows.Forms.Control
+        {
+            return (T)form.Controls.Find(name, true)[0];
+        }
+
+        /// <summary>
+        /// File > Preferences: the trigger saved in the dialog is the one the program reads
+        /// (Tools.AppSettings.Settings), and after a restart from another working folder too.
+        /// </summary>
+        [Fact]
+        public void PreferencesSavedAreInForceAndAfterRestart()
+        {
+            string cwd = Environment.CurrentDirectory;
+            using (UserFolders folders = new UserFolders())
+            {
+                try
+                {
+                    CreatePayloadFolders();
+                    Assert.True(AppSettings.Load());
+                    Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(folders.Root, "a")).FullName;
+                    using (AlraLio.FormPreferences dialog = new AlraLio.FormPreferences())
+                    {
+                        dialog.Show();
+                        Find<System.Windows.Forms.TextBox>(dialog, "TB_NMEA_TRIGGER").Text = "GGA";
+                        Find<System.Windows.Forms.Button>(dialog, "BT_SAVE").PerformClick();
+                    }
+                    Assert.Equal("GGA", AppSettings.Settings.GNSS.NMEATrigger);
+
+                    Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(folders.Root, "b")).FullName;
+                    Assert.True(AppSettings.Load());
+                    Assert.Equal("GGA", AppSettings.Settings.GNSS.NMEATrigger);
+                }
+                finally
+                {
+                    Environment.CurrentDirectory = cwd;
+                }
+            }
+        }
+
+        /// <summary>
+        /// File > Proxy Settings: the proxy chosen with OK is the one the downloads get
+        /// (ProxyConfig.GetWebProxyObject), and after a restart (settings loaded at start) too.
+        /// </summary>
+        [Fact]
+        public void ProxySavedIsInForceFromTheStart()
+        {
+            using (UserFolders folders = new UserFolders())
+            {
+                CreatePayloadFolders();
+                Assert.True(AppSettings.Load());
+                using (AlraLio.Forms.ProxySettings dialog = new AlraLio.Forms.ProxySettings())
+                {
+                    dialog.Show();
+                    Find<System.Windows.Forms.RadioButton>(dialog, "RB_USER_DEFINED").Checked = true;
+                    Find<System.Windows.Forms.TextBox>(dialog, "TB_ADDRESS").Text = "http://127.0.0.1:18024";
+                    Find<System.Windows.Forms.CheckBox>(dialog, "CB_BYPASS_LOCAL").Checked = false;
+                    Find<System.Windows.Forms.Button>(dialog, "BT_OK").PerformClick();
+                }
+                Uri tile = new Uri("http://tiles.example/1/2/3.png");
+                Assert.Equal(new Uri("http://127.0.0.1:18024"), ProxyConfig.GetWebProxyObject().GetProxy(tile));
+
+                // a new start: the process' proxy is unset until the settings are loaded
+                ProxyConfig.Type = ProxyConfig.ProxyType.NO_PROXY;
+                ProxyConfig.Address = null;
+                Assert.True(AppSettings.Load());
+                Assert.Equal(new Uri("http://127.0.0.1:18024"), ProxyConfig.GetWebProxyObject().GetProxy(tile));
+                ProxyConfig.Type = ProxyConfig.ProxyType.NO_PROXY;
+            }
+        }
+
         [Fact]
         public void SettingsWithoutSavedCredentialsAndBrokenFilesFallBackToDefaults()
         {

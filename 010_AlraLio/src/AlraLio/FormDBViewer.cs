@@ -692,7 +692,7 @@ namespace AlraLio
         {
             SaveFileDialog SaveD = new SaveFileDialog();
             // Desciption du répertoire logging
-            SaveD.InitialDirectory = AppSettings.Settings.User.LogPath;
+            SaveD.InitialDirectory = Tools.AppSettings.Settings.User.LogPath;
 
             SaveD.Filter = "db files (*.db)|*.db|All files (*.*)|*.*";
             SaveD.FilterIndex = 1;

@@ -2268,7 +2268,7 @@ namespace AlraLio
                     fs.Flush();
                     fs.Close();
 
-                    AppSettings.Settings.NewLayout(SaveFileDialogIn.FileName);
+                    Tools.AppSettings.Settings.NewLayout(SaveFileDialogIn.FileName);
                 }
             }
             catch (Exception exc)
@@ -2323,7 +2323,7 @@ namespace AlraLio
             if (DialogResult.OK == OpenFileDialogIn.ShowDialog())
             {
                 LoadLayoutFile(OpenFileDialogIn.FileName);
-                AppSettings.Settings.NewLayout(OpenFileDialogIn.FileName);
+                Tools.AppSettings.Settings.NewLayout(OpenFileDialogIn.FileName);
             }
         }
 

@@ -84,15 +84,15 @@ namespace AlraLio
             // Fills the controls from the current settings. Setting Checked fires each control's
             // handler, which writes the value back, so loading also normalizes the in-memory
             // settings.
-            TB_APP_PATH.Text = AppSettings.Settings.User.ApplicationLogFile;
-            TB_LOGS_PATH.Text = AppSettings.Settings.User.LogPath;
+            TB_APP_PATH.Text = Tools.AppSettings.Settings.User.ApplicationLogFile;
+            TB_LOGS_PATH.Text = Tools.AppSettings.Settings.User.LogPath;
             // Both radio buttons share one group, so checking one unchecks the other. If both
             // flags are true, detection is set last and wins, and LastSessionLoad becomes false.
-            rbLastLayout.Checked = AppSettings.Settings.User.LastSessionLoad;
-            rbAutoDetectDevices.Checked = AppSettings.Settings.User.AutoDeviceDetection;
+            rbLastLayout.Checked = Tools.AppSettings.Settings.User.LastSessionLoad;
+            rbAutoDetectDevices.Checked = Tools.AppSettings.Settings.User.AutoDeviceDetection;
             // Any stored value other than "115200" selects 9600. When the 115200 button was
             // already checked, unchecking it stores "9600" through its handler.
-            if (AppSettings.Settings.User.DefaultBaudRate.Equals("115200"))
+            if (Tools.AppSettings.Settings.User.DefaultBaudRate.Equals("115200"))
             {
                 rbBaud115200.Checked = true;
                 rbBaud9600.Checked = false;
@@ -104,13 +104,13 @@ namespace AlraLio
             }
             // This runs after the detection button is set. If detection is off, that handler has
             // already cleared AutoBaudRate, so this loads false.
-            cbAutoBaudRate.Checked = AppSettings.Settings.User.AutoBaudRate;
-            cbPlayerSkip.Checked = AppSettings.Settings.User.PlayerSkip;
-            cbLowPwrTimeOut.Checked = AppSettings.Settings.User.LowPwrModeTimeOutEnable;
-            TB_NMEA_START_UP.Text = AppSettings.Settings.GNSS.NMEAStartUpString;
-            TB_NMEA_TRIGGER.Text = AppSettings.Settings.GNSS.NMEATrigger;
-            TB_BIN_START_UP.Text = AppSettings.Settings.GNSS.BinStartUpString;
-            TB_BIN_SYNCHRO.Text = AppSettings.Settings.GNSS.BinTrigger;
+            cbAutoBaudRate.Checked = Tools.AppSettings.Settings.User.AutoBaudRate;
+            cbPlayerSkip.Checked = Tools.AppSettings.Settings.User.PlayerSkip;
+            cbLowPwrTimeOut.Checked = Tools.AppSettings.Settings.User.LowPwrModeTimeOutEnable;
+            TB_NMEA_START_UP.Text = Tools.AppSettings.Settings.GNSS.NMEAStartUpString;
+            TB_NMEA_TRIGGER.Text = Tools.AppSettings.Settings.GNSS.NMEATrigger;
+            TB_BIN_START_UP.Text = Tools.AppSettings.Settings.GNSS.BinStartUpString;
+            TB_BIN_SYNCHRO.Text = Tools.AppSettings.Settings.GNSS.BinTrigger;
         }
 
         private void btnCancel_Click(object sender, System.EventArgs e)
@@ -125,7 +125,7 @@ namespace AlraLio
         private void BT_APP_PATH_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog fbDlg = new FolderBrowserDialog();
-            fbDlg.SelectedPath = AppSettings.Settings.User.LogPath;
+            fbDlg.SelectedPath = Tools.AppSettings.Settings.User.LogPath;
             DialogResult res = fbDlg.ShowDialog();
             if (res == DialogResult.OK)
             {
@@ -136,7 +136,7 @@ namespace AlraLio
         private void BT_LOG_PATH_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog fbDlg = new FolderBrowserDialog();
-            fbDlg.SelectedPath = AppSettings.Settings.User.LogPath;
+            fbDlg.SelectedPath = Tools.AppSettings.Settings.User.LogPath;
             DialogResult res = fbDlg.ShowDialog();
             if (res == DialogResult.OK)
             {
@@ -157,14 +157,14 @@ namespace AlraLio
         private void BT_SAVE_Click(object sender, EventArgs e)
         {
             // start-up/trigger cmd
-            AppSettings.Settings.GNSS.NMEAStartUpString = TB_NMEA_START_UP.Text;
-            AppSettings.Settings.GNSS.NMEATrigger = TB_NMEA_TRIGGER.Text;
-            AppSettings.Settings.GNSS.BinStartUpString = TB_BIN_START_UP.Text;
-            AppSettings.Settings.GNSS.BinTrigger = TB_BIN_SYNCHRO.Text;
-            AppSettings.Settings.User.ApplicationLogFile = TB_APP_PATH.Text;
-            AppSettings.Settings.User.LogPath = TB_LOGS_PATH.Text;
-            AppSettings.Settings.SaveGNSSSettings(AppSettings.Settings.GNSS);
-            AppSettings.Settings.SaveUserSettings(AppSettings.Settings.User);
+            Tools.AppSettings.Settings.GNSS.NMEAStartUpString = TB_NMEA_START_UP.Text;
+            Tools.AppSettings.Settings.GNSS.NMEATrigger = TB_NMEA_TRIGGER.Text;
+            Tools.AppSettings.Settings.GNSS.BinStartUpString = TB_BIN_START_UP.Text;
+            Tools.AppSettings.Settings.GNSS.BinTrigger = TB_BIN_SYNCHRO.Text;
+            Tools.AppSettings.Settings.User.ApplicationLogFile = TB_APP_PATH.Text;
+            Tools.AppSettings.Settings.User.LogPath = TB_LOGS_PATH.Text;
+            Tools.AppSettings.Settings.SaveGNSSSettings(Tools.AppSettings.Settings.GNSS);
+            Tools.AppSettings.Settings.SaveUserSettings(Tools.AppSettings.Settings.User);
 
             this.Close();
         }
@@ -176,8 +176,8 @@ namespace AlraLio
         private void BT_DEFAULT_SETTINGS_Click(object sender, EventArgs e)
         {
             // reload pref
-            AppSettings.Settings.User = AppSettings.Settings.DefaultUserSettings();
-            AppSettings.Settings.GNSS = AppSettings.Settings.DefaultGNSSSettings();
+            Tools.AppSettings.Settings.User = Tools.AppSettings.Settings.DefaultUserSettings();
+            Tools.AppSettings.Settings.GNSS = Tools.AppSettings.Settings.DefaultGNSSSettings();
             onLoadForm(null, null);
         }
 
@@ -191,11 +191,11 @@ namespace AlraLio
             CheckBox cb = (CheckBox)sender;
             if (cb.Checked)
             {
-                AppSettings.Settings.User.AutoBaudRate = true;
+                Tools.AppSettings.Settings.User.AutoBaudRate = true;
                 rbAutoDetectDevices.Checked = true; // AutoDetect enabled when AutoBaudRate is checked
             }
             else
-                AppSettings.Settings.User.AutoBaudRate = false;
+                Tools.AppSettings.Settings.User.AutoBaudRate = false;
         }
 
         /// <summary>
@@ -204,25 +204,25 @@ namespace AlraLio
         /// </summary>
         private void rbAutoDetectDevices_CheckedChanged(object sender, EventArgs e)
         {
-            AppSettings.Settings.User.AutoDeviceDetection = ((RadioButton)sender).Checked;
-            if (AppSettings.Settings.User.AutoDeviceDetection == false)  // AutoBaudRate disabled when AutoDetect is not checked
+            Tools.AppSettings.Settings.User.AutoDeviceDetection = ((RadioButton)sender).Checked;
+            if (Tools.AppSettings.Settings.User.AutoDeviceDetection == false)  // AutoBaudRate disabled when AutoDetect is not checked
                 cbAutoBaudRate.Checked = false;
         }
 
         private void rbLastLayout_CheckedChanged(object sender, EventArgs e)
         {
-            AppSettings.Settings.User.LastSessionLoad = ((RadioButton)sender).Checked;
+            Tools.AppSettings.Settings.User.LastSessionLoad = ((RadioButton)sender).Checked;
         }
 
         private void cbPlayerSkip_CheckedChanged(object sender, EventArgs e)
         {
-            AppSettings.Settings.User.PlayerSkip = ((CheckBox)sender).Checked;
+            Tools.AppSettings.Settings.User.PlayerSkip = ((CheckBox)sender).Checked;
 
         }
 
         private void cbLowPwrTimeOut_CheckedChanged(object sender, EventArgs e)
         {
-            AppSettings.Settings.User.LowPwrModeTimeOutEnable = ((CheckBox)sender).Checked;
+            Tools.AppSettings.Settings.User.LowPwrModeTimeOutEnable = ((CheckBox)sender).Checked;
 
         }
 
@@ -234,9 +234,9 @@ namespace AlraLio
         {
             RadioButton rbBtn = (RadioButton)sender;
             if (rbBtn.Checked)
-                AppSettings.Settings.User.DefaultBaudRate = "115200";
+                Tools.AppSettings.Settings.User.DefaultBaudRate = "115200";
             else
-                AppSettings.Settings.User.DefaultBaudRate = "9600";
+                Tools.AppSettings.Settings.User.DefaultBaudRate = "9600";
         }
 
         /// <summary>

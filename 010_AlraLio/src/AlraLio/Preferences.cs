@@ -142,9 +142,8 @@ namespace AlraLio
             {
                 XmlSerializer deserializer = new XmlSerializer(typeof(GNSSSettings));
 
-                // A relative path, so ConfigGNSS.xml is written to the current working directory,
-                // not the roaming profile.
-                StreamWriter ConfigFile = new StreamWriter("ConfigGNSS.xml");
+                // Tools' settings file (local application data), the one the program reads.
+                StreamWriter ConfigFile = new StreamWriter(Tools.AppSettings.GetLocalAppData("ConfigGNSS.xml"));
 
                 deserializer.Serialize(ConfigFile, GNSSSetting);
                 ConfigFile.Close();
@@ -166,7 +165,7 @@ namespace AlraLio
             try
             {
                 XmlSerializer deserializer = new XmlSerializer(typeof(GNSSSettings));
-                StreamReader ConfigFile = new StreamReader("ConfigGNSS.xml");
+                StreamReader ConfigFile = new StreamReader(Tools.AppSettings.GetLocalAppData("ConfigGNSS.xml"));
 
                 GNSSSetting = (GNSSSettings)deserializer.Deserialize(ConfigFile);
                 ConfigFile.Close();
@@ -177,8 +176,8 @@ namespace AlraLio
                 AppSettings.News(AppEnv.AppModule.SYSTEM, "Preferences " + e.ToString());
                 // An unreadable file is copied to .bck, overwriting any earlier backup, before
                 // defaults take its place.
-                if (File.Exists("ConfigGNSS.xml"))
-                    File.Copy("ConfigGNSS.xml", "ConfigGNSS.xml.bck",true);
+                if (File.Exists(Tools.AppSettings.GetLocalAppData("ConfigGNSS.xml")))
+                    File.Copy(Tools.AppSettings.GetLocalAppData("ConfigGNSS.xml"), Tools.AppSettings.GetLocalAppData("ConfigGNSS.xml.bck"),true);
                 GNSSSetting = DefaultGNSSSettings();
                 return false;
             }

@@ -561,7 +561,7 @@ namespace AlraLio
                 // _CompoundTrigger is not replaced.
                 try
                 {
-                    _CompoundTrigger = _Device.NMEAConfiguration.GetCommandIdPattern(AppSettings.Settings.GNSS.NMEATrigger);
+                    _CompoundTrigger = _Device.NMEAConfiguration.GetCommandIdPattern(Tools.AppSettings.Settings.GNSS.NMEATrigger);
                 }
                 catch (KeyNotFoundException ex)
                 {
@@ -841,7 +841,7 @@ namespace AlraLio
                         {
                             _InitSequence = false; // premiere comme trigger
                         }
-                        else if (AppSettings.Settings.User.LowPwrModeTimeOutEnable == true) // gestion par timer
+                        else if (Tools.AppSettings.Settings.User.LowPwrModeTimeOutEnable == true) // gestion par timer
                         {
                             // Low-power timer mode: every trigger opens a sequence and restarts a
                             // 1600 ms countdown. If no trigger arrives in time, SequenceTimeOut
@@ -995,7 +995,7 @@ namespace AlraLio
             {
                 // The invariant "G" format gives MM/dd/yyyy HH:mm:ss. The replacements turn it
                 // into Record_MM_dd_yyyy_HH_mm_ss.db inside the log folder.
-                _LiveRecordingFile = AppSettings.Settings.User.ApplicationLogFile
+                _LiveRecordingFile = Tools.AppSettings.Settings.User.ApplicationLogFile
                                    + "\\Record_"
                                    + DateTime.Now.ToString("G", CultureInfo.InvariantCulture);
                 _LiveRecordingFile = _LiveRecordingFile.Replace("/", "_");

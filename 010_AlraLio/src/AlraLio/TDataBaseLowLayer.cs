@@ -196,7 +196,7 @@ namespace AlraLio
                 {
                     _LiveRecordingFile = "DB_" + lDevice.DeviceName.Trim() + "_" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".tmp";
                     _LiveRecordingFile = String.Join("_", _LiveRecordingFile.Split(System.IO.Path.GetInvalidFileNameChars()));
-					_LiveRecordingFile =  System.IO.Path.Combine(AppSettings.Settings.User.LogPath, _LiveRecordingFile);
+					_LiveRecordingFile =  System.IO.Path.Combine(Tools.AppSettings.Settings.User.LogPath, _LiveRecordingFile);
                 }
                 _LiveRecordingStream = new FileStream(_LiveRecordingFile, FileMode.Create, FileAccess.Write, FileShare.Read);
                 _serializer.Serialize(_LiveRecordingStream, FileHeader);

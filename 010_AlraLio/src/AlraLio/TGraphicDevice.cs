@@ -542,11 +542,11 @@ namespace AlraLio
 			// resumed.
 			if(GSM.IRover(AssociatedDevice).GetInformation().Record_control == false)
             {
-				if(!System.IO.Directory.Exists(AppSettings.Settings.User.LogPath))
+				if(!System.IO.Directory.Exists(Tools.AppSettings.Settings.User.LogPath))
 				{
 					try
 					{
-						System.IO.Directory.CreateDirectory(AppSettings.Settings.User.LogPath);
+						System.IO.Directory.CreateDirectory(Tools.AppSettings.Settings.User.LogPath);
 					}
 					catch(System.Exception xe)
 					{
@@ -570,11 +570,11 @@ namespace AlraLio
 			// flag.
 			if(GSM.IRover(AssociatedDevice).GetInformation().Record_debug == false)
             {
-				if(!System.IO.Directory.Exists(AppSettings.Settings.User.LogPath))
+				if(!System.IO.Directory.Exists(Tools.AppSettings.Settings.User.LogPath))
 				{
 					try
 					{
-						System.IO.Directory.CreateDirectory(AppSettings.Settings.User.LogPath);
+						System.IO.Directory.CreateDirectory(Tools.AppSettings.Settings.User.LogPath);
 					}
 					catch(System.Exception xe)
 					{

@@ -10,7 +10,7 @@ namespace AlraLio
     /// </summary>
     class TPositionAccuracy
     {
-        private UserSettings _User;
+        private Tools.UserSettings _User;
         private const double a = 6378137.0; // [m]
         private const double f = 1 / 298.257223563;
         /// <summary>
@@ -30,7 +30,7 @@ namespace AlraLio
         public TPositionAccuracy()
         {
            
-            _User = AppSettings.Settings.User;
+            _User = Tools.AppSettings.Settings.User;
             thisLock = new Object();
             fi = 0.0; r = 0.0; r_lon = 0.0;
             dRefAntLatDegrees = 0.0;
@@ -38,7 +38,7 @@ namespace AlraLio
 
             // Only the longitude is checked for null; the latitude and height strings are assumed
             // to be present along with it.
-            if (AppSettings.Settings.User.strLongitudeAnt != null)
+            if (Tools.AppSettings.Settings.User.strLongitudeAnt != null)
             {
                 try
                 {

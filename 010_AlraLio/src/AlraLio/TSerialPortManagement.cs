@@ -31,7 +31,7 @@ namespace AlraLio
         /// Starting speed comes from the user settings. SelectBaudRate overwrites it on its first
         /// call.
         /// </summary>
-        private string current_baudrate = AppSettings.Settings.User.DefaultBaudRate;
+        private string current_baudrate = Tools.AppSettings.Settings.User.DefaultBaudRate;
         /// <summary>
         /// Position in the speed sequence used by SelectBaudRate. It only ever grows, so each value
         /// is tried at most once per instance.
@@ -304,7 +304,7 @@ namespace AlraLio
         {
             switch (current_baudrate_idx)
             {
-                case 0: current_baudrate = AppSettings.Settings.User.DefaultBaudRate;
+                case 0: current_baudrate = Tools.AppSettings.Settings.User.DefaultBaudRate;
                     current_baudrate_idx++;
                     break;
                 case 1:

@@ -56,7 +56,7 @@ namespace AlraLio.Controls
         /// Each script is stored as &lt;name&gt;.nms at the top of this folder; the list shows
         /// names without the extension.
         /// </summary>
-        string LocalStoreFolder = AppSettings.Settings.User.SettingsPath;
+        string LocalStoreFolder = Tools.AppSettings.Settings.User.SettingsPath;
 
         private void FullFillListOfScript()
         {

@@ -187,7 +187,7 @@ namespace AlraLio.Data
       strMessage = strMessage.TrimEnd();
       // The sequence counter moves only while a replay mode is active and the sentence contains
       // the configured trigger text. It counts sentences before their checksum is checked.
-      if (Device.ReplayType != TDevice.EReplayType.E_LIVE && strMessage.Contains(AppSettings.Settings.GNSS.NMEATrigger))
+      if (Device.ReplayType != TDevice.EReplayType.E_LIVE && strMessage.Contains(Tools.AppSettings.Settings.GNSS.NMEATrigger))
       {
         NbSeqDetected++;
       }

@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 namespace AlraLio.Forms
 {
+    using ProxyConfig = Tools.ProxyConfig;
+
     /// <summary>
     /// Edits the proxy used for the internet connections (ProxyConfig); OK stores it in the user
     /// settings file.
@@ -82,15 +84,17 @@ namespace AlraLio.Forms
             ProxyConfig.Username = TB_USER.Text;
             ProxyConfig.Password = TB_PASSWORD.Text;
             ProxyConfig.SaveCredentials = CB_SAVE_CREDENTIALS.Checked;
-            // The downloads (MapLibrary.TWebReq: maps, assistance data) go through Tools' proxy.
-            Tools.ProxyConfig.Type = (Tools.ProxyConfig.ProxyType)ProxyConfig.Type;
-            Tools.ProxyConfig.Address = ProxyConfig.Address;
-            Tools.ProxyConfig.BypassOnLocal = ProxyConfig.BypassOnLocal;
-            Tools.ProxyConfig.UseCredentials = ProxyConfig.UseCredentials;
-            Tools.ProxyConfig.Username = ProxyConfig.Username;
-            Tools.ProxyConfig.Password = ProxyConfig.Password;
+            // The downloads (MapLibrary.TWebReq: maps, assistance data) go through this proxy; the user
+            // settings keep it for the next start (Tools.AppSettings.Load puts it back).
+            Tools.AppSettings.Settings.User.ProxyType = ProxyConfig.Type;
+            Tools.AppSettings.Settings.User.ProxyAddress = ProxyConfig.Address;
+            Tools.AppSettings.Settings.User.ProxyBypassOnLocal = ProxyConfig.BypassOnLocal;
+            Tools.AppSettings.Settings.User.ProxyUseCredentials = ProxyConfig.UseCredentials;
+            Tools.AppSettings.Settings.User.ProxyUserId = ProxyConfig.Username;
+            Tools.AppSettings.Settings.User.ProxyUserPwd = ProxyConfig.Password;
+            Tools.AppSettings.Settings.User.ProxySaveCredentials = ProxyConfig.SaveCredentials;
 
-            AppSettings.Settings.SaveUserSettings(AppSettings.Settings.User);
+            Tools.AppSettings.Settings.SaveUserSettings(Tools.AppSettings.Settings.User);
 
             this.DialogResult = DialogResult.OK;
             this.Close();
