@@ -12,7 +12,7 @@ namespace Tools
     /// <summary>
     /// Lists the attached IXVIRO32 boards with their compatible firmwares and lets the user push one to each board.
     /// </summary>
-    internal class IXVIRO32DiscoveryLayout : TableLayoutPanel
+    public class IXVIRO32DiscoveryLayout : TableLayoutPanel
     {
         /// <summary>
         /// drive to binaries association.

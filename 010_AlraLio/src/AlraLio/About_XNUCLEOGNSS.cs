@@ -30,12 +30,20 @@ namespace AlraLio
             {
                 IXVIRO32Discovery discovery = new IXVIRO32Discovery(Tools.AppSettings.GetIXVIRO32Binaries);
                 discovery.DiscoverBinaries();
+                discovery.DiscoverBoardsAttached();
                 foreach (KeyValuePair<string, List<IXVIRO32Discovery.InfoVolume>> board in discovery.DSTM32Boards)
                 {
                     foreach (IXVIRO32Discovery.InfoVolume volume in board.Value)
                     {
                         LB_BOARDS.Items.Add(board.Key + ": " + volume.Label + " (" + volume.Location + ")");
                     }
+                }
+                // The boards attached with the binaries that match them, each to be copied to its board.
+                Dictionary<string, List<string>> options = discovery.GetOptions();
+                if (options.Count != 0)
+                {
+                    Controls.Add(new IXVIRO32DiscoveryLayout(options) { Location = new Point(12, 186) });
+                    AutoSize = true;
                 }
             }
             catch (Exception)
