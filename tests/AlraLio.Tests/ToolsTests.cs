@@ -188,6 +188,7 @@ namespace AlraLio.Tests
         public void PreferencesSavedAreInForceAndAfterRestart()
         {
             string cwd = Environment.CurrentDirectory;
+            Preferences before = AppSettings.Settings;
             using (UserFolders folders = new UserFolders())
             {
                 try
@@ -209,6 +210,8 @@ namespace AlraLio.Tests
                 }
                 finally
                 {
+                    // the other tests read the trigger of the settings in memory
+                    AppSettings.Settings = before;
                     Environment.CurrentDirectory = cwd;
                 }
             }

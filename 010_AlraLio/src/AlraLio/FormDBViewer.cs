@@ -963,7 +963,7 @@ namespace AlraLio
 
                 // The file is named dd_MM_hh_mm_ss_favorite.txt and placed in the folder given by
                 // GiveBestLogPath. File.CreateText overwrites any file of the same name.
-                fullPath = Path.Combine(AppSettings.GiveBestLogPath(), DateTime.Now.ToString("dd_MM_hh_mm_ss") + "_favorite.txt"); // folder name
+                fullPath = Path.Combine(Tools.AppSettings.GiveBestLogPath(), DateTime.Now.ToString("dd_MM_hh_mm_ss") + "_favorite.txt"); // folder name
 
                 try
                 {
