@@ -692,7 +692,7 @@ namespace AlraLio
         {
             SaveFileDialog SaveD = new SaveFileDialog();
             // Desciption du répertoire logging
-            SaveD.InitialDirectory = AppSettings.Settings.User.LogPath;
+            SaveD.InitialDirectory = Tools.AppSettings.Settings.User.LogPath;
 
             SaveD.Filter = "db files (*.db)|*.db|All files (*.*)|*.*";
             SaveD.FilterIndex = 1;
@@ -963,7 +963,7 @@ namespace AlraLio
 
                 // The file is named dd_MM_hh_mm_ss_favorite.txt and placed in the folder given by
                 // GiveBestLogPath. File.CreateText overwrites any file of the same name.
-                fullPath = Path.Combine(AppSettings.GiveBestLogPath(), DateTime.Now.ToString("dd_MM_hh_mm_ss") + "_favorite.txt"); // folder name
+                fullPath = Path.Combine(Tools.AppSettings.GiveBestLogPath(), DateTime.Now.ToString("dd_MM_hh_mm_ss") + "_favorite.txt"); // folder name
 
                 try
                 {

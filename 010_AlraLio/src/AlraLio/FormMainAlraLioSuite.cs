@@ -1497,6 +1497,9 @@ namespace AlraLio
                             }
 
                             Application.Exit();
+                            // Application.Exit has closed every form, this one too: its own close goes no further
+                            // (Mono would raise the Closed events of the MDI children already gone).
+                            e.Cancel = true;
                         }
                         else
                         {
@@ -2268,7 +2271,7 @@ namespace AlraLio
                     fs.Flush();
                     fs.Close();
 
-                    AppSettings.Settings.NewLayout(SaveFileDialogIn.FileName);
+                    Tools.AppSettings.Settings.NewLayout(SaveFileDialogIn.FileName);
                 }
             }
             catch (Exception exc)
@@ -2323,7 +2326,7 @@ namespace AlraLio
             if (DialogResult.OK == OpenFileDialogIn.ShowDialog())
             {
                 LoadLayoutFile(OpenFileDialogIn.FileName);
-                AppSettings.Settings.NewLayout(OpenFileDialogIn.FileName);
+                Tools.AppSettings.Settings.NewLayout(OpenFileDialogIn.FileName);
             }
         }
 
