@@ -40,6 +40,7 @@ namespace GNSSStationCore
             _TDataBaseBinary = new TDataBaseBinary(DeviceName, this, _NMEASettings);
             _DataSupervidor = new TDataSupervisor(DeviceName, imd, dectype, _NMEASettings);
             _DataSupervidor.RegisterDataBase(_TDataBaseBinary);
+            imd.GetProduct().RegisterDataBase(_TDataBaseBinary);
         }
 
         public override ulong Write(string data)

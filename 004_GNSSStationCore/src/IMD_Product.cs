@@ -34,6 +34,8 @@ namespace GNSSStationCore
         /// <summary> Insert a NMEA message into the Databse</summary>
         /// <param name="tmsg"></param>
         void AddNmeaMsg(TMessage tmsg);
+        /// <summary> Takes a data base of the device, emptied with the others by EmptyDataBase</summary>
+        void RegisterDataBase(TDataBaseBinary db);
         /// <summary> Remove all records</summary>
         /// <returns> if problem return false</returns>
         bool EmptyDataBase();

@@ -65,6 +65,11 @@ namespace GNSSStationCore
         private object LockTMSGNMEA = new object();
         private object LockInsertData = new object();
 
+        /// <summary>
+        /// The data bases of the device's NMEA decoders, emptied by EmptyDataBase.
+        /// </summary>
+        private List<TDataBaseBinary> DataBases = new List<TDataBaseBinary>();
+
         public class Sequence
         {
             public DateTime DT_Computer { get; set; }
@@ -215,9 +220,32 @@ namespace GNSSStationCore
             CALL_METADATA_EVT_PRODUCT(this, new MD_EVT_Product(DeviceName, REQUEST_TYPE.NMEA_STREAM));
         }
 
+        public void RegisterDataBase(TDataBaseBinary db)
+        {
+            DataBases.Add(db);
+        }
+
         public bool EmptyDataBase()
         {
-            return true;
+            try
+            {
+                // the records of the data bases and their files start again, and so do the
+                // messages, sequences and RTCM counts kept here for the views
+                foreach (TDataBaseBinary db in DataBases)
+                    db.EmptyDatabase();
+                lock (LockTMSGNMEA)
+                {
+                    MessageStack.Clear();
+                }
+                SequenceIdx = null;
+                DRTCMStatistics.Clear();
+                return true;
+            }
+            catch (Exception e)
+            {
+                log.SetError(e);
+                return false;
+            }
         }
 
         public void InsertData(REQUEST_TYPE type, EventArgs evt)
@@ -555,7 +583,7 @@ namespace GNSSStationCore
 
         public bool EmptyDataBase()
         {
-            return true;
+            return MD_product.EmptyDataBase();
         }
 
         public IMD_GNSS GetGNSS()

@@ -173,6 +173,12 @@ namespace GNSSStationCore
 		{
 			if (Recording == true)
 			{
+				// la lecture reprend au début du fichier vidé
+				if (CacheReadfile != null)
+				{
+					CacheReadfile.Close();
+					CacheReadfile = null;
+				}
 				BuildHeader( false);
 
 				UID_IN_CACHE0.Clear();
@@ -212,6 +218,8 @@ namespace GNSSStationCore
 
                 // on crée un fichier en lecture partagée (les autres progs peuvent le lire)
                 _LiveRecordingStream = IOService.OpenCreateOnly(_LiveRecordingFile,true,false,false);
+                // un fichier déjà là est vidé (OpenCreateOnly ne le tronque pas)
+                _LiveRecordingStream.SetLength(0);
  
 				// on crée malgrè tout un header vide qui sera mis à jour à la fin
 				_serializer.Serialize(_LiveRecordingStream, FileHeader);

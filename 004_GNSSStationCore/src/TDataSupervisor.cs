@@ -1390,6 +1390,13 @@ namespace GNSSStationCore
                     _DevArg.label = _LNewEntry.ToArray();
                     _DevArg.ack = true;
                     IMD.GetProduct().InsertData(MD_Product.REQUEST_TYPE.SWVERSION, _DevArg);
+                    // the product's version list, which the version window and the test plans
+                    // read (a product read back from a saved session has none: not serialized)
+                    TeseoInfo info = GSM.GetProduct(DeviceName).GetInfo();
+                    if (info.Versions == null)
+                        info.Versions = new Dictionary<string, VersionNumber>();
+                    foreach (String entry in _LNewEntry)
+                        info.SetValue(entry);
                     _LNewEntry.Clear();
                 }
                 else

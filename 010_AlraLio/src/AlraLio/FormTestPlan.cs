@@ -413,7 +413,7 @@ namespace AlraLio
                     continue;
                 }
 
-                TDevice objDevice = new TDevice(AppSettings.AppLogView, Session, TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, strDeviceName, objDeviceInfo);
+                TDevice objDevice = new TDevice(AppSettingsGUI.AppLogView, Session, TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, strDeviceName, objDeviceInfo);
                 objDevice.portCtrl = new TPort(TPort.EPortType.E_CONTROL_PORT, strCom, objSettings.StrBaudRate, objSettings.StrDataBits,
                                                objSettings.StrParity, objSettings.StrStopBits, objSettings.StrReadTimeout, objSettings.bDTR);
                 if ((objDevice.GetMountingStatus == TDevice.EnumMountStatus.E_NO_ERROR) && objDevice.openPort(objDevice.portCtrl))

@@ -209,14 +209,20 @@ namespace AlraLio.Controls
                 added.Append(line).Append(Environment.NewLine);
             }
 
-            if (Lines.Count > MAX_LINES)
-            {
-                Lines.RemoveRange(0, Lines.Count - MAX_LINES);
-                TB_VIEW.Text = string.Join(Environment.NewLine, Lines) + Environment.NewLine;
-            }
-            else if (added.Length > 0)
+            if (added.Length > 0)
             {
                 TB_VIEW.AppendText(added.ToString());
+            }
+            if (Lines.Count > MAX_LINES)
+            {
+                // the oldest lines leave the view in place: rewriting the whole text takes
+                // seconds under Mono (which also ignores a selection of the length it last had,
+                // hence the DeselectAll)
+                int dropped = Lines.Count - MAX_LINES;
+                Lines.RemoveRange(0, dropped);
+                TB_VIEW.DeselectAll();
+                TB_VIEW.Select(0, TB_VIEW.GetFirstCharIndexFromLine(dropped));
+                TB_VIEW.SelectedText = "";
             }
             TB_VIEW.SelectionStart = TB_VIEW.TextLength;
             TB_VIEW.ScrollToCaret();
