@@ -240,6 +240,82 @@ namespace AlraLio.Tests
             }
         }
 
+        /// <summary>
+        /// A monitor's text box past its line limit, fed the way the monitors are: each refresh
+        /// stays quick (the oldest lines leave the view in place) and the view keeps the latest
+        /// 2000 lines in order.
+        /// </summary>
+        [Fact]
+        public void FiltrableTextBox_PastItsLimit_StaysQuickAndKeepsTheLatestLines()
+        {
+            using (FiltrableTextBox box = new FiltrableTextBox())
+            {
+                Func<int, string> line = i => "$GPGSV,3,1,10,02,62,045,47,05,38,120,44,07,71,300,48,09,25,200,40*" + i;
+                for (int i = 0; i < 2000; i++)
+                {
+                    box.AppendText(line(i) + "\r\n");
+                    if (i % 7 == 6)
+                        Flush(box);
+                }
+                Flush(box);
+                Stopwatch watch = Stopwatch.StartNew();
+                for (int i = 2000; i < 2050; i++)
+                {
+                    box.AppendText(line(i) + "\r\n");
+                    Flush(box);
+                }
+                // a rewrite of the whole view took about 0.1 s a refresh here, seconds in the program
+                Assert.True(watch.ElapsedMilliseconds < 2000, watch.ElapsedMilliseconds + " ms");
+                Assert.Equal(Enumerable.Range(50, 2000).Select(line).Concat(new[] { "" }),
+                    box.Text.Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+            }
+        }
+
+        /// <summary>
+        /// The tool bar's version window on a rover set up without versions (as Add device makes
+        /// it): Request asks the receiver, and the versions of its $PSTMVER answers are listed; the
+        /// positioning view has the week of the receiver's $PSTMTG.
+        /// </summary>
+        [Fact]
+        public void VersionInfo_Request_ListsTheVersionsTheReceiverReports()
+        {
+            using (Rig rig = new Rig("ses2"))
+            using (AlraLio.Forms.VersionInfo window = new AlraLio.Forms.VersionInfo(new List<string> { rig.Name }))
+            {
+                Assert.True(WaitFor(() => GSM.Manager.GetRoverInformation(rig.Name).Connected_control, 5000));
+                Assert.Equal("", window.GetVersion(rig.Name, "BINIMG"));
+                typeof(AlraLio.Forms.VersionInfo).GetMethod("BT_REQUEST_Click", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(window, new object[] { null, EventArgs.Empty });
+                Assert.True(WaitFor(() => { window.RefreshVersions(); return window.GetVersion(rig.Name, "BINIMG").StartsWith("BINIMG_"); }, 5000));
+                Assert.StartsWith("GNSSLIB_", window.GetVersion(rig.Name, "GNSSLIB"));
+                // "Week" of the positioning view's time table, once a fix is published
+                Assert.True(WaitFor(() => rig.Dock.GetValue("Latitude") != "", 8000));
+                Assert.True(WaitFor(() => GSM.IRover(rig.Name).GetMetaData().GetGNSS().GetPVT().ValueTimeIs[4] != "", 5000));
+            }
+        }
+
+        /// <summary>
+        /// File > Empty DB as the main window runs it on a rover: the device's data base file is back
+        /// to its header, and its sequences start again from 0.
+        /// </summary>
+        [Fact]
+        public void EmptyDataBase_EmptiesTheDeviceDataBaseAndItsFile()
+        {
+            using (Rig rig = new Rig("ses3"))
+            {
+                string file = Assert.Single(Directory.GetFiles(Tools.AppSettings.Settings.User.LogPath, "DB_" + rig.Name + "_*.tmp"));
+                IMD_Product product = GSM.Manager.GetRoverInterface(rig.Name).GetMetaData().GetProduct();
+                // the sequences go to the file ten at a time
+                Assert.True(WaitFor(() => new FileInfo(file).Length > 4096, 25000));
+                ulong before = ((MD_Product.Sequence)product.GetData(MD_Product.REQUEST_TYPE.SEQUENCE)).SequenceIdx;
+
+                Assert.True(product.EmptyDataBase());
+                Assert.True(new FileInfo(file).Length < 1024);
+                Assert.True(WaitFor(() => product.GetData(MD_Product.REQUEST_TYPE.SEQUENCE) != null, 5000));
+                Assert.True(((MD_Product.Sequence)product.GetData(MD_Product.REQUEST_TYPE.SEQUENCE)).SequenceIdx < before);
+            }
+        }
+
         #region Helpers
         /// <summary>
         /// The stand-in on a pseudo-terminal under a temporary folder and a rover on it, with its
