@@ -316,6 +316,65 @@ namespace AlraLio.Tests
             }
         }
 
+        /// <summary>
+        /// A test plan as the command line runs it (FormTestPlan --s ... --f dt) on a rover of the session:
+        /// the messages of the plan's device (here a log file that fails under it) reach the log
+        /// window the main window shows in View > View Log.
+        /// </summary>
+        [Fact]
+        public void TestPlanDevice_Messages_ReachTheMainLogWindow()
+        {
+            using (Rig rig = new Rig("ses4"))
+            {
+                string dir = Tools.AppSettings.Settings.User.LogPath, plan = Path.Combine(dir, "wait.txt");
+                File.WriteAllText(plan, "DELAY 6000");
+                if (AlraLio.AppSettings.Settings == null)
+                    AlraLio.AppSettings.Settings = new AlraLio.Preferences();
+                // the devices of a plan read the descriptors of the program's payload folder, as AlraLio.AppSettings.Load sets them
+                string payloadPath = AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8;
+                AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload", "STA8089_8090");
+                AlraLio.AppSettings.NoKey = "Nom";
+                AlraLio.AppSettings.AbortTest = false;
+                AppSession.Factory();
+                FormLogView previous = AppSettingsGUI.AppLogView, logView = null;
+                FormSessionSetup panel = null;
+                FormTestPlan form = null;
+                int code = -1;
+                try
+                {
+                    WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                    {
+                        // the log window, as the main window makes it at its start
+                        AppSettingsGUI.AppLogView = logView = new FormLogView();
+                        ToolStrip toolStrip = new ToolStrip();
+                        TConfiguration configuration = new TConfiguration(null);
+                        panel = new FormSessionSetup(ref toolStrip, logView, ref configuration);
+                        form = new FormTestPlan(new[] { "--s", plan, "--f", "dt" });
+                        form._CloseAndExit += c => code = c;
+                        Assert.True(form.AddTest());
+                    }));
+                    Assert.True(WaitFor(() => form.Session.DicTestPlanDevices.Count == 1, 10000));
+                    // a log file closed under the device: its next write fails
+                    FileStream failing = File.Create(Path.Combine(dir, "failing.nmea"));
+                    failing.Close();
+                    form.Session.DicTestPlanDevices.Values.Single().addFileLogNmea(failing);
+                    Assert.True(WaitFor(() => ((string)WindowThread.Ui.Invoke((Func<string>)(() => logView.RichTBLog.Text))).Contains("failing.nmea"), 5000));
+                    Assert.True(WaitFor(() => Volatile.Read(ref code) != -1, 20000));
+                }
+                finally
+                {
+                    WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                    {
+                        if (form != null) form.Dispose();
+                        if (panel != null) panel.Dispose();
+                        if (logView != null) logView.Dispose();
+                    }));
+                    AppSettingsGUI.AppLogView = previous;
+                    AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payloadPath;
+                }
+            }
+        }
+
         #region Helpers
         /// <summary>
         /// The stand-in on a pseudo-terminal under a temporary folder and a rover on it, with its
