@@ -34,6 +34,11 @@ ends with CR LF or LF):
                                  hexadecimal or bad mode -> $PSTMSETPARERROR
   $PSTMSAVEPAR                -> the current parameters go to NVM, $PSTMSAVEPAROK
   $PSTMRESTOREPAR             -> current and NVM parameters back to default, $PSTMRESTOREPAROK
+  $PSTMGETCONFIG,<s>          -> the configuration block of storage s (1 current, 2 default, 3 NVM):
+                                 the lines "[PART1]", "<id>=<value>" for each id below 300,
+                                 "[PART2]", "<id>=<value>" for the others (LF-ended), as
+                                 hexadecimal in $PSTMSWCONFIG,<count>,<number>,<data> sentences
+                                 of 64 bytes numbered from 1; another storage is ignored
   $PSTMSTAGPSPASSGEN,<GPS time>,<vendor id>,<device id>
                               -> $PSTMSTAGPSPASSRTN,<password> (predictive assistance, V7)
   $PSTMSTAGPS8PASSGEN,<GPS time>,<vendor id>,<model id>
@@ -148,6 +153,7 @@ DEFAULT_PARAMETERS = {
     101: '0', 102: 'a', 104: '0', 105: '1', 121: '0', 122: '0', 124: '0', 125: '0', 126: '1',
     127: '0', 128: '0', 129: '1', 131: '5', 135: '0', 190: '0', 197: '0', 198: '0', 200: '1a',
     201: '80000c', 202: '0', 211: '12c', 220: '0', 221: '3e8', 222: '0', 227: '0', 228: '0',
+    305: '5',
 }
 
 # Software versions by $PSTMGETSWVER id (the GNSSLIB one comes from --version).
@@ -258,6 +264,7 @@ class Receiver(object):
             'PSTMSETPAR': self.cmd_setpar,
             'PSTMSAVEPAR': self.cmd_savepar,
             'PSTMRESTOREPAR': self.cmd_restorepar,
+            'PSTMGETCONFIG': self.cmd_getconfig,
             'PSTMSTAGPSPASSGEN': self.cmd_passgen,
             'PSTMSTAGPS8PASSGEN': self.cmd_passgen,
             'PSTMSTAGPSSATSEED': self.cmd_seed,
@@ -466,6 +473,20 @@ class Receiver(object):
         self.parameters[1] = dict(self.parameters[2])
         self.parameters[3] = dict(self.parameters[2])
         self.answer('PSTMRESTOREPAROK')
+        return False
+
+    def cmd_getconfig(self, fields):
+        storage = int(fields[1]) if len(fields) > 1 and fields[1].isdigit() else 0
+        if storage not in self.parameters:
+            log('PSTMGETCONFIG: storage %r ignored' % fields[1:])
+            return False
+        table = self.parameters[storage]
+        text = '[PART1]\n' + ''.join('%d=%s\n' % (i, table[i]) for i in sorted(table) if i < 300)
+        text += '[PART2]\n' + ''.join('%d=%s\n' % (i, table[i]) for i in sorted(table) if i >= 300)
+        data = text.encode('ascii')
+        parts = [data[i:i + 64] for i in range(0, len(data), 64)]
+        for number, part in enumerate(parts, 1):
+            self.answer('PSTMSWCONFIG,%d,%d,%s' % (len(parts), number, part.hex().upper()))
         return False
 
     def cmd_passgen(self, fields):

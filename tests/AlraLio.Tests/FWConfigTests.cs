@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
+using AlraLio.Forms;
 using FWConfig;
+using GNSSStationCore;
 using FWDataModel;
 using FW_Config_Manager;
 using Manifest;
@@ -17,8 +20,9 @@ namespace AlraLio.Tests
     /// <summary>
     /// Firmware configuration (010): the configuration wizards, and the configuration block of a
     /// firmware image read and written. The FW_CONFIG jobs are key-gated: the tests start behind
-    /// the gate and call the jobs' own classes.
+    /// the gate and call the jobs' own classes. The receiver jobs run on the receiver stand-in.
     /// </summary>
+    [Collection("GNSSStationCore")]
     public class FWConfigTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "fwconfig-" + Guid.NewGuid());
@@ -283,6 +287,140 @@ namespace AlraLio.Tests
 
             File.WriteAllText(patch, "<Patch><UUID ID=\"UUID_GPS_ENABLE\" Value=\"1\"/></Patch>");
             Assert.Throws<FormatException>(() => new PatchFileLib.PatchFile().ReadPatchFile(patch));
+        }
+
+        /// <summary>
+        /// The wizard chosen for a device (the chooser's choice, TSession): the receiver stand-in is
+        /// asked for its configuration block, the wizard shows its values, and "Send configuration
+        /// to the device" sets the changed parameter on the receiver, saved.
+        /// </summary>
+        [Fact]
+        public void DeviceWizard_ShowsTheReceiversValuesAndSendsTheChanges()
+        {
+            using (var rig = new SessionsTests.Rig("wiz"))
+            {
+                AManifest manifest = ManifestUtils.GetAvailableManifests(Tools.AppSettings.GetWizardFolder).Single();
+                TSession session = null;
+                Ui(() =>
+                {
+                    session = new TSession { _FLPMainDock = new FlowLayoutPanel() };
+                    session.DisplayAvailableWizards(null);
+                    // the wait for the block goes on on this window thread
+                    SynchronizationContext.SetSynchronizationContext(new WindowContext());
+                    session.formWizardChoice.Notify(new WizardInfoEventArgs(manifest.WizardDirectory, manifest.WizardName, rig.Name, null));
+                    return 0;
+                });
+                try
+                {
+                    List<Control> page = null;
+                    Assert.True(SessionsTests.WaitFor(() => (page = Ui(() => session.formCfgWizard == null ? new List<Control>() : All(session.formCfgWizard).ToList())).OfType<ComboLayout>().Any(), 15000));
+                    // the receiver's values: 57600 baud (102=a), GLONASS without GPS (200=1a)
+                    Assert.Equal("57600", Ui(() => page.OfType<ComboLayout>().Single().SelectedItem));
+                    Assert.Equal(new[] { false, true }, Ui(() => new[] { "GPS", "GLONASS" }.Select(n => page.OfType<CheckBoxWizard>().Single(c => c.Text.StartsWith(n)).Checked).ToArray()));
+
+                    Ui(() => page.OfType<ComboLayout>().Single().SelectedIndex = 5);
+                    foreach (string button in new[] { "Next", "OK", "Send configuration to the device" })
+                        Ui(() => { All(session.formCfgWizard).OfType<Button>().First(b => b.Text == button && b.Enabled).PerformClick(); return 0; });
+                    Assert.True(SessionsTests.WaitFor(() => Boxes().Contains("Target updated !"), 10000));
+                    Assert.True(GSM.GetProduct(rig.Name).GetNMEAReadCommand(102, ST_Product.STORAGE_TYPE.NVM));
+                    Assert.True(SessionsTests.WaitFor(() => SessionsTests.Has(rig.Sentences, "$PSTMSETPAR,3102,b"), 5000));
+                }
+                finally
+                {
+                    Ui(() => { session.formCfgWizard?.Dispose(); return 0; });
+                }
+            }
+        }
+
+        /// <summary>
+        /// A patch sent to the receiver stand-in from the patch preview (SEND): its parameter set,
+        /// saved and the receiver restarted on it, the send ends in "Target updated".
+        /// </summary>
+        [Fact]
+        public void PatchPreview_SendToTheReceiver_EndsInTargetUpdated()
+        {
+            using (var rig = new SessionsTests.Rig("patch"))
+            {
+                string patch = Path.Combine(dir, "patch.xml");
+                File.WriteAllText(patch, "<Patch><CompliantSWCfg>FWCFG_1_0_0</CompliantSWCfg><UUID ID=\"UUID_ELEVATION_MASK\" Value=\"-5\"/></Patch>");
+                FormDataModelPreview preview = Ui(() => { var f = new FormDataModelPreview(patch, rig.Name, "patch"); f.Show(); return f; });
+                try
+                {
+                    Ui(() => { All(preview).OfType<Button>().First(b => b.Text == "SEND").PerformClick(); return 0; });
+                    var boxes = new List<string>();
+                    Assert.True(SessionsTests.WaitFor(() => { boxes.AddRange(Boxes()); return boxes.Count > 0; }, 15000));
+                    Assert.Equal(new[] { "Target updated" }, boxes);
+                    // saved, and the current value after the restart is the saved one
+                    Assert.True(GSM.GetProduct(rig.Name).GetNMEAReadCommand(305, ST_Product.STORAGE_TYPE.CURRENT));
+                    Assert.True(SessionsTests.WaitFor(() => SessionsTests.Has(rig.Sentences, "$PSTMSETPAR,1305,fb"), 5000));
+                }
+                finally
+                {
+                    Ui(() => { preview.Dispose(); return 0; });
+                }
+            }
+        }
+
+        /// <summary>
+        /// The FW configuration panel (TSession.FormFWConfigLoad, behind the FW_CONFIG gate) reads
+        /// the current, default and NVM configurations of the receiver stand-in through the data
+        /// model and writes the reports: the current parameter changed before is the one reported.
+        /// </summary>
+        [Fact]
+        public void FWConfigPanel_ReadsTheReceiversConfigurationsAndWritesTheReports()
+        {
+            Assert.False(LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG));
+            using (var rig = new SessionsTests.Rig("panel"))
+            {
+                Tools.AppSettings.Settings.User.FWSReportConfigPath = dir;
+                Tools.AppSettings.Settings.User.FWConfigPath = dir;
+                string model = Path.Combine(Tools.AppSettings.GetWizardFolder, "ReceiverSetup", "DataModel_FWCFG_1_0_0.xml");
+                Assert.True(GSM.GetProduct(rig.Name).SendCtrlCommand("$PSTMSETPAR,1102,b\n"));
+                TSession session = Ui(() => new TSession { _FLPMainDock = new FlowLayoutPanel() });
+                RecordReplayTests.WindowThread.Ui.BeginInvoke((MethodInvoker)(() => session.FormFWConfigLoad(true, null)));
+                Assert.True(SessionsTests.WaitFor(() => Ui(() => FactorySettingsTests.FillFileDialog("Select the firmware data model", "Open", model)), 10000));
+                try
+                {
+                    Assert.True(SessionsTests.WaitFor(() => Ui(() => session.formFWconfig != null), 5000));
+                    Ui(() =>
+                    {
+                        All(session.formFWconfig).OfType<ComboBox>().Single().SelectedItem = rig.Name;
+                        All(session.formFWconfig).OfType<Button>().Single(b => b.Text == "Read settings").PerformClick();
+                        return 0;
+                    });
+                    string patch = Path.Combine(dir, "ModifiedReport_.txt");
+                    Assert.True(SessionsTests.WaitFor(() => File.Exists(patch), 20000));
+                    Assert.Equal("102 -> B", File.ReadAllText(patch).Trim());
+                    Assert.Contains("<th>Current</th><th>Default</th><th>NVM</th>", File.ReadAllText(Path.Combine(dir, "GlobalReport_.html")));
+                }
+                finally
+                {
+                    Ui(() => { session.formFWconfig?.Dispose(); return 0; });
+                }
+            }
+        }
+
+        static T Ui<T>(Func<T> function)
+        {
+            T result = default(T);
+            RecordReplayTests.WindowThread.Ui.Invoke((MethodInvoker)(() => result = function()));
+            return result;
+        }
+
+        /// <summary> The texts of the open message boxes, each answered with its default button </summary>
+        static List<string> Boxes()
+        {
+            return Ui(() => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.IsHandleCreated).ToList()).Select(box =>
+            {
+                box.BeginInvoke(new Action(() => ((IButtonControl)box.AcceptButton).PerformClick()));
+                return (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(box);
+            }).ToList();
+        }
+
+        /// <summary> Posts to the tests' window thread (Mono's own context may post to a thread without a loop) </summary>
+        class WindowContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) { RecordReplayTests.WindowThread.Ui.BeginInvoke(d, state); }
         }
     }
 }

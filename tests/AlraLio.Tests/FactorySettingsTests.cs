@@ -144,7 +144,7 @@ namespace AlraLio.Tests
             "ENDTABLE\n";
 
         // A dialog of Mono's WinForms is a form holding the file-name box and the Open/Save button.
-        static bool FillFileDialog(string title, string button, string path)
+        internal static bool FillFileDialog(string title, string button, string path)
         {
             foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Text == title).ToList())
             {

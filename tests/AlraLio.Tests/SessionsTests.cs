@@ -245,7 +245,7 @@ namespace AlraLio.Tests
         /// The stand-in on a pseudo-terminal under a temporary folder and a rover on it, with its
         /// docked status panel and the NMEA feed of its monitor.
         /// </summary>
-        class Rig : IDisposable
+        internal class Rig : IDisposable
         {
             public string Name;
             public FormDataDock Dock;
@@ -372,12 +372,12 @@ namespace AlraLio.Tests
                 return sentences.Count;
         }
 
-        static bool Has(List<string> sentences, string start)
+        internal static bool Has(List<string> sentences, string start)
         {
             return Snapshot(sentences).Any(s => s != null && s.StartsWith(start));
         }
 
-        static bool WaitFor(Func<bool> condition, int ms)
+        internal static bool WaitFor(Func<bool> condition, int ms)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (watch.ElapsedMilliseconds < ms)

@@ -494,7 +494,7 @@ namespace AlraLio
         /// Only the first selected entry decides between the configuration wizard and the data
         /// model preview. An empty selection list would throw at e[0].
         /// </summary>
-        private void WizardSelectionEventHandler(Object sender,List<AlraLio.Forms.WizardInfoEventArgs> e)
+        private async void WizardSelectionEventHandler(Object sender,List<AlraLio.Forms.WizardInfoEventArgs> e)
         {
             // The handler is unregistered before Close so it cannot fire again while the chooser
             // is closing. The field is cleared so DisplayAvailableWizards builds a fresh chooser
@@ -510,6 +510,13 @@ namespace AlraLio
             // image file.
             if (!e[0].IsPatch)
             {
+                // The wizard of a device starts from the device's configuration block: it is asked
+                // for, and the wizard opens once it came.
+                if (e[0].Device != null && !await RequestConfigurationBlock(e[0].Device))
+                {
+                    Tools.MessageBoxes.ToolMessageBoxes.Error("SW configuration block not received in time");
+                    return;
+                }
                 formCfgWizard = new AlraLio.FormCfgWizard(this,e);
                 formCfgWizard.MdiParent = _WizardParentForm;
                 formCfgWizard.StartPosition = FormStartPosition.CenterScreen;
@@ -527,6 +534,33 @@ namespace AlraLio
 
         }
 
+
+        /// <summary>
+        /// Asks the device for its configuration block ($PSTMGETCONFIG,1) and waits up to 6 s for a
+        /// new one (its $PSTMSWCONFIG sentences). True when it came.
+        /// </summary>
+        private System.Threading.Tasks.Task<bool> RequestConfigurationBlock(string device)
+        {
+            return System.Threading.Tasks.Task.Run(() =>
+            {
+                object before = GSM.GetMD_Product(device).GetData(MD_Product.REQUEST_TYPE.SWCONFIGBLOCK);
+                if (!GSM.GetProduct(device).SendRequestConfigurationBlocks())
+                {
+                    return false;
+                }
+                Stopwatch watch = Stopwatch.StartNew();
+                while (watch.ElapsedMilliseconds < 6000)
+                {
+                    object block = GSM.GetMD_Product(device).GetData(MD_Product.REQUEST_TYPE.SWCONFIGBLOCK);
+                    if (block != null && block != before)
+                    {
+                        return true;
+                    }
+                    System.Threading.Thread.Sleep(50);
+                }
+                return false;
+            });
+        }
 
         /// <summary>
         /// With Visible true this toggles: create and show on first use, show if hidden, otherwise

@@ -145,7 +145,8 @@ namespace FW_Config_Manager
         #region configuration block
         /// <summary>
         /// Decodes a configuration block (the text of the block of a device or of an image: the
-        /// lines "[PART1]" and "[PART2]" then one "CDBID=VALUE" a line) into the data model.
+        /// lines "[PART1]" and "[PART2]" then one "CDBID=VALUE" a line; a device sends these bytes in
+        /// hexadecimal, as the data of its $PSTMSWCONFIG sentences) into the data model.
         /// Parameters the data model does not describe are skipped. BOTH_PARTS_RECEIVED when the
         /// two parts were there, PARTx_RECEIVED when only one, UNKNOWN for an empty block, ERROR
         /// for a line that is not a parameter.
@@ -159,6 +160,10 @@ namespace FW_Config_Manager
             {
                 LastConfigBlock = ConfigBlocks.UNKNOWN;
                 return LastConfigBlock;
+            }
+            if (block.Length % 2 == 0 && block.All(Uri.IsHexDigit))
+            {
+                block = Encoding.ASCII.GetString(Enumerable.Range(0, block.Length / 2).Select(i => Convert.ToByte(block.Substring(i * 2, 2), 16)).ToArray());
             }
             foreach (string l in block.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
             {

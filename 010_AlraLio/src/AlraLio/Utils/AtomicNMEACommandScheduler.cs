@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -8,7 +9,10 @@ namespace AlraLio.Utils
 {
     /// <summary>
     /// Sends one NMEA command ($PSTMxxx) to the control port of a device and waits for its answer
-    /// ($PSTMxxxOK or $PSTMxxxERROR) until the time-out.
+    /// ($PSTMxxxOK or $PSTMxxxERROR) until the time-out. The answers to $PSTMSETPAR and
+    /// $PSTMSAVEPAR are read where the device's data supervisor keeps them (its NMEA messages are
+    /// also taken by the NMEA monitor). The system reset ($PSTMSRR) has no answer (the receiver
+    /// restarts): it is done once sent.
     /// </summary>
     public class AtomicNMEACommandScheduler
     {
@@ -17,6 +21,12 @@ namespace AlraLio.Utils
         public event Status _Status;
 
         private const int POLL_PERIOD_MS = 50;
+
+        private static readonly Dictionary<string, MD_Product.REQUEST_TYPE> HANDSHAKES = new Dictionary<string, MD_Product.REQUEST_TYPE>()
+        {
+            { "$PSTMSETPAR", MD_Product.REQUEST_TYPE.SETPAR },
+            { "$PSTMSAVEPAR", MD_Product.REQUEST_TYPE.SAVEPAR },
+        };
 
         private string _Device;
         private string _Command;
@@ -50,9 +60,16 @@ namespace AlraLio.Utils
             try
             {
                 IGNSSStationRover rover = GSM.IRover(_Device);
+                MD_Product.REQUEST_TYPE type;
+                bool handshake = HANDSHAKES.TryGetValue(CommandId, out type);
+                object before = handshake ? GSM.GetMD_Product(_Device).GetData(type) : null;
                 if (rover == null || !rover.GetProductInterface().SendCtrlCommand(_Command))
                 {
                     result = AtomicNMEACommandSchedulerEventArgs.Result.INTERNAL_ERROR;
+                }
+                else if (CommandId == "$PSTMSRR")
+                {
+                    result = AtomicNMEACommandSchedulerEventArgs.Result.OK;
                 }
                 else
                 {
@@ -64,7 +81,13 @@ namespace AlraLio.Utils
                             result = AtomicNMEACommandSchedulerEventArgs.Result.ABORT;
                             break;
                         }
-                        var answers = GSM.GetMD_Product(_Device).GetAllNMEAmsg().Select(m => m.MessageId).ToList();
+                        GNSSStationCore.DeviceEventArgs answer = handshake ? GSM.GetMD_Product(_Device).GetData(type) as GNSSStationCore.DeviceEventArgs : null;
+                        if (answer != null && answer != before)
+                        {
+                            result = answer.ack ? AtomicNMEACommandSchedulerEventArgs.Result.OK : AtomicNMEACommandSchedulerEventArgs.Result.ERROR;
+                            break;
+                        }
+                        var answers = handshake ? new List<string>() : GSM.GetMD_Product(_Device).GetAllNMEAmsg().Select(m => m.MessageId).ToList();
                         if (answers.Contains(CommandId + "OK"))
                         {
                             result = AtomicNMEACommandSchedulerEventArgs.Result.OK;
