@@ -375,7 +375,9 @@ namespace AlraLio.Tests
                 Tools.AppSettings.Settings.User.FWSReportConfigPath = dir;
                 Tools.AppSettings.Settings.User.FWConfigPath = dir;
                 string model = Path.Combine(Tools.AppSettings.GetWizardFolder, "ReceiverSetup", "DataModel_FWCFG_1_0_0.xml");
+                Assert.True(SessionsTests.WaitFor(() => SessionsTests.Has(rig.Sentences, "$GPGGA,"), 5000));
                 Assert.True(GSM.GetProduct(rig.Name).SendCtrlCommand("$PSTMSETPAR,1102,b\n"));
+                Assert.True(SessionsTests.WaitFor(() => SessionsTests.Has(rig.Sentences, "$PSTMSETPAROK,1102"), 5000));
                 TSession session = Ui(() => new TSession { _FLPMainDock = new FlowLayoutPanel() });
                 RecordReplayTests.WindowThread.Ui.BeginInvoke((MethodInvoker)(() => session.FormFWConfigLoad(true, null)));
                 Assert.True(SessionsTests.WaitFor(() => Ui(() => FactorySettingsTests.FillFileDialog("Select the firmware data model", "Open", model)), 10000));
@@ -388,9 +390,9 @@ namespace AlraLio.Tests
                         All(session.formFWconfig).OfType<Button>().Single(b => b.Text == "Read settings").PerformClick();
                         return 0;
                     });
-                    string patch = Path.Combine(dir, "ModifiedReport_.txt");
-                    Assert.True(SessionsTests.WaitFor(() => File.Exists(patch), 20000));
-                    Assert.Equal("102 -> B", File.ReadAllText(patch).Trim());
+                    // the text patch of the parameters that differ, written before the modified report
+                    Assert.True(SessionsTests.WaitFor(() => File.Exists(Path.Combine(dir, "ModifiedReport_.html")), 20000));
+                    Assert.Equal("102 -> B", File.ReadAllText(Path.Combine(dir, "ModifiedReport_.txt")).Trim());
                     Assert.Contains("<th>Current</th><th>Default</th><th>NVM</th>", File.ReadAllText(Path.Combine(dir, "GlobalReport_.html")));
                 }
                 finally

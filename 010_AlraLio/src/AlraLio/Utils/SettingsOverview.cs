@@ -533,7 +533,7 @@ namespace AlraLio.Utils
                 tWriter.WriteLine("<html>");
                 tWriter.WriteLine("<h1>Settings report</h1></br>");
                 tWriter.WriteLine("<table border=\"1\"><tr><th bgcolor=\"#0000CD\"><font color=\"white\">BINARY IMAGE</th><td>" +
-                    string.Format("{0}", GSM.GetProduct(_device).GetVersion("BINIMG") ? GSM.GetProduct(_device).GetInfo().BINIMG.ToString() : "not available") + "</td>");
+                    string.Format("{0}", GSM.GetProduct(_device).GetInfo().IsBINIMG ? GSM.GetProduct(_device).GetInfo().BINIMG.ToString() : "not available") + "</td>");
                 tWriter.WriteLine("<tr><th bgcolor=\"#0000CD\"><font color=\"white\">SOFTWARE CONFIG</th><td>" +
                     string.Format("{0}", GSM.GetProduct(_device).GetInfo().IsSWCFG ? GSM.GetProduct(_device).GetInfo().SWCFG.ToString() : "not available") + "</td></table></br>");
 
