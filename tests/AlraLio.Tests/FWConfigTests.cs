@@ -306,8 +306,10 @@ namespace AlraLio.Tests
                     session = new TSession { _FLPMainDock = new FlowLayoutPanel() };
                     session.DisplayAvailableWizards(null);
                     // the wait for the block goes on on this window thread
+                    SynchronizationContext previous = SynchronizationContext.Current;
                     SynchronizationContext.SetSynchronizationContext(new WindowContext());
                     session.formWizardChoice.Notify(new WizardInfoEventArgs(manifest.WizardDirectory, manifest.WizardName, rig.Name, null));
+                    SynchronizationContext.SetSynchronizationContext(previous);
                     return 0;
                 });
                 try
@@ -372,6 +374,7 @@ namespace AlraLio.Tests
             Assert.False(LicenseFeatures.IsFeatureAvailable(LicenseFeatures.FEATURES.FW_CONFIG));
             using (var rig = new SessionsTests.Rig("panel"))
             {
+                string reports = Tools.AppSettings.Settings.User.FWSReportConfigPath, patches = Tools.AppSettings.Settings.User.FWConfigPath;
                 Tools.AppSettings.Settings.User.FWSReportConfigPath = dir;
                 Tools.AppSettings.Settings.User.FWConfigPath = dir;
                 string model = Path.Combine(Tools.AppSettings.GetWizardFolder, "ReceiverSetup", "DataModel_FWCFG_1_0_0.xml");
@@ -398,6 +401,8 @@ namespace AlraLio.Tests
                 finally
                 {
                     Ui(() => { session.formFWconfig?.Dispose(); return 0; });
+                    Tools.AppSettings.Settings.User.FWSReportConfigPath = reports;
+                    Tools.AppSettings.Settings.User.FWConfigPath = patches;
                 }
             }
         }
