@@ -1836,7 +1836,10 @@ namespace AlraLio
                         }
 
                         if (e.RCV_Cmd == TStandAloneTester.RCV_CMD.LOAD_TEST_EXIT)
+                        {
+                            formTestPlan.bAnsweredAtLoad = true;
                             AppStandAloneTester.GetInstance().ComputeRCV_Error(TStandAloneTester.SYSTEM_ERROR.NO_ERROR);
+                        }
 
                         break;
 

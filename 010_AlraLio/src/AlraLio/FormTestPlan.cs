@@ -27,6 +27,7 @@ namespace AlraLio
         System.ComponentModel.IContainer components = null;
         public BackgroundWorker objThreadExecTest;
         public bool bIsTestLoaded;
+        public bool bAnsweredAtLoad;                                    // LOAD_TEST_EXIT answered as it started the run: the end of the run answers nothing
 
         /// <summary>
         /// Event used to close the application with an error code
@@ -352,6 +353,7 @@ namespace AlraLio
         private void objThreadExecTest_DoWork(object sender, DoWorkEventArgs e)
         {
             e.Result = objTestPlan.executeTestPlan(this);
+            e.Cancel = objThreadExecTest.CancellationPending;          // Mono clears CancellationPending before RunWorkerCompleted
         }
 
         private void objThreadExecTest_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -487,7 +489,8 @@ namespace AlraLio
         }
 
         /// <summary>
-        /// Result of an unattended run: answered to the TCP client, or the application leaves with it
+        /// Result of an unattended run: written in the output folder (--o), and answered to the TCP
+        /// client whose command waits for it, or the application leaves with it
         /// </summary>
         private void endOfTestPlan(int nResult)
         {
@@ -496,10 +499,13 @@ namespace AlraLio
             if (!objTester.GetActivated)
                 return;
             objTester.SystemError = nResult;
-            if (objTester.RCV_Server != null)
-                objTester.ComputeRCV_Error((TStandAloneTester.SYSTEM_ERROR)nResult);
-            else
+            if (objTester.GetOutputLog != null)
+                File.WriteAllText(Path.Combine(objTester.GetOutputLog, objTester.GetTestName + "_result.txt"), nResult.ToString());
+            if (objTester.RCV_Server == null)
                 LeaveOnError();
+            else if (!bAnsweredAtLoad)
+                objTester.ComputeRCV_Error((TStandAloneTester.SYSTEM_ERROR)nResult);
+            bAnsweredAtLoad = false;
         }
 
         private bool compileTestPlan()

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.ComponentModel;
@@ -20,8 +21,7 @@ namespace SolbeRen
         private string _HostName;
         private ServerConfig _ServerConfig;
         private BackgroundWorker _BWTCPListen;
-        private System.Timers.Timer _DisTimer;
-        private NetworkStream _stream;
+        private Stack<TcpClient> _Clients = new Stack<TcpClient>();     // connections waiting for their answer, the latest on top
         private bool _LeaveBw;
 
         public string Error { get; set; }
@@ -38,19 +38,6 @@ namespace SolbeRen
             _Port=0;
             _HostName="";
             _LeaveBw = false;
-            _DisTimer = new System.Timers.Timer(500);
-            _DisTimer.Elapsed+= new ElapsedEventHandler(_DisTimer_Elapsed);
-        }
-
-        /// <summary>
-        /// Timers.Timer raises Elapsed on a pool thread. Stopping it first makes the 500 ms delay
-        /// one-shot per Answer call.
-        /// </summary>
-        void _DisTimer_Elapsed(object obj,System.EventArgs e)
-        {
-            _DisTimer.Stop();
-            _DisTimer.Enabled = false;
-            Abort();
         }
 
 
@@ -126,8 +113,8 @@ namespace SolbeRen
 
         public void Abort()
         {
-            // With _LeaveBw false, bw_RunWorkerCompleted starts the worker again, so this drops
-            // the current client and the server listens anew.
+            // With _LeaveBw false, bw_RunWorkerCompleted starts the worker again, so the server
+            // listens anew once the next client is served.
             _LeaveBw = false;
             _BWTCPListen.CancelAsync(); 
         }
@@ -169,30 +156,25 @@ namespace SolbeRen
                 TCPServerEventArgs es = new TCPServerEventArgs();
                 es.News = String.Format("Waiting for a connection on IP " + _HostName + " Port " + _Port.ToString());
                 News(this, es);
-                // Blocks until one client connects. Only that client is served in this run.
-                TcpClient client = server.AcceptTcpClient();
-                etcp.e = CnxSte.CONNECTED;
-                EvtTCPServerCnx.Invoke(this, etcp);
-                data = null;
-                _stream = client.GetStream();
-                // Cancellation is checked only here, so CancelAsync takes effect only after a
-                // client has connected. This loop polls without waiting.
+                // One command a connection: each client is read once and then waits for its answer
+                // while the next clients are served (an INTERRUPT_TEST while a PLAY_TEST waits for
+                // the end of its plan). Cancellation is checked between two clients.
                 while (!worker.CancellationPending)
                 {
-                    if (_stream.DataAvailable)
-                    {
-                        // Each read takes at most 256 bytes and is raised as one message. A longer
-                        // or split transmission arrives as several events.
-                        int i = _stream.Read(bytes, 0, bytes.Length);
-                        data = System.Text.Encoding.ASCII.GetString(bytes, 0, i);
-                        es = new TCPServerEventArgs();
-                        es.News = data.ToString();
-                        EvtTCPServerData.Invoke(this, es);
-                        News(this, es);
-                        Console.WriteLine(data.ToString());
-                    }
-                }                
-                client.Close();
+                    TcpClient client = server.AcceptTcpClient();
+                    etcp.e = CnxSte.CONNECTED;
+                    EvtTCPServerCnx.Invoke(this, etcp);
+                    // The read takes at most 256 bytes and is raised as one message.
+                    int i = client.GetStream().Read(bytes, 0, bytes.Length);
+                    lock (_Clients)
+                        _Clients.Push(client);
+                    data = System.Text.Encoding.ASCII.GetString(bytes, 0, i);
+                    es = new TCPServerEventArgs();
+                    es.News = data.ToString();
+                    EvtTCPServerData.Invoke(this, es);
+                    News(this, es);
+                    Console.WriteLine(data.ToString());
+                }
             }
             catch (SocketException er)
             {
@@ -214,7 +196,6 @@ namespace SolbeRen
 
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            _stream = null;
             TCPSocketEventArgs etcp = new TCPSocketEventArgs();
             TCPServerEventArgs es = new TCPServerEventArgs();
             etcp.HostName = _HostName;
@@ -253,19 +234,18 @@ namespace SolbeRen
 
         public void Answer(string Answer)
         {
-            // _stream is cleared when the worker completes, so an answer after the link drops is
-            // not sent, but the timer is still armed.
-            if (_stream != null)
+            // The answer goes to the latest connection still waiting for one, which it then closes;
+            // with none waiting it is not sent.
+            TcpClient client = null;
+            lock (_Clients)
+                if (_Clients.Count != 0)
+                    client = _Clients.Pop();
+            if (client != null)
             {
                 // ASCII encodes one byte per char, so Answer.Length equals the byte count written.
-                _stream.Write(System.Text.Encoding.ASCII.GetBytes(Answer), 0, Answer.Length);
+                client.GetStream().Write(System.Text.Encoding.ASCII.GetBytes(Answer), 0, Answer.Length);
+                client.Close();
             }
-            // Each reply arms the 500 ms timer, which then aborts the link. Another Answer within
-            // that time restarts the delay.
-            _DisTimer.Enabled = true;
-            _DisTimer.Start();
-            
-
         }
 
 
@@ -277,11 +257,6 @@ namespace SolbeRen
                 {
                     _BWTCPListen.Dispose();
                     _BWTCPListen = null;
-                }
-                if (_DisTimer != null)
-                {
-                    _DisTimer.Dispose();
-                    _DisTimer = null;
                 }
             }
         }

@@ -656,6 +656,10 @@ namespace AlraLio.DataTestPlan
                 /*Get parent loops => counter loop*/
                 getCounterParentLoop(ref strCounterLoopParent);
 
+                /*An unattended run with an output folder (--o) writes its logs there*/
+                if (AppSettings.Tester.GetOutputLog != null)
+                    strAbsolutePath = AppSettings.Tester.GetOutputLog;
+
                 /*If not found strAbsolutePath create it*/
                 if (Directory.Exists(strAbsolutePath) == false)
                 {

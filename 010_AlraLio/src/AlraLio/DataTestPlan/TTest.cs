@@ -850,9 +850,9 @@ namespace AlraLio.DataTestPlan
                     {
                         System.IO.FileStream objFileTestLog;
                         // The file name is built as timestamp_device_test.txt, with spaces removed
-                        // from the device name. Two devices that share a name make Add throw,
+                        // from the device name, in the output folder (--o) or else the log folder. Two devices that share a name make Add throw,
                         // which aborts the open.
-                        String strPathTestLog = System.IO.Path.Combine(AppSettings.Settings.User.LogPath, string.Format("{0}_{1}_{2}.txt",
+                        String strPathTestLog = System.IO.Path.Combine(AppSettings.Tester.GetOutputLog ?? AppSettings.Settings.User.LogPath, string.Format("{0}_{1}_{2}.txt",
                                                 System.DateTime.Now.ToString(DataArray.vecData[(int)DataArray.EVecData.E_DataTime]), objDevice.DeviceName.Replace(" ", ""), strNameTest));
                         // FileMode.Create overwrites an existing file of the same name.
                         // FileShare.None keeps the file locked to this process until
