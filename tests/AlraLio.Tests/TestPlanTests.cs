@@ -275,20 +275,20 @@ namespace AlraLio.Tests
         /// The unattended run on a receiver: the rover of the session on the receiver stand-in, the
         /// session panel that frees its port for the plan (whose device reads the receiver's versions),
         /// and a plan that sends a command to it; the tester leaves with 0, the plan's log file of
-        /// the device is made and the rover has its port back.
+        /// the device, its LOG block and its result are written in the output folder (--o) and the
+        /// rover has its port back.
         /// </summary>
         [Fact]
         public void UnattendedPlanRunsOnTheReceiver()
         {
-            string link = Path.Combine(dir, "ttyTP0"), rover = "planrover" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string link = Path.Combine(dir, "ttyTP0"), rover = "planrover" + Guid.NewGuid().ToString("N").Substring(0, 6), output = Directory.CreateDirectory(Path.Combine(dir, "out")).FullName;
             // a hot start gives the fix back after 1 s and then $PSTMTTFF,1000
             string plan = Plan("onreceiver", "SEND \"$PSTMGETPAR,1201\"", "DELAY 300", "LOG CTRL, \"" + dir + "\", \"fix.nmea\"", "SEND \"$PSTMHOT\"", "WAITFIX 15000", "ENDLOG",
                                "SEND \"$PSTMHOT\"", "WAITFOR_CONTROL $PSTMTTFF,15000", "WAITFOR_PARAMETER $GPGGA,5,1,15000");
             if (AlraLio.AppSettings.Settings == null)
                 AlraLio.AppSettings.Settings = new AlraLio.Preferences();
             string payload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload");
-            string logPath = AlraLio.AppSettings.Settings.User.LogPath, payloadPath = AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8;
-            AlraLio.AppSettings.Settings.User.LogPath = dir;
+            string payloadPath = AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8;
             // the devices of a plan read the descriptors of the program's payload folder, as AlraLio.AppSettings.Load sets them
             AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = Path.Combine(payload, "STA8089_8090");
             AlraLio.AppSettings.NoKey = "Nom";
@@ -317,7 +317,7 @@ namespace AlraLio.Tests
                     ToolStrip toolStrip = new ToolStrip();
                     AlraLio.Data.TConfiguration configuration = new AlraLio.Data.TConfiguration(null);
                     panel = new FormSessionSetup(ref toolStrip, null, ref configuration);
-                    form = new FormTestPlan(new[] { "--s", plan, "--f", "dt" });
+                    form = new FormTestPlan(new[] { "--s", plan, "--f", "dt", "--o", output });
                     form._CloseAndExit += c => code = c;
                     Assert.True(form.AddTest());
                     Assert.Equal(new[] { link }, form.LstNmeaComChecked);
@@ -330,14 +330,15 @@ namespace AlraLio.Tests
                     Assert.Contains(heard, l => l.Contains("command: $PSTMGETSWVER,255"));
                     Assert.Contains(heard, l => l.Contains("command: $PSTMGETPAR,1201"));
                 }
-                // the plan's log of the device, in the log folder: the time to fix the receiver reported, then
+                // the plan's log of the device, in the output folder: the time to fix the receiver reported, then
                 // each wait ended by its sentence, before its timeout
-                string[] waits = File.ReadAllLines(Assert.Single(Directory.GetFiles(dir, "*_" + rover + "_onreceiver.txt")));
+                string[] waits = File.ReadAllLines(Assert.Single(Directory.GetFiles(output, "*_" + rover + "_onreceiver.txt")));
                 Assert.Equal(3, waits.Length);
                 Assert.StartsWith("Ms [1000] Loop [] Sentence [", waits[0]);
                 Assert.All(waits.Skip(1), w => Assert.True(int.Parse(w.Substring(4, w.IndexOf(']') - 4)) < 15000, w));
-                // the LOG block's file holds what the receiver sent while it ran
-                Assert.Contains("$PSTMVER,", File.ReadAllText(Assert.Single(Directory.GetFiles(dir, "*_fix.nmea"))));
+                // the LOG block's file, there too, holds what the receiver sent while it ran; the result is beside it
+                Assert.Contains("$PSTMVER,", File.ReadAllText(Assert.Single(Directory.GetFiles(output, "*_fix.nmea"))));
+                Assert.Equal("0", File.ReadAllText(Path.Combine(output, "onreceiver_result.txt")));
                 // the rover has its port back
                 Assert.True(WaitUntil(() => GNSSStationCore.GSM.Manager.GetRoverInformation(rover).Connected_control, 5000));
             }
@@ -353,7 +354,6 @@ namespace AlraLio.Tests
                     ((GNSSStationCore.IGNSSStation)GNSSStationCore.GSM.IRover(rover)).Stop();
                     GNSSStationCore.GSM.Manager.RemoveRover(rover);
                 }
-                AlraLio.AppSettings.Settings.User.LogPath = logPath;
                 AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payloadPath;
                 StopReceiver(receiver);
             }
@@ -414,19 +414,11 @@ namespace AlraLio.Tests
         [Fact]
         public void RemoteCommandsComeFromTheTcpServer()
         {
-            // the tester reads the port as a short: take a free one below 32768
-            int port = 0;
-            Random random = new Random();
-            while (port == 0)
-            {
-                int candidate = random.Next(20000, 32000);
-                TcpListener probe = new TcpListener(IPAddress.Loopback, candidate);
-                try { probe.Start(); port = candidate; }
-                catch (SocketException) { }
-                finally { probe.Stop(); }
-            }
-
-            TStandAloneTester tester = new TStandAloneTester(new[] { "--h", "127.0.0.1:" + port });
+            int port = FreePort();
+            // made on the window thread, as the program does: the server's worker, which runs until
+            // the program ends, is not an operation of the test's own context that xunit waits for
+            TStandAloneTester tester = null;
+            OnUi(() => tester = new TStandAloneTester(new[] { "--h", "127.0.0.1:" + port }));
             try
             {
                 Assert.True(tester.GetActivated);
@@ -444,6 +436,108 @@ namespace AlraLio.Tests
             finally
             {
                 tester.RCV_Server.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// INTERRUPT_TEST on its own connection while the plan LOAD_TEST started plays: it is answered
+        /// at once, and the plan stops and answers LOAD_TEST's connection.
+        /// </summary>
+        [Fact]
+        public void InterruptTestOnItsOwnConnectionStopsThePlan()
+        {
+            string plan = Plan("long", "LOOP 300", "DELAY 100", "ENDLOOP");
+            RemoteRun((port, form) =>
+            {
+                System.Threading.Tasks.Task<string> load = System.Threading.Tasks.Task.Run(() => Exchange(port, "LOAD_TEST " + plan));
+                Assert.True(WaitUntil(() => form.IsRunningTest, 10000));
+                Assert.Equal("0", Exchange(port, "INTERRUPT_TEST"));
+                Assert.True(load.Wait(5000), "the plan did not stop");
+                Assert.Equal(((int)TStandAloneTester.SYSTEM_ERROR.TEST_EXECUTION_HAS_BEEN_INTERRUPTED).ToString(), load.Result);
+                Assert.Equal(((int)TStandAloneTester.SYSTEM_ERROR.NO_TEST_EXECUTION_IN_PROGRESS).ToString(), Exchange(port, "INTERRUPT_TEST"));
+            });
+        }
+
+        /// <summary>
+        /// LOAD_TEST_EXIT is answered as its plan starts, and the end of the plan answers nothing:
+        /// the next command, once the plan has ended, gets its own answer.
+        /// </summary>
+        [Fact]
+        public void LoadTestExitIsAnsweredOnceAndTheNextCommandToo()
+        {
+            string plan = Plan("quick", "DELAY 1000");
+            RemoteRun((port, form) =>
+            {
+                Assert.Equal("0", Exchange(port, "LOAD_TEST_EXIT " + plan));
+                Assert.True(WaitUntil(() => !form.IsRunningTest, 10000));
+                System.Threading.Thread.Sleep(1000);
+                Assert.Equal("0", Exchange(port, "EXIT"));
+            });
+        }
+
+        /// <summary>
+        /// The tester of a --h command line with the test-plan window; its commands are carried out on
+        /// the window thread as the main window does them (FormMainAlraLioSuite.objTester_EvtRCV_Command).
+        /// </summary>
+        private static void RemoteRun(Action<int, FormTestPlan> run)
+        {
+            int port = FreePort();
+            FormTestPlan form = null;
+            OnUi(() => form = new FormTestPlan(new[] { "--h", "127.0.0.1:" + port }));
+            TStandAloneTester tester = AppStandAloneTester.GetInstance();
+            tester.EvtRCV_Command += (s, e) => OnUi(() =>
+            {
+                TStandAloneTester.SYSTEM_ERROR? answer = null;
+                switch (e.RCV_Cmd)
+                {
+                    case TStandAloneTester.RCV_CMD.LOAD_TEST:
+                    case TStandAloneTester.RCV_CMD.LOAD_TEST_EXIT:
+                        form.RemoveAllTest();
+                        tester.CurrentFilePlay = e.Parameters[0].Trim();
+                        tester.BuildTestName();
+                        if (!form.AddTest())
+                            answer = TStandAloneTester.SYSTEM_ERROR.TEST_FILE_CONTENT_ERROR;
+                        else if (e.RCV_Cmd == TStandAloneTester.RCV_CMD.LOAD_TEST_EXIT)
+                        {
+                            form.bAnsweredAtLoad = true;
+                            answer = TStandAloneTester.SYSTEM_ERROR.NO_ERROR;
+                        }
+                        break;
+                    case TStandAloneTester.RCV_CMD.INTERRUPT_TEST:
+                        answer = form.IsRunningTest ? TStandAloneTester.SYSTEM_ERROR.NO_ERROR : TStandAloneTester.SYSTEM_ERROR.NO_TEST_EXECUTION_IN_PROGRESS;
+                        form.StopTest();
+                        break;
+                    case TStandAloneTester.RCV_CMD.EXIT:
+                        answer = form.IsRunningTest ? TStandAloneTester.SYSTEM_ERROR.CANNOT_EXECUTE_COMMAND_TEST_IS_RUNNING : TStandAloneTester.SYSTEM_ERROR.NO_ERROR;
+                        break;
+                }
+                if (answer != null)
+                    tester.ComputeRCV_Error(answer.Value);
+            });
+            try
+            {
+                run(port, form);
+            }
+            finally
+            {
+                OnUi(() => form.Dispose());
+                tester.RCV_Server.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// The tester reads the port as a short: a free one below 32768.
+        /// </summary>
+        private static int FreePort()
+        {
+            Random random = new Random();
+            while (true)
+            {
+                int candidate = random.Next(20000, 32000);
+                TcpListener probe = new TcpListener(IPAddress.Loopback, candidate);
+                try { probe.Start(); return candidate; }
+                catch (SocketException) { }
+                finally { probe.Stop(); }
             }
         }
 
