@@ -2133,10 +2133,10 @@ namespace AlraLio.Data
 		
 		public void ConditionWaitForControlReached()
 		{
-			objTimerWaitForControl.Cancel();
 			objWatchWaitForControl.Stop();
 			objRetWaitForControl.nMsWaitForControl = (int)(objWatchWaitForControl.ElapsedMilliseconds);
 			objRetWaitForControl.strDeviceName = DeviceName;
+			objTimerWaitForControl.Cancel();
 			objEventWaitForControl.Set();
 		}
 		
@@ -2204,10 +2204,10 @@ namespace AlraLio.Data
 		
 		public void ConditionWaitForParameterReached()
 		{
-			objTimerWaitForParameter.Cancel();
 			objWatchWaitForParameter.Stop();
 			objRetWaitForParameter.nMsWaitForParameter = (int)(objWatchWaitForParameter.ElapsedMilliseconds);
 			objRetWaitForParameter.strDeviceName = DeviceName;
+			objTimerWaitForParameter.Cancel();
 			objEventWaitForParameter.Set();
 		}
 
