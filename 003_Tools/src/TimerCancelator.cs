@@ -38,6 +38,9 @@ namespace Tools
 
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            // The wait ends after the handler, by the last Elapsed handler: a Cancel the handler
+            // makes must not release the caller before the handler has written its results.
+            lock (_LockTimer) WaitEvent = null;
             if (Manager != null)
                 Manager.Unregister(this);
         }

@@ -400,6 +400,7 @@ namespace AlraLio.Tests
                 }
                 finally
                 {
+                    Boxes();
                     Ui(() => { session.formFWconfig?.Dispose(); return 0; });
                     Tools.AppSettings.Settings.User.FWSReportConfigPath = reports;
                     Tools.AppSettings.Settings.User.FWConfigPath = patches;

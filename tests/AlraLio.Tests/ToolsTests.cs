@@ -32,6 +32,9 @@ namespace AlraLio.Tests
         {
             public string Root { get; private set; }
             private readonly string oldConfig, oldData;
+            // the settings and proxy loaded here stay in memory: the later tests get the former back
+            private readonly Preferences oldSettings = AppSettings.Settings;
+            private readonly ProxyConfig.ProxyType oldProxy = ProxyConfig.Type;
 
             public UserFolders()
             {
@@ -47,6 +50,8 @@ namespace AlraLio.Tests
             {
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig);
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldData);
+                AppSettings.Settings = oldSettings;
+                ProxyConfig.Type = oldProxy;
                 try { Directory.Delete(Root, true); } catch (IOException) { }
             }
         }
