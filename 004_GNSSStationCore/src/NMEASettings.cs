@@ -15,13 +15,13 @@ namespace GNSSStationCore
     public class NMEASettings: INMEASettings
     {
         /// <summary>
-        /// These counters are static, so ids keep rising across every instance and every BuildInfo
-        /// call. Clearing the dictionaries never resets them, so a second load gives the same
-        /// labels new ids.
+        /// These counters are the instance's, so each device's descriptor numbers its sentences from
+        /// 1 (shared, they rose with every device made until PSTM ids ran into the DR family bit).
+        /// Clearing the dictionaries never resets them, so a second load gives the same labels new ids.
         /// </summary>
-        private static ushort nmea_id = 1;
-        private static ushort pstm_id = 1;
-        private static ushort dr_id = 1;
+        private ushort nmea_id = 1;
+        private ushort pstm_id = 1;
+        private ushort dr_id = 1;
 
         private Tools.ErrorIO log = new ErrorIO(0, 30, Vortex.Collect);
 
