@@ -726,7 +726,7 @@ namespace AlraLio
             _nmea_scheduler = null;
             if (success == Tools.EResult.OKOC.OK)
             {
-                Tools.MessageBoxes.ToolMessageBoxes.Information("Target updated !");
+                this.BeginInvoke((MethodInvoker)delegate { Tools.MessageBoxes.ToolMessageBoxes.Information("Target updated !"); });
             }
         }
 
