@@ -388,6 +388,82 @@ namespace AlraLio.Tests
                 receiver.Kill();
         }
 
+        /// <summary>
+        /// WAITFIX's wait on a plan's device (TComWaitFix runs waitFixDevice on a task), ended by the fix
+        /// the reading thread validates after the receiver's $PSTMTTFF: the wait gives its result only
+        /// once the validation has filled it in and written the fix log, here held by the test.
+        /// </summary>
+        [Fact]
+        public void WaitFixGivesTheDeviceNameSentenceAndTime()
+        {
+            OnPlanDevice("fixdevice", device =>
+            {
+                device.MsWaitFix = 10000;
+                System.Threading.Tasks.Task<AlraLio.Data.TWaitFixRet> wait = System.Threading.Tasks.Task<AlraLio.Data.TWaitFixRet>.Factory.StartNew(device.waitFixDevice);
+                System.Threading.Thread.Sleep(300);
+                Assert.True(device.StartTTFF() && device.StopTTFF(1000.0));
+                object fixLog = typeof(AlraLio.Data.TDevice).GetField("lockLstFileLogFix", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(device);
+                lock (fixLog)
+                {
+                    System.Threading.Tasks.Task.Run(() => device.stopAndSignalTimerWaitFixDevice("$GPGGA,120000.00,4000.00000,N,00500.00000,E,1,08,1.0,100.0,M,0.0,M,,"));
+                    Assert.False(wait.Wait(1000), "the wait ended before its result was filled in");
+                }
+                Assert.True(wait.Wait(5000));
+                Assert.Equal("fixdevice", wait.Result.strDeviceName);
+                Assert.StartsWith("$GPGGA,120000.00,", wait.Result.strGPGGASentence);
+                Assert.Equal(1000, wait.Result.nMsWaitFix);
+            });
+        }
+
+        /// <summary>
+        /// A log of a plan's device that refuses writes (opened for reading) is closed and dropped at
+        /// its first write; the device's other log goes on.
+        /// </summary>
+        [Fact]
+        public void FailedLogWriteClosesThatLogAndTheOtherGoesOn()
+        {
+            string refusing = Path.Combine(dir, "refusing.log"), kept = Path.Combine(dir, "kept.log");
+            File.WriteAllText(refusing, "");
+            FileStream failing = File.OpenRead(refusing);
+            OnPlanDevice("logdevice", device =>
+            {
+                device.addFileLogFix(failing);
+                device.addFileLogFix(File.Create(kept));
+                device.writeLogFileFixTest("first");
+                device.writeLogFileFixTest("second");
+                Assert.False(failing.CanRead);
+            });
+            Assert.Equal("second" + Environment.NewLine, File.ReadAllText(kept));
+        }
+
+        /// <summary>
+        /// A device of a plan as FormTestPlan makes it for the receiver stand-in's versions, reading
+        /// the descriptors of the program's payload folder; closed after use, the setting given back.
+        /// </summary>
+        private static void OnPlanDevice(string name, Action<AlraLio.Data.TDevice> use)
+        {
+            if (AlraLio.AppSettings.Settings == null)
+                AlraLio.AppSettings.Settings = new AlraLio.Preferences();
+            if (Tools.AppSettings.Settings == null)
+                Tools.AppSettings.Settings = new Tools.Preferences();
+            string payloadPath = AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8;
+            AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NMEA_Payload", "STA8089_8090");
+            AlraLio.Data.TDevice device = null;
+            try
+            {
+                OnUi(() => device = new AlraLio.Data.TDevice(null, null, AlraLio.Data.TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, name,
+                                                              new AlraLio.Data.DeviceInfoSt(new[] { "$PSTMVER,BINIMG_4.6.14.1_ARM", "$PSTMVER,STA8090_822bc043" })));
+                Assert.Equal(AlraLio.Data.TDevice.EnumMountStatus.E_NO_ERROR, device.GetMountingStatus);
+                use(device);
+            }
+            finally
+            {
+                if (device != null)
+                    OnUi(() => device.closeDevice());
+                AlraLio.AppSettings.Settings.User.STA8090_NMEA_PayloadDirR8 = payloadPath;
+            }
+        }
+
         [Fact]
         public void CommandLineErrorsGiveTheirCodes()
         {

@@ -1716,8 +1716,8 @@ namespace AlraLio.Data
 					objLogView.logMessage(strMessageLog, FormLogView.ELogLevel.ERROR);
 					if(lstFileLogNmea[i]!=null)
 					{
-						removeFileLogNmea(lstFileLogNmea[i]);
 						lstFileLogNmea[i].Close();
+						removeFileLogNmea(lstFileLogNmea[i]);
 					}
 				}
 			}//endOfLock
@@ -1747,8 +1747,8 @@ namespace AlraLio.Data
 					objLogView.logMessage(strMessageLog, FormLogView.ELogLevel.ERROR);
 					if(lstFileLogFix[i]!=null)
 					{
-						removeFileLogFix(lstFileLogFix[i]);
 						lstFileLogFix[i].Close();
+						removeFileLogFix(lstFileLogFix[i]);
 					}
 				}
 			}//endOfLock
@@ -1778,8 +1778,8 @@ namespace AlraLio.Data
 					objLogView.logMessage(strMessageLog, FormLogView.ELogLevel.ERROR);
 					if(lstFileLogDebug[i]!=null)
 					{
-						removeFileLogDebug(lstFileLogDebug[i]);
 						lstFileLogDebug[i].Close();
+						removeFileLogDebug(lstFileLogDebug[i]);
 					}
 				}
 			}//endOfLock
@@ -1933,6 +1933,7 @@ namespace AlraLio.Data
 			
 			objTimerWaitFix = new TimerCancelator();
 			objTimerWaitFix.PlugAndPlayWait(nMsWaitFix, new System.Timers.ElapsedEventHandler(elapsedTimerWaitFix));
+			objEventFixDevice.Wait();
 			return objRet;
 		}
 		public void stopAndSignalTimerWaitFixDevice(string TriggerCommand)
