@@ -91,6 +91,8 @@ namespace AlraLio.Tests
             Assert.Contains("<td>GNSSLIB</td><td>8.4.18.25_ARM</td><td>2</td>", page);
             Assert.Contains("<td>$GGA<td class=num>3", page);
             Assert.DoesNotContain("{Reports.", page);
+            // The speed chart's rows: the VTG's 18.5 km/h of the epochs (sequences 1 and 2) in m/s.
+            Assert.Contains("drawChart(\"speedChart\", \"0,\\n1,5.13888888888889\\n2,5.13888888888889\\n\"", page);
 
             string csvDir = Path.Combine(_dir, "diagnosis", "drive");
             string[] csv = Directory.GetFiles(csvDir, "*.csv").Select(Path.GetFileName).OrderBy(f => f).ToArray();
