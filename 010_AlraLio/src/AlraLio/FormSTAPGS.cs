@@ -133,6 +133,16 @@ namespace AlraLio
             tabControl.Enabled = !running;
         }
 
+        private void onFormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (e.CloseReason != CloseReason.ApplicationExitCall)
+            {
+                // Any close except Application.Exit only hides the form: the session shows it again.
+                e.Cancel = true;
+                this.Visible = false;
+            }
+        }
+
         public void ShowPanel()
         {
             this.Show();
@@ -199,22 +209,22 @@ namespace AlraLio
             // 
             // predictiveGPSPanel
             // 
-            this.predictiveGPSPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.predictiveGPSPanel.Name = "predictiveGPSPanel";
             // 
             // realTimeAGNSSPanel
             // 
-            this.realTimeAGNSSPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.realTimeAGNSSPanel.Name = "realTimeAGNSSPanel";
             // 
             // tabPredictive
             // 
+            this.tabPredictive.AutoScroll = true;
             this.tabPredictive.Controls.Add(this.predictiveGPSPanel);
             this.tabPredictive.Name = "tabPredictive";
             this.tabPredictive.Text = "Predictive";
             // 
             // tabRealTime
             // 
+            this.tabRealTime.AutoScroll = true;
             this.tabRealTime.Controls.Add(this.realTimeAGNSSPanel);
             this.tabRealTime.Name = "tabRealTime";
             this.tabRealTime.Text = "Real time";
@@ -292,6 +302,7 @@ namespace AlraLio
             this.Controls.Add(this.panelCommand);
             this.Name = "FormSTAPGS";
             this.Text = "CYRIVEL";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.onFormClosing);
             this.ResumeLayout(false);
         }
     }

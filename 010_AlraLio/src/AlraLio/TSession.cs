@@ -725,6 +725,7 @@ namespace AlraLio
                         formCYRIVEL.MdiParent = form;
                         formCYRIVEL.WindowState = FormWindowState.Normal;
                         formCYRIVEL.ShowPanel();
+                        formCYRIVEL.Activate();
                     }
                     else
                         formCYRIVEL.HidePanel();
