@@ -19,6 +19,15 @@
 #    Galileo and BeiDou MEO 24 in 3) whose reference time is the current GPS time rounded down to two hours. Other
 #    message kinds (GLO:2NKC) get no object. The Ephemeris_tool_RT stand-in turns each "sat"
 #    object into a $PSTMEPHEM line.
+#  - The same POST with the predictive (V8) request AlraLio.CYRIVEL.Predictive sends ([ { "ee":
+#    {"version": 8, "constellations": [ "gps", "glonass", ], "seedAge": 0} } ], the trailing comma
+#    as the program sends it; names gps, glonass, galileo, beidou) gets the seed: for each system
+#    named, one 32-byte record (little-endian): the system ("GPS", "GLO", "GAL", "BDS", 4 bytes),
+#    version (u16), seedAge (u16), GPS week (u16), reference time of week (u32, as above), first
+#    satellite number, satellites, planes (u16 each), semi-major axis m (float64), inclination
+#    deg (float32) of its nominal constellation. The V8 converter stand-in (stubs/AGPSConverter)
+#    turns each record into one $PSTMSTAGPSSEEDPKT line. Unknown names are left out; a request
+#    naming no known system gets 400.
 #  - CONNECT (how an https request goes through the proxy) is accepted for the real-time API's
 #    host, api.location.io:443: the tunnel is wrapped in TLS with a certificate for that name made
 #    with the openssl command at first start, kept in <cache>/cert.pem and key.pem (<cache> is
@@ -50,6 +59,7 @@ RT_PORT = 443
 RT_PATH = "/rxn-api/locationApi"
 GPS_EPOCH = datetime.datetime(1980, 1, 6, tzinfo=datetime.timezone.utc)
 GPS_LEAP_SECONDS = 18
+TRAILING_COMMA = re.compile(r",\s*(?=[\]}])")
 
 # Nominal constellations: (first satellite number, planes, semi-major axis m, inclination deg,
 # satellites in all). Satellite numbers as the receiver counts them.
@@ -59,6 +69,8 @@ CONSTELLATIONS = {
     "GAL": (301, 3, 29600000.0, 56.0, 24),
     "BDS": (141, 3, 27906100.0, 55.0, 24),
 }
+# The predictive request's names of the systems.
+SEED_SYSTEMS = {"gps": "GPS", "glonass": "GLO", "galileo": "GAL", "beidou": "BDS"}
 
 
 def png(width, height, pixel):
@@ -141,19 +153,38 @@ def orbit(system, index, week, toe):
                        math.radians(inclination), omega0, 0.0, m0)
 
 
+def seed_answer(request, week, toe):
+    """(code, seed bytes) for a predictive (V8) request: a record for each system it names."""
+    seed = b""
+    for item in request:
+        ee = item["ee"]
+        for name in ee["constellations"]:
+            system = SEED_SYSTEMS.get(str(name).lower())
+            if system is None:
+                continue
+            first, planes, axis, inclination, count = CONSTELLATIONS[system]
+            seed += struct.pack("<4sHHHIHHHdf", system.encode("ascii"), int(ee["version"]), int(ee["seedAge"]),
+                                week % 65536, toe, first, count, planes, axis, inclination)
+    if not seed:
+        return 400, b"no known constellation in the predictive request"
+    return 200, seed
+
+
 def realtime_answer(body, authorization):
     """(code, answer bytes) for a real-time assistance request."""
     fields = dict(f.strip().split("=", 1) for f in authorization[len("RXN-SP"):].split(",") if "=" in f) \
         if authorization.startswith("RXN-SP") else {}
     if not fields.get("dId") or not fields.get("pw"):
         return 401, b"missing device id or password"
+    week, tow = gps_time(datetime.datetime.now(datetime.timezone.utc))
+    toe = tow - tow % 7200
     try:
-        request = json.loads(body.decode("utf-8"))
+        request = json.loads(TRAILING_COMMA.sub("", body.decode("utf-8")))
+        if request and all(isinstance(item, dict) and "ee" in item for item in request):
+            return seed_answer(request, week, toe)
         msgs = [m for item in request for m in item["rtAssistance"]["msgs"]]
     except (ValueError, TypeError, KeyError):
         return 400, b"not a real-time assistance request"
-    week, tow = gps_time(datetime.datetime.now(datetime.timezone.utc))
-    toe = tow - tow % 7200
     answer = []
     for msg in msgs:
         system, _, kind = str(msg).partition(":")

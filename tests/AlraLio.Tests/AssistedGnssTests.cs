@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 
 using AlraLio.CYRIVEL;
 using GNSSStationCore;
@@ -145,6 +146,60 @@ namespace AlraLio.Tests
             }
         }
 
+        /// <summary>
+        /// Protocol V8: the seed the server builds for the systems asked (the default ones, GPS and
+        /// GLONASS) is downloaded once the receiver has made the V8 password, converted to
+        /// $PSTMSTAGPSSEEDPKT commands (a block a system, starting with its name) and sent line by line.
+        /// </summary>
+        [Fact]
+        public void PredictiveSeedV8_IsDownloadedConvertedAndSentToTheReceiver()
+        {
+            using (Rig rig = new Rig("agps5", ST_Product.product.TESEO3_STA8090) { Version = PredictiveConfig.ProcotolVersion.V8 })
+            using (WebStandIn web = new WebStandIn())
+            {
+                UseProxy(web.Port);
+
+                List<string> errors;
+                Assert.True(rig.Run(out errors), string.Join("; ", errors));
+
+                List<string> lines = rig.Lines();
+                Assert.StartsWith("$PSTMSTAGPS8PASSGEN,", lines[0]);
+                string[] sent = lines.Where(l => l.StartsWith("$PSTMSTAGPSSEEDPKT,")).ToArray();
+                Assert.Equal(2, sent.Length);
+                Assert.StartsWith("$PSTMSTAGPSSEEDPKT,1,47505300", sent[0]);
+                Assert.StartsWith("$PSTMSTAGPSSEEDPKT,2,474C4F00", sent[1]);
+            }
+        }
+
+        /// <summary>
+        /// Tools > CYRIVEL (TSession.CYRIVELPanelLoad) after the window was closed with its X
+        /// button shows the same window again rather than a disposed one.
+        /// </summary>
+        [Fact]
+        public void CyrivelWindow_ClosedThenOpenedAgain_IsShownAgain()
+        {
+            TSession session = new TSession();
+            Form main = null;
+            bool[] shown = (bool[])RecordReplayTests.WindowThread.Ui.Invoke((Func<bool[]>)(() =>
+            {
+                try
+                {
+                    main = new Form { IsMdiContainer = true };
+                    main.Show();
+                    session.CYRIVELPanelLoad(true, main);
+                    FormSTAPGS first = session.formCYRIVEL;
+                    first.Close();
+                    session.CYRIVELPanelLoad(true, main);
+                    return new[] { first.IsDisposed, session.formCYRIVEL == first && first.Visible };
+                }
+                finally
+                {
+                    main.Dispose();
+                }
+            }));
+            Assert.Equal(new[] { false, true }, shown);
+        }
+
         #region Helpers
         static void UseProxy(int port)
         {
@@ -228,7 +283,9 @@ namespace AlraLio.Tests
             readonly string dir;
             readonly DevicePort port;
 
-            public Rig(string name)
+            public PredictiveConfig.ProcotolVersion Version;
+
+            public Rig(string name, ST_Product.product product = ST_Product.product.GENERIC)
             {
                 Name = name + Guid.NewGuid().ToString("N").Substring(0, 6);
                 dir = Path.Combine(Path.GetTempPath(), "agnss-" + Guid.NewGuid().ToString("N"));
@@ -244,7 +301,7 @@ namespace AlraLio.Tests
 
                 string log = Path.Combine(dir, Name + ".txt");
                 File.WriteAllText(log, "");
-                Assert.True(GSM.Manager.AddReplay(log, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                Assert.True(GSM.Manager.AddReplay(log, new TeseoInfo(product, new VersionNumber()),
                     new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }));
                 port = new DevicePort(Name);
                 GSM.GetProduct(Name).LoadControleInterface(port);
@@ -266,6 +323,7 @@ namespace AlraLio.Tests
                 config.SeedFolderPath = dir;
                 config.NmeaFolderPath = dir;
                 config.RetryDelay = 1;
+                config.Version = Version;
                 var found = new List<string>();
                 bool success = false;
                 var done = new ManualResetEventSlim();
@@ -288,8 +346,8 @@ namespace AlraLio.Tests
 
         /// <summary>
         /// The receiver's control port as the rover's product writes to it: each command line is
-        /// kept, and the answers the receiver gives ($PSTMSTAGPSPASSRTN, $PSTMSTAGPSSATSEEDOK) are
-        /// handed to the rover's product data as the data supervisor does on decoding them.
+        /// kept, and the answers the receiver gives ($PSTMSTAGPSPASSRTN, $PSTMSTAGPSSATSEEDOK and their
+        /// V8 forms) are handed to the rover's product data as the data supervisor does on decoding them.
         /// </summary>
         sealed class DevicePort : IStreamPort
         {
@@ -321,6 +379,12 @@ namespace AlraLio.Tests
                         new GNSSStationCore.CYRIVEL_RcvPasswordGenEventArgs { password = Rig.Password, success = true });
                 else if (line.StartsWith("$PSTMSTAGPSSATSEED,"))
                     GSM.GetMD_Product(rover).InsertData(MD_Product.REQUEST_TYPE.SAT_SEED,
+                        new GNSSStationCore.CYRIVEL_SatSeedEventArgs { success = true });
+                else if (line.StartsWith("$PSTMSTAGPS8PASSGEN,"))
+                    GSM.GetMD_Product(rover).InsertData(MD_Product.REQUEST_TYPE.PASSWORD_STAPGSV8,
+                        new GNSSStationCore.CYRIVEL_RcvPasswordGen8EventArgs { password = Rig.Password, productID = "822bc043", success = true });
+                else if (line.StartsWith("$PSTMSTAGPSSEEDPKT,"))
+                    GSM.GetMD_Product(rover).InsertData(MD_Product.REQUEST_TYPE.SAT_SEEDV8,
                         new GNSSStationCore.CYRIVEL_SatSeedEventArgs { success = true });
             }
 
