@@ -655,6 +655,7 @@ namespace GNSSStationCore
             objTimerWaitFix.PlugAndPlayWait(MsWaitFix,
                                        new System.Timers.ElapsedEventHandler(elapsedTimerWaitFix),
                                        CancelatorManagerPool.Inst());
+            objEventFixDevice.Wait();
 
             return objRet;
         }

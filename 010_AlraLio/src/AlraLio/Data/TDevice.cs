@@ -1835,6 +1835,7 @@ namespace AlraLio.Data
 				else
 				{
 					AppSettings.Trace(AppEnv.AppModule.GPS_DATA, DeviceName, "FIX validated");
+					if(!TTFF_StopPending) TTFF_Command = RebuildGGACommand(SequenceIndex, CompoundID);
 					this.TTFF_Started = false;
 					TTFF_StopPending = false;
 					stopAndSignalTimerWaitFixDevice(TTFF_Command);
