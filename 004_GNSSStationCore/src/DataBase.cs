@@ -128,10 +128,11 @@ namespace GNSSStationCore
             {
                 // The high byte of MulFirstPacket, when Multiplicity is set, carries the index of
                 // a second key field. For example, 0x0305 gives SecondMultipleKeyIndex 3 and
-                // MulFirstPacket 5.
-                CompoundMultiplicity = (Multiplicity && ((SecondMultipleKeyIndexMask & MulFirstPacket) > 0));
-                if (CompoundMultiplicity)
+                // MulFirstPacket 5. A second call (NMEASettings prepares each talker's copy of a "??"
+                // command again) finds the high byte cleared and keeps the key it took.
+                if (Multiplicity && ((SecondMultipleKeyIndexMask & MulFirstPacket) > 0))
                 {
+                    CompoundMultiplicity = true;
                     SecondMultipleKeyIndex = (SecondMultipleKeyIndexMask & MulFirstPacket) >> 8;
                     MulFirstPacket = (MulFirstPacket & ~SecondMultipleKeyIndexMask);
                 }
