@@ -70,11 +70,13 @@ Firmware-upgrade protocol, device side, as 009_FWUpgrade/src/MainForm.cs drives 
 Usage:
   python3 stubs/receiver/receiver.py [--link /dev/ttyUSB0] [--mode nmea|upgrade]
       [--flash FILE] [--corrupt OFFSET] [--lat 45.07 --lon 7.68 --alt 240] [--version TEXT]
-      [--radius 150 --speed 5] [--debug-link /dev/ttyUSB1]
+      [--radius 150 --speed 5] [--debug-link /dev/ttyUSB1] [--nmea410]
   --link     path of the program's end (a /dev/ttyUSBn or /dev/ttyACMn name is listed by Mono's
              SerialPort.GetPortNames; any other path, e.g. under /tmp, can still be opened)
   --debug-link  second port, the receiver's debug port: once a second a "[time][TRK] ..." and a
              "[time][NAV] ..." trace line
+  --nmea410  a receiver set to NMEA 4.10: GSA ends with the system id (1, GPS), GSV with the
+             signal id (1, L1 C/A)
   --flash    file the received image is written to (the receiver's flash)
   --corrupt  flip the byte at OFFSET of each received image, as a line error would: the CRC
              check then fails
@@ -294,6 +296,8 @@ class Receiver(object):
         elapsed = time.monotonic() - self.started
         fixed = time.monotonic() >= self.fix_at
         hms = now.strftime('%H%M%S') + '.%03d' % (now.microsecond // 1000)
+        # NMEA 4.10 ends GSA with the system id and GSV with the signal id
+        system = ',1' if self.args.nmea410 else ''
         out = b''
         if fixed:
             lat, lon, knots, course = self.position(elapsed)
@@ -301,11 +305,11 @@ class Receiver(object):
             lon_text = '%03d%08.5f,%s' % (int(abs(lon)), (abs(lon) % 1) * 60, 'E' if lon >= 0 else 'W')
             out += nmea('GPGGA,%s,%s,%s,1,%02d,0.9,%.1f,M,47.0,M,,' % (hms, lat_text, lon_text, USED, self.args.alt))
             used = ','.join('%02d' % sat[0] for sat in SATELLITES[:USED])
-            out += nmea('GPGSA,A,3,%s,,,,,1.6,0.9,1.3' % used)
+            out += nmea('GPGSA,A,3,%s,,,,,1.6,0.9,1.3' % used + system)
         else:
             knots, course = 0.0, 0.0
             out += nmea('GPGGA,%s,,,,,0,00,99.0,,M,,M,,' % hms)
-            out += nmea('GPGSA,A,1,,,,,,,,,,,,,99.0,99.0,99.0')
+            out += nmea('GPGSA,A,1,,,,,,,,,,,,,99.0,99.0,99.0' + system)
         # Satellites in view, four a sentence; C/N0 only once they are tracked.
         count = len(SATELLITES)
         total = (count + 3) // 4
@@ -315,7 +319,7 @@ class Receiver(object):
                 turning = int(azimuth + elapsed / 240.0) % 360
                 snr = ('%02d' % cn0) if elapsed > 1.0 else ''
                 body += ',%02d,%02d,%03d,%s' % (prn, elevation, turning, snr)
-            out += nmea(body)
+            out += nmea(body + system)
         if fixed:
             out += nmea('GPRMC,%s,A,%s,%s,%.1f,%.1f,%s,,,A' % (hms, lat_text, lon_text, knots, course, now.strftime('%d%m%y')))
             out += nmea('GPVTG,%.1f,T,,M,%.1f,N,%.1f,K,A' % (course, knots, knots * 1.852))
@@ -670,6 +674,7 @@ def main():
     parser.add_argument('--radius', type=float, default=150.0)
     parser.add_argument('--speed', type=float, default=5.0)
     parser.add_argument('--debug-link')
+    parser.add_argument('--nmea410', action='store_true')
     args = parser.parse_args()
 
     workdir = tempfile.mkdtemp(prefix='receiver-')

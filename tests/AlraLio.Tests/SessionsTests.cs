@@ -295,6 +295,30 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// A rover set to NMEA 4.10 (the 4.10 descriptor) on the stand-in speaking 4.10: the
+        /// positioning view has the fix mode and PDOP of its GSA, and its used satellites, Request lists the versions of its
+        /// $PSTMVER answers, and its configuration block ($PSTMSWCONFIG) comes and decodes.
+        /// </summary>
+        [Fact]
+        public void Nmea410Rover_ReadsItsFixModeVersionsAndConfigurationBlock()
+        {
+            using (Rig rig = new Rig("ses410", Decoder.DECODER_TYPE.NMEA_4_10))
+            using (AlraLio.Forms.VersionInfo window = new AlraLio.Forms.VersionInfo(new List<string> { rig.Name }))
+            {
+                Assert.True(WaitFor(() => rig.Dock.GetValue("Fix Mode") == "3D" && rig.Dock.GetValue("PDOP") == (1.6).ToString(), 8000));
+                // the satellites its GSA lists (by satellite and system id) are used for the fix
+                Assert.True(WaitFor(() => GSM.GetMD_GNSS(rig.Name).GetAllInfoSat().allSatInfo.Values.Count(s => s.Used4Fix) == 8, 5000));
+                typeof(AlraLio.Forms.VersionInfo).GetMethod("BT_REQUEST_Click", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(window, new object[] { null, EventArgs.Empty });
+                Assert.True(WaitFor(() => { window.RefreshVersions(); return window.GetVersion(rig.Name, "BINIMG").StartsWith("BINIMG_"); }, 5000));
+                Assert.True(GSM.GetProduct(rig.Name).SendRequestConfigurationBlocks());
+                Assert.True(WaitFor(() => GSM.GetMD_Product(rig.Name).GetData(MD_Product.REQUEST_TYPE.SWCONFIGBLOCK) != null, 5000));
+                Assert.Equal(FW_Config_Manager.FWCfgManager.ConfigBlocks.BOTH_PARTS_RECEIVED,
+                    new FW_Config_Manager.FWCfgManager().DecodeFwConfigBlock(((GNSSStationCore.DeviceEventArgs)GSM.GetMD_Product(rig.Name).GetData(MD_Product.REQUEST_TYPE.SWCONFIGBLOCK)).data));
+            }
+        }
+
+        /// <summary>
         /// File > Empty DB as the main window runs it on a rover: the device's data base file is back
         /// to its header, and its sequences start again from 0.
         /// </summary>
@@ -390,7 +414,7 @@ namespace AlraLio.Tests
             readonly Process receiver;
             StreamFilter filter;
 
-            public Rig(string name)
+            public Rig(string name, Decoder.DECODER_TYPE decoder = Decoder.DECODER_TYPE.NMEA_3_X)
             {
                 Name = name + Guid.NewGuid().ToString("N").Substring(0, 6);
                 dir = Path.Combine(Path.GetTempPath(), "sessions-" + Guid.NewGuid().ToString("N"));
@@ -398,10 +422,10 @@ namespace AlraLio.Tests
                 Setup(dir);
                 string link = Path.Combine(dir, "ttySES0");
                 string debugLink = Path.Combine(dir, "ttySES1");
-                receiver = StartReceiver(link, debugLink);
+                receiver = StartReceiver(link, debugLink, decoder == Decoder.DECODER_TYPE.NMEA_4_10);
                 try
                 {
-                    Start(link, debugLink);
+                    Start(link, debugLink, decoder);
                 }
                 catch
                 {
@@ -411,12 +435,12 @@ namespace AlraLio.Tests
                 }
             }
 
-            void Start(string link, string debugLink)
+            void Start(string link, string debugLink, Decoder.DECODER_TYPE decoder)
             {
                 TSerialSettings serial = new TSerialSettings(link, "115200", "8", "None", "One", "500", false);
                 TSerialSettings debugSerial = new TSerialSettings(debugLink, "115200", "8", "None", "One", "500", false);
                 Assert.True(GSM.Manager.AddRover(Name, new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()), serial,
-                    new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X }, debugSerial,
+                    new List<Decoder.DECODER_TYPE> { decoder }, debugSerial,
                     new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.DEBUG }));
                 Dock = new FormDataDock(Name);
                 Debug = new FormDebugMonitor(Name);
@@ -533,10 +557,10 @@ namespace AlraLio.Tests
                 .Invoke(box, new object[] { null, EventArgs.Empty });
         }
 
-        static Process StartReceiver(string link, string debugLink)
+        static Process StartReceiver(string link, string debugLink, bool nmea410 = false)
         {
             string script = Path.Combine(RepositoryRoot(), "stubs", "receiver", "receiver.py");
-            string arguments = string.Format("\"{0}\" --link \"{1}\"", script, link);
+            string arguments = string.Format("\"{0}\" --link \"{1}\"", script, link) + (nmea410 ? " --nmea410" : "");
             if (debugLink != null)
                 arguments += string.Format(" --debug-link \"{0}\"", debugLink);
             ProcessStartInfo info = new ProcessStartInfo("python3", arguments);
