@@ -12,7 +12,7 @@ namespace drarovel
         static Template()
         {
             // MaintainTokens leaves placeholders that fail in the output instead of throwing.
-            Formatter = SmartFormat.Smart.CreateDefaultSmartFormat(new SmartSettings { Formatter = new FormatterSettings { ErrorAction = FormatErrorAction.MaintainTokens }, Parser = new ParserSettings { ErrorAction = ParseErrorAction.MaintainTokens } });
+            Formatter = SmartFormat.Smart.CreateDefaultSmartFormat(new SmartSettings { Formatter = new FormatterSettings { ErrorAction = FormatErrorAction.MaintainTokens }, Parser = new ParserSettings { ErrorAction = ParseErrorAction.MaintainTokens, ConvertCharacterStringLiterals = false } });
         }
 
         private static String Format(CultureInfo info, String format, params System.Object[] args)

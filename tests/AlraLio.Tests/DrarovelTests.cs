@@ -71,7 +71,7 @@ namespace AlraLio.Tests
         [Fact]
         public void Diagnosis_WritesHtmlAndCsvReportsOfTheLog()
         {
-            string log = WriteLog("drive.nmea");
+            string log = WriteLog("drive.nmea", Sentence("PSTMCPU,23.92,-1,98"));
             var done = new ManualResetEventSlim();
             var events = new List<DiagnosisGenerator.DiagnosisDashBoard>();
             var job = new diagnosis(new List<string> { log });
@@ -93,6 +93,8 @@ namespace AlraLio.Tests
             Assert.DoesNotContain("{Reports.", page);
             // The speed chart's rows: the VTG's 18.5 km/h of the epochs (sequences 1 and 2) in m/s.
             Assert.Contains("drawChart(\"speedChart\", \"0,\\n1,5.13888888888889\\n2,5.13888888888889\\n\"", page);
+            // The CPU chart's rows, as the speed rows, end in a backslash-n inside the script's string.
+            Assert.Contains("drawChart(\"cpuChart\", \"SequenceID,\\\"CPU Load\\\"\\n0,23.92\\n\", \"CPU load\")", page);
 
             string csvDir = Path.Combine(_dir, "diagnosis", "drive");
             string[] csv = Directory.GetFiles(csvDir, "*.csv").Select(Path.GetFileName).OrderBy(f => f).ToArray();
