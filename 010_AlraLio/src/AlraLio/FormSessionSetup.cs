@@ -233,7 +233,14 @@ namespace AlraLio
                     TGraphicDevice gd = new TGraphicDevice(device);
                     gd.EventRemoveDeviceFromTable = (name) => RaiseGUIEvent(TSessionGUIEventArgs.evt.REMOVE, name, null);
                     gd.EventReplaceDeviceFromTable = (name, rsi) => RaiseGUIEvent(TSessionGUIEventArgs.evt.REPLACE, name, rsi);
-                    gd.EventRefreshMainGuiSession = RefreshMainGuiSession;
+                    // The row sets its own boxes on connect and disconnect, and a port it has just closed can
+                    // still read open: the rows are not read again, only Remove all and the tool bar follow it
+                    gd.EventRefreshMainGuiSession = () =>
+                    {
+                        buttonRemoveAll.Enabled = gd.DeleteButton.Enabled && !GraphicDevices.Values.Any(other => other != gd && other.IsDeviceConnected);
+                        if (toolStripMain != null && toolStripMain.Items.Count > 0)
+                            toolStripMain.Items[0].Enabled = true; //enable button edit session configuration
+                    };
                     GraphicDevices.Add(device, gd);
                 }
             }
