@@ -205,6 +205,85 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// The session panel's row of a device on the stand-in, connected with Rec. ticked by its own
+        /// button, then disconnected by it: the row keeps its Rec. box as it was, free to change (the
+        /// panel's refresh read the port, which closes on its own thread, and locked or cleared the
+        /// row), and unticked it leaves the next connection unrecorded.
+        /// </summary>
+        [Fact]
+        public void SessionPanelRow_AfterADisconnect_ItsRecordBoxCanBeChanged()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "sessions-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Rig.Setup(dir);
+            string link = Path.Combine(dir, "ttySES0");
+            Process receiver = StartReceiver(link, null);
+            TSession previous = AppSession.GetApplicationSession();
+            TSession session = null;
+            FormSessionSetup panel = null;
+            string rover = "row" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Func<GNSSStationRover.Information> info = () => GSM.Manager.GetRoverInformation(rover);
+            try
+            {
+                object row = null;
+                bool added = false;
+                WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                {
+                    session = new TSession { _FLPMainDock = new FlowLayoutPanel() };
+                    AppSession.Factory(session);
+                    ToolStrip noToolStrip = null;
+                    AlraLio.Data.TConfiguration noConfiguration = null;
+                    panel = new FormSessionSetup(ref noToolStrip, null, ref noConfiguration);
+                    added = session.AddRover(new RoverStationIdentity
+                    {
+                        RoverName = rover,
+                        Product = new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                        MainSerial = new TSerialSettings(link, "115200", "8", "None", "One", "500", false),
+                        MainDecoders = new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X },
+                    });
+                    // as Add device does (FormSessionSetup_FormGUIEvent): the panel makes the row
+                    session.ForceUpdate();
+                    panel.Show();
+                    row = ((System.Collections.IDictionary)typeof(FormSessionSetup)
+                        .GetField("GraphicDevices", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel))[rover];
+                }));
+                Assert.True(added);
+                // TGraphicDevice is internal to the program
+                Func<string, object> member = name => row.GetType().GetProperty(name).GetValue(row);
+                CheckBox record = (CheckBox)member("RecordControlRadioButton");
+                Button connect = (Button)member("ConnectButton");
+                Action click = () => WindowThread.Ui.Invoke((MethodInvoker)(() => connect.PerformClick()));
+
+                WindowThread.Ui.Invoke((MethodInvoker)(() => record.Checked = true));
+                click();
+                Assert.True(info().Connected_control && info().Record_control);
+                click();
+                // the row as its handler left it: Rec. free and still ticked
+                Assert.True((bool)WindowThread.Ui.Invoke((Func<bool>)(() => record.Enabled && record.Checked)), "Rec. locked or cleared after the disconnect");
+
+                WindowThread.Ui.Invoke((MethodInvoker)(() => record.Checked = false));
+                Assert.True(WaitFor(() => !info().Connected_control, 5000));
+                click();
+                Assert.True(info().Connected_control);
+                Assert.False(info().Record_control);
+                click();
+            }
+            finally
+            {
+                WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                {
+                    if (session != null && session.LstRovers.Contains(rover))
+                        session.RemoveDevice(rover, true);
+                    if (panel != null)
+                        panel.Dispose();
+                    AppSession.Factory(previous);
+                }));
+                StopReceiver(receiver);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
         /// The debug monitor's text box keeps only the lines holding the filter text in FILTER
         /// mode, every line in SEARCH mode, and only whole lines.
         /// </summary>
