@@ -292,7 +292,8 @@ namespace AlraLio.Tests
         /// <summary>
         /// The wizard chosen for a device (the chooser's choice, TSession): the receiver stand-in is
         /// asked for its configuration block, the wizard shows its values, and "Send configuration
-        /// to the device" sets the changed parameter on the receiver, saved.
+        /// to the device" sets the changed parameters on the receiver, saved, with the bits that no
+        /// field of the wizard shows as the receiver had them.
         /// </summary>
         [Fact]
         public void DeviceWizard_ShowsTheReceiversValuesAndSendsTheChanges()
@@ -321,11 +322,14 @@ namespace AlraLio.Tests
                     Assert.Equal(new[] { false, true }, Ui(() => new[] { "GPS", "GLONASS" }.Select(n => page.OfType<CheckBoxWizard>().Single(c => c.Text.StartsWith(n)).Checked).ToArray()));
 
                     Ui(() => page.OfType<ComboLayout>().Single().SelectedIndex = 5);
+                    Ui(() => page.OfType<CheckBoxWizard>().Single(c => c.Text.StartsWith("Galileo")).Checked = true);
                     foreach (string button in new[] { "Next", "OK", "Send configuration to the device" })
                         Ui(() => { All(session.formCfgWizard).OfType<Button>().First(b => b.Text == button && b.Enabled).PerformClick(); return 0; });
                     Assert.True(SessionsTests.WaitFor(() => Boxes().Contains("Target updated !"), 10000));
                     Assert.True(GSM.GetProduct(rig.Name).GetNMEAReadCommand(102, ST_Product.STORAGE_TYPE.NVM));
                     Assert.True(SessionsTests.WaitFor(() => SessionsTests.Has(rig.Sentences, "$PSTMSETPAR,3102,b"), 5000));
+                    Assert.True(GSM.GetProduct(rig.Name).GetNMEAReadCommand(200, ST_Product.STORAGE_TYPE.NVM));
+                    Assert.True(SessionsTests.WaitFor(() => SessionsTests.Has(rig.Sentences, "$PSTMSETPAR,3200,1e"), 5000));
                 }
                 finally
                 {

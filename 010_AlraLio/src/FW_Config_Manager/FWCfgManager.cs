@@ -14,7 +14,9 @@ namespace FW_Config_Manager
     /// configuration block of a device or of a binary image, the patch file (xml) and the NMEA
     /// commands that set it on a receiver.
     /// The value of a parameter is the one the data model gives (GetCompleteCBIDValue):
-    /// hexadecimal without prefix for integer parameters, text for float and text parameters.
+    /// hexadecimal without prefix for integer parameters, text for float and text parameters;
+    /// an integer parameter read from a receiver or an image keeps the bits read that none of
+    /// its elements holds.
     /// </summary>
     public class FWCfgManager : IFWConfigManagerInterface
     {
@@ -46,6 +48,8 @@ namespace FW_Config_Manager
 
         private IDataModelInterface DataModel;
         private ConfigBlocks LastConfigBlock = ConfigBlocks.UNKNOWN;
+        // for each integer parameter read, the bits of the value read that no element holds
+        private Dictionary<UInt16, UInt64> DOtherBits = new Dictionary<UInt16, UInt64>();
 
         public FWCfgManager()
         {
@@ -65,9 +69,14 @@ namespace FW_Config_Manager
         public string GetFWParameterValue(UInt16 CDBID, FORMAT format)
         {
             string value = "";
+            UInt64 otherBits;
             if (DataModel == null || !DataModel.GetCompleteCBIDValue(CDBID, ref value))
             {
                 return "";
+            }
+            if (DOtherBits.TryGetValue(CDBID, out otherBits))
+            {
+                value = (UInt64.Parse(value, NumberStyles.HexNumber, CultureInfo.InvariantCulture) | otherBits).ToString("X");
             }
             return value;
         }
@@ -76,8 +85,9 @@ namespace FW_Config_Manager
         /// Sets the elements of a parameter from its value as text. A float or text parameter
         /// takes the text as it is (a decimal comma is read as a point); an integer parameter is
         /// hexadecimal (with or without "0x") and each element takes its bits (mask, offset), a
-        /// signed (bitmap) element being sign-extended on its width. False when the parameter is
-        /// unknown or an element refuses its value.
+        /// signed (bitmap) element being sign-extended on its width, and the bits that no element
+        /// holds are kept for GetFWParameterValue. False when the parameter is unknown or an
+        /// element refuses its value.
         /// </summary>
         public bool SetFWParamValueAsString(UInt16 CDBID, string value)
         {
@@ -113,10 +123,12 @@ namespace FW_Config_Manager
                 return false;
             }
 
+            UInt64 otherBits = full;
             foreach (UUID uuid in LUuid)
             {
                 Element el = DataModel.GetElementObj(uuid);
                 ElemProperties p = el.Properties;
+                otherBits &= ~(((p.Mask != 0) ? p.Mask : UInt64.MaxValue) << p.Offset);
                 UInt64 raw = full >> p.Offset;
                 if (p.Mask != 0)
                 {
@@ -138,6 +150,7 @@ namespace FW_Config_Manager
                     status = false;
                 }
             }
+            DOtherBits[CDBID] = otherBits;
             return status;
         }
         #endregion
