@@ -29,7 +29,7 @@ namespace MenuLib
             FlowLayoutPanel flp = new FlowLayoutPanel();
             flp.FlowDirection = FlowDirection.TopDown;
             flp.AutoSize = true;
-            flp.Dock = DockStyle.Fill;
+            flp.Location = this.DisplayRectangle.Location;
             for (int i = 0; i < LEnum.Count; i++)
             {
                 RadioButton rb = new RadioButton();

@@ -26,7 +26,7 @@ namespace MenuLib
             FlowLayoutPanel flp = new FlowLayoutPanel();
             flp.FlowDirection = FlowDirection.TopDown;
             flp.AutoSize = true;
-            flp.Dock = DockStyle.Fill;
+            flp.Location = this.DisplayRectangle.Location;
             foreach (MenuElementInterface ELi in LELi)
             {
                 switch (model)

@@ -163,6 +163,8 @@ namespace MenuLib
             }
 
             this.TabIndex = 0;
+            // docked at the top, not filling: the auto-sized group box then fits its fields
+            this.Dock = DockStyle.Top;
 
         } // construct
 

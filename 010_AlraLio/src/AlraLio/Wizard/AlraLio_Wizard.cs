@@ -225,7 +225,7 @@ namespace AlraLio.Wizard
             AddRow(h - 66 - 20);
 
             BodyLayout = new MenuTableLayout();
-            BodyLayout.AddRowAuto();
+            BodyLayout.AddRowPercent(100f);
             BodyLayout.AddColumnPercent(50f);
             BodyLayout.AddColumnAuto();
             BodyLayout.AddColumnPercent(50f);
