@@ -95,6 +95,8 @@ namespace AlraLio.Tests
             Assert.Contains("drawChart(\"speedChart\", \"0,\\n1,5.13888888888889\\n2,5.13888888888889\\n\"", page);
             // The CPU chart's rows, as the speed rows, end in a backslash-n inside the script's string.
             Assert.Contains("drawChart(\"cpuChart\", \"SequenceID,\\\"CPU Load\\\"\\n0,23.92\\n\", \"CPU load\")", page);
+            // The fix chart's rows: the GPS fix (level 2) from sequence 1, held to the log's end, and its levels' labels.
+            Assert.Contains("drawChart(\"fixChart\", \"1,2\\n4,2\\n\", { labels: [ \"Sequence ID\", \"Fix type\" ]", page);
 
             string csvDir = Path.Combine(_dir, "diagnosis", "drive");
             string[] csv = Directory.GetFiles(csvDir, "*.csv").Select(Path.GetFileName).OrderBy(f => f).ToArray();
