@@ -334,7 +334,8 @@ namespace AlraLio.Tests
             {
                 Assert.True(((IGNSSStation)GSM.IAssistance("caster1")).Start());
                 Assert.True(GSM.Manager.GetAssistanceInformation("caster1").Connected);
-                Assert.True(WaitFor(() => GSM.GetMD_Product("caster1").GetRtcmMsg().Count == 2));
+                // the station's thread adds to the statistics while they are copied: a copy that meets it is made again
+                Assert.True(WaitFor(() => { try { return GSM.GetMD_Product("caster1").GetRtcmMsg().Count == 2; } catch (InvalidOperationException) { return false; } }));
                 Assert.Equal(new[] { 1005, 1074 }, GSM.GetMD_Product("caster1").GetRtcmMsg().Keys.OrderBy(k => k).ToArray());
                 Assert.Equal(new[] { 5, 9 }, GSM.GetMD_GNSS("caster1").GetAllInfoSat().allSatInfo.Keys.OrderBy(k => k).ToArray());
             }
