@@ -153,7 +153,7 @@ namespace AlraLio
 
         /// <summary>
         /// Selects every port of each device of the table that is not connected yet, then connects it
-        /// (the rows' refresh leaves the ports of a device not connected unselected)
+        /// (the Rec. boxes stay as the user set them)
         /// </summary>
         private void ConnectAllDevices()
         {
@@ -223,7 +223,14 @@ namespace AlraLio
                 }
                 else if (!GraphicDevices[device].IsVirtual())
                 {
-                    GraphicDevices[device].GDeviceUpdate();
+                    // GDeviceUpdate ticks the boxes from the ports, all unticked for a closed port: a
+                    // disconnected row keeps the boxes the user set, on the ports the device has
+                    TGraphicDevice gd = GraphicDevices[device];
+                    CheckBox[] boxes = { gd.ControlPortRadioButton, gd.RecordControlRadioButton, gd.DebugPortRadioButton, gd.RecordDebugRadioButton };
+                    bool[] ticked = gd.IsDeviceConnected ? null : boxes.Select(box => box.Checked).ToArray();
+                    gd.GDeviceUpdate();
+                    for (int i = 0; ticked != null && i < boxes.Length; i++)
+                        boxes[i].Checked = ticked[i] && boxes[i].Enabled;
                 }
             }
             foreach (string device in devices)
