@@ -208,7 +208,8 @@ namespace AlraLio.Tests
         /// The session panel's row of a device on the stand-in, connected with Rec. ticked by its own
         /// button, then disconnected by it: the row keeps its Rec. box as it was, free to change (the
         /// panel's refresh read the port, which closes on its own thread, and locked or cleared the
-        /// row), and unticked it leaves the next connection unrecorded.
+        /// row), and unticked it leaves the next connection unrecorded; ticked again, Connect all
+        /// records (its refresh of the panel cleared the box of a row not connected).
         /// </summary>
         [Fact]
         public void SessionPanelRow_AfterADisconnect_ItsRecordBoxCanBeChanged()
@@ -266,6 +267,13 @@ namespace AlraLio.Tests
                 click();
                 Assert.True(info().Connected_control);
                 Assert.False(info().Record_control);
+                click();
+
+                // Connect all keeps the disconnected row's Rec. box (the panel's refresh cleared it)
+                WindowThread.Ui.Invoke((MethodInvoker)(() => record.Checked = true));
+                Assert.True(WaitFor(() => !info().Connected_control, 5000));
+                WindowThread.Ui.Invoke((MethodInvoker)(() => panel.SelectAllAndConnect()));
+                Assert.True(info().Connected_control && info().Record_control, "Connect all did not record");
                 click();
             }
             finally
