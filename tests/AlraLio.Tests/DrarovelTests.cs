@@ -71,7 +71,10 @@ namespace AlraLio.Tests
         [Fact]
         public void Diagnosis_WritesHtmlAndCsvReportsOfTheLog()
         {
-            string log = WriteLog("drive.nmea", Sentence("PSTMCPU,23.92,-1,98"));
+            // After the three epochs: an epoch without a fix (empty position, RMC status V), then one with a fix again.
+            string log = WriteLog("drive.nmea", Sentence("PSTMCPU,23.92,-1,98"), Sentence("PSTMTG,2423,302402.0,05,3000,1,26000.5,1"),
+                Sentence("GPGGA,120003.000,,,,,0,00,99.0,,M,,M,,"), Sentence("GPRMC,120003.000,V,,,,,,,130626,,,N"),
+                Sentence("PSTMTG,2423,302403.0,00,4000,1,26001.25,0"), Sentence("GPGGA,120004.000,4807.068,N,01131.000,E,1,05,0.9,545.4,M,46.9,M,,"));
             var done = new ManualResetEventSlim();
             var events = new List<DiagnosisGenerator.DiagnosisDashBoard>();
             var job = new diagnosis(new List<string> { log });
@@ -85,23 +88,27 @@ namespace AlraLio.Tests
             Assert.Equal(new[] { html }, job.LProducedFiles);
             string page = File.ReadAllText(html);
             // The parser's log opens with an empty sequence, then one per epoch.
-            Assert.Contains("<td>Sequences</td><td>4</td>", page);
-            Assert.Contains("<td>Log duration</td><td>00:00:02</td>", page);
+            Assert.Contains("<td>Sequences</td><td>6</td>", page);
+            Assert.Contains("<td>Log duration</td><td>00:00:03</td>", page);
             Assert.Matches("<td>13/6/2026</td><td>12:00:00</td><td>[A-Z]+ \\(1\\)</td>", page);
+            Assert.Contains("<td>13/6/2026</td><td>12:00:03</td><td>Invalid (0)</td>", page);
             Assert.Contains("<td>GNSSLIB</td><td>8.4.18.25_ARM</td><td>2</td>", page);
-            Assert.Contains("<td>$GGA<td class=num>3", page);
+            Assert.Contains("<td>$GGA<td class=num>5", page);
             Assert.DoesNotContain("{Reports.", page);
             // The speed chart's rows: the VTG's 18.5 km/h of the epochs (sequences 1 and 2) in m/s.
             Assert.Contains("drawChart(\"speedChart\", \"0,\\n1,5.13888888888889\\n2,5.13888888888889\\n\"", page);
             // The CPU chart's rows, as the speed rows, end in a backslash-n inside the script's string.
             Assert.Contains("drawChart(\"cpuChart\", \"SequenceID,\\\"CPU Load\\\"\\n0,23.92\\n\", \"CPU load\")", page);
-            // The fix chart's rows: the GPS fix (level 2) from sequence 1, held to the log's end, and its levels' labels.
-            Assert.Contains("drawChart(\"fixChart\", \"1,2\\n4,2\\n\", { labels: [ \"Sequence ID\", \"Fix type\" ]", page);
+            // The fix chart's rows: the GPS fix (level 2) from sequence 1, no fix (level 0) from sequence 4, held to the log's end, and its levels' labels.
+            Assert.Contains("drawChart(\"fixChart\", \"1,2\\n4,2\\n4,0\\n6,0\\n\", { labels: [ \"Sequence ID\", \"Fix type\" ]", page);
+            // The NCO chart's rows: one a $PSTMTG, in order.
+            Assert.Contains("drawChart(\"ncoChart\", \"Time,NCO\\n0,26000.5\\n1,26001.25\\n\", \"NCO\")", page);
 
             string csvDir = Path.Combine(_dir, "diagnosis", "drive");
             string[] csv = Directory.GetFiles(csvDir, "*.csv").Select(Path.GetFileName).OrderBy(f => f).ToArray();
             Assert.Equal(new[] { "cpu-usage.csv", "gps_sat.csv", "nco-values.csv", "temperatures.csv" }, csv);
             Assert.StartsWith("SequenceID,\"CPU Load\"", File.ReadAllText(Path.Combine(csvDir, "cpu-usage.csv")));
+            Assert.Equal("Time,NCO\n0,26000.5\n1,26001.25\n", File.ReadAllText(Path.Combine(csvDir, "nco-values.csv")).Replace("\r", ""));
             // Per epoch: 5 GPS satellites in view, all 5 used by GSA, mean CN0 (40+38+42+35+30)/5.
             Assert.Contains("\n1,5,5,37,37,5,5,37,37,", File.ReadAllText(Path.Combine(csvDir, "gps_sat.csv")).Replace("\r", ""));
         }

@@ -12,7 +12,8 @@ using System.Globalization;
 namespace drarovel.Diagnosis.Report
 {
     /// <summary>
-    /// Collects NCO values from PSTMTG sentences into ClockError, keyed by sequence index.
+    /// Collects NCO values from PSTMTG sentences into ClockError, keyed by sequence index, and
+    /// into NCOByFixTime, keyed by the sequence's time, for the chart and the CSV.
     /// </summary>
     class NCOReport : GenericReport,ICSVRenderer
     {
@@ -58,6 +59,7 @@ namespace drarovel.Diagnosis.Report
                     {
                         PSTMTG gnssSynch = log[i].Get( ESentenceID.PSTMTG).As<PSTMTG>();
                         ClockError.Add(i, gnssSynch.NCO);
+                        NCOByFixTime[GetSequenceDateTimeForCSVList(log[i])] = gnssSynch.NCO;
                     }
                 }
                 catch (KeyNotFoundException) { }
@@ -71,8 +73,7 @@ namespace drarovel.Diagnosis.Report
             StringBuilder content = new StringBuilder();
             ulong i = 0;
             content.AppendLine("Time,NCO");
-            // Rows are numbered by position in time order, not by the time itself; NCOByFixTime is
-            // never filled here, so only the header is written unless something else fills it.
+            // Rows are numbered by position in time order, not by the time itself.
             foreach (KeyValuePair<DateTime,double> nco in NCOByFixTime)
             {
                 content.AppendLine(Template.FormatInvariant("{0},{1}", i.ToString() , nco.Value.ToString(CultureInfo.InvariantCulture)));

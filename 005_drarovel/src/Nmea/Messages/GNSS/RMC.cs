@@ -33,12 +33,16 @@ namespace drarovel.Nmea.Messages.GNSS
             // Status needs a non-empty field; an empty one throws on index 0.
             Status = ERMCStatusUtils.Parse(pieces[2][0]);
             // Value and hemisphere are joined as "value,hemisphere" for the coordinate parser; RMC
-            // has no altitude, so a fixed zero in metres is passed.
-            Position = new Position<DegreeMinuteCoordinate>(
-                string.Format(CultureInfo.InvariantCulture, "{0},{1}", pieces[3], pieces[4]),
-                string.Format(CultureInfo.InvariantCulture, "{0},{1}", pieces[5], pieces[6]),
-                "0,M"
-            );
+            // has no altitude, so a fixed zero in metres is passed. An empty position (no fix, as
+            // in GGA) leaves the position at zero.
+            if (pieces[3].Length > 0 && pieces[5].Length > 0)
+                Position = new Position<DegreeMinuteCoordinate>(
+                    string.Format(CultureInfo.InvariantCulture, "{0},{1}", pieces[3], pieces[4]),
+                    string.Format(CultureInfo.InvariantCulture, "{0},{1}", pieces[5], pieces[6]),
+                    "0,M"
+                );
+            else
+                Position = new Position<DegreeMinuteCoordinate>();
             Speed = ParserUtils.ParseDouble(pieces[7]);
             TrackGood = ParserUtils.ParseDouble(pieces[8]);
             Date = new GnssDate(pieces[9]);
