@@ -172,9 +172,12 @@ namespace DecodePayloadBinary
             // Reset the running byte count before the loop, because every field's checkLenPayload
             // subtracts from it. Without the reset, a second call would start from whatever the
             // last call left.
-            xmlParser.LenPayload = nLenBytePaylIn;
-            xmlParser.CurrentClassId = strClassIdIn;
-            xmlParser.CurrentMessageId = stMsgIdIn;
+            if (xmlParser != null)
+            {
+                xmlParser.LenPayload = nLenBytePaylIn;
+                xmlParser.CurrentClassId = strClassIdIn;
+                xmlParser.CurrentMessageId = stMsgIdIn;
+            }
             // The list is cleared first. On failure it keeps only the fields decoded before the
             // failing one.
             lstFieldDecodeOut.Clear();
@@ -416,6 +419,8 @@ namespace DecodePayloadBinary
         {
             // The class and message ids are the last ones set: by parsing, or by decodePayload for
             // the current payload.
+            if (xmlParser == null)
+                return "[" + GetType().Module.ToString() + "]: [" + message + "]";
             string message_class = (xmlParser.CurrentClassId == null) ? "" : " ClassId = " + xmlParser.CurrentClassId;
             string message_id = (xmlParser.CurrentMessageId == null) ? "" : ", MsgId = " + xmlParser.CurrentMessageId;
             string sMessage = "[" + GetType().Module.ToString() + " - Function: [" + xmlParser.Fun + "]]: ";
@@ -2031,10 +2036,11 @@ namespace DecodePayloadBinary
             public override bool encodePayload(string value, out byte[] encodedValue)
             {
                 parser.Fun = MethodBase.GetCurrentMethod().Name; // Save the current function name to generate an ad-hoc error message
-                // Values longer than Len characters are cut to Len characters before encoding.
-                if (Len < value.Length)
+                // Values longer than Len bytes are cut to the characters that fit in Len bytes before encoding.
+                int nMaxChars = (Encoding == UNICODE) ? Len / 2 : Len;
+                if (nMaxChars < value.Length)
                 {
-                    value = value.Substring(0, Len);
+                    value = value.Substring(0, nMaxChars);
                 }
                 if (Encoding == ASCII)
                     encodedValue = System.Text.Encoding.ASCII.GetBytes(value);
@@ -2043,10 +2049,10 @@ namespace DecodePayloadBinary
                 if (Endianess == LITTLEENDIAN)
                     encodedValue = encodedValue.Reverse().ToArray();
                 // la cha?ne comprend 1 octet de substitution pour chaque caract?re : 'az' donne 'a/0z/0'
-                if (Len > value.Length)
+                if (Len > encodedValue.Length)
                 {
                     // Compléter
-                    byte[] complement = Enumerable.Repeat<byte>(0x00, Len - value.Length).ToArray();
+                    byte[] complement = Enumerable.Repeat<byte>(0x00, Len - encodedValue.Length).ToArray();
                     encodedValue = encodedValue.Concat<byte>(complement).ToArray();
                 }
                 return true;
@@ -2083,7 +2089,6 @@ namespace DecodePayloadBinary
                         parser.LastLabel);
                     throw new Exception(sMessage);
                 }                
-                xmlNav.MoveToParent();
             }
 
             public override string decodePayload(byte[] stream)
