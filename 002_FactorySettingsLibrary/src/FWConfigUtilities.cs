@@ -598,10 +598,10 @@ namespace FactorySettingsLibrary
                     continue;
                 }
 
-                // Values of two or more bytes are written back in the swapped order that
-                // DecodeFwConfigBlock reverses. A Size of 2 gives an empty string from SwapBlock,
-                // so it adds nothing to the block.
-                if (ElemSelected.Base.Size >= 2 && ID != 500)
+                // Values of four or more bytes are written back in the swapped order that
+                // DecodeFwConfigBlock reverses. Smaller values are written in the order it reads
+                // them.
+                if (ElemSelected.Base.Size >= 4 && ID != 500)
                     sConfHexaBlock.Append(SwapBlock(ElemSelected.GetValue(SettingsStruct.BaseElem.FORMAT.HEXA).Replace("0x", ""), ElemSelected.Base.Size));
                 else if (ID == 500)
                 {
@@ -729,16 +729,16 @@ namespace FactorySettingsLibrary
 
                                     if (elem.GetElemType == SettingsStruct.TYPE.T_FLOAT)
                                     {
-                                        // The swapped eight hex digits are read as the raw bits of
-                                        // an IEEE double. A four-byte float is widened into the
-                                        // low bits of that double rather than converted. The
-                                        // result is written with seven decimals in the invariant
-                                        // culture, so the decimal point is always ".".
+                                        // The swapped hex digits are read as the raw bits of an
+                                        // IEEE single for four-byte values, or of a double
+                                        // otherwise. The result is written with seven decimals in
+                                        // the invariant culture, so the decimal point is always
+                                        // ".".
                                         Int64 value = Int64.Parse(stmp, NumberStyles.HexNumber);
                                         // UpdateElementValue runs here with no element selected,
                                         // so the graphical panel is not refreshed. The element is
                                         // also removed from the modified list.
-                                        UpdateElementValue(elem.ID, BitConverter.Int64BitsToDouble(value).ToString("F7", CultureInfo.InvariantCulture));
+                                        UpdateElementValue(elem.ID, (elem.Base.Size == 4 ? (double)BitConverter.ToSingle(BitConverter.GetBytes((UInt32)value), 0) : BitConverter.Int64BitsToDouble(value)).ToString("F7", CultureInfo.InvariantCulture));
                                     }
                                     else
                                     {
@@ -1083,10 +1083,10 @@ namespace FactorySettingsLibrary
                 // run off the UI thread.
                 if (!ParseCSV(_CSVConfig, filepath))
                 {
-                    // Cancelling after the work is done does not set Cancelled, because e.Cancel
-                    // is never set here. A parse that failed still counts as finished, and its
-                    // partial result is offered for saving.
+                    // A parse that failed is reported as cancelled, so its partial result is not
+                    // offered for saving.
                     _CSVBckgworker.CancelAsync();
+                    e.Cancel = true;
                 }
             }
         }
@@ -1345,7 +1345,7 @@ namespace FactorySettingsLibrary
                 if (List[5].Trim() != "") Element.Offset = UInt16.Parse(List[5]);
 
                 if (SettingsStruct.TYPEDICTIONNARY.ContainsKey(List[6].Trim()))
-                    Element.Base.Type = SettingsStruct.TYPEDICTIONNARY[List[6]];
+                    Element.Base.Type = SettingsStruct.TYPEDICTIONNARY[List[6].Trim()];
                 else
                 {
                     TSConsole.WriteLine("ELEM: Type unknown");
