@@ -85,8 +85,8 @@ namespace Tools
                 lock (_LockUID)
                 {
                     _UID++;
+                    return _UID;
                 }
-                return _UID;
             }
         }
 
@@ -182,14 +182,14 @@ namespace Tools
 
                 List<System.Windows.Forms.Control> controlList = GetAllControls(ChildFrame.Parent);
 
-                System.Drawing.Rectangle ChildFormRect = new System.Drawing.Rectangle(ChildFrame.Top, ChildFrame.Left, ChildFrame.Width, ChildFrame.Height);
+                System.Drawing.Rectangle ChildFormRect = new System.Drawing.Rectangle(ChildFrame.Left, ChildFrame.Top, ChildFrame.Width, ChildFrame.Height);
 
                 foreach (System.Windows.Forms.Control c in controlList)
                 {
                     Form f = c as Form;
                     if (f != ChildFrame)
                     {
-                        System.Drawing.Rectangle MotherFormRect = new System.Drawing.Rectangle(f.Top, f.Left, f.Width, f.Height);
+                        System.Drawing.Rectangle MotherFormRect = new System.Drawing.Rectangle(f.Left, f.Top, f.Width, f.Height);
 
                         if ((f.Visible) && (ChildFormRect.IntersectsWith(MotherFormRect)))
                         {
