@@ -46,8 +46,10 @@ namespace Tools.DialogBoxes
         public static DialogResult DialogTextEditorShow(string Title,string Prompt,string Ok,string Cancel,ref string Text)
         {
             DialogTextEditor DTE=new DialogTextEditor(Title,Prompt,Ok,Cancel);
+            DTE.TB_EDITOR.Text=Text;
+            DTE.EditorText=Text;
             DTE.ShowDialog();
-            // EditorText is set only on OK, so after Cancel the caller's Text becomes empty.
+            // EditorText is replaced only on OK, so after Cancel the caller's Text stays as it was.
             Text=DTE.EditorText;
             return DTE.DR;
         }
