@@ -36,10 +36,12 @@ namespace Tools
 
         /// <summary>
         /// A null table becomes an empty one so LoadErrorModel can add to it. No callback is set
-        /// here, so the message setters only raise the flag and return false.
+        /// here, so the message setters only raise the flag and return false. While NotWriteAccess
+        /// is true, SetError(int) does nothing and returns false.
         /// </summary>
         public ErrorIO(Dictionary<int, string> Derrorlabel, bool NotWriteAccess = true)
         {
+            this.NotWriteAccess = NotWriteAccess;
             if (Derrorlabel != null)
                 DErrorLabel = Derrorlabel;
             else
@@ -72,7 +74,7 @@ namespace Tools
             CurrentErrorSet = true;
             if (PopulateInformation != null)
             {
-                Information info = new Information(Group, ID, InformationLevel.ERROR, "");
+                Information info = new Information(Group, ID, level, "");
                 if (DErrorLabel != null && DErrorLabel.Count() != 0)
                     info.Comment = LastErrorLabel();
                 PopulateInformation(info);
