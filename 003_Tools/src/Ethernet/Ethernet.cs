@@ -6,12 +6,13 @@ namespace Tools.Ethernet
     public static class Ethernet
     {
         /// <summary>
-        /// DISCONNECTING has no entry, so indexing with it throws KeyNotFoundException.
+        /// Display label for each connection state.
         /// </summary>
         public static Dictionary<CnxSte, String> CnxSteLabel = new Dictionary<CnxSte, String>()
             {
                 {CnxSte.CONNECTED,"CONNECTED"},
                 {CnxSte.CONNECTING,"CONNECTING"},
+                {CnxSte.DISCONNECTING,"DISCONNECTING"},
                 {CnxSte.DISCONNECTED,"DISCONNECTED"},
                 {CnxSte.ERROR,"ERROR"},
                 {CnxSte.IDLE,"IDLE"}
