@@ -390,7 +390,13 @@ namespace Tools.FormEditor
             }
             try
             {
-                this.CLB_LIST.SelectedItem = CheckedItems;
+                for (int i = 0; i < this.CLB_LIST.Items.Count; i++)
+                {
+                    if (CheckedItems.Contains(this.CLB_LIST.Items[i].ToString()))
+                    {
+                        this.CLB_LIST.SetItemChecked(i, true);
+                    }
+                }
             }
             catch (Exception )
             {
@@ -407,7 +413,7 @@ namespace Tools.FormEditor
 
         private void BT_SAVE_EXPORT()
         {
-            LEEvent(this, new DBListControlEventArgs(ButtonDashboardPanel.MODEL.EXPORT, TB_NEW_ITEM.Text,GetItemsChecked()));
+            LEEvent(this, new DBListControlEventArgs(ButtonDashboardPanel.MODEL.SAVE_EXPORT, TB_NEW_ITEM.Text,GetItemsChecked()));
         }
 
         private void BT_DIFF()
