@@ -188,8 +188,8 @@ namespace Tools.GNSS
             { 0x2, Constellation.GLONASS},
             { 0x3, Constellation.GALILEO},
             { 0x4, Constellation.BEIDOU},
-            { 0x5, Constellation.IRNSS},
-            { 0x6, Constellation.QZSS}
+            { 0x5, Constellation.QZSS},
+            { 0x6, Constellation.IRNSS}
         };
 
         /// <summary>
@@ -303,7 +303,7 @@ namespace Tools.GNSS
             { 0x210,  6 },   // QZSS L5                      1011 QZSS L1_L2_L5
             { 0x310,  7 },   // QZSS L6                      1014 QZSS L1_L2_L5_L6
 
-            { 0x120, 14 },   // COMPASS B1                   1012 BeiDou B1_B2  - 1016 BeiDou B1_B2_B3,
+            { 0x120,  3 },   // COMPASS B1                   1012 BeiDou B1_B2  - 1016 BeiDou B1_B2_B3,
 
             { 0x220, 16 },   // COMPASS B2                   1012 BeiDou B1_B2
             { 0x320, 16 },   // COMPASS B3                   1016 BeiDou B1_B2_B3 or 1008 GPS L1_L2_L5
