@@ -148,6 +148,7 @@ namespace Tools.GNSS
             catch (Exception e)
             {
                 log.SetError(e);
+                ErrorFlag = true;
             }
 
             return (!ErrorFlag);
@@ -241,7 +242,7 @@ namespace Tools.GNSS
             if (CurrentConstellation != "")
             {
                 // Commits the previous constellation's bands and starts a fresh list for this one.
-                DConstBands.Add(CurrentConstellation, LBandDef);
+                DConstBands.Add(CurrentConstellation, LBandDef ?? new List<GNSS.BandDefinition>());
                 LBandDef = new List<GNSS.BandDefinition>();
                 CurrentConstellation = "";
             }
@@ -299,7 +300,10 @@ namespace Tools.GNSS
         {
             para = "";
             if (!GetCurrentLine())
+            {
+                Error("Extraction of {0} line {1} has failed", prefix, LinePosition);
                 return false;
+            }
 
             if (CurrentLine.StartsWith(prefix))
             {
@@ -310,18 +314,22 @@ namespace Tools.GNSS
             return false;
         }
         /// <summary>
-        /// Only a missing prefix calls Error; a value that does not parse just returns false.
+        /// A missing prefix or a value that does not parse calls Error and returns false.
         /// </summary>
         public bool ReadInt(string prefix, out int para)
         {
             para = 0;
             if (!GetCurrentLine())
+            {
+                Error("Extraction of {0} line {1} has failed", prefix, LinePosition);
                 return false;
+            }
 
             if (CurrentLine.StartsWith(prefix))
             {
                 CurrentLine = CurrentLine.Replace(prefix, "").Trim();
-                return (Int32.TryParse(CurrentLine, out para));
+                if (Int32.TryParse(CurrentLine, out para))
+                    return true;
             }
             Error("Extraction of {0} line {1} has failed", prefix, LinePosition);
             return false;
@@ -334,11 +342,15 @@ namespace Tools.GNSS
         {
             para = 0;
             if (!GetCurrentLine())
+            {
+                Error("Extraction of {0} line {1} has failed", prefix, LinePosition);
                 return false;
+            }
             if (CurrentLine.StartsWith(prefix))
             {
                 CurrentLine = CurrentLine.Replace(prefix, "").Trim();
-                return (Int32.TryParse(CurrentLine, System.Globalization.NumberStyles.HexNumber, null, out para));
+                if (Int32.TryParse(CurrentLine, System.Globalization.NumberStyles.HexNumber, null, out para))
+                    return true;
 
             }
             Error("Extraction of {0} line {1} has failed", prefix, LinePosition);
@@ -353,7 +365,10 @@ namespace Tools.GNSS
         {
             lS = new List<string>();
             if (!GetCurrentLine())
+            {
+                Error("Extraction of {0} line {1} has failed", prefix, LinePosition);
                 return false;
+            }
             if (CurrentLine.StartsWith(prefix))
             {
                 CurrentLine = CurrentLine.Replace(prefix, "").Trim();
