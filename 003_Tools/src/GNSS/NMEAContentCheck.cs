@@ -77,9 +77,10 @@ namespace Tools.GNSS
                     // Reads at most 30 blocks of 1024 bytes, and count accumulates across blocks.
                     for (int i = 0; i < 30; i++)
                     {
-                        if (fs.Read(b, 0, 1024) > 0)
+                        int read = fs.Read(b, 0, 1024);
+                        if (read > 0)
                         {
-                            String[] st = System.Text.Encoding.UTF8.GetString(b).Split('$');
+                            String[] st = System.Text.Encoding.UTF8.GetString(b, 0, read).Split('$');
                             // Blocks with three or fewer '$' are not scored.
                             if (st.Count() > 3)
                             {
