@@ -124,6 +124,10 @@ namespace Tools.GNSS
             {
                 return STR_CONSTELLATION_GALILEO;
             }
+            else if ((PRN >= GNSS.MIN_PNR_GALILEO_E5b) && (PRN <= GNSS.MAX_PNR_GALILEO_E5b))
+            {
+                return STR_CONSTELLATION_GALILEO;
+            }
             else if ((PRN >= GNSS.MIN_PNR_GALILEO_E6c) && (PRN <= GNSS.MAX_PNR_GALILEO_E6c))
             {
                 return STR_CONSTELLATION_GALILEO;
@@ -293,10 +297,9 @@ namespace Tools.GNSS
             // the default.
             if (DMapTable.TryGetValue(constellation, out DMap))
             {
-                // Any PRN from 33 to 63 takes the SBAS path whatever the frequency index, and only
-                // constellations listed in DMapSBAS get through it. For GPS, PRN 40 gives 87 + 40
-                // = 127.
-                if (((PRN > 32) && (PRN < 64)))
+                // A PRN from 33 to 63 takes the SBAS path whatever the frequency index, but only
+                // for constellations listed in DMapSBAS. For GPS, PRN 40 gives 87 + 40 = 127.
+                if (((PRN > 32) && (PRN < 64)) && DMapSBAS.ContainsKey(constellation))
                 {
                     if (!DMapSBAS.TryGetValue(constellation, out ShiftedPRN))
                     {
@@ -403,7 +406,7 @@ namespace Tools.GNSS
         };
 
         /// <summary>
-        /// Only GPS is listed, so an SBAS-range PRN reported under any other constellation fails.
+        /// Only GPS is listed, so an SBAS-range PRN reported under any other constellation uses its frequency table.
         /// </summary>
         public static Dictionary<GNSS.Constellation, int> DMapSBAS = new Dictionary<GNSS.Constellation, int>() 
         { 
@@ -481,6 +484,7 @@ namespace Tools.GNSS
                         {
                             return false;
                         }
+                        LPrnSettings.Add(SettingsPRN);
                     }
                 }
             }
