@@ -78,10 +78,10 @@ namespace Tools
                 LContents.RemoveAt(ind);
 
             LContents.Insert(0, Item);
-            // The clear command counts toward MaxItems. With MaxItems 20 and 21 entries, the entry
-            // at index 19 is removed, leaving 20.
+            // The clear command counts toward MaxItems. With MaxItems 20 and 21 entries, the oldest
+            // entry is removed, leaving 20.
             if (LContents.Count > MaxItems)
-                LContents.RemoveAt(MaxItems - 1);
+                LContents.RemoveAt(LContents[LContents.Count - 1] == EraseCommandLabel ? LContents.Count - 2 : LContents.Count - 1);
             InsertDeleteCommand();
             return LContents.Count();
         }
