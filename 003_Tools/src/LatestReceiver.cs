@@ -194,7 +194,14 @@ namespace Tools
             {
                 // Copied to a local so the processor gets this value even if Update replaces
                 // newestData while it runs.
-                DataType data = newestData;
+                // Taken and marked consumed under the lock, so an Update made while the processor
+                // runs leaves the flag cleared and is handled on the next loop.
+                DataType data;
+                lock (newestDataLock)
+                {
+                    data = newestData;
+                    newestDataProcessed = true;
+                }
 
                 Task t = new Task(delegate { processor(data); });
                 // Runs on this thread, so items are never processed concurrently. Wait rethrows
@@ -214,7 +221,6 @@ namespace Tools
                 {
                     t.Dispose();
                 }
-                newestDataProcessed = true;
                 if (delay > 0)
                 {
                     // Throttles the loop. With delay 100 and a processor taking 20 ms, at most
