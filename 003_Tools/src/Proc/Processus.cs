@@ -79,6 +79,8 @@ namespace Tools.Proc
         private void Processus_DoWork(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker worker = sender as BackgroundWorker;
+            _process_exit = false;
+            ErrorReturned = -1;
 
             _Processus = new System.Diagnostics.Process();
             _Processus.StartInfo = _ProcessusInfo;
