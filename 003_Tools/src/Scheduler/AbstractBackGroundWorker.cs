@@ -64,8 +64,8 @@ namespace Tools.Scheduler
         protected CancellationTokenSource _schedulerCancellation;
 
         /// <summary>
-        /// InitializeEvents runs first so OnStart, OnFinish, OnUpdate, OnCancel and OnProgress
-        /// already hold a no-op handler, and their Fire helpers can invoke them without a null
+        /// InitializeEvents runs first so OnStart, OnFinish, OnUpdate, OnCancel, OnProgress and
+        /// OnError already hold a no-op handler, and their Fire helpers can invoke them without a null
         /// check.
         /// </summary>
         public AbstractBackGroundWorker(string taskname)
@@ -88,6 +88,7 @@ namespace Tools.Scheduler
             OnUpdate = (AbstractBackGroundWorker a, string e) => { };
             OnCancel = (AbstractBackGroundWorker a) => { };
             OnProgress = (AbstractBackGroundWorker a, int e, int f) => { };
+            OnError = (AbstractBackGroundWorker a, string e, Exception ex) => { };
         }
 
         public delegate void OnStart_del(AbstractBackGroundWorker task, string taskname);
