@@ -81,12 +81,12 @@ namespace Tools.Scheduler
                     _Status(this, new TextSchedulerEventArgs(TextSchedulerEventArgs.Result.COMMENT,Lines[0]));
                 else if (Lines[0].Trim().ToUpper().StartsWith("DELAY"))
                 {
-                    // A DELAY line needs exactly one integer argument, as in "DELAY 500". Any
+                    // A DELAY line needs exactly one positive integer argument, as in "DELAY 500". Any
                     // other form is reported as plain TEXT.
                     string[] lvar = Lines[0].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     if (lvar.Count() == 2)
                     {
-                        if (int.TryParse(lvar[1], out _TimeOut))
+                        if (int.TryParse(lvar[1], out _TimeOut) && _TimeOut > 0)
                         {
                             // Timer.Interval rejects values of zero or less with an
                             // ArgumentException. When the interval elapses, Timout_Tick sets
