@@ -34,6 +34,9 @@ namespace Tools
               private System.Timers.Timer _DisTimer;
 
               private NetworkStream _stream;
+
+              // Listener of the running worker
+              private TcpListener _Listener;
               public enum CnxSte { IDLE, CONNECTING, CONNECTED, ERROR, DISCONNECTED };
 
               #endregion
@@ -123,7 +126,8 @@ namespace Tools
                   {
                       TCPServerEventArgs newevent = new TCPServerEventArgs();
                       newevent.News = e.ToString();
-                      News(this, newevent);
+                      if (News != null)
+                          News(this, newevent);
                       return false;
                   }
                   finally
@@ -152,7 +156,8 @@ namespace Tools
                   // bw_DoWork raises CONNECTING again once the listener has started, so
                   // subscribers see it twice per start.
                   newevent.e = CnxSte.CONNECTING;
-                  EvtTCPServerCnx(this, newevent);
+                  if (EvtTCPServerCnx != null)
+                      EvtTCPServerCnx(this, newevent);
                   _BWTCPListen.RunWorkerAsync();
               }
 
@@ -176,13 +181,15 @@ namespace Tools
                   try
                   {
                       server = new TcpListener(IPAddress.Parse(_HostName), _Port);
+                      _Listener = server;
                       server.Start();
 
                       TCPSocketEventArgs gevent = new TCPSocketEventArgs();
                       gevent.HostName = _HostName;
                       gevent.Port = _Port;
                       gevent.e = CnxSte.CONNECTING;
-                      EvtTCPServerCnx(this, gevent);
+                      if (EvtTCPServerCnx != null)
+                          EvtTCPServerCnx(this, gevent);
 
                       // Buffer for reading data
                       byte[] bytes = new byte[256];
@@ -194,7 +201,8 @@ namespace Tools
                       // You could also user server.AcceptSocket() here.
                       TcpClient client = server.AcceptTcpClient();
                       gevent.e = CnxSte.CONNECTED;
-                      EvtTCPServerCnx(this, gevent);
+                      if (EvtTCPServerCnx != null)
+                          EvtTCPServerCnx(this, gevent);
 
                       data = null;
 
@@ -214,12 +222,17 @@ namespace Tools
                               // Process the data sent by the client.
                               newevent = new TCPServerEventArgs();
                               newevent.News = data.ToString();
-                              // EvtTCPServerData has no null check and is raised for every chunk
-                              // read.
-                              EvtTCPServerData(this, newevent);
+                              // EvtTCPServerData is raised for every chunk read.
+                              if (EvtTCPServerData != null)
+                                  EvtTCPServerData(this, newevent);
                               News(this, newevent);
 
                               TSConsole.WriteLine(data.ToString());
+                          }
+                          else if (client.Client.Poll(0, SelectMode.SelectRead) && !_stream.DataAvailable)
+                          {
+                              // The client closed the connection.
+                              break;
                           }
                       }
 
@@ -240,7 +253,8 @@ namespace Tools
                   finally
                   {
                       // Stop listening for new clients.
-                      server.Stop();
+                      if (server != null)
+                          server.Stop();
                   }
               }
 
@@ -285,7 +299,8 @@ namespace Tools
                       News(this, newevent);
                   }
                   gevent.e = CnxSte.DISCONNECTED;
-                  EvtTCPServerCnx(this, gevent);
+                  if (EvtTCPServerCnx != null)
+                      EvtTCPServerCnx(this, gevent);
               }
 
               /// <summary>
@@ -325,6 +340,10 @@ namespace Tools
                   {
                       if (_BWTCPListen != null)
                       {
+                          _LeaveBw = true;
+                          _BWTCPListen.CancelAsync();
+                          if (_Listener != null)
+                              _Listener.Stop();
                           _BWTCPListen.Dispose();
                           _BWTCPListen = null;
                       }
