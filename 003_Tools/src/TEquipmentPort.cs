@@ -138,6 +138,8 @@ namespace Tools
             Texe.Enabled = true;
             EventTriggerTerminated = new ManualResetEventSlim();
             EventTriggerTerminated.Wait();
+            Texe.Enabled = false;
+            Texe.Elapsed -= new ElapsedEventHandler(TimElapsed);
             return true;
         }
 
@@ -162,7 +164,7 @@ namespace Tools
                 {
                     try
                     {
-                        if (!Directory.Exists(Path.GetDirectoryName(LogName)))
+                        if (!string.IsNullOrEmpty(Path.GetDirectoryName(LogName)) && !Directory.Exists(Path.GetDirectoryName(LogName)))
                         {
                             Directory.CreateDirectory(Path.GetDirectoryName(LogName));
                         }
@@ -192,7 +194,7 @@ namespace Tools
                 {
                     try
                     {
-                        if (!Directory.Exists(Path.GetDirectoryName(LogName)))
+                        if (!string.IsNullOrEmpty(Path.GetDirectoryName(LogName)) && !Directory.Exists(Path.GetDirectoryName(LogName)))
                         {
                             Directory.CreateDirectory(Path.GetDirectoryName(LogName));
                         }
