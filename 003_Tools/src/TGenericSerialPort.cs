@@ -113,7 +113,7 @@ namespace Tools
                 }
                 nbByteToRead = SP.BytesToRead;
                 byte[] bytearray = new byte[nbByteToRead];
-                if (SP.Read(bytearray, 0, nbByteToRead) == 0)
+                if ((nbByteToRead = SP.Read(bytearray, 0, nbByteToRead)) == 0)
                 {
                     return;
                 }
