@@ -25,11 +25,11 @@ namespace Tools.Version
         };
 
         private Dictionary<CAT, string> DPattern = new Dictionary<CAT, string>() {   
-            { CAT.VERSION_3_EXT, @"(\w+)_([\d+])[_|\.]([\d+])[_|\.]([\d+])[_|\.](\w+)" },
-            { CAT.VERSION_3, @"(\w+)_([\d+])[_|\.]([\d+])[_|\.]([\d+])$" },
-            { CAT.VERSION_2_EXT, @"(\w+)_([\d+])[_|\.]([\d+])[_|\.](\w+)" },
-            { CAT.VERSION_2, @"(\w+)_([\d+])[_|\.]([\d+])$" },
-            { CAT.VERSION_1, @"(\w+)_([\d+])$" }
+            { CAT.VERSION_3_EXT, @"(\w+)_(\d+)[_|\.](\d+)[_|\.](\d+)[_|\.](\w+)" },
+            { CAT.VERSION_3, @"(\w+)_(\d+)[_|\.](\d+)[_|\.](\d+)$" },
+            { CAT.VERSION_2_EXT, @"(\w+)_(\d+)[_|\.](\d+)[_|\.](\w+)" },
+            { CAT.VERSION_2, @"(\w+)_(\d+)[_|\.](\d+)$" },
+            { CAT.VERSION_1, @"(\w+)_(\d+)$" }
         };
 
         public ToolVersion(string raw_version)
@@ -114,6 +114,16 @@ namespace Tools.Version
 
         public static bool operator == (ToolVersion TV1, ToolVersion TV2)
         {
+            if (ReferenceEquals(TV1, TV2))
+            {
+                return true;
+            }
+
+            if (ReferenceEquals(TV1, null) || ReferenceEquals(TV2, null))
+            {
+                return false;
+            }
+
             // Categories are known to be equal after this check, so the later checks test only
             // TV1.Category.
             if (TV1.Category != TV2.Category)
@@ -133,7 +143,7 @@ namespace Tools.Version
 
             if ((TV1.Category == CAT.VERSION_3_EXT) || (TV1.Category == CAT.VERSION_2_EXT))
             {
-                if (TV1.Extension != TV2.Extension)
+                if (TV1.Extension != TV2.Extension || TV1.Ver2 != TV2.Ver2 || TV1.Ver3 != TV2.Ver3)
                 {
                     return false;
                 }
@@ -164,6 +174,16 @@ namespace Tools.Version
         /// </summary>
         public static bool operator !=(ToolVersion TV1, ToolVersion TV2)
         {
+            if (ReferenceEquals(TV1, TV2))
+            {
+                return false;
+            }
+
+            if (ReferenceEquals(TV1, null) || ReferenceEquals(TV2, null))
+            {
+                return true;
+            }
+
             if (TV1.Category != TV2.Category)
             {
                 return true;
@@ -181,7 +201,7 @@ namespace Tools.Version
 
             if ((TV1.Category == CAT.VERSION_3_EXT) || (TV1.Category == CAT.VERSION_2_EXT))
             {
-                if (TV1.Extension != TV2.Extension)
+                if (TV1.Extension != TV2.Extension || TV1.Ver2 != TV2.Ver2 || TV1.Ver3 != TV2.Ver3)
                 {
                     return true;
                 }
