@@ -18,7 +18,7 @@ namespace GNSSStationCore
         {
             _ConstellationAlmanac = new Dictionary<GNSS.Constellation, TAlmanac>();
 
-            for (GNSS.Constellation iConstell = 0; iConstell < (GNSS.Constellation)(-1); iConstell ++)
+            for (GNSS.Constellation iConstell = 0; iConstell <= GNSS.Constellation.GENERIC; iConstell ++)
             {
                 TAlmanac _Almanac = new TAlmanac();
                 _Almanac.lSatType = iConstell;
@@ -270,7 +270,10 @@ namespace GNSSStationCore
                     _Element.Constellation = lSatType;
                     _Element.DataLength = DataLength;
                     //calcud de l'heure a laquelle a ete generee l'almanac
-                    TranslateWeekToa(Data, SatId, ref _Element.DT);
+                    if (!TranslateWeekToa(Data, SatId, ref _Element.DT))
+                    {
+                        _Element.DT = DateTime.Now;
+                    }
                     // The satellite's position in LSatId is also its index in LElement.
                     int _Index = LSatId.IndexOf(SatId);
                     if (_Index >= 0)
