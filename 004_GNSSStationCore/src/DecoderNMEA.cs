@@ -24,7 +24,7 @@ namespace GNSSStationCore
 
             _NMEASettings = new NMEASettings(NMEAFileDescriptorIn, NMEAFileDescriptorOut);
             // When the descriptor files fail to load, no decoder is created, so a later Write
-            // would fail on the null decoder.
+            // consumes nothing.
             if (_NMEASettings.NMEASettingsStatus)
             {
                 _TDecodeNmea = new TDecodeNmea(DeviceName, _NMEASettings);
@@ -50,6 +50,10 @@ namespace GNSSStationCore
 
         public override ulong Write(byte[] byteArray, ulong length)
         {
+            if (_TDecodeNmea == null)
+            {
+                return 0;
+            }
             //check OutTrashDataEvent
             strBBuffer.Append(Encoding.ASCII.GetString(byteArray, 0, (int)length));
 
