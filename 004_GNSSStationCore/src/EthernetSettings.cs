@@ -57,9 +57,11 @@ namespace GNSSStationCore
       // null result, so callers must check for null.
       try
       {
-        var fs = IOService.OpenReadOnly(Record, false);
-        System.Xml.Serialization.XmlSerializer bf = new System.Xml.Serialization.XmlSerializer(typeof(EthernetSettings));
-        return (EthernetSettings)bf.Deserialize(fs);
+        using (var fs = IOService.OpenReadOnly(Record, false))
+        {
+          System.Xml.Serialization.XmlSerializer bf = new System.Xml.Serialization.XmlSerializer(typeof(EthernetSettings));
+          return (EthernetSettings)bf.Deserialize(fs);
+        }
       }
       catch (Exception) { }
       return null;
