@@ -399,11 +399,12 @@ namespace GNSSStationCore
         {
             PrepareEventCollection();
             var lsr = LStreamRouter.Cast<IStreamRouter>()
-                                   .Where(ISR => ISR.GetRouterType() == StreamType);
+                                   .Where(ISR => ISR.GetRouterType() == StreamType)
+                                   .ToList();
             if (lsr.Count() == 1)
             {
                 // The router is taken before Remove because it is removed from LStreamRouter
-                // below, and lsr is evaluated lazily.
+                // below; lsr is a snapshot taken before that.
                 IStreamRouter ISR = lsr.ElementAt(0);
                 lsr.ElementAt(0).Remove(Tag);
                 if (ISR.IsRouterOutless() && ISR.GetRouterType() == StreamRouter.TYPE.FIX)
@@ -413,8 +414,8 @@ namespace GNSSStationCore
                 }
             }
             BroadCastEventCollected();
-            // lsr is lazy, so after a FIX router has been removed this count is 0 and the method
-            // returns false even though the record was stopped.
+            // lsr is a snapshot, so this count still reflects the router found before a FIX
+            // router is removed.
             return lsr.Count() == 1;
         }
 
