@@ -332,14 +332,14 @@ namespace GNSSStationCore
                 {
                     if (Debug)
                     {
-                        // A null Decoders list here throws only when Debug is false.
+                        // A null Decoders list gives an empty string when Debug is false.
                         if ((Decoders == null) || (Decoders.Count == 0))
                         {
                             return "DEBUG";
                         }
                     }
                     string DTS = "";
-                    foreach (var item in Decoders)
+                    foreach (var item in Decoders ?? new List<Decoder.DECODER_TYPE>())
                     {
                         DTS += item + " ";
                     }
