@@ -98,6 +98,8 @@ namespace GNSSStationCore
        
         public bool AddRover(RoverStationIdentity RSI)
         {
+            if (!string.IsNullOrEmpty(RSI.FileReplay))
+                return AddReplay(RSI.FileReplay, RSI.Product, RSI.MainDecoders);
             return AddRover(RSI.RoverName, RSI.Product, RSI.MainSerial, RSI.MainDecoders, RSI.SecondserialSettings, RSI.SecondDecoders, RSI.Assistance, RSI.AssistanceName, RSI.AssistancePort); 
         }
         public bool AddRover(string RoverName, TeseoInfo Product, TSerialSettings MainserialSettings, List<Decoder.DECODER_TYPE> lMainSerialdecoders, TSerialSettings SecondserialSettings, List<Decoder.DECODER_TYPE> lSecondSerialdecoders, bool assistance = false, string GNSSBaseStationAssistanceName = "", TSerialSettings AssistanceSerialSettings = null)
@@ -130,7 +132,7 @@ namespace GNSSStationCore
                 }
                
                 // update assistance input if necessary/possible
-                if (assistance && GetAssistanceInformation(GNSSBaseStationAssistanceName) != null)
+                if (res && assistance && GetAssistanceInformation(GNSSBaseStationAssistanceName) != null)
                     GetAssistanceInterface(GNSSBaseStationAssistanceName).SubscribeAssistance(GNSSStationRovers[RoverName].GetInformation().AssistanceInput);
             }
             return res;
