@@ -177,7 +177,8 @@ namespace GNSSStationCore
 
         public virtual bool IsRTCTime(ref DateTime dt)
         {
-            RTCTime = true;
+            RtcTime = GSM.GetTrigger(DeviceName)?.RTCTime ?? new DateTime();
+            RTCTime = RtcTime != new DateTime();
             if (RTCTime)
             {            
                 dt = RtcTime;
@@ -648,6 +649,10 @@ namespace GNSSStationCore
             {
                 Product = ST_Product.product.TESEO2_STA8088;
             }
+            else if (IsLIV3F)
+            {
+                Product = ST_Product.product.TESEO3_LIV;
+            }
             else if (IsSTA8089)
             {
                 Product = ST_Product.product.TESEO3_STA8089;
@@ -655,10 +660,6 @@ namespace GNSSStationCore
             else if (IsSTA8090)
             {
                 Product = ST_Product.product.TESEO3_STA8090;
-            }
-            else if (IsLIV3F)
-            {
-                Product = ST_Product.product.TESEO3_LIV;
             }
             else if (IsSTA8100)
             {
@@ -790,10 +791,10 @@ namespace GNSSStationCore
             get {
                 // Checked in this order, so the first matching chip wins if several entries are
                 // present.
-                if (IsSTA8088) return Versions["STA8088"];
-                if (IsSTA8089) return Versions["STA8089"];
-                if (IsSTA8090) return Versions["STA8090"];
-                if (IsSTA8100) return Versions["STA8100"];
+                if (IsSTA8088) return TryGetVersion("STA8088");
+                if (IsSTA8089) return TryGetVersion("STA8089");
+                if (IsSTA8090) return TryGetVersion("STA8090");
+                if (IsSTA8100) return TryGetVersion("STA8100");
                 return null;
             }
         }
