@@ -206,13 +206,13 @@ namespace GNSSStationCore
 
 #region LogFile
         [NonSerialized]
-        private List<System.IO.FileStream> lstFileLogNmea;
+        private List<System.IO.FileStream> lstFileLogNmea = new List<System.IO.FileStream>();
         [NonSerialized]
-        private List<System.IO.FileStream> lstFileLogDebug;
+        private List<System.IO.FileStream> lstFileLogDebug = new List<System.IO.FileStream>();
         [NonSerialized]
         private List<System.IO.FileStream> lstFileLogFix = new List<System.IO.FileStream>();
         [NonSerialized]
-        private object lockLstFileLogNmea, lockLstFileLogDebug;
+        private object lockLstFileLogNmea = new object(), lockLstFileLogDebug = new object();
         [NonSerialized]
         private bool GenerateNACKReport;
 #endregion
@@ -628,7 +628,7 @@ namespace GNSSStationCore
             Seconds = objRet.nMsWaitFix / 1000;
             MiliSeconds = objRet.nMsWaitFix - (Seconds * 1000);
             log.SetInfo(" {0} elapsedTimerWaitFix ->  {1} ", DeviceName, TTFF_LastNoFix);
-            writeLogFileFixTest(Seconds + "." + MiliSeconds + "   % " + InstanceTTFF + " " + TTFF_LastNoFix);
+            writeLogFileFixTest(Seconds + "." + MiliSeconds.ToString("D3") + "   % " + InstanceTTFF + " " + TTFF_LastNoFix);
             ((System.Timers.Timer)(sender)).Stop();
             ((System.Timers.Timer)(sender)).Enabled = false;
             // Signalled last, after the log line and the counters are written, so the waiter sees
@@ -693,7 +693,7 @@ namespace GNSSStationCore
                     log.SetInfo(" {0} Teseo-Suite: PSTMTTFF use to compute fix ", DeviceName);
                 }
 
-                writeLogFileFixTest(Seconds + "." + MilliSeconds + "   % " + InstanceTTFF + "  " + TriggerCommand);
+                writeLogFileFixTest(Seconds + "." + MilliSeconds.ToString("D3") + "   % " + InstanceTTFF + "  " + TriggerCommand);
 
                 // I know sometimes when we have crap in the middle of the frame
                 // we can have a frame not working, so don't recalculate the failure number
