@@ -64,7 +64,10 @@ namespace GNSSStationCore
 				ServiceEvent(this, new StreamPortEvent(media(), cfg_strNameComIn, "Connection", "Cannot open port", false, GNSSStation.EventCategory.ERROR));
 				return (false);
 			}
-			ServiceEvent(this, new StreamPortEvent(media(), cfg_strNameComIn, "Connection", "port opened", true, GNSSStation.EventCategory.INFO));
+			if (result)
+				ServiceEvent(this, new StreamPortEvent(media(), cfg_strNameComIn, "Connection", "port opened", true, GNSSStation.EventCategory.INFO));
+			else
+				ServiceEvent(this, new StreamPortEvent(media(), cfg_strNameComIn, "Connection", "Cannot open port", false, GNSSStation.EventCategory.ERROR));
 			return (result);
 		}
 
