@@ -110,10 +110,10 @@ namespace GNSSStationCore
                 // contents, is written unchanged.
                 if (Command.StartsWith("$") && !Command.Contains("*") && Command.Length > 2)
                 {
-                    StringBuilder sb = new StringBuilder(Command);
-                    // Callers passing a trailing "\n", such as ColdStart, have it included in the
-                    // checksum input, and it stays before the "*".
-                    sb.Append(String.Format("*{0}\r\n", TDecodeNmea.calcCrc(Command.Substring(1))));
+                    StringBuilder sb = new StringBuilder(Command.TrimEnd('\r', '\n'));
+                    // Callers passing a trailing "\n", such as ColdStart, have it removed before
+                    // the checksum is computed and the "*" is appended.
+                    sb.Append(String.Format("*{0}\r\n", TDecodeNmea.calcCrc(Command.TrimEnd('\r', '\n').Substring(1))));
                     ISP.Write(sb.ToString());
                 }
                 else
