@@ -381,13 +381,17 @@ namespace GNSSStationCore
         protected Action<Object, StreamRouterEvent> StreamRouterEventHandler = null;
 
         private List <StreamPortEvent> lSPE = null;
+        private Object LockEvents = new object();
         /// <summary>
         /// Events arriving before the first PrepareEventCollection are dropped, because lSPE is
         /// still null.
         /// </summary>
         public void PortEvents(Object sender, StreamPortEvent evt)
         {
-            if (lSPE != null) lSPE.Add(evt);
+            lock (LockEvents)
+            {
+                if (lSPE != null) lSPE.Add(evt);
+            }
         }
 
         /// <summary>
@@ -397,7 +401,10 @@ namespace GNSSStationCore
         /// </summary>
         private void PrepareEventCollection()
         {
-            lSPE = new List<StreamPortEvent>();
+            lock (LockEvents)
+            {
+                lSPE = new List<StreamPortEvent>();
+            }
         }
         /// <summary>
         /// Must follow a PrepareEventCollection, or lSPE may be null. Events in categories other
@@ -405,7 +412,12 @@ namespace GNSSStationCore
         /// </summary>
         private void BroadCastEventCollected()
         {
-            var list_err = from StreamPortEvent in lSPE
+            List<StreamPortEvent> collected;
+            lock (LockEvents)
+            {
+                collected = new List<StreamPortEvent>(lSPE);
+            }
+            var list_err = from StreamPortEvent in collected
                            where StreamPortEvent.Category == GNSSStation.EventCategory.ERROR
                            select StreamPortEvent;
             if (list_err.Count() != 0)
@@ -414,7 +426,7 @@ namespace GNSSStationCore
                 sre.Add(list_err.ToList());
                 ServiceEvent(this, sre);
             }
-            var list_info = from StreamPortEvent in lSPE
+            var list_info = from StreamPortEvent in collected
                             where StreamPortEvent.Category == GNSSStation.EventCategory.INFO
                             select StreamPortEvent;
             if (list_info.Count() != 0)
