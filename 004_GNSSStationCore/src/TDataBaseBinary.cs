@@ -141,13 +141,14 @@ namespace GNSSStationCore
 			_Device = Device;
             try
             {
-				// A missing trigger pattern is logged and construction continues.
+				// A missing trigger pattern leaves an empty trigger list and construction continues.
 				_CompoundTrigger = _NMEASettings.GetCommandIdPattern(AppSettings.Settings.GNSS.NMEATrigger);
             }
 			catch (System.Collections.Generic.KeyNotFoundException KeyNFException)
             {
 				log.SetError(KeyNFException);
 			}
+			if (_CompoundTrigger == null) _CompoundTrigger = new List<UInt32>();
 			// The descriptor maps are filled before _DMultiplicity is handed to the low layer.
 			UpdateNMEADescriptor();
 			_TDataBaseLowLayer = new TDataBaseLowLayer("~DBTemp.tmp", Device, true, _DMultiplicity);
@@ -642,6 +643,8 @@ namespace GNSSStationCore
 				if (_DMultiplicity[CompoundID] >= 0)
 				{
 					Dictionary<string, List<string>> DRecords = GetSequenceIndex(SequenceIndex).GetRecordValues(CompoundID);
+					if (DRecords == null)
+						return null;
 					// Column 0 holds the labels, so the packet count must equal Columns.Count - 1.
 					// A different packet count forces a rebuild.
 					if (DRecords.Count != Table.Columns.Count - 1)
@@ -686,7 +689,7 @@ namespace GNSSStationCore
 					}
 					for (int Row = 0; Row < Table.Rows.Count; Row++)
 					{
-						if (error == false)
+						if (error == false && Row < LstVal.Count)
 						{
 							Table.Rows[Row][1] = LstVal[Row];
 							Table.Rows[Row][2] = UnitSI;			//Min
@@ -952,7 +955,7 @@ namespace GNSSStationCore
 				Int16 Row = 0;
 				foreach (string str in GSM.IRover(_Device).GetProductInterface().GetNmeaConfiguration().DNMEAListofNMEAIdAndParameterLabel()[CompoundID])
 				{
-					if (!error)
+					if (!error && Row < LstVal.Count)
 						Table.Rows.Add(new object[] { str, LstVal[Row], UnitSI, valueUnitSI, "" });
 					else
 						Table.Rows.Add(new object[] { str, "No value for this index", UnitSI, valueUnitSI, "" }); ;
