@@ -133,7 +133,7 @@ namespace GNSSStationCore
 				_LiveRecordingStream.Close();
 				_LiveRecordingStream = null;
 			}
-			if (_LiveRecordingFile != null)
+			if ((Recording == true) && (_LiveRecordingFile != null))
 			{
 				if (File.Exists(_LiveRecordingFile) == true)
 				{
@@ -270,10 +270,16 @@ namespace GNSSStationCore
             // on se place en tete de fichier, NextIndexToLoad est remis à 0
             if (ReadDBFile(_LiveRecordingFile) == true)
             {
+                MaxRecord = 0;
                 try
                 {
                     while (ReadDBFileRecord() != null)
                     {
+                        if (((BackgroundWorker)sender).CancellationPending)
+                        {
+                            e.Cancel = true;
+                            break;
+                        }
                         MaxRecord++;
 
                         if ((MaxRecord % 200) == 0)
@@ -453,6 +459,16 @@ namespace GNSSStationCore
                     return CacheInUse()[UID];
                 }
 
+			}
+			short flushingIndex = CACHE_INDEX_FLUSHING;
+			if (flushingIndex != -1)
+			{
+				lock (LO[flushingIndex])
+				{
+					Dictionary<UInt64, TDBbinSequenceRecord> flushingCache = (flushingIndex == (short)CACHE_ID.CACHE0) ? UID_IN_CACHE0 : UID_IN_CACHE1;
+					if (flushingCache.ContainsKey(UID))
+						return flushingCache[UID];
+				}
 			}
 			// pas dans les cache de ecriture
 			return GetRecordCacheRead(UID);
@@ -762,7 +778,11 @@ namespace GNSSStationCore
                     _serializer.Serialize(_LiveRecordingStream, TDSQR);
 
                 }
-                cacheToFlush.Clear();
+                _LiveRecordingStream.Flush();
+                lock (LO[CACHE_INDEX_FLUSHING])
+                {
+                    cacheToFlush.Clear();
+                }
             }
             catch (Exception ex)
             {
