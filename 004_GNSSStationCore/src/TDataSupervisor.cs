@@ -1237,14 +1237,10 @@ namespace GNSSStationCore
             TDbinRecord rec = _TDB.GetRecordSequence(Compound, SequenceIndex);
             if (rec != null)
             {
-                foreach (string index in rec.GetKeyString())
+                // The factory itself walks every key of rec, so it is run once per reply.
+                foreach (DataLogging dl in DataLogging.DataLoggingFacotry(rec))
                 {
-                    // The factory itself walks every key of rec, so running it inside this loop
-                    // adds each entry once per key.
-                    foreach (DataLogging dl in DataLogging.DataLoggingFacotry(rec))
-                    {
-                        LogRecords.Add(dl);
-                    }
+                    LogRecords.Add(dl);
                 }
                 TSConsole.WriteLine("Entries {0}/{1}", LogRecords.Count(), DLS.used_entries);
                 if (DLS.used_entries == (uint)LogRecords.Count())
@@ -1461,6 +1457,7 @@ namespace GNSSStationCore
                 DevArg.data = Int32.Parse(_TDB.RecordValue(SequenceIndex, Compound, "Nom", "value")).ToString("X4");
 
                 TSConsole.WriteLine("DataSupervisor; Response to SW cfg param 0x2A 0xFA: {0},{1}", DevArg.CDBId, DevArg.data);
+                IMD.GetProduct().InsertData(MD_Product.REQUEST_TYPE.CDBID, DevArg);
             }
             catch (Exception e)
             {
@@ -2576,7 +2573,7 @@ namespace GNSSStationCore
                     _DSatInfo[_ISat].Saty = Double.Parse(_TDB.RecordValue(SequenceIndex, Compound, _IRecord, "Saty"), CultureInfo.InvariantCulture);
                     _DSatInfo[_ISat].IsSaty = true;
                     _DSatInfo[_ISat].Satz = Double.Parse(_TDB.RecordValue(SequenceIndex, Compound, _IRecord, "Satz"), CultureInfo.InvariantCulture);
-                    _DSatInfo[_ISat].IsSaty = true;
+                    _DSatInfo[_ISat].IsSatz = true;
                 }
             }
             catch (Exception e) { log.SetError(e); }
