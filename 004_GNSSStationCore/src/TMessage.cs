@@ -75,7 +75,7 @@ namespace GNSSStationCore
             TMessage objMessage = new TMessage()
             {
                 MessageId = (string)strMessageId.Clone(),
-                Message = (string)strMessage.Clone(),
+                Message = (string)strMessage?.Clone(),
                 CompoundID = CompoundID,
                 LstFields = new List<string>(LstFields)
             };
