@@ -543,7 +543,7 @@ namespace GNSSStationCore
                 copy.LAccuracy = new List<string>(LAccuracy);
                 copy.LSpeed = new List<string>(LSpeed);
                 copy.LTime = new List<string>(LTime);
-                copy.PVT = (PVTInfo)PVT.Clone();
+                copy.PVT = PVT == null ? null : (PVTInfo)PVT.Clone();
             }
             return copy;
         }
