@@ -375,7 +375,7 @@ namespace GNSSStationCore
 				}
 
 				// Put message into datastream.
-				Streamout(c, (ulong)bytes);
+				Streamout(c, (ulong)iDataInBuffer);
 
 				AttemptClose = false;
 			}
