@@ -29,10 +29,10 @@ namespace GNSSStationCore
                            bool DTRIn)
     {
       strNameCom = strNameComIn;
-      strBaudRate = strBaudRateIn;
-      strDataBits = strDataBitsIn;
-      strParity = strParityIn;
-      strStopBits = strStopBitsIn;
+      StrBaudRate = strBaudRateIn;
+      StrDataBits = strDataBitsIn;
+      StrParity = strParityIn;
+      StrStopBits = strStopBitsIn;
       strReadTimeout = strReadTimeoutIn;
 
       bDTR = DTRIn;
