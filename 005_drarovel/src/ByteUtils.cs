@@ -32,8 +32,8 @@ namespace drarovel
 
             int mask = 1 << index;
 
-            // For index 31 the arithmetic shift of a negative value returns -1, not 1.
-            return (value & mask) >> index;
+            // The shift is done unsigned so that index 31 of a negative value returns 1.
+            return (int)((uint)(value & mask) >> index);
         }
 
         /// <summary>
