@@ -372,6 +372,7 @@ namespace drarovel.Diagnosis
             catch (Exception e)
             {
                 log.SetError(e);
+                throw;
             }
         }
 
