@@ -299,9 +299,9 @@ namespace drarovel.Diagnosis.Report
                     GyroX   = _AxesNames[ID669.SGyroX + 3];
                     GyroY   = _AxesNames[ID669.SGyroY + 3];
                     GyroZ   = _AxesNames[ID669.SGyroZ + 3];
-                    GyroXDir = _DirectionsGyro[Math.Abs(ID669.SGyroX) - 1][(ID669.SGyroX < 0) ? 1 : 0];
-                    GyroYDir = _DirectionsGyro[Math.Abs(ID669.SGyroY) - 1][(ID669.SGyroY < 0) ? 1 : 0];
-                    GyroZDir = _DirectionsGyro[Math.Abs(ID669.SGyroZ) - 1][(ID669.SGyroZ < 0) ? 1 : 0];
+                    GyroXDir = (ID669.SGyroX == 0) ? _AxesNames[3] : _DirectionsGyro[Math.Abs(ID669.SGyroX) - 1][(ID669.SGyroX < 0) ? 1 : 0];
+                    GyroYDir = (ID669.SGyroY == 0) ? _AxesNames[3] : _DirectionsGyro[Math.Abs(ID669.SGyroY) - 1][(ID669.SGyroY < 0) ? 1 : 0];
+                    GyroZDir = (ID669.SGyroZ == 0) ? _AxesNames[3] : _DirectionsGyro[Math.Abs(ID669.SGyroZ) - 1][(ID669.SGyroZ < 0) ? 1 : 0];
                 }
             }
         }
@@ -333,9 +333,9 @@ namespace drarovel.Diagnosis.Report
                 AccX   = _AxesNames[ID669.SAccX + 3];
                 AccY   = _AxesNames[ID669.SAccY + 3];
                 AccZ   = _AxesNames[ID669.SAccZ + 3];
-                AccXDir = _DirectionsAcc[Math.Abs(ID669.SAccX) - 1][(ID669.SAccX < 0) ? 1 : 0];
-                AccYDir = _DirectionsAcc[Math.Abs(ID669.SAccY) - 1][(ID669.SAccY < 0) ? 1 : 0];
-                AccZDir = _DirectionsAcc[Math.Abs(ID669.SAccZ) - 1][(ID669.SAccZ < 0) ? 1 : 0];
+                AccXDir = (ID669.SAccX == 0) ? _AxesNames[3] : _DirectionsAcc[Math.Abs(ID669.SAccX) - 1][(ID669.SAccX < 0) ? 1 : 0];
+                AccYDir = (ID669.SAccY == 0) ? _AxesNames[3] : _DirectionsAcc[Math.Abs(ID669.SAccY) - 1][(ID669.SAccY < 0) ? 1 : 0];
+                AccZDir = (ID669.SAccZ == 0) ? _AxesNames[3] : _DirectionsAcc[Math.Abs(ID669.SAccZ) - 1][(ID669.SAccZ < 0) ? 1 : 0];
 
                 // Gyro axes are derived from the accelerometer ones only when the IMU type has
                 // capabilities. With type None, they come from the configured gyro fields instead.
