@@ -62,7 +62,7 @@ namespace drarovel.Diagnosis.Report
             {
                 double delta;
                 // Check on the time tick, beware of overflow
-                if (TimeStamp > LastTimeStamp)
+                if (TimeStamp >= LastTimeStamp)
                     delta = (TimeStamp - LastTimeStamp) / 1023000.0;
                 else
                     delta = (TimeStamp + (0xFFFFFFFF - LastTimeStamp)) / 1023000.0;
