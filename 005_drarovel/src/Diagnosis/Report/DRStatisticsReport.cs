@@ -197,9 +197,8 @@ namespace drarovel.Diagnosis.Report
 		public string OdoRRWCSV { get { return ToCSVInTemplate(OdoRRW, ODO_CSV_HEADER); } }
 
 		/// <summary>
-		/// Adds the header line only for indexes listed by BuildGraphTitle. DRSendMessageTS must
-		/// contain the index, or the indexer throws KeyNotFoundException; the drmsg properties
-		/// return an empty list instead.
+		/// Adds the header line only for indexes listed by BuildGraphTitle. When DRSendMessageTS
+		/// lacks the index, no rows are written, as the drmsg properties return an empty list.
 		/// </summary>
 		private string ToCSVInTemplate(int DRSEND_MSG_INDEX)
 		{
@@ -212,7 +211,7 @@ namespace drarovel.Diagnosis.Report
 			}
 
 			var i = 0;
-			foreach (var item in this.DRSendMessageTS[DRSEND_MSG_INDEX].DeltaList)
+			foreach (var item in (this.DRSendMessageTS.ContainsKey(DRSEND_MSG_INDEX) ? this.DRSendMessageTS[DRSEND_MSG_INDEX].DeltaList : new List<double>()))
 			{
 				// Each row is the sample index and the time between two consecutive samples, with
 				// invariant formatting so decimals always use a dot.
