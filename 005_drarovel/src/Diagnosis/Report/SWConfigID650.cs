@@ -42,14 +42,14 @@ namespace drarovel.Diagnosis.Report
             double resolution = this["DWSSpeedResolution"];
 
             // Converts a raw speed reading with the configured resolution. With resolution 100 and
-            // raw 500: unit 0 gives 5, unit 1 gives 500*100/36000/1000 ≈ 0.00139, unit 2 gives
+            // raw 500: unit 0 gives 5, unit 1 gives 500*100/36000 ≈ 1.39, unit 2 gives
             // 500*100/10000/60 ≈ 0.0833. Unit 3 returns the raw value unchanged.
             switch (this["DWSSpeedUnit"])
             {
                 case 0:
                     return (raw * resolution / 10000);
                 case 1:
-                    return (raw * resolution / 36000 / 1000);
+                    return (raw * resolution / 36000);
                 case 2:
                     return (raw * resolution / 10000 / 60);
                 default:
