@@ -13,15 +13,14 @@ namespace drarovel.Diagnosis.Report
         }
 
         /// <summary>
-        /// Both odometer GPIO fields lie inside the top byte, and the odometer alternate function
-        /// reads the same bits 24-29 as the reverse gear GPIO selection, so the two always show the
-        /// same value.
+        /// The odometer GPIO fields mirror the reverse gear ones one byte lower: the odometer
+        /// alternate function reads bits 22-23 and the odometer GPIO selection reads bits 16-21.
         /// </summary>
         public override void InitializeIndexDictionary()
         {
             IndexDictionary.Add("ReverseGearGPIOAlternateFunction", new SWConfigBitDescriptor(30, 2));
             IndexDictionary.Add("ReverseGearGPIOselection", new SWConfigBitDescriptor(24, 6));
-            IndexDictionary.Add("OdometerGPIOAlternateFunction", new SWConfigBitDescriptor(24, 6));
+            IndexDictionary.Add("OdometerGPIOAlternateFunction", new SWConfigBitDescriptor(22, 2));
             IndexDictionary.Add("OdometerGPIOselection", new SWConfigBitDescriptor(16, 6));
             
             // An 11-bit coefficient in bits 5-15, sitting just above the five single-bit enable
