@@ -24,7 +24,7 @@ namespace drarovel.Diagnosis.Report
             IndexDictionary.Add("DRCANlog", new SWConfigBitDescriptor(31));
             IndexDictionary.Add("3DAcclog", new SWConfigBitDescriptor(30));
             IndexDictionary.Add("3DGyrolog", new SWConfigBitDescriptor(29));
-            IndexDictionary.Add("CANbuffersize", new SWConfigBitDescriptor(12, 12));
+            IndexDictionary.Add("CANbuffersize", new SWConfigBitDescriptor(13, 12));
             IndexDictionary.Add("SENSbuffersize", new SWConfigBitDescriptor(1, 12));
             IndexDictionary.Add("SENSEn", new SWConfigBitDescriptor(0));
         }
