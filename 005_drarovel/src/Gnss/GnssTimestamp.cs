@@ -132,7 +132,7 @@ namespace drarovel.Gnss
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ((_value.Hour * 60 + _value.Minute) * 60 + _value.Second) * 1000 + _value.Millisecond;
         }
 
         public System.DateTime ToDateTime()
