@@ -425,7 +425,7 @@ namespace drarovel.KML
 
 			// Every fix uses the start style map of its scheme. The scheme must be 0..11, because
 			// only those style ids exist in the document.
-			placemark.StyleUrl = new Uri("STYLE_GNSS_START_" + feed.colorscheme.ToString(), UriKind.Relative);
+			placemark.StyleUrl = new Uri("#STYLE_GNSS_START_" + feed.colorscheme.ToString(), UriKind.Relative);
 
 			placemark.Name = feed.id;
 
