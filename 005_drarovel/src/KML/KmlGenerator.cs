@@ -344,12 +344,13 @@ namespace drarovel.KML
                     }
 
                     // The combined file is named after the first capture in the folder.
-                    if (!_SplitKML)
+                    if (!_SplitKML && _KmlDoc != null)
                         WriteKml(ItemDictionary[0]);
 
                     // Clearing _KmlDoc forces InitializeKMLFile to create a new document for the
                     // next folder group.
-                    _KmlDoc.ClearStyles();
+                    if (_KmlDoc != null)
+                        _KmlDoc.ClearStyles();
                     _KmlDoc = null;
                 }
 
@@ -529,6 +530,8 @@ namespace drarovel.KML
 					{
 						_KmlDoc = new SharpKml.Dom.Document();
 						_KmlFile = new SharpKml.Dom.Kml();
+						InitStyleGNSS_DONE = false;
+						InitStyleDR_DONE = false;
 					}
 					// When the split option is activated
 					// the document takes the root folder name
@@ -635,10 +638,9 @@ namespace drarovel.KML
 					GnssFolder.AddFeature(place);
 			}
 
-			// Styles are added once per generator instance, not once per document. The flag is
-			// never reset, so documents created later for other folder groups or in split mode do
-			// not get these styles again.
-			if (ColorSchemeIndex == 0 && !InitStyleGNSS_DONE)
+			// Styles are added once per document. The flag is reset whenever a new document is
+			// created.
+			if (!InitStyleGNSS_DONE)
 			{
                 InitStyleGNSS_DONE = true;
                 PlacemarkGNSS.AddStylesToKml(_KmlDoc);
@@ -699,7 +701,7 @@ namespace drarovel.KML
 					DRFolder.AddFeature(place);
 			}
 
-			if (ColorSchemeIndex == 0 && !InitStyleDR_DONE)
+			if (!InitStyleDR_DONE)
 			{
                 InitStyleDR_DONE = true;
                 PlacemarkDR.AddStylesToKml(_KmlDoc);
