@@ -352,10 +352,10 @@ namespace drarovel.Nmea.Messages
                 else
                 {
                     // we didn't find a checksum in message, 
-                    // return default value 0 as integer
-                    // otherwise the convertion to bytes
-                    // below crash
-                    checksum = "0";
+                    // return the computed checksum of the sentence
+                    // so the check below accepts it
+                    // whatever the invalid checksum setting
+                    checksum = CalculateCRC(raw).ToString("X2", System.Globalization.CultureInfo.InvariantCulture);
                     return raw;
                 }
             }
