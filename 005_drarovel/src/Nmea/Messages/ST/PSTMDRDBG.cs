@@ -30,7 +30,7 @@ namespace drarovel.Nmea.Messages.ST
 		}
 
 		/// <summary>
-		/// Stays at its default, STATE_ESTIMATION, when parsing fails before this field is set.
+		/// Set to INVALID when parsing fails.
 		/// </summary>
 		public virtual IdentifierMessage Message { get; protected set; }
 
@@ -116,8 +116,8 @@ namespace drarovel.Nmea.Messages.ST
 			try
 			{
 				DataType = ParserUtils.ParseInt(pieces[(int)PARAMETER_ID.DATA_TYPE]);
-				// Only "S" and "M" are mapped. Any other text throws, is swallowed, and leaves
-				// Message at STATE_ESTIMATION.
+				// Only "S" and "M" are mapped. Any other text throws, and the catch below marks
+				// Message as INVALID.
 				Message = DIdentifierMessage[pieces[(int)PARAMETER_ID.MESSAGE_TYPE]];
 				Module = DIdentifierModule[ParserUtils.ParseInt(pieces[(int)PARAMETER_ID.MODULE])];
 				// Everything from DATA1 onward goes into Parameters, however many fields follow.
@@ -127,6 +127,8 @@ namespace drarovel.Nmea.Messages.ST
 			}
 			catch (Exception)
 			{
+				Message = IdentifierMessage.INVALID;
+				Parameters = new List<String>();
 			}
 		}
 
@@ -136,7 +138,7 @@ namespace drarovel.Nmea.Messages.ST
 		/// <returns>The message's elements.</returns>
 		public override object[] GetParameters()
 		{
-			// Parameters stays null if parsing failed before it was assigned, so this would then
+			// Parameters stays null if Parse was never called, so this would then
 			// throw.
 			var l = new List<Object>(4 + Parameters.Count) { Module, Message, DataType };
 			l.AddRange(Parameters);
