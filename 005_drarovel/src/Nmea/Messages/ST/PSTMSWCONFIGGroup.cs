@@ -81,19 +81,29 @@ namespace drarovel.Nmea.Messages.ST
                 throw new ArgumentOutOfRangeException("index", "index is out of range");
             }
 
-            // Walks frames in the order they were added, treating all data fields as one
-            // continuous byte sequence. For example, with frame lengths 10 and 10, index 13 is
-            // byte 3 of the second frame.
-            while ( !(found)  && frameIndex < this.Frames.Count)
+            // Walks the current sequence's frames in message-number order, treating all data
+            // fields as one continuous byte sequence. For example, with frame lengths 10 and 10,
+            // index 13 is byte 3 of the second frame.
+            var numbers = new List<int>(FrameCount.Keys);
+            while ( !(found)  && frameIndex < numbers.Count)
             {
-                if (index < this.Frames[frameIndex].Data.Count)
+                int j = this.Frames.Count - 1;
+                while (j >= 0 && ((int)this.Frames[j].MessageNumber != numbers[frameIndex] || (int)this.Frames[j].MessageCount != MaxIndex))
                 {
-                    returnVal = this.Frames[frameIndex].Data[index];
+                    j--;
+                }
+                if (j < 0)
+                {
+                    break;
+                }
+                if (index < this.Frames[j].Data.Count)
+                {
+                    returnVal = this.Frames[j].Data[index];
                     found = true;
                 }
                 else
                 {
-                    index -= this.Frames[frameIndex].Data.Count;
+                    index -= this.Frames[j].Data.Count;
                 }
                 frameIndex++;
             }
