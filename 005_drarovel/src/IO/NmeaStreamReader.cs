@@ -11,7 +11,7 @@ namespace drarovel.IO
 	/// Class for utility Read operation on a stream containing NMEA data.
 	/// Have an EndOfStream property.
 	/// </summary>
-	public class NmeaStreamReader
+	public class NmeaStreamReader : IDisposable
 	{
 		/// <summary>
 		/// Create an instance of Nmea Stream Reader
@@ -106,6 +106,11 @@ namespace drarovel.IO
 			// Trimming removes the trailing "\r\n", and returns "" at end of stream when nothing
 			// was read.
 			return s.ToString().Trim();
+		}
+
+		public void Dispose()
+		{
+			_File.Dispose();
 		}
 
 	}

@@ -89,6 +89,7 @@ namespace drarovel.Nmea
         }
         public void InitParser(string filepath)
         {
+            _Stream?.Dispose();
             _Stream = new NmeaStreamReader(filepath);
             _Log = new NmeaLog();
             // Only this method rewinds: it opens the file anew and starts an empty log.
@@ -232,6 +233,8 @@ namespace drarovel.Nmea
                     _ParserTask.Dispose();
                     _ParserTask = null;
                 }
+                _Stream?.Dispose();
+                _Stream = null;
             }
         }
         #endregion
