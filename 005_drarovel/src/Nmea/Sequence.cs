@@ -261,9 +261,8 @@ namespace drarovel.Nmea {
 
         public SharpKml.Dom.Timestamp GetKmlTimestamp()
         {
-            // Fills a missing date with a default GnssDate, changing the Date property, so
-            // IsDateValid becomes true afterwards.
-            if (Date == null) Date = new GnssDate();
+            // A missing date is filled with a default GnssDate by GetDateTime, without changing
+            // the Date property.
             return new SharpKml.Dom.Timestamp
             {
                 When = GetDateTime()
@@ -342,8 +341,8 @@ namespace drarovel.Nmea {
         public DateTime GetDateTime()
         {
 			// Timestamp is not defaulted, so a sequence without a timestamp throws here.
-			if(Date == null) Date = new GnssDate();
-            return new DateTime(Date.Year, Date.Month, Date.Day,
+			GnssDate date = Date ?? new GnssDate();
+            return new DateTime(date.Year, date.Month, date.Day,
                                 Timestamp.Hour, Timestamp.Minute, Timestamp.Second, Timestamp.Millisecond,
                                 DateTimeKind.Utc);
         }
