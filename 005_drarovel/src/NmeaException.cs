@@ -152,6 +152,8 @@ namespace drarovel
 		protected NmeaException(SerializationInfo info, StreamingContext context) : 
 			base (info, context)
 		{
+			Code = (ErrorCode)info.GetValue("Code", typeof(ErrorCode));
+			NmeaData = (object[])info.GetValue("NmeaData", typeof(object[]));
 		}
 		#endregion
 
