@@ -663,7 +663,7 @@ namespace drarovel.Utils
                 {
                     GSA gsa = grp[i].As<GSA>();
 
-                    for (int j = 0x00; j <gsa.SatPRNs.Count() ; j++)
+                    for (int j = 0x00; j < Math.Min(gsa.SatPRNs.Count(), 1) ; j++)
                     {
                         nmea_version = gsa.NMEA_version;
                         if (gsa.NMEA_version == NMEAStandard.VERSION.VER_410)
