@@ -126,8 +126,8 @@ namespace drarovel.Utils
                     var deltaPressure = instantPression.Value - refPression.Value;
                     var A = deltaAltitude / deltaPressure;
                     // 100 kPa lies between 101.3 at 0 m and 99.5 at 152 m, giving
-                    // (100-99.5)*(152/1.8)+152, about 194 m.
-                    return (PressureInKPa - refPression.Value) * A + refPression.Key;
+                    // 152-(100-99.5)*(152/1.8), about 110 m.
+                    return refPression.Key - (PressureInKPa - refPression.Value) * A;
                 }
                 instantPression = refPression;
             }
