@@ -609,9 +609,9 @@ namespace drarovel.Utils
 
         /// <summary>
         /// Takes its arguments as lon1, lon2, lat1, lat2 in that order. The longitude difference is
-        /// scaled by 1 / cos(lat1), and the root of the sum of squares is divided by 100. A pure
-        /// 0.001° latitude difference gives 57.2958 * 0.001 / M_TO_LAT ≈ 6370, so the result is ≈
-        /// 63.7. Identical points give 0.
+        /// scaled by cos(lat1), and the result is the root of the sum of squares in metres. A pure
+        /// 0.001° latitude difference gives 0.001 / M_TO_LAT, so the result is ≈
+        /// 111.2. Identical points give 0.
         /// </summary>
         public static double LatLonDistanceDiff(double lon1, double lon2, double lat1, double lat2)
         {
@@ -621,12 +621,12 @@ namespace drarovel.Utils
 	        double localRes = 0.0;
 
 	        if (lat1 - lat2 != 0)
-	            dif_lat = (180.0/PI)*(lat1-lat2)/M_TO_LAT;
+	            dif_lat = (lat1-lat2)/M_TO_LAT;
 	        else
 	            dif_lat = 0;
 
 	        if (lon2 - lon1 != 0)
-	            dif_lon = (180.0/PI)*(lon2-lon1)/M_TO_LAT/Math.Cos(lat1*DEG2RAD);
+	            dif_lon = (lon2-lon1)/M_TO_LAT*Math.Cos(lat1*DEG2RAD);
 	        else
 	            dif_lon = 0;
 
@@ -637,7 +637,7 @@ namespace drarovel.Utils
 
 	            localRes = Math.Sqrt(x + y);
 	        }
-	        return localRes/100;
+	        return localRes;
         }
 
         /// <summary>
