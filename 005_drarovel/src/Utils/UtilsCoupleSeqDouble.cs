@@ -117,8 +117,8 @@ namespace drarovel.Utils
             return ListSeqs;
         }
         /// <summary>
-        /// Percentage is taken against the largest id, not the sample count, so missing ids lower
-        /// the result; ids 0..9 all present with 3 above the limit give 100/9*3, about 33.3.
+        /// Percentage is taken against the id range 0..largest id, not the sample count, so missing
+        /// ids lower the result; ids 0..9 all present with 3 above the limit give 30.
         /// </summary>
         public double MathHistoSupPercent(double limit)  {
             int countTrue = 0;
@@ -128,8 +128,8 @@ namespace drarovel.Utils
                     countTrue++;
                 }
             }
-            if (SMax > 0)
-                Percent = (100.0 / SMax * countTrue);
+            if (SMax >= 0)
+                Percent = (100.0 / (SMax + 1) * countTrue);
             return Percent;
         }
         /// <summary>
