@@ -35,11 +35,11 @@ namespace drarovel.Utils
             return UtilCSDtoHTML.ToLegend(this);
         }
 		/// <summary>
-		/// Ids run from 0 up to SMax exclusive, so the largest id itself is never compared; ids
+		/// Ids run from 0 up to SMax inclusive, so the largest id itself is compared; ids
 		/// missing from either series are skipped. Calling twice appends a second copy.
 		/// </summary>
 		public void BuildResiduals() {
-			for (int seq = 0; seq != SMax ;seq++) {
+			for (int seq = 0; seq <= SMax ;seq++) {
 				var v1 = Serie1.Val(seq);
 				var v2 = Serie2.Val(seq);
 				if (!double.IsNaN(v1) && !double.IsNaN(v2)) {
