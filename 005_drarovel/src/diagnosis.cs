@@ -42,7 +42,7 @@ namespace drarovel
 
             log.SetInfo("map generation : {0}", Map.ToString());
             log.SetInfo("map provider : {0}", Mp.ToString());
-            log.SetInfo("map key : {0}", MapKey);
+            log.SetInfo("map key : {0}", String.IsNullOrEmpty(MapKey) ? "" : "***");
 
             try
             {
@@ -114,7 +114,8 @@ namespace drarovel
 
                 log.SetError(ex);
                 // The error is reported as an ERROR event rather than rethrown.
-                progress(new Diagnosis.DiagnosisGenerator.DiagEvent() { type = Diagnosis.DiagnosisGenerator.DiagnosisDashBoard.ERROR });
+                var handler = progress;
+                if (handler != null) handler(new Diagnosis.DiagnosisGenerator.DiagEvent() { type = Diagnosis.DiagnosisGenerator.DiagnosisDashBoard.ERROR });
 
 
 
@@ -124,7 +125,7 @@ namespace drarovel
             // and then ABORTED.
             if (canceltoken.IsCancellationRequested)
             {
-                progress(new Diagnosis.DiagnosisGenerator.DiagEvent() { type = Diagnosis.DiagnosisGenerator.DiagnosisDashBoard.ABORTED });
+                progress?.Invoke(new Diagnosis.DiagnosisGenerator.DiagEvent() { type = Diagnosis.DiagnosisGenerator.DiagnosisDashBoard.ABORTED });
             }
         }
     }
