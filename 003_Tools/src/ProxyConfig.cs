@@ -80,10 +80,10 @@ namespace Tools
                     break;
                 case ProxyType.SYSTEM_PROXY:
                     proxyObj = WebRequest.GetSystemWebProxy();// Ie Default Proxy Object
-                    // With a URI, the system proxy is resolved to that URI's concrete proxy and
-                    // wrapped in a WebProxy that bypasses local addresses and has an empty bypass
-                    // list.
-                    if (uri != null && uri != "")
+                    // With a URI that the system proxy does not bypass, the system proxy is resolved
+                    // to that URI's concrete proxy and wrapped in a WebProxy that bypasses local
+                    // addresses and has an empty bypass list.
+                    if (uri != null && uri != "" && !proxyObj.IsBypassed(new Uri(uri)))
                         proxyObj = new WebProxy(proxyObj.GetProxy(new Uri(uri)), true, new string[0]);
                     // Without explicit credentials, the logged-on user's credentials are used.
                     if (UseCredentials)
