@@ -369,7 +369,6 @@ namespace MenuLib
                             ForwardModified();
                             return true;
                         case TYPE.UNSIGNED:
-                            ForwardModified();
                             if (SValue.Trim().StartsWith("0x"))
                             {
                                 if (this.Value != UInt64.Parse(SValue.Trim().Replace("0x", ""), System.Globalization.NumberStyles.HexNumber))
@@ -389,6 +388,7 @@ namespace MenuLib
 
                                 this.Value = UInt64.Parse(SValue, System.Globalization.NumberStyles.AllowCurrencySymbol);
                             }
+                            ForwardModified();
                             return true;
                         default:
                             return false;
@@ -611,7 +611,7 @@ namespace MenuLib
             if (IsEnum)
             {
                 UInt64 foundindex;
-                if (ElemProperties.Enumeration.GetIndexOfValue(out foundindex, this.Value, this.AtomicElement.DME.Properties.SetOfValues))
+                if (ElemProperties.Enumeration.GetIndexOfValue(out foundindex, (this.type == TYPE.SIGNED) ? (UInt64)this.SignedValue : this.Value, this.AtomicElement.DME.Properties.SetOfValues))
                 {
                     index = foundindex;
                 }
@@ -700,7 +700,7 @@ namespace MenuLib
                             }
                             else
                             {
-                                if (ElemProperties.Enumeration.GetIndexOfValue(out index, (UInt64)AtomicElement.DME.Properties.Value, AtomicElement.DME.Properties.SetOfValues))
+                                if (ElemProperties.Enumeration.GetIndexOfValue(out index, Convert.ToUInt64(AtomicElement.DME.Properties.Value), AtomicElement.DME.Properties.SetOfValues))
                                 {
                                     if (!IMenuModel.GetTags().ContainsKey(AtomicElement.MenuTag[(int)index]))
                                     {
@@ -795,7 +795,7 @@ namespace MenuLib
                             else
                             {
 
-                                if (ElemProperties.Enumeration.GetIndexOfValue(out index, (UInt64)AtomicElement.DME.Properties.Value, AtomicElement.DME.Properties.SetOfValues))
+                                if (ElemProperties.Enumeration.GetIndexOfValue(out index, Convert.ToUInt64(AtomicElement.DME.Properties.Value), AtomicElement.DME.Properties.SetOfValues))
                                 {
                                     if (!IMenuModel.GetTags().ContainsKey(AtomicElement.MenuTag[(int)index]))
                                     {
