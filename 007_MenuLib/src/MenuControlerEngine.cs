@@ -655,7 +655,7 @@ namespace MenuLib
                                     {
                                         ulong itmp = 0;
                                         if ((atomic.DME.Properties.SetOfValues != null) && (atomic.DME.Properties.SetOfValues.Count > 0) &&
-                                            (ulong.TryParse(LtmpLvl1[0].Trim(), out itmp)) && (itmp == (ulong)atomic.DME.Properties.Value))
+                                            (ulong.TryParse(LtmpLvl1[0].Trim(), out itmp)) && (itmp == Convert.ToDecimal(atomic.DME.Properties.Value)))
                                         {
                                             m_action_required_executed = true;
                                         }
