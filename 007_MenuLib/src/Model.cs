@@ -187,6 +187,7 @@ namespace MenuLib
                     return false;
                 }
                 DicoMenu.Add(mw.TAG, mw);
+                DicoMenuTag.Add(mw.TAG, new MenuTag(mw.TAG));
                 return ModelTools.SerializeMenu(System.IO.Path.Combine(PathMenu, mw.TAG.Replace("_TAG", "").Replace("!", "")), mw);
             }
             catch (Exception)
