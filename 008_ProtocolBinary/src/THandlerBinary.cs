@@ -101,7 +101,7 @@ namespace ProtocolBinary {
             // Continue to next state if there is no data available
             switch (_StateMachine) { // May have changed in Preamble
               case STATE_MACHINE.STALLED:
-                loop = false;
+                loop = _buffer.Count() >= (int)MSG_LEN.FRAME_SIZE_MIN - 1;
                 break;
 
               case STATE_MACHINE.PAYLOAD:
@@ -198,6 +198,7 @@ namespace ProtocolBinary {
 
       // Change state
       if (PayloadLength == 0) {
+        PayLoad = new byte[0];
         _StateMachine = STATE_MACHINE.CHECKSUM;
       }
       else {
@@ -298,12 +299,11 @@ namespace ProtocolBinary {
     }
 
     public void sendData(byte byteArrayIn) {
-      buffer.Enqueue(byteArrayIn);
-
       // Critical section on Queue
       bool acquiredLock = false;
       try {
         Monitor.Enter(QueueLock, ref acquiredLock);
+        buffer.Enqueue(byteArrayIn);
         Decode(this.buffer);
       }
       finally {
@@ -313,16 +313,16 @@ namespace ProtocolBinary {
     }
 
     public void sendData(byte[] byteArrayIn) {
-      // Loads the Queue
-      int n;
-      for (n = 0; n < byteArrayIn.Length; n++) {
-        buffer.Enqueue(byteArrayIn[n]);
-      }
-
       // Critical section on Queue
       bool acquiredLock = false;
       try {
         Monitor.Enter(QueueLock, ref acquiredLock);
+        // Loads the Queue
+        int n;
+        for (n = 0; n < byteArrayIn.Length; n++) {
+          buffer.Enqueue(byteArrayIn[n]);
+        }
+
         // Decoding runs under QueueLock, so only one caller at a time advances the state machine.
         Decode(this.buffer);
       }
