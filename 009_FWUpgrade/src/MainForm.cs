@@ -73,6 +73,8 @@ namespace FWUpgrade
 
         private Stream imageStream;
 
+        private bool imageChangedWhileBusy;
+
         private ManagementEventWatcher watcherCreation;
 
         private ManagementEventWatcher watcherDeletion;
@@ -512,15 +514,14 @@ namespace FWUpgrade
                 try
                 {
                     // The port is opened here on the UI thread, before cdcEvent is set, so the
-                    // worker finds it open when it wakes.
+                    // worker finds it open when it wakes if Open succeeded.
                     this.serialPort.Open();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    throw new ApplicationException(ex.Message);
                 }
-                // cdcEvent is set only after a successful Open. A failed Open throws before
-                // reaching this line.
+                // cdcEvent is set whether or not Open succeeded, so the worker always wakes and a
+                // port that could not be opened surfaces as the worker's error.
                 this.cdcEvent.Set();
             }
         }
@@ -646,6 +647,11 @@ namespace FWUpgrade
             }
             this.ctrlArray.Clear();
             this.Focus();
+            if (this.imageChangedWhileBusy)
+            {
+                this.imageChangedWhileBusy = false;
+                this.fileSystemWatcher_Changed(this, null);
+            }
         }
         #endregion
 
@@ -1895,6 +1901,13 @@ namespace FWUpgrade
             // This runs on the UI thread because SynchronizingObject is the form. It applies the
             // same checks as loading. If the file cannot be opened, for example while another
             // program still writes it, the loaded image is cleared and Start is disabled.
+            // imageStream is in use by a running worker, so it is left alone until the run ends;
+            // WakeUpAllControls then loads the image again.
+            if (this.uart_backgroundWorker.IsBusy || this.usb_backgroundWorker.IsBusy || this.dump_backgroundWorker.IsBusy)
+            {
+                this.imageChangedWhileBusy = true;
+                return;
+            }
             string file = this.mainForm_util.GetAbsolutePath(this.fileSystemWatcher.Path + "\\" + this.fileSystemWatcher.Filter);
             try
             {
@@ -1938,7 +1951,12 @@ namespace FWUpgrade
         private void fileSystemWatcher_Renamed(object sender, RenamedEventArgs e)
         {
             // Filter still holds the old name. A rename away makes the open fail and clears the
-            // image, and renaming back reloads it.
+            // image, and renaming back reloads it. During a run it waits as a change does.
+            if (this.uart_backgroundWorker.IsBusy || this.usb_backgroundWorker.IsBusy || this.dump_backgroundWorker.IsBusy)
+            {
+                this.imageChangedWhileBusy = true;
+                return;
+            }
             string file = this.mainForm_util.GetAbsolutePath(this.fileSystemWatcher.Path + "\\" + this.fileSystemWatcher.Filter);
             try
             {
