@@ -480,11 +480,10 @@ namespace AlraLio.CYRIVEL
             int gps_year = 0;
 
 
-            // Whole GPS years are removed one at a time until the remainder goes negative, with at
-            // most LENGTH_DAYS (41) years stepped past 1980.
+            // Whole GPS years are removed one at a time until the remainder goes negative.
             long second = gpstime - DaysInGPSYear(gps_year) * 86400L;
 
-            while ((second >= 0) && (gps_year <= LENGTH_DAYS))
+            while (second >= 0)
             {
                 day_stamp += DaysInGPSYear(gps_year);
 
@@ -505,7 +504,7 @@ namespace AlraLio.CYRIVEL
             day_of_year = 0;
             int month_index = 0;
 
-            second = second - DaysInGPSMonth(gps_year, month_index + 1);
+            second = second - DaysInGPSMonth(gps_year, month_index + 1) * 86400L;
 
             while ((second > 0) && (month_index < 12))
             {
