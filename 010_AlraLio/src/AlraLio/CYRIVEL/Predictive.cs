@@ -549,6 +549,13 @@ namespace AlraLio.CYRIVEL
 
 				if (_task_send_senderStatus == SenderStatus.BUSY) // feebacks are send asynchronously to string transmission
 				{
+					// Timeout if nothing has been send for the last 2 minutes
+					if (DateTimeUtils.ToTimestamp(DateTime.Now) - _task_send_lastSendTimestamp > 120)
+					{
+						this.PushError("Timeout while sending seed to device");
+						return StateStatus.ERROR;
+					}
+
 					return StateStatus.WAITING;
 				}
 				else
