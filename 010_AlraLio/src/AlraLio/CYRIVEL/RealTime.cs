@@ -535,8 +535,8 @@ namespace AlraLio.CYRIVEL
                     count++;
                     // Index 1 of each reply list is treated as the error reply; catching it is
                     // turned into a failure so the loop retries after RetryDelay seconds. For COLD
-                    // and WARM, index 1 is "NO_ERROR", so that rule also applies to them.
-                    if (!GSM.GetTrigger(_device).TestPlanFailure && GSM.GetTrigger(_device).CommandCatched == DCmdAnswer[cmd][1])
+                    // and WARM, index 1 is "NO_ERROR", a success reply, so that rule skips them.
+                    if (!GSM.GetTrigger(_device).TestPlanFailure && DCmdAnswer[cmd][1] != "NO_ERROR" && GSM.GetTrigger(_device).CommandCatched == DCmdAnswer[cmd][1])
                     {
                         FireUpdateEv("Received error command", DCmdAnswer[cmd][1]);
                         GSM.GetTrigger(_device).TestPlanFailure = true;
