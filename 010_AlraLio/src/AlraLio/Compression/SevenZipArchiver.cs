@@ -80,6 +80,9 @@ namespace AlraLio.Compression
                     // ReadToEnd blocks until 7z closes its output stream.
                     reader.ReadToEnd();  // Needed so output does not end up displayed in the Output panel
                 }
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new SevenZipException($"7-Zip exited with code {process.ExitCode}.");
             }
         }
 
