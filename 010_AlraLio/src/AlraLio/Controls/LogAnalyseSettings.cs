@@ -132,7 +132,10 @@ namespace AlraLio.Controls
 
                                    p.Start();
                                }
-                               catch (Exception) { }
+                               catch (Exception)
+                               {
+                                   P__ProcessusCompleted("", Tools.Proc.Processus.OPERATION_RESULT.ERROR, "");
+                               }
                            }
                        }).Wait();
            
