@@ -607,11 +607,15 @@ namespace AlraLio.Controls
             }
             else
             {
-                PGPS_Version = config.Version;
                 Constellation_GPS       = config.Constellations.Contains( AGPSConverter.Constellation.GPS );
                 Constellation_GLONASS   = config.Constellations.Contains( AGPSConverter.Constellation.GLONASS );
                 Constellation_BEIDOU   = config.Constellations.Contains(AGPSConverter.Constellation.BEIDOU);
                 Constellation_GALILEO   = config.Constellations.Contains(AGPSConverter.Constellation.GALILEO);
+
+                // Set after BEIDOU and GALILEO, whose setters select RB_V8.
+                RB_V7.Checked = config.Version == AlraLio.CYRIVEL.PredictiveConfig.ProcotolVersion.V7;
+                RB_V8.Checked = config.Version != AlraLio.CYRIVEL.PredictiveConfig.ProcotolVersion.V7;
+                PGPS_Version = config.Version;
 
                 Constellation_UseDefaults = false;
             }
