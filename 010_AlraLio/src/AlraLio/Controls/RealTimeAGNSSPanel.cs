@@ -86,11 +86,15 @@ namespace AlraLio.Controls
             }
             else
             {
-                // In custom mode only the picked date is kept, at midnight. The time picker is not
-                // read here.
+                // In custom mode only the picked date is kept, at midnight. The time picker is
+                // applied below.
                 rtconfig.EphemerisTime = new DateTime(this.dateTimePicker_RTDate.Value.Year, this.dateTimePicker_RTDate.Value.Month, this.dateTimePicker_RTDate.Value.Day);
                 rtconfig.UseCurrentDate = false;
             }
+
+            rtconfig.UseCurrentTime = this.radioButton_rt_time_current.Checked;
+            if (!rtconfig.UseCurrentTime)
+                rtconfig.EphemerisTime = rtconfig.EphemerisTime.Date + this.dateTimePicker_RTTime.Value.TimeOfDay;
 
             rtconfig.Options = 0;
             // Ascii is always set, whatever the other choices are.
