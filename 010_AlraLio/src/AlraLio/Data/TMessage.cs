@@ -67,7 +67,7 @@ namespace AlraLio.Data
         {
             TMessage Copy = new TMessage();
             Copy.MessageId = (string)this.strMessageId.Clone();
-            Copy.Message = (string)this.strMessage.Clone();
+            Copy.Message = this.strMessage == null ? null : (string)this.strMessage.Clone();
             Copy.CompoundID = this.CompoundID;
             Copy.LstFields = new List<string>(this.LstFields);
 
