@@ -174,11 +174,11 @@ namespace AlraLio.DataTestPlan
                         {
                             ApplicationNameArgument = "";
                         }
+                        // The command is one line, so the cursor moves on by one row.
+                        nIndexRow = nIndexCurr;
+                        nIndexCurr++;
+                        bReturn = true;
                     }
-                    // The command is one line, so the cursor moves on by one row.
-                    nIndexRow = nIndexCurr;
-                    nIndexCurr++;
-                    bReturn = true;
                 }
                 catch (Exception)
                 {
@@ -340,7 +340,15 @@ namespace AlraLio.DataTestPlan
                     Texe.Enabled = true;
                 }
 
-                Processus.Start();
+                try
+                {
+                    Processus.Start();
+                }
+                catch
+                {
+                    if (ApplicationTMO > 0) { Texe.Enabled = false; }
+                    throw;
+                }
 
                 if (ApplicationTMO != 0)
                 {
