@@ -117,8 +117,7 @@ namespace AlraLio.DataTestPlan
 
                     if (vecsCommand.Length != 2)
                     {
-                        // This false is overwritten below, so a wrong field count still compiles
-                        // and leaves the alias and path from any earlier compile.
+                        // A wrong field count is a syntax error.
                         bRes = false;
                     }
                     else
@@ -127,11 +126,11 @@ namespace AlraLio.DataTestPlan
                         // vecMessage.
                         ApplicationPath = vecsCommand[1].Trim();
                         ApplicationAlias = vecsCommand[0].Trim();
-                    }
 
-                    nIndexRow = nIndexCurr;
-                    nIndexCurr++;
-                    bRes = true;
+                        nIndexRow = nIndexCurr;
+                        nIndexCurr++;
+                        bRes = true;
+                    }
                 }
                 catch (Exception)
                 {
@@ -191,18 +190,19 @@ namespace AlraLio.DataTestPlan
                                                                             AppSettings.VarCol.ReplaceVariable(ApplicationAlias), 
                                                                             AppSettings.VarCol.ReplaceVariable(ApplicationPath)));
 
-                    // Substitution happens in place on the field, so once this command has
-                    // executed, the stored path no longer holds the original variable references.
-                    AppSettings.VarCol.ReplaceVariable(ref ApplicationPath);
+                    // Substitution happens on a copy, so the field keeps the original variable
+                    // references for later executions.
+                    string strApplicationPath = ApplicationPath;
+                    AppSettings.VarCol.ReplaceVariable(ref strApplicationPath);
                     // Checking the key first avoids the ArgumentException that Add throws for a
                     // duplicate key, so re-registering an alias replaces its path.
                     if (AppSettings.AppApplicationAlias.ContainsKey(this.ApplicationAlias))
                     {
-                        AppSettings.AppApplicationAlias[this.ApplicationAlias] = this.ApplicationPath;
+                        AppSettings.AppApplicationAlias[this.ApplicationAlias] = strApplicationPath;
                     }
                     else
                     {
-                        AppSettings.AppApplicationAlias.Add(ApplicationAlias, this.ApplicationPath);
+                        AppSettings.AppApplicationAlias.Add(ApplicationAlias, strApplicationPath);
                     }
 
                     // E controllo se in uno dei parent block LOOP
