@@ -140,16 +140,17 @@ namespace AlraLio.DataTestPlan
                         // Case-insensitive match, so "UNTRACKED_INCLUDED" is accepted. The flag is
                         // never reset, so a prior true value persists if this object is compiled
                         // again without the fourth field.
-                        if (String.Compare("untracked_included", vecsCommand[3], true) == 0)
+                        if (String.Compare("untracked_included", vecsCommand[3].Trim(), true) == 0)
                         {
                             NotTrackedIncluded = true;
                         }
                         else
                         {
-                            // An unknown fourth field is logged here, but bRes is set to true
-                            // below, so the line still compiles and the row index still advances.
+                            // An unknown fourth field is logged here and the line fails to
+                            // compile, so the row index does not advance.
                             bRes = false;
                             writeBuildLog(ETypeLog.E_TYPELOG_ERROR, string.Format(vecMessage[(int)EVecMessage.E_ERR_SYNTAX], nIndexCurr + 1, vecTotContentCommand[nIndexCurr]));
+                            return bRes;
                         }
                     }
 
