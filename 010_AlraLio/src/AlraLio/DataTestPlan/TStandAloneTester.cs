@@ -156,7 +156,7 @@ namespace AlraLio.DataTestPlan
                     };
                 }
 
-                if ((RCV_HostName.Length != 0) && (RCV_Port != 0))
+                if ((RCV_HostName.Length != 0) && (RCV_Port > 0))
                 {
                     _Activated = true;
                     AppSettings.TimeStampLogs = false;
@@ -389,6 +389,8 @@ namespace AlraLio.DataTestPlan
                     catch (Exception)
                     {
                         SystemErrror = (int)SYSTEM_ERROR.PARAMETER_ERROR;
+                        _Error = "Bad arguments";
+                        _Runnable = false;
                         return true;
                     }
                     break;
