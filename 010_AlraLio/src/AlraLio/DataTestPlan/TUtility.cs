@@ -39,11 +39,10 @@ namespace AlraLio.DataTestPlan
                     // field3:field4:field5 and read with the current culture, so the result
                     // depends on the locale. Names that do not parse are skipped by the empty
                     // catch.
-                    DateTime fileDT = DateTime.Parse(fileInfos[1] + "/" + fileInfos[0] + "/" + fileInfos[2] +fileInfos[3] + ":" + fileInfos[4] + ":" + fileInfos[5]);
+                    DateTime fileDT = DateTime.Parse(fileInfos[1] + "/" + fileInfos[0] + "/" + fileInfos[2] + " " + fileInfos[3] + ":" + fileInfos[4] + ":" + fileInfos[5]);
                     TimeSpan deltaTS = DT - fileDT;
-                    // A file dated after DT gives a negative span, which is always smaller, so
-                    // MinDelay can go negative and such a file can be chosen.
-                    if (deltaTS < MinDelay)
+                    // A file dated after DT gives a negative span and is not considered.
+                    if (deltaTS >= TimeSpan.Zero && deltaTS < MinDelay)
                     {
                         MinDelay = deltaTS;
                         // A file that lowers MinDelay but is 20 days or more older than DT updates
