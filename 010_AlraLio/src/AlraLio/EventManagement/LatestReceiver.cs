@@ -182,8 +182,14 @@ namespace AlraLio.EventManagement
             // replaced before being read are dropped.
             while (!newestDataProcessed && !needStop)
             {
-                // Get new data to process
-                DataType data = newestData;
+                // Get new data to process; it is marked handled as it is taken, so an Update
+                // landing while the processor runs keeps the loop going.
+                DataType data;
+                lock (newestDataLock)
+                {
+                    data = newestData;
+                    newestDataProcessed = true;
+                }
 
                 Task processTask = new Task(() =>
                 {
@@ -210,10 +216,6 @@ namespace AlraLio.EventManagement
                 {
                     processTask.Dispose();
                 }
-
-                // Set without the lock, so an Update landing while the processor runs is marked
-                // handled and skipped; only the value read at the top of the loop is processed.
-                newestDataProcessed = true;
 
                 // With delay 100, the processor runs at most about ten times a second; a delay of
                 // zero or less skips the pause.
