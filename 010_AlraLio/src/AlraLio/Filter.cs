@@ -129,7 +129,7 @@ namespace AlraLio
                     {
                         nbOflw++;
                         BinMsgList.RemoveRange(0, NB_MESSAGE_TO_DELETE);
-                        LatestDisplayRefreshIndex -= NB_MESSAGE_TO_DELETE;
+                        LatestDisplayRefreshIndex = Math.Max(0, LatestDisplayRefreshIndex - NB_MESSAGE_TO_DELETE);
                         eventRefreshFormBinMonitor(EnumEvent.E_EVT_OVERFLOW_REDRAW_BIN_MONITOR, LatestDisplayRefreshIndex, BinMsgList.Count - 1, 0);
                         LatestDisplayRefreshIndex = BinMsgList.Count;
                     }
@@ -347,7 +347,7 @@ namespace AlraLio
             {
                 if (DisplayBinMsgIndexList != null)
                 {
-                    if (DisplayBinKeyMsgList.Count != 0)
+                    if (DisplayBinKeyMsgList.Count != 0 && !Object.ReferenceEquals(DisplayBinKeyMsgList, KeyFilter))
                     {
                         DisplayBinKeyMsgList.Clear();
                     }
@@ -390,6 +390,7 @@ namespace AlraLio
         {
             _Run = true;
             _Stop = false;
+            OverflowDuringPause = false;
             // Each call adds another Elapsed subscription to the same timer.
             TmRefresh.Elapsed += new System.Timers.ElapsedEventHandler(TmRefresh_Elapsed);
             TmRefresh.Interval = TIMER_REFRESH_PERIOD;
