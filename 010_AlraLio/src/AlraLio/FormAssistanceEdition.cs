@@ -189,7 +189,15 @@ namespace AlraLio
 		{
 			if (Manager.GetAssistanceInterface(AS.AssistanceName) == null)
 			{
-				ReadWidgets();
+				try
+				{
+					ReadWidgets();
+				}
+				catch (KeyNotFoundException ex)
+				{
+					log.SetError(ex);
+					return;
+				}
 				AssistanceStationIdentity assistanceStationIdentity;
 				if (AS.AssType == AssistanceSetup.AssistanceType.UART)
 				{
@@ -217,6 +225,8 @@ namespace AlraLio
 					// already reaches StatusEventHandler.
 					if (!((IGNSSStation)Manager.GetAssistanceInterface(AS.AssistanceName)).Start(StreamRouter.TYPE.ASSISTANCE))
 					{
+						UnRegisterStationEvent(AS.AssistanceName);
+						AppSession.GetApplicationSession()?.RemoveAssistance(AS.AssistanceName);
 						ToolMessageBoxes.Error($"Cannot start {AS.AssistanceName}\nPlease verify port availability");
 					}
 				}
