@@ -443,8 +443,8 @@ String strMsg;
 		
 		void onFormCLosing(object sender, FormClosingEventArgs e)
 		{
-			// The close is always cancelled so the same instance can be reused.
-			e.Cancel = true;
+			// The close is cancelled, except when the MDI parent closes, so the same instance can be reused.
+			if (e.CloseReason != CloseReason.MdiFormClosing) e.Cancel = true;
 			// Hide the form instead of closing it, so that it can be shown again
 			if (e.CloseReason != CloseReason.MdiFormClosing) this.Visible = false;
 		}
