@@ -455,7 +455,10 @@ namespace AlraLio
                                 {
                                     System.Threading.Monitor.Enter(_LockObj, ref lockTaken); // safe section
 
-                                    LB_INDEXRECORD.Text = e.SequenceIndex.ToString();
+                                    if (_DisplayMode == DisplayMode.LAST_ENTRY)
+                                    {
+                                        LB_INDEXRECORD.Text = e.SequenceIndex.ToString();
+                                    }
 
 
                                     _LastSequenceIdx = e.SequenceIndex;
@@ -554,10 +557,9 @@ namespace AlraLio
 
 
             // AllowUserToAddRows is off, so RowCount counts data rows only, and rows 0 to
-            // RowCount-2 are added. With 5 rows, rows 0 to 3 are added. With 1 row the method
-            // returns without adding anything. With 0 rows the loop does not run and an empty list
-            // is passed on.
-            lineNumber = _DDataGridView[ClassMsgId].RowCount - 1;
+            // RowCount-1 are added. With 5 rows, rows 0 to 4 are added. With 0 rows the method
+            // returns without adding anything.
+            lineNumber = _DDataGridView[ClassMsgId].RowCount;
 
             if (lineNumber == 0)
             {
