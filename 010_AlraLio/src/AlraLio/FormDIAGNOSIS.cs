@@ -241,7 +241,7 @@ namespace AlraLio
             {
                 tokenSource.Cancel();
 
-                // The button stays disabled after cancelling until an ABORTED or ERROR event
+                // The button stays disabled after cancelling until the run's end event
                 // re-enables it in BackProcess__ProcessusCompleted, so repeated clicks cannot
                 // cancel twice.
                 BT_CONVERT.Enabled = false;
@@ -273,7 +273,7 @@ namespace AlraLio
             {
                 check.Add(file);
             }
-            if (check.NMEAFiles.Count > 0)
+            if (check.NMEAFiles.Count > 0 && BT_CONVERT.Text != BT_LABEL_PROCESS)
             {
                 try
                 {
@@ -373,6 +373,7 @@ namespace AlraLio
             switch (diagevent.type)
             {
                 case DiagnosisGenerator.DiagnosisDashBoard.COMPLETED:
+                    BT_CONVERT.Enabled = true;
                     BT_CONVERT.Text = BT_LABEL_IDLE;
                     // With a single report the file itself is offered; with several, the folder of
                     // the first one is offered.
