@@ -331,7 +331,7 @@ namespace AlraLio
                 try
                 {
                     AppSettings.TbinTriggerCommandId = TDataBase.Compound(Tools.AppSettings.Settings.GNSS.BinTrigger.Remove(2),
-                                                                          Tools.AppSettings.Settings.GNSS.BinTrigger.Remove(0, 1));
+                                                                          Tools.AppSettings.Settings.GNSS.BinTrigger.Remove(0, 2));
                 }
                 catch(Exception exc)
                 {
@@ -1504,6 +1504,7 @@ namespace AlraLio
                         else
                         {
                             showDialogWarningUnableCloseApplication();
+                            e.Cancel = true;
                         }
                     }
                     else
