@@ -326,6 +326,8 @@ namespace AlraLio
         public void HidePanel()
         {
             TSetMarker.Stop();
+            this.CDH.UpdateDevices(new List<string>());
+            ResetPanel();
             _HideReq = true;
             viewSettingsToolStripMenuItem.Text = "View settings";
             splcMap.Panel2Collapsed = true;
@@ -383,9 +385,9 @@ namespace AlraLio
                 }
 
                 // With the "only on GNSS lost" option set, a tick that drew fixes clears this
-                // device's DR track and skips its DR queue. Those DR points stay queued and are
-                // drawn on the next tick without fixes.
-                if (wasLost && PlotDRonlyOnGNSSLost) { onLineMap.ClearDR(devname); continue; }
+                // device's DR track and discards its DR queue, so those DR points are never
+                // drawn.
+                if (wasLost && PlotDRonlyOnGNSSLost) { DCollectionDeviceData[devname]._buffer_DR.Clear(); onLineMap.ClearDR(devname); continue; }
                 
                 while (DCollectionDeviceData[devname]._buffer_DR.Count > 0)
                 {
@@ -493,7 +495,7 @@ namespace AlraLio
                                // A zero latitude or longitude is treated as no DR estimate and is
                                // skipped, so a point lying exactly on the equator or the prime
                                // meridian is never plotted.
-                               if (d.ValueDLatIs != 0 && d.ValueDLongIs != 0 && PlotDR)
+                               if (d != null && d.ValueDLatIs != 0 && d.ValueDLongIs != 0 && PlotDR)
                                {
                                    // Inside the lambda this return only skips this one
                                    // uncalibrated estimate.
