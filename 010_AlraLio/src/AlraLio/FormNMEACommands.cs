@@ -285,7 +285,7 @@ namespace AlraLio
                 // UpdateCommandEditor must run first, because it replaces _Table. After that,
                 // field i+1 of the history entry fills the Value of row i. For example,
                 // "$PABC,1,2" selects "$PABC" and fills rows 0 and 1 with "1" and "2".
-                for (int line = 0; line < _Table.Rows.Count; line++)
+                for (int line = 0; _Table != null && line < _Table.Rows.Count && line + 1 < history.Length; line++)
                 {
                     _Table.Rows[line][1] = history[line + 1];
                 }
