@@ -192,11 +192,12 @@ namespace AlraLio
                     }
                 }
             }
-            else
+            else if (ReasonToClose == CloseReason.UserClosing || ReasonToClose == CloseReason.None)
             {
-                // Closing for any reason other than an application exit only hides the window. The
-                // form instance and its event subscriptions stay alive, so the window can be shown
-                // again.
+                // Closing by the user only hides the window. The form instance and its event
+                // subscriptions stay alive, so the window can be shown again. A shutdown or a
+                // closing owner or MDI parent is let through and keeps the subscriptions, as that
+                // close can still be cancelled; the application exit removes them.
                 e.Cancel = true;
                 this.Visible = false;
             }
@@ -316,6 +317,11 @@ namespace AlraLio
                                     // strings as its Label* list, or later groups land on the
                                     // wrong rows or run past the last row.
                                     int iii = 0;
+                                    indexselected = _LDevice.IndexOf(evt.DeviceName);
+                                    if (indexselected == -1)
+                                    {
+                                        return;
+                                    }
                                     var PVT = GSM.GetMD_GNSS(evt.DeviceName).GetPVT();
                                     // rbMinDec is read here, when the update runs. It therefore
                                     // has to match the label set the table was built with, and
