@@ -483,6 +483,13 @@ namespace AlraLio
 
       try {
 
+        // Samples from another thread are handed to the UI thread whole, so the trim below and
+        // the repaint never run at the same time.
+        if (chartHeight.InvokeRequired) {
+          chartHeight.Invoke(new Action<double, double>(redrawFormInHeightChart), dXValueIn, dYValueIn);
+          return;
+        }
+
         objValueHeight.dValueX = dXValueIn;
         objValueHeight.dValueY = dYValueIn;
 
@@ -540,6 +547,13 @@ namespace AlraLio
       bool bClearSeriesPoints = false;
 
       try {
+
+        // As in the height path, samples from another thread are handed to the UI thread whole.
+        if (chartPos.InvokeRequired) {
+          chartPos.Invoke(new Action<double, double>(redrawFormInPosChart), dXValueIn, dYValueIn);
+          return;
+        }
+
         objValuePosMinutes.dValueX = dXValueIn;
         objValuePosMinutes.dValueY = dYValueIn;
 
