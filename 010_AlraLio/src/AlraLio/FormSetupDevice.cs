@@ -204,8 +204,8 @@ namespace AlraLio
 
         /// <summary>
         /// Formats the three digits with dots (4, 5, 1 gives "4.5.1") and selects the chip type
-        /// matching the first digit; 4 always selects TESEO3_STA8090, never TESEO3_STA8089 or
-        /// TESEO3_LIV.
+        /// matching the first digit; 4 selects TESEO3_STA8090 unless TESEO3_LIV is already chosen,
+        /// and never selects TESEO3_STA8089.
         /// </summary>
         private void BuildBinaryImageVersion()
         {
@@ -222,7 +222,8 @@ namespace AlraLio
                     cbHWType.Text = "TESEO2_STA8088";
                     break;
                 case 4:
-                    cbHWType.Text = "TESEO3_STA8090";
+                    if (cbHWType.Text != "TESEO3_LIV")
+                        cbHWType.Text = "TESEO3_STA8090";
                     break;
                 case 5:
                     cbHWType.Text = "TESEO5";
@@ -444,12 +445,11 @@ namespace AlraLio
             String strWarning = "";
             try
             {
-                // In edit mode checkValuesForm is not run, and the dialog returns OK whatever
-                // UpdateDeviceWithValueForm reports.
+                // In edit mode checkValuesForm is not run, and the dialog returns OK only when
+                // UpdateDeviceWithValueForm succeeds, Ignore otherwise.
                 if (Update_ongoing)
                 {
-                    UpdateDeviceWithValueForm();
-                    this.DialogResult = DialogResult.OK;
+                    this.DialogResult = UpdateDeviceWithValueForm() ? DialogResult.OK : DialogResult.Ignore;
                 }
                 else if (checkValuesForm(ref strWarning))
                 {
