@@ -202,10 +202,10 @@ namespace AlraLio
                 return;
             }
 
-            // This tests the directory that contains the output folder. With an empty folder box
+            // This tests the output folder itself. With an empty folder box
             // the test is skipped and the output name is treated as relative to the working
             // directory.
-            if (targetPath != "" && !System.IO.Directory.Exists(Path.GetDirectoryName(targetPath)))
+            if (targetPath != "" && !System.IO.Directory.Exists(targetPath))
             {
                 MessageBox.Show("Output folder not found", "Abort", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
