@@ -184,11 +184,11 @@ namespace AlraLio.Forms
 
         private void FormFirmwareUpgrade_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing is always cancelled. The form is hidden so the same instance keeps its
+            // Closing by the user is cancelled. The form is hidden so the same instance keeps its
             // FlashBridge and handlers for the next time it is shown.
-            e.Cancel = true;
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
 
-            if (e.CloseReason != CloseReason.MdiFormClosing)
+            if (e.Cancel)
                 Hide();
         }
         private void TB_NVM_SIZE_TextChanged(object sender, EventArgs e)
@@ -494,6 +494,13 @@ namespace AlraLio.Forms
                 }
             }
 
+            Int32 SoftwareBaudRate, FlasherBaudRate;
+            if (!Int32.TryParse(CB_SOFTWARE_BAUDRATE.Text, out SoftwareBaudRate) || !Int32.TryParse(CB_FLASHER_BAUDRATE.Text, out FlasherBaudRate))
+            {
+                MessageBox.Show("Baud rate is invalid", "Input error", MessageBoxButtons.OK);
+                return;
+            }
+
             // disconnect it : thereis no other choice
             CurrentPortCom = CB_PORT.Text;
 
@@ -603,8 +610,8 @@ namespace AlraLio.Forms
             // through FFB_LoadProgress. Any other result is reported as another session already
             // running.
             if (0 == FFB.Update(fBinaryOut, LogFlasherFile, CurrentPortCom,
-                Int32.Parse(CB_SOFTWARE_BAUDRATE.Text),
-                Int32.Parse(CB_FLASHER_BAUDRATE.Text),
+                SoftwareBaudRate,
+                FlasherBaudRate,
                 NVMSize,
                 0x100000,
                 ErasingNVM,
