@@ -146,7 +146,7 @@ namespace AlraLio.Forms
                         }
                     }
 
-                    if (_SelectedDevice != null && !_SelectedDevice.SerialPortNmea.IsOpen) // il device non e' connesso
+                    if (_SelectedDevice != null && (_SelectedDevice.SerialPortNmea == null || !_SelectedDevice.SerialPortNmea.IsOpen)) // il device non e' connesso
                     {
                         _SelectedDevice = objtempDevice;
                     }
@@ -190,7 +190,7 @@ namespace AlraLio.Forms
 
                         // Panels are read only from an open port. A closed device stays selected
                         // but is not read.
-                        if (_SelectedDevice.SerialPortNmea.IsOpen)
+                        if (_SelectedDevice.SerialPortNmea != null && _SelectedDevice.SerialPortNmea.IsOpen)
                         {
                             RefreshPanel();
                         }
