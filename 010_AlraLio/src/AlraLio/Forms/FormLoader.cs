@@ -349,7 +349,7 @@ namespace AlraLio.Forms
                         }
                         else
                         {
-                            this.TB_NVM_SIZE.Text = "0x0";
+                            this.TB_DESTINATION.Text = "0x0";
                             this.TB_DUMP_ADDRESS.Text = "0x0";
                             this.TB_SET_ADDRESS.Text = "0x0";
                         }
@@ -367,7 +367,7 @@ namespace AlraLio.Forms
                         }
                         else
                         {
-                            this.TB_NVM_SIZE.Text = "0x0";
+                            this.TB_DESTINATION.Text = "0x0";
                             this.TB_DUMP_ADDRESS.Text = "0x0";
                             this.TB_SET_ADDRESS.Text = "0x0";
                         }
@@ -385,7 +385,7 @@ namespace AlraLio.Forms
                         }
                         else
                         {
-                            this.TB_NVM_SIZE.Text = "0x0";
+                            this.TB_DESTINATION.Text = "0x0";
                             this.TB_DUMP_ADDRESS.Text = "0x0";
                             this.TB_SET_ADDRESS.Text = "0x0";
                         }
@@ -779,6 +779,20 @@ namespace AlraLio.Forms
             return;
         }
 
+        /// <summary>
+        /// Reopens the session port closed by this form when the operation does not start.
+        /// </summary>
+        private void ReopenClosedPort()
+        {
+            if (PortWasConnected && (CurrentPortCom != "") && !AppSession.GetApplicationSession().IsPortComNMEAConnected(CurrentPortCom))
+            {
+                AppSession.GetApplicationSession().OpenDevice(CurrentPortCom);
+                NewPortState();
+            }
+            PortWasConnected = false;
+            CurrentPortCom = "";
+        }
+
         private void BT_START_Click(object sender, EventArgs e)
         {
             int _nvm_size_value = 1024;
@@ -932,6 +946,7 @@ namespace AlraLio.Forms
                 if (FWEngine.getFwEngLoadingStatus != 0)
                 {
                     Tools.MessageBoxes.ToolMessageBoxes.Error(FWEngine.getFWEngStatusMsg);
+                    ReopenClosedPort();
                     return;
                 }
                 if (FWEngine.ReadFirwareSettings(BinarySrc, ref DicOutput) == FWConfig.FWConfigEngine.OPERATION_RESULT.OK)
@@ -967,6 +982,7 @@ namespace AlraLio.Forms
                 {
                     // discard upgrade
                     System.Windows.Forms.MessageBox.Show("Cannot reset factory settings into " + BinarySrc, "Binary error", System.Windows.Forms.MessageBoxButtons.OK);
+                    ReopenClosedPort();
                     return;
                 }
 
@@ -980,6 +996,7 @@ namespace AlraLio.Forms
                 if (!Int32.TryParse(TB_RESET_TIMING.Text.Trim(), out timing))
                 {
                     ToolMessageBoxes.Error("Reset timing in Export page has a wrong format or exceed limit");
+                    ReopenClosedPort();
                     return;
                 }
                 else
@@ -1002,6 +1019,7 @@ namespace AlraLio.Forms
                     if (!File.Exists(TB_RSA_PUBLIC_KEY_FILE.Text) || !File.Exists(TB_RSA_PRIVATE_KEY_FILE.Text))
                     {
                         ToolMessageBoxes.Error("RSA public or private key file does not exist");
+                        ReopenClosedPort();
                         return;
                     }
                     CustomKeyPublic = TB_RSA_PUBLIC_KEY_FILE.Text;
@@ -1010,6 +1028,7 @@ namespace AlraLio.Forms
                 catch (Exception)
                 {
                     ToolMessageBoxes.Error("RSA public or private key file does not exist");
+                    ReopenClosedPort();
                     return;
                 }
             }
@@ -1096,6 +1115,11 @@ namespace AlraLio.Forms
               break;
                 default:
                     break;
+            }
+            // START stays enabled only when the operation did not start.
+            if (this.BT_START.Enabled)
+            {
+                ReopenClosedPort();
             }
             // The port is saved as this target's last port whether or not the operation started.
             COMUpdate(Target, CB_PORT.Text);
@@ -1412,6 +1436,7 @@ namespace AlraLio.Forms
             string DumpPath = "";
             if (ToolMessageBoxes.GiveMeAFile(ref DumpPath, null) != DialogResult.OK)
             {
+                ReopenClosedPort();
                 return;
             }
             // Parameters settings
@@ -1421,6 +1446,7 @@ namespace AlraLio.Forms
                 if (!Int32.TryParse(TB_RESET_TIMING.Text.Trim(), out timing))
                 {
                     ToolMessageBoxes.Error("Reset timing in Export page has a wrong format or exceed limit");
+                    ReopenClosedPort();
                     return;
                 }
                 else
@@ -1492,6 +1518,11 @@ namespace AlraLio.Forms
               break;
                 default:
                     break;
+            }
+            // DUMP stays enabled only when the dump did not start.
+            if (this.BT_DUMP.Enabled)
+            {
+                ReopenClosedPort();
             }
             COMUpdate(Target, CB_PORT.Text);
         }
