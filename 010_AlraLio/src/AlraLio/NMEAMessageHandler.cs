@@ -84,8 +84,7 @@ namespace AlraLio
 
         /// <summary>
         /// With RECEIVED_enable set, this lists only headers actually received; otherwise it lists
-        /// every known header. Each listed header must also be a key of _NMEAHeaderFilter, or the
-        /// indexer throws KeyNotFoundException.
+        /// every known header. Received headers that are not keys of _NMEAHeaderFilter are left out.
         /// </summary>
         public SortedDictionary<string, bool> GetListOfheaderVisible
         {
@@ -97,6 +96,7 @@ namespace AlraLio
                 {
                     
                     IEnumerable<string> _nmea = from NMEAHeader in NMEAMessageReceivedWithoutFilter
+                        where _NMEAHeaderFilter.ContainsKey(NMEAHeader)
                         select NMEAHeader;
                     if (_nmea != null)
                         snmea = _nmea.ToList();
@@ -259,7 +259,8 @@ namespace AlraLio
         /// </summary>
         public void UpdateFilter(List<string> FilterIndex)
         {
-            _ActivFilter.Clear();
+            if (!ReferenceEquals(_ActivFilter, FilterIndex))
+                _ActivFilter.Clear();
             _ActivFilter = FilterIndex;
             UpdateOnOff();
 
