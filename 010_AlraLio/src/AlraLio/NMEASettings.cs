@@ -125,7 +125,9 @@ namespace AlraLio
         public List<NMEA.Element> OutputParameterElement(string Label)
         {
             // NMEAOutputConfig is set only on the device-path branch of LoadNMEAPayload; in
-            // offline mode it stays null and this loop throws NullReferenceException.
+            // offline mode it stays null and no element list is returned.
+            if (NMEAOutputConfig == null)
+                return null;
             foreach (NMEA.Command commandNmea in NMEAOutputConfig.LCommand)
             {
                 // Exact, case-sensitive match; only the first command with that label is returned.
