@@ -196,9 +196,8 @@ namespace AlraLio
                 UserSetting = (UserSettings)deserializer.Deserialize(ConfigFile);
                 ConfigFile.Close();
 
-                // A file without ProxyUserPwd leaves it null, and Equals then throws into the
-                // general catch, which replaces every setting with the defaults.
-                if(!UserSetting.ProxyUserPwd.Equals(""))
+                // A ProxyUserPwd stored as nil deserializes as null and is left as it is.
+                if(UserSetting.ProxyUserPwd != null && !UserSetting.ProxyUserPwd.Equals(""))
                 {
                     UserSetting.ProxyUserPwd = CryptoParamStorage.PasswordEncryptor().decrypt(UserSetting.ProxyUserPwd);
                 }
