@@ -152,8 +152,9 @@ namespace AlraLio
 					break;
 				case ProxyType.USER_DEFINED:
 					// The address string is passed as is; an empty or malformed address makes this
-					// constructor throw, not return null.
-					proxy = new WebProxy(ProxyConfig.Address);
+					// method return null.
+					try { proxy = new WebProxy(ProxyConfig.Address); }
+					catch (UriFormatException) { return null; }
 					// Credentials are always attached for a user-defined proxy, even when
 					// UseCredentials is false.
 					proxy.Credentials = ProxyConfig.GetCredentialsObject();
