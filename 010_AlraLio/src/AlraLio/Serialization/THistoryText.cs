@@ -17,7 +17,7 @@ namespace AlraLio.Serialization
             try
             {
                 // Creates the folder first, since StreamWriter cannot create a missing directory.
-                if (Directory.Exists(Path.GetDirectoryName(SaveFileLocation)) == false)
+                if (!string.IsNullOrEmpty(Path.GetDirectoryName(SaveFileLocation)) && Directory.Exists(Path.GetDirectoryName(SaveFileLocation)) == false)
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(SaveFileLocation));
                 }
@@ -41,7 +41,7 @@ namespace AlraLio.Serialization
         {
             try
             {
-                if (Directory.Exists(Path.GetDirectoryName(SaveFileLocation)) == false)
+                if (!string.IsNullOrEmpty(Path.GetDirectoryName(SaveFileLocation)) && Directory.Exists(Path.GetDirectoryName(SaveFileLocation)) == false)
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(SaveFileLocation));
                 }
@@ -69,7 +69,7 @@ namespace AlraLio.Serialization
         {
             try
             {
-                if (Directory.Exists(Path.GetDirectoryName(SaveFileLocation)) == false)
+                if (!string.IsNullOrEmpty(Path.GetDirectoryName(SaveFileLocation)) && Directory.Exists(Path.GetDirectoryName(SaveFileLocation)) == false)
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(SaveFileLocation));
                 }
