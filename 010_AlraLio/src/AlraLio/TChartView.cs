@@ -600,8 +600,8 @@ namespace AlraLio
 		public void XAxisSetMax(string sNameArea, double MaxX)
 		{
 			// A maximum not greater than the current minimum is ignored. If the minimum is NaN
-			// (automatic), the comparison is false and the call does nothing.
-			if (MaxX > chart.ChartAreas[sNameArea].AxisX.Minimum)
+			// (automatic), the maximum is always set.
+			if (double.IsNaN(chart.ChartAreas[sNameArea].AxisX.Minimum) || MaxX > chart.ChartAreas[sNameArea].AxisX.Minimum)
 				chart.ChartAreas[sNameArea].AxisX.Maximum = MaxX;
 		}
 		
@@ -611,9 +611,9 @@ namespace AlraLio
 		/// <param name="MinX">Double with minimum X value to set.</param>
 		public void XAxisSetMin(string sNameArea, double MinX)
 		{
-			// The minimum must be at least 0 and less than the current maximum; otherwise the call
-			// does nothing.
-			if (0 <= MinX && MinX < chart.ChartAreas[sNameArea].AxisX.Maximum)
+			// The minimum must be at least 0 and less than the current maximum when one is set;
+			// otherwise the call does nothing.
+			if (0 <= MinX && (double.IsNaN(chart.ChartAreas[sNameArea].AxisX.Maximum) || MinX < chart.ChartAreas[sNameArea].AxisX.Maximum))
 				chart.ChartAreas[sNameArea].AxisX.Minimum = MinX;
 		}
 
@@ -623,7 +623,7 @@ namespace AlraLio
 		/// <param name="MaxY">Double with maximum Y value to set.</param>
 		public void YAxisSetMax(string sNameArea, double MaxY)
 		{
-			if (MaxY > chart.ChartAreas[sNameArea].AxisY.Minimum)
+			if (double.IsNaN(chart.ChartAreas[sNameArea].AxisY.Minimum) || MaxY > chart.ChartAreas[sNameArea].AxisY.Minimum)
 				chart.ChartAreas[sNameArea].AxisY.Maximum = MaxY;
 		}
 
@@ -633,7 +633,7 @@ namespace AlraLio
 		/// <param name="MinY">Double with minimum Y value to set.</param>
 		public void YAxisSetMin(string sNameArea, double MinY)
 		{
-			if (MinY < chart.ChartAreas[sNameArea].AxisY.Maximum)
+			if (double.IsNaN(chart.ChartAreas[sNameArea].AxisY.Maximum) || MinY < chart.ChartAreas[sNameArea].AxisY.Maximum)
 				chart.ChartAreas[sNameArea].AxisY.Minimum = MinY;
 		}
 
