@@ -307,10 +307,9 @@ namespace AlraLio
                     catch (KeyNotFoundException exp)
                     {
                         AppSettings.News(AppEnv.AppModule.DATA_BASE, exp.ToString());
-                        // When the NMEA ID or label is missing, this returns early. Value and UID
-                        // then stay unset and the key stays null, so Update never matches this
-                        // entry on the multiplicity path.
-                        return;
+                        // When the NMEA ID or label is missing, the label is left empty and the
+                        // entry is still given its value, key and UID.
+                        _Label = string.Empty;
                     }
                 }
                 _Value = "----";
@@ -354,7 +353,7 @@ namespace AlraLio
                     catch (KeyNotFoundException exp)
                     {
                         AppSettings.News(AppEnv.AppModule.DATA_BASE, exp.ToString());
-                        return;
+                        _Label = string.Empty;
                     }
                 }
                 _Value = "----";
