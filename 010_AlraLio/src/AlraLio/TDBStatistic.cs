@@ -32,6 +32,8 @@ namespace AlraLio
 
             private TypeTranslate _Type;
 
+            private bool _Seeded;
+
             public StatsElement(string Type)
             {
                 _Int64Min = 0;
@@ -244,18 +246,20 @@ namespace AlraLio
             }
 
             /// <summary>
-            /// Only the maximum can change: a value starting with '1' sets it to true. The minimum
-            /// always stays false and an empty value is ignored.
+            /// A value starting with '1' counts as true, any other as false. The first value seeds
+            /// both extremes and an empty value is ignored.
             /// </summary>
             private void CompareBool(string Value)
             {
                 if (Value.Length == 0) return;
                 try
                 {
+                    if (!_Seeded) { _Seeded = true; _BoolMin = Value[0] == '1'; }
                     if (Value[0] == '1')
                     {
                         _BoolMax = true;
                     }
+                    else _BoolMin = false;
 
                 }
                 catch (Exception e)
@@ -269,6 +273,8 @@ namespace AlraLio
                 {
                     int l = Value.Length;
 
+                    if (!_Seeded) { _Seeded = true; _StringMin = Value; }
+
                     // Strings are ranked by length, not alphabetically. A longer value returns
                     // right away, so the same value is never tested for the minimum as well.
                     if (l > _StringMax.Length)
@@ -277,7 +283,7 @@ namespace AlraLio
                         return;
                     }
 
-                    // _StringMin starts empty, so no length is below it and the minimum stays ""
+                    // _StringMin is seeded with the first value, so shorter values replace it
                     // under this rule.
                     if (l < _StringMin.Length) _StringMin = Value;
 
@@ -303,11 +309,10 @@ namespace AlraLio
                     return;
                 }
 
-                // Both extremes at zero mean no sample yet, so the first value seeds them. Once
-                // the range is 0..0 after real zero values, the next sample seeds again: 0 then 5
-                // gives 5..5.
-                if ((_DoubleMin == 0) && (_DoubleMax == 0))
+                // The first value seeds both extremes.
+                if (!_Seeded)
                 {
+                    _Seeded = true;
                     _DoubleMin = d;
                     _DoubleMax = d;
                 }
@@ -338,9 +343,10 @@ namespace AlraLio
                     return;
                 }
 
-                // Same seeding rule as for doubles, with 0..0 meaning no sample.
-                if ((_Int64Min == 0) && (_Int64Max == 0))
+                // Same seeding rule as for doubles.
+                if (!_Seeded)
                 {
+                    _Seeded = true;
                     _Int64Min = l;
                     _Int64Max = l;
                 }
