@@ -557,8 +557,8 @@ namespace AlraLio
             }
             else // NMEA
             {
-                // If the trigger pattern is not configured, the error is reported and
-                // _CompoundTrigger is not replaced.
+                // If the trigger pattern is not found, _CompoundTrigger is left as an empty
+                // list.
                 try
                 {
                     _CompoundTrigger = _Device.NMEAConfiguration.GetCommandIdPattern(Tools.AppSettings.Settings.GNSS.NMEATrigger);
@@ -567,6 +567,7 @@ namespace AlraLio
                 {
                     AppSettings.News(AppEnv.AppModule.DATA_BASE, ex.ToString());
                 }
+                if (_CompoundTrigger == null) _CompoundTrigger = new List<ushort>();
 
                 foreach (KeyValuePair<ushort, NMEA.Command> Parse in _Device.NMEAConfiguration.DNMEAIdAndCommand)
                 {
@@ -648,10 +649,14 @@ namespace AlraLio
                             }
                             else
                             {
-                                if (TestPlanTriggerInterface.CheckParameter(inMsg))
+                                try
                                 {
-                                    _Device.ConditionWaitForParameterReached();
+                                    if (TestPlanTriggerInterface.CheckParameter(inMsg))
+                                    {
+                                        _Device.ConditionWaitForParameterReached();
+                                    }
                                 }
+                                catch (Exception ex) { log.Error("Exception in TestPlan trigger check.", ex); }
                             }
                         }
                     }
@@ -1096,7 +1101,7 @@ namespace AlraLio
                         {
                             _LTDBStatistics[CompoundID].GetMinMax(ref Max, ref Min, (short)i, AppSettings.NoKey);
                         }
-                        if (!BNoValue)
+                        if (!BNoValue && (IndexValue.Count > i))
                         {
                             Res.Rows[i][1] = IndexValue[i];
                             Res.Rows[i][2] = Max;
@@ -1570,7 +1575,7 @@ namespace AlraLio
                         {
                             _LTDBStatistics[CompoundID].GetMinMax(ref Max, ref Min, I, AppSettings.NoKey);
                         }
-                        if (!BNoValue)
+                        if (!BNoValue && (IndexValue.Count > I))
                             Res.Rows.Add(new object[] { LS, IndexValue[I], Max, Min, "" });
                         else
                             Res.Rows.Add(new object[] { LS, "No value for this index", Max, Min, "" });
@@ -1692,7 +1697,7 @@ namespace AlraLio
 
             // An empty store raises no events.
             if (_TDataBaseLowLayer.GetRecordsSize == 0) { return; }
-            Res = _TDataBaseLowLayer.GetRecord(_SelectedSequenceIndex);
+            Res = GetSequenceIndex(_SelectedSequenceIndex);
 
             if (Res != null)
             {
