@@ -170,6 +170,11 @@ namespace AlraLio
             if (Recording)
             {
                 BuildHeader(false);
+                if (CacheReadfile != null)
+                {
+                    CacheReadfile.Close();
+                    CacheReadfile = null;
+                }
                 UID_IN_CACHE0.Clear();
                 UID_IN_CACHE1.Clear();
                 UID_IN_CACHE_LAST.Clear();
@@ -381,6 +386,16 @@ namespace AlraLio
                 if (CacheInUse().ContainsKey(UID))
                     return CacheInUse()[UID];
             }
+            int flushing = CACHE_INDEX_FLUSHING;
+            if (flushing != -1)
+            {
+                lock (LO[flushing])
+                {
+                    Dictionary<UInt64, TDBbinSequenceRecord> Cache = (flushing == 0) ? UID_IN_CACHE0 : UID_IN_CACHE1;
+                    if (Cache.ContainsKey(UID))
+                        return Cache[UID];
+                }
+            }
 
             return GetRecordCacheRead(UID);
         }
@@ -575,12 +590,16 @@ namespace AlraLio
 
             try
             {
-                foreach (KeyValuePair<UInt64, TDBbinSequenceRecord> kvp in Cache)
+                lock (LO[CACHE_INDEX_FLUSHING])
                 {
-                    SequenceIO = kvp.Value.BuildSerializeSequence();
-                    _serializer.Serialize(_LiveRecordingStream, SequenceIO);
+                    foreach (KeyValuePair<UInt64, TDBbinSequenceRecord> kvp in Cache)
+                    {
+                        SequenceIO = kvp.Value.BuildSerializeSequence();
+                        _serializer.Serialize(_LiveRecordingStream, SequenceIO);
+                    }
+                    _LiveRecordingStream.Flush();
+                    Cache.Clear();
                 }
-                Cache.Clear();
             }
             catch (Exception ex)
             {
@@ -618,7 +637,24 @@ namespace AlraLio
             {
                 try
                 {
-                    File.Copy(_LiveRecordingFile, FileName, true);
+                    int flushing = CACHE_INDEX_FLUSHING;
+                    lock (LO[flushing != -1 ? flushing : CACHE_INDEX])
+                    {
+                        if (_LiveRecordingStream != null)
+                            _LiveRecordingStream.Flush();
+                        File.Copy(_LiveRecordingFile, FileName, true);
+                        using (FileStream fs = new FileStream(FileName, FileMode.Append, FileAccess.Write))
+                        {
+                            BinaryFormatter bf = new BinaryFormatter();
+                            if (flushing != -1)
+                            {
+                                foreach (KeyValuePair<UInt64, TDBbinSequenceRecord> kvp in ((flushing == 0) ? UID_IN_CACHE0 : UID_IN_CACHE1))
+                                    bf.Serialize(fs, kvp.Value.BuildSerializeSequence());
+                            }
+                            foreach (KeyValuePair<UInt64, TDBbinSequenceRecord> kvp in CacheInUse())
+                                bf.Serialize(fs, kvp.Value.BuildSerializeSequence());
+                        }
+                    }
                 }
                 catch (Exception ex)
                 {
