@@ -33,7 +33,7 @@ namespace AlraLio
             }
 
             // attach prefix with the date
-            string sDateTime = TA.GetDateTime().ToString("dd_MM_yyyy_hh_mm_ss_");
+            string sDateTime = TA.GetDateTime().ToString("dd_MM_yyyy_HH_mm_ss_");
 
             // add to the device name the extention of the file
             string sFileNameIQ = sDateTime + DeviceName + ".Eph";
