@@ -119,7 +119,8 @@ namespace AlraLio
                     NewLineEventArgs args = new NewLineEventArgs();
                     args.Line = "";
                     // Line is left empty, and handlers fetch the text through GetChunck.
-                    NewLineEvent(this, args);
+                    NewLine handler = NewLineEvent;
+                    if (handler != null) { handler(this, args); }
                 }
             }
         }
