@@ -221,13 +221,15 @@ namespace AlraLio
                 cbDebugPort.Enabled = true;
                 cbDebugPort.Checked = true;
                 cbRecordDebug.Enabled = true;                
+                if (ri.Record_debug)
+                    cbRecordDebug.Checked = true;
             }
             else
             {
                 tbDbgPortName.Text = "";
                 cbDebugPort.Enabled = false;
                 cbRecordDebug.Enabled = false;
-                if(ri.Connected_debug) cbRecordDebug.Checked = true;
+                cbRecordDebug.Checked = false;
             }
 
             //
