@@ -60,17 +60,17 @@ namespace AlraLio
         }
 
         /// <summary>
-        /// Stores the strings without parsing them, so BaudRate, DataBits, Parity and StopBits keep
-        /// their defaults until the matching Str property is assigned again.
+        /// Stores the strings through their Str properties, so BaudRate, DataBits, Parity and
+        /// StopBits are parsed from them.
         /// </summary>
         public TSerialSettings(string strNameComIn, string strBaudRateIn, string strDataBitsIn,
             string strParityIn, string strStopBitsIn, string strReadTimeoutIn, bool DTRIn)
         {
             this.strNameCom = strNameComIn;
-            this.strBaudRate = strBaudRateIn;
-            this.strDataBits = strDataBitsIn;
-            this.strParity = strParityIn;
-            this.strStopBits = strStopBitsIn;
+            this.StrBaudRate = strBaudRateIn;
+            this.StrDataBits = strDataBitsIn;
+            this.StrParity = strParityIn;
+            this.StrStopBits = strStopBitsIn;
             this.strReadTimeout = strReadTimeoutIn;
             this.bDTR = DTRIn;
         }
