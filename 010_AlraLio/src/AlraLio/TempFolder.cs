@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 
 namespace AlraLio
 {
@@ -14,6 +15,8 @@ namespace AlraLio
         string OriginalPath;
         public string TmpFile;
         public bool Ready;
+        static readonly Dictionary<string, object> Owners = new Dictionary<string, object>();
+        readonly object Token = new object();
 
 
         public TempFolder(string Tmp, string FileSrc)
@@ -28,6 +31,11 @@ namespace AlraLio
 
                 try
                 {
+
+                    lock (Owners)
+                    {
+                        Owners[TmpPath] = Token;
+                    }
 
                     // Any existing folder at Tmp is wiped, so Tmp must not point at anything worth
                     // keeping.
@@ -64,9 +72,18 @@ namespace AlraLio
         {
             try
             {
-                if (Directory.Exists(TmpPath))
+                lock (Owners)
                 {
-                    Directory.Delete(TmpPath, true);
+                    object owner;
+                    if (!Owners.TryGetValue(TmpPath, out owner) || owner != Token)
+                    {
+                        return;
+                    }
+                    Owners.Remove(TmpPath);
+                    if (Directory.Exists(TmpPath))
+                    {
+                        Directory.Delete(TmpPath, true);
+                    }
                 }
                 return;
             }
