@@ -14,7 +14,7 @@ namespace AlraLio.Utils
     internal class FWSScheduler : Tools.Scheduler.AbstractBackGroundWorker
     {
         private string _Device;
-        private Queue<string> _task_send_nmeaScript;
+        private Queue<string> _task_send_nmeaScript = new Queue<string>();
         private const int MAX_RETRY = 3;
         private CancellationTokenSource _cts;
         private List<string> _Buffers;
@@ -23,11 +23,12 @@ namespace AlraLio.Utils
         private int _Retrymax;
         private int _CurrentRetry;
         private string _CurrentCommand;
+        private DateTime _SentAt;
 
         private Ratio progress;
 
         private List<ST_Product.STORAGE_TYPE> _LType; 
-        private Dictionary<ST_Product.STORAGE_TYPE, List<Tuple<string, string>>> DCfgsValues;
+        private Dictionary<ST_Product.STORAGE_TYPE, List<Tuple<string, string>>> DCfgsValues = new Dictionary<ST_Product.STORAGE_TYPE, List<Tuple<string, string>>>();
 
         private const int section_max = 6;
         private int section_min = 1;
@@ -76,9 +77,8 @@ namespace AlraLio.Utils
                 {
                     if (tmp.ack)
                     {
-                        // The dictionary lookup for the current storage type must find an entry; a
-                        // missing key throws instead of reaching the null check.
-                        if (DCfgsValues[_LType.ElementAt(current_storage_type_index)] == null)
+                        // A storage type with no entry yet gets a new list before the value is added.
+                        if (!DCfgsValues.ContainsKey(_LType.ElementAt(current_storage_type_index)) || DCfgsValues[_LType.ElementAt(current_storage_type_index)] == null)
                         {
                             DCfgsValues[_LType.ElementAt(current_storage_type_index)] = new List<Tuple<string, string>>();
                         }
@@ -97,9 +97,9 @@ namespace AlraLio.Utils
                         if (current_section > section_max)
                         {
                             current_storage_type_index++;
-                            // The storage index is compared with Count using greater-than, so the
-                            // index equal to Count is still treated as a valid position.
-                            if (current_storage_type_index > _LType.Count())
+                            // The storage index is compared with Count using greater-or-equal, so
+                            // the index equal to Count ends the job.
+                            if (current_storage_type_index >= _LType.Count())
                             {
                                 FireFinishEv(EResult.OKOC.OK);
                                 _state = EState.FINISH;
@@ -115,10 +115,10 @@ namespace AlraLio.Utils
                         }
                         else
                         {
-                            // No command is sent on this path; the loop in Task_main resends only
-                            // in the STOP or RETRY state, and this branch sets neither.
+                            // The read for the first id of the next section is sent below.
                             current_id_in_section = 0;
                         }
+                        SendNewNMEACommand(current_storage_type_index, current_section, current_id_in_section);
                     }
                 }
             }
@@ -152,7 +152,7 @@ namespace AlraLio.Utils
             _state = EState.STOP;
 
             // The loop polls without sleeping; it keeps spinning until cancellation is requested
-            // or the answer handler sets FINISH.
+            // or FINISH is set.
             do
             {
                 switch (_state)
@@ -168,6 +168,19 @@ namespace AlraLio.Utils
                         break;
 
                     case EState.COMMAND_HAS_BEEN_SENT:
+                        if ((DateTime.UtcNow - _SentAt).TotalMilliseconds > _TimeOut)
+                        {
+                            if (_CurrentRetry < _Retrymax)
+                            {
+                                _CurrentRetry++;
+                                _state = EState.RETRY;
+                            }
+                            else
+                            {
+                                FireFinishEv(EResult.OKOC.KO);
+                                _state = EState.FINISH;
+                            }
+                        }
                         break;
                     case  EState.WAIT_ANSWER:
                         break;
@@ -213,7 +226,8 @@ namespace AlraLio.Utils
             GSM.GetProduct(_Device).SendNMEAWriteCommand(CurrentCommand);
 
             // With COMMAND_HAS_BEEN_SENT set, the loop stays idle until the answer handler changes
-            // the state.
+            // the state or the timeout elapses.
+            _SentAt = DateTime.UtcNow;
             _state = EState.COMMAND_HAS_BEEN_SENT;
 
             return true;
