@@ -165,9 +165,8 @@ namespace AlraLio.Utils
             // Process send command and set back NACK, ACK or Timeout
             AtomicNMEACommandScheduler AS = new AtomicNMEACommandScheduler(_Device, _CurrentCommand, _TimeOut);
             AS._Status += new AtomicNMEACommandScheduler.Status(AS__Status);
-            // A first send gets its own token source, so cancelling _cts does not stop it; retries
-            // pass _cts instead.
-            AS.Start(new CancellationTokenSource());
+            // A first send uses _cts, as retries do, so cancelling _cts stops it.
+            AS.Start(_cts);
 
             return true;
         }
