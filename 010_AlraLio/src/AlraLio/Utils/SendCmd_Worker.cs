@@ -316,9 +316,14 @@ namespace AlraLio.Utils
                     return StateStatus.ERROR;
                 }
                 // While a command is waiting for its acknowledgement, this poll sends nothing and
-                // only reports WAITING.
+                // reports WAITING, or ERROR once the 120-second timeout has passed.
                 if (_task_send_senderStatus == SenderStatus.BUSY)
                 {
+                    if (DateTimeUtils.ToTimestamp(DateTime.Now, 1970, 1, 1, 0, 0, 0) - _task_send_lastSendTimestamp > 120)
+                    {
+                        PushError("Timeout while sending commands to device");
+                        return StateStatus.ERROR;
+                    }
                     return StateStatus.WAITING;
                 }
                 // A sender error set by the answer handler, or a failed send, ends the job with
