@@ -217,10 +217,10 @@ namespace AlraLio.Utils
                             _progress.Current = LCDBID.Count();
                             FireProgressEv(0, _progress.GetRatio);
                             localcountdown--;
-                            // The read ends only when the batch counter has come down to 4 and
+                            // The read ends only when the batch counter has come down to 0 and
                             // both the requested list and the DR queue are empty; otherwise the
                             // counter drives the batching below.
-                            if (localcountdown == 4 && LCDBID.Count() == 0 && LCDBIDDR.Count() == 0)
+                            if (localcountdown == 0 && LCDBID.Count() == 0 && LCDBIDDR.Count() == 0)
                             {
                                 // detach to rcv nmea event
                                 ((IGNSSStation)GSM.IRover(_device))?.UnRegisterServiceDataEvent(new GNSSStation.DataEvent(EventReceivedDeviceParRsp));
@@ -368,6 +368,8 @@ namespace AlraLio.Utils
                             Failure();
                             break;
                         default:
+                            timout.Start();
+                            timout.Enabled = true;
                             break;
                     }
                 }
@@ -430,9 +432,7 @@ namespace AlraLio.Utils
                 string PatchFilename = Path.Combine(AppSettings.Settings.User.FWSReportConfigPath, string.Format("{0}_{1}_Patch", LLabelSection[item.Key], GSM.GetProduct(_device).GetInfo().IsBINIMG ? GSM.GetProduct(_device).GetInfo().BINIMG.ToString() : ""));
 
                 FireUpdateEv("Generate report for [{0}]", LLabelSection[item.Key]);
-                // The text report is filled from the Current image (key 1), while the id list
-                // comes from the given image; if key 1 is absent the lookup throws, is logged and
-                // false is returned.
+                // The text report and its id list are both taken from the given image.
                 GeneratePatchFileReport(item.Value, filename + ".txt", PatchFilename + ".txt");
                 LFileName.Add(filename + ".txt");
                 LFileName.Add(filename + ".html");
@@ -461,7 +461,7 @@ namespace AlraLio.Utils
 
 
 
-                    DSettingImage[1].GetCompleteCBIDValue(cbid, ref ValAstring);
+                    DMI.GetCompleteCBIDValue(cbid, ref ValAstring);
                     // Should change from , to . (use in some country for comma)
                     if (cbid > 500 || cbid < 400)
                     {
