@@ -102,6 +102,12 @@ namespace Tools
             // "STPROTO", optional('V'), "2.0.99", "Pre-Alpha", "GCC"
             string[] tokens = raw.Split(new char[] { '_', '-', ' ' });
 
+            // "2.0.99", "Pre-Alpha", "GCC" has no product, so an empty product is put first
+            if (tokens.Length > 0 && Regex.IsMatch(tokens[0], @"^[Vv]?\d+(\.\d+)+$"))
+            {
+                tokens = new string[] { "" }.Concat(tokens).ToArray();
+            }
+
             if(tokens.Length == 0)
             {
                 // init
