@@ -80,20 +80,19 @@ namespace DataTestPlan
 
                 try
                 {
-                    // Rebuilds the name parts as "p1/p0/p2p3:p4:p5" and lets DateTime.Parse read
+                    // Rebuilds the name parts as "p1/p0/p2 p3:p4:p5" and lets DateTime.Parse read
                     // it with the current culture, so the date order depends on that culture;
                     // names that fail to parse are skipped by the empty catch.
                     var DTFile = DateTime.Parse(
-                        sepFilename[1] + "/" + sepFilename[0] + "/" + sepFilename[2] + sepFilename[3] + ":" + sepFilename[4]
+                        sepFilename[1] + "/" + sepFilename[0] + "/" + sepFilename[2] + " " + sepFilename[3] + ":" + sepFilename[4]
                         + ":" + sepFilename[5]);
-                    // The difference is negative when the file is dated after DT, and a negative
-                    // span is always below TS, so files from the future can be chosen over older
-                    // ones.
+                    // The difference is negative when the file is dated after DT; such files are
+                    // skipped.
                     var TimeSpan = DT - DTFile;
 
                     // TS only shrinks, so each accepted file must be closer than every file seen
                     // before it; the directory listing order decides ties.
-                    if (TimeSpan < TS)
+                    if (TimeSpan.Ticks >= 0 && TimeSpan < TS)
                     {
                         TS = TimeSpan;
                         // A closer file is only taken when it is less than 20 whole days older
