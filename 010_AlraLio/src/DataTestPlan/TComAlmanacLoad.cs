@@ -124,8 +124,8 @@ namespace DataTestPlan
                 string[] vecParam = strLineCompiled.Split(',');
                 if (vecParam.Length == 3)
                 {
-                    // No Trim on the fields: a space after the comma stays in the field, so " GPS"
-                    // does not match the label.
+                    // Only the constellation field is trimmed, so a space after the comma before
+                    // " GPS" still matches the label.
                     if (vecParam[0].ToUpper().CompareTo("CHECK_TIME_ON") == 0)
                     {
                         Arg1_b_CheckTime = true;
@@ -145,7 +145,7 @@ namespace DataTestPlan
 
                     // Index into the label list is cast straight to the constellation enum; a
                     // label not in the list is a syntax error.
-                    int nFounded = Tools.AppSettings.SatTypeLabel.IndexOf(vecParam[1].ToUpper());
+                    int nFounded = Tools.AppSettings.SatTypeLabel.IndexOf(vecParam[1].Trim().ToUpper());
                     if(nFounded >= 0)
                         Arg2_SatType_Constellation = (Tools.GNSS.GNSS.Constellation)nFounded;
                     else
