@@ -242,7 +242,7 @@ namespace DataTestPlan
                     writeRunLog(ETypeLog.E_TYPELOG_INFO, string.Format(vecMessage[(int)EVecMessage.E_INFO_EXECUTE_COMMAND],
                        Tools.TVariablePool.Inst().ReplaceVariable(ApplicationName), Tools.TVariablePool.Inst().ReplaceVariable(ApplicationNameArgument)), true);
                         
-                    if (!Tools.AppSettings.AppApplicationAlias.ContainsKey(ApplicationName))
+                    if (!Tools.AppSettings.AppApplicationAlias.ContainsKey(Tools.TVariablePool.Inst().ReplaceVariable(ApplicationName)))
                     {
                         writeRunLog(ETypeLog.E_TYPELOG_EXC, string.Format(vecMessage[(int)EVecMessage.E_EXC_EXECUTE_COMMAND],
                                 "Application [" + ApplicationName + "] is not registered"), true);
