@@ -81,6 +81,7 @@ namespace DataTestPlan
 			// Kept so the syntax error reports the original line even after nIndexCurr has been
 			// advanced.
 			int nIndexLine = nIndexCurr;
+			nIndexRow = nIndexCurr;
 
 			try			
             {
@@ -269,6 +270,7 @@ namespace DataTestPlan
 
 			try			
             {
+				nIndexRow = nIndexCurr;
 				string[] vecStrArgs = vecTotContentCommand[nIndexCurr].Trim().Replace(TTest.vecCommandTest[(int)TTest.ECommandTest.E_COMMAND_TEST_PRINT_TERMINAL], "").Trim().Split(','); 
 
 				if (vecStrArgs.Count() >= 2) 
@@ -434,6 +436,7 @@ namespace DataTestPlan
 
 			try			
             {
+				nIndexRow = nIndexCurr;
 				Alias = vecTotContentCommand[nIndexCurr].Trim().Replace(TTest.vecCommandTest[(int)TTest.ECommandTest.E_COMMAND_TEST_CLOSE_TERMINAL], "").Trim(); 
 				bOK &= Alias.Count() > 0;
 						
