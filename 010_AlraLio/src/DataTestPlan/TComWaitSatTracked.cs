@@ -108,7 +108,7 @@ namespace DataTestPlan
 					if (vecParam.Length == 4)
 					{						
 						// Case-insensitive match; any other fourth word rejects the whole line.
-						if(string.Compare("untracked_included", vecParam[3] ,true) == 0)
+						if(string.Compare("untracked_included", vecParam[3].Trim() ,true) == 0)
 						{
                 			NotTrackedIncluded = true;
 						}
