@@ -675,6 +675,7 @@ namespace DataTestPlan
                     // -----------
                     // [COMservice] Check com is available
                     List<string> vecDeviceAvailable = RefreshDeviceAvailable();
+                    bool bDelayFailed = false;
                     // Send command
                     foreach (string strDeviceName in vecDeviceAvailable)
                     {
@@ -704,12 +705,13 @@ namespace DataTestPlan
                             else
                             { 
                                writeRunLog(TLogTestPlan.ETypeLog.E_TYPELOG_ERROR, "Cannot extract timing");
+                               bDelayFailed = true;
                             }
 
                         }
                     }
-                    // The result depends only on whether there were devices. A device whose delay
-                    // could not be read still gives true.
+                    // The result is false when there were no devices or when a device's delay
+                    // could not be read.
                     if (vecDeviceAvailable.Count() == 0)
                     {
                         bRes = false;
@@ -717,7 +719,7 @@ namespace DataTestPlan
                     }
                     else
                     {
-                        bRes = true;
+                        bRes = !bDelayFailed;
                     }
                 }
             }
