@@ -209,16 +209,14 @@ namespace AlraLio
                 if (ChildFrame.WindowState == FormWindowState.Minimized)
                     return false;
                 List<Control> allControl = GetAllControls(ChildFrame.Parent);
-                // The rectangle is built with Top as x and Left as y; the candidate forms below
-                // use the same order, so the intersection test is consistent between them.
-                System.Drawing.Rectangle ChildRec = new System.Drawing.Rectangle(ChildFrame.Top, ChildFrame.Left, ChildFrame.Width, ChildFrame.Height);
+                System.Drawing.Rectangle ChildRec = new System.Drawing.Rectangle(ChildFrame.Left, ChildFrame.Top, ChildFrame.Width, ChildFrame.Height);
                 // The loop variable is typed as Form, so every entry in the list has to be a Form;
                 // GetAllControls adds only forms.
                 foreach (Form ctrl in allControl)
                 {
                     if (ctrl != ChildFrame && ctrl.Visible == true)
                     {
-                        System.Drawing.Rectangle rec = new System.Drawing.Rectangle(ctrl.Top, ctrl.Left, ctrl.Width, ctrl.Height);
+                        System.Drawing.Rectangle rec = new System.Drawing.Rectangle(ctrl.Left, ctrl.Top, ctrl.Width, ctrl.Height);
                         if (ChildRec.IntersectsWith(rec))
                         {
                             FrameOverlap = true;
