@@ -103,7 +103,7 @@ namespace MenuLib
                                         TSConsole.WriteLine("IsFullFilled KO");
                                     }
                                 }
-                                else if (FWDataModel.ElemProperties.Enumeration.GetIndexOfValue(out dummyindex, (ulong)ml.DME.Properties.Value, ml.DME.Properties.SetOfValues) == true)
+                                else if (FWDataModel.ElemProperties.Enumeration.GetIndexOfValue(out dummyindex, System.Convert.ToUInt64(ml.DME.Properties.Value), ml.DME.Properties.SetOfValues) == true)
                                 {
                                     LNextMenu.Add(ml.MenuTag[(int)dummyindex]);
                                 }
