@@ -243,7 +243,7 @@ namespace FactorySettingsLibrary
                     case TYPE.T_FLOAT:
                         Double d = Double.Parse(Base.Value.Trim(), CultureInfo.InvariantCulture);
                         if (OutFormat == BaseElem.FORMAT.HEXA)
-                            return "0x" + BitConverter.DoubleToInt64Bits(d).ToString("X" + (2 * Base.Size).ToString());
+                            return "0x" + (Base.Size == 4 ? BitConverter.ToUInt32(BitConverter.GetBytes((float)d), 0) : BitConverter.DoubleToInt64Bits(d)).ToString("X" + (2 * Base.Size).ToString());
                         return d.ToString(CultureInfo.InvariantCulture);
 
                     default:
