@@ -20,6 +20,11 @@ namespace AlraLio.Tests
       <Field><Label>Rate</Label><Type Name=""Number""><LenByte>2</LenByte><Endianess>Little</Endianess><Scaling>1</Scaling><Sign>Unsigned</Sign></Type></Field>
       <Field><Label>Offset</Label><Type Name=""Number""><LenByte>4</LenByte><Endianess>Big</Endianess><Scaling>1</Scaling><Sign>Signed</Sign></Type></Field>
     </PayloadStruct>
+    <PayloadStruct ClassId=""0A"" MsgId=""03"" NameCommand=""NAME"">
+      <Field><Label>On</Label><Type Name=""Boolean""><LenByte>1</LenByte><Endianess>Little</Endianess></Type></Field>
+      <Field><Label>Name</Label><Type Name=""String""><LenByte>6</LenByte><Endianess>Big</Endianess><Encoding>Unicode</Encoding></Type></Field>
+      <Field><Label>Rate</Label><Type Name=""Number""><LenByte>1</LenByte><Endianess>Little</Endianess><Scaling>1</Scaling><Sign>Unsigned</Sign></Type></Field>
+    </PayloadStruct>
   </ListPayloadStructInput>
   <ListPayloadStructOutput>
     <PayloadStruct ClassId=""0A"" MsgId=""02"" NameCommand=""GET"" Multiplicity=""1"">
@@ -56,6 +61,20 @@ namespace AlraLio.Tests
         }
 
         [Fact]
+        public void BooleanAndUnicodeFieldsKeepTheFieldsAfterThemInPlace()
+        {
+            var log = new Log();
+            var dec = Load(log);
+
+            // a Unicode string takes two bytes a character within its LenByte: "abcd" is cut to "abc"
+            Assert.True(dec.encodePayload("0A", "03", new List<string> { "1", "abcd", "7" }, out byte[] encoded));
+            Assert.Equal(new byte[] { 1, 0x61, 0, 0x62, 0, 0x63, 0, 7 }, encoded);
+            Assert.True(dec.encodePayload("0A", "03", new List<string> { "0", "a", "7" }, out encoded));
+            Assert.Equal(new byte[] { 0, 0x61, 0, 0, 0, 0, 0, 7 }, encoded);
+            Assert.Empty(log.Errors);
+        }
+
+        [Fact]
         public void UnknownMessagesAndShortPayloadsAreRefused()
         {
             var log = new Log();
@@ -72,7 +91,16 @@ namespace AlraLio.Tests
         [Fact]
         public void MissingXmlFileIsRefused()
         {
-            Assert.False(new TDecodePayload().setPathConfigXmlFile("/nonexistent/payload.xml"));
+            var log = new Log();
+            var dec = new TDecodePayload();
+            dec.setDecodeEvent(log);
+            Assert.False(dec.setPathConfigXmlFile("/nonexistent/payload.xml"));
+
+            // without an xml, decoding and encoding are refused with an error, not an exception
+            var fields = new List<string>();
+            Assert.False(dec.decodePayload("0A", "02", new byte[6], 6, ref fields));
+            Assert.False(dec.encodePayload("0A", "01", new List<string> { "1", "2" }, out _));
+            Assert.Equal(2, log.Errors.Count);
         }
     }
 }
