@@ -63,6 +63,16 @@ namespace AlraLio.Tests
             Assert.Equal(300, ((byte[])sink.Frames[1][6]).Length);
             Assert.False((bool)sink.Frames[1][2]);
             Assert.True((bool)sink.Frames[1][3]);
+
+            // in one call: a noise byte, a frame with a payload, then one without
+            var whole = new List<byte> { 0x13 };
+            whole.AddRange(Frame(2, 1, 0, new byte[] { 5, 6 }));
+            whole.AddRange(Frame(2, 2, 0, new byte[0]));
+            handler.sendData(whole.ToArray());
+
+            Assert.Equal(4, sink.Frames.Count);
+            Assert.Equal(new byte[] { 5, 6 }, (byte[])sink.Frames[2][6]);
+            Assert.Empty((byte[])sink.Frames[3][6]);
         }
 
         [Fact]
