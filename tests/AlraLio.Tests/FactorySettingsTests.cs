@@ -84,6 +84,25 @@ namespace AlraLio.Tests
         }
 
         [Fact]
+        public void FourByteFloatIsDecodedAndRebuiltAsASingle()
+        {
+            // id 4 of the shipped description as a four-byte float: 2.5 is 0x40200000, little endian
+            string xml = Path.Combine(Path.GetTempPath(), "fwcfg_" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(xml, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, SHIPPED)).Replace("<Size>8</Size>", "<Size>4</Size>"));
+            try
+            {
+                FWConfigUtilities utils = new FWConfigUtilities(xml);
+                utils.DecodeFwConfigBlock("01000000" + "03" + "0A" + "00002040");
+                Assert.Equal("2.5", utils.ReadElementValue(4, DEC));
+                Assert.StartsWith("01000000" + "03" + "0A" + "00002040", utils.GetWholeDataBlock());
+            }
+            finally
+            {
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
         public void DecodingStopsAtTheFirstElementBeyondTheBlock()
         {
             FWConfigUtilities utils = LoadShipped();
