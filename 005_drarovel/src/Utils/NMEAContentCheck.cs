@@ -90,11 +90,10 @@ namespace drarovel.Utils
 
                 for (int j = 0; j < 30; j++)
                 {
-                    if (fs.Read(buffer, 0, 1024) > 0)
+                    int read = fs.Read(buffer, 0, 1024);
+                    if (read > 0)
                     {
-                        // The whole buffer is decoded even after a short read, so stale bytes from
-                        // the previous block can be counted again.
-                        string[] LcontentFrame = Encoding.UTF8.GetString(buffer).Split('$');
+                        string[] LcontentFrame = Encoding.UTF8.GetString(buffer, 0, read).Split('$');
                         //tout les messages n'ont pas la meme longueur, on testant on risque de ne loupper des messages
                         // messages GGA ou RMC
                         // pas optimale, on regarde GP,GN dans le debut des valeurs, par que c'est mal defini beaucoup de NMEA devrait reconnaitre.
