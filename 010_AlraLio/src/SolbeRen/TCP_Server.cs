@@ -190,7 +190,8 @@ namespace SolbeRen
             }
             finally
             {
-                server.Stop();
+                if (server != null)
+                    server.Stop();
             }
         }
 
