@@ -131,6 +131,8 @@ namespace AlraLio
             Texe.Elapsed += new System.Timers.ElapsedEventHandler(TimElapsed);
             Texe.Enabled = true;
             EventTriggerTerminated.Wait();
+            Texe.Enabled = false;
+            Texe.Elapsed -= new System.Timers.ElapsedEventHandler(TimElapsed);
             return true;
         }
         public void TimElapsed(Object obj, EventArgs ea)
