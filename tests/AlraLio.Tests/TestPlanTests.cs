@@ -193,7 +193,8 @@ namespace AlraLio.Tests
                                     "SERIALPORT " + equip + ",OPEN,9600,8",
                                     "SERIALPORT " + equip + ",LOG," + log,
                                     "SERIALPORT " + equip + ",SEND,\"MEAS:VOLT?\"",
-                                    "SERIALPORT " + equip + ",WAITFOR,5000,\"READY\"",
+                                    "SERIALPORT " + equip + ",WAITFOR,2000,\"READY\"",
+                                    "SERIALPORT " + equip + ",WAITFOR,3000,\"ERROR\"",
                                     "DELAY 300",
                                     "SERIALPORT " + equip + ",ENDLOG",
                                     "SERIALPORT " + equip + ",CLOSE",
@@ -213,8 +214,9 @@ namespace AlraLio.Tests
                     }
 
                     Assert.Equal("MEAS:VOLT?", heard);
-                    // WAITFOR ended on READY, not on its 5 s timeout
-                    Assert.True(elapsed < 4000, "the plan ran " + elapsed + " ms");
+                    // the first WAITFOR ended on READY, not on its 2 s timeout, and its timer did not
+                    // cut the second one short: that one waited its whole 3 s
+                    Assert.True(elapsed >= 3000 && elapsed < 5000, "the plan ran " + elapsed + " ms");
                     string[] logged = File.ReadAllLines(log);
                     Assert.Equal("VOLT 3.30", logged[0]);
                     Assert.NotEmpty(logged.Skip(1));
