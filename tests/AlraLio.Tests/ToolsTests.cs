@@ -249,6 +249,11 @@ namespace AlraLio.Tests
                 ProxyConfig.Address = null;
                 Assert.True(AppSettings.Load());
                 Assert.Equal(new Uri("http://127.0.0.1:18024"), ProxyConfig.GetWebProxyObject().GetProxy(tile));
+
+                // the system's proxy, where the system sets none for the target: the download goes
+                // straight to the target, not to the target taken as its proxy
+                ProxyConfig.Type = ProxyConfig.ProxyType.SYSTEM_PROXY;
+                Assert.Equal(System.Net.WebRequest.GetSystemWebProxy().IsBypassed(tile), ProxyConfig.GetWebProxyObject(tile.ToString()).IsBypassed(tile));
                 ProxyConfig.Type = ProxyConfig.ProxyType.NO_PROXY;
             }
         }
