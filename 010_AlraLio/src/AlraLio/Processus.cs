@@ -70,6 +70,8 @@ namespace AlraLio
         {
 
             BackgroundWorker worker = sender as BackgroundWorker;
+            _process_exit = false;
+            this.ErrorReturned = -1;
             _Processus = new Process();
             _Processus.StartInfo = _ProcessusInfo;
             _Processus.Exited += _Processus_Exited;
