@@ -1964,7 +1964,7 @@ namespace AlraLio.Data
 					AppSettings.Trace(AppEnv.AppModule.GPS_DATA, DeviceName, "Teseo-Suite: PSTMTTFF use to compute fix");
 				}
 				
-				writeLogFileFixTest(fixSec +"."+ fixMs +"   % "+InstanceTTFF+"  "+TriggerCommand);
+				writeLogFileFixTest(fixSec +"."+ fixMs.ToString("D3") +"   % "+InstanceTTFF+"  "+TriggerCommand);
 				if(this.FixFailureNumber != 0)
 				{
 					AppSettings.Trace(AppEnv.AppModule.GPS_DATA, DeviceName, "Teseo-Suite: Max failure number has been reseted");
@@ -1996,7 +1996,7 @@ namespace AlraLio.Data
 			int fixSec = (int)(objRet.nMsWaitFix/1000);
 			int fixMs = (int)(objRet.nMsWaitFix)-(fixSec*1000);
 			AppSettings.Trace(AppEnv.AppModule.GPS_DATA, DeviceName, "elapsedTimerWaitFix -> "+ this.TTFF_LastNoFix );
-			writeLogFileFixTest(fixSec +"."+ fixMs +"   % "+InstanceTTFF+" "+TTFF_LastNoFix);
+			writeLogFileFixTest(fixSec +"."+ fixMs.ToString("D3") +"   % "+InstanceTTFF+" "+TTFF_LastNoFix);
 			((System.Timers.Timer)sender).Stop();
 			((System.Timers.Timer)sender).Enabled = false;
 			objEventFixDevice.Set();
