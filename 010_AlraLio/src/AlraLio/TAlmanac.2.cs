@@ -107,9 +107,9 @@ namespace AlraLio
                 E.SatId = SatId;
                 E.Constellation = lSatType;
                 E.DataLength = DataLength;
-                // For constellations other than GPS and GLONASS the date stays DateTime.MinValue,
-                // so an existing entry for that satellite is never replaced.
-                TranslateWeekToa(E.Data,SatId, ref E.DT );
+                // For constellations other than GPS and GLONASS the date is the time of the update.
+                if (!TranslateWeekToa(E.Data,SatId, ref E.DT ))
+                    E.DT = DateTime.Now;
                 int SatInd = LSatId.IndexOf(SatId);
 
                 if (SatInd >= 0)
