@@ -123,6 +123,27 @@ namespace AlraLio.Tests
             }
         }
 
+        /// <summary>
+        /// A replay rover's identity, as a session keeps it, added again through the manager is a
+        /// replay of its file.
+        /// </summary>
+        [Fact]
+        public void SavedReplayIdentityIsAddedAgainAsAReplay()
+        {
+            string file = WriteLog("replay2", Epoch.Select(Nmea));
+            string rover = Path.GetFileNameWithoutExtension(file);
+            Assert.True(GSM.Manager.AddRover(RoverStationIdentity.Factory(file, Generic(), new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X })));
+            try
+            {
+                Assert.True(GSM.IRover(rover).GetInformation().Replay);
+                Assert.Equal(file, GSM.Manager.GetRoverID(rover).FileReplay);
+            }
+            finally
+            {
+                GSM.Manager.RemoveRover(rover);
+            }
+        }
+
         [Fact]
         public void CommandIsBuiltAndSentThroughARouterToAPort()
         {
@@ -147,6 +168,10 @@ namespace AlraLio.Tests
                 // parameter 201 of the current configuration set to 0xFF, checksum appended
                 Assert.True(product.SendNMEAWriteCommand(201, 255u));
                 Assert.Equal(Nmea("PSTMSETPAR,1201,FF"), received.ToString());
+                // a restart, given with its line end, gets its checksum before that line end
+                received.Clear();
+                Assert.True(product.ColdStart("F"));
+                Assert.Equal(Nmea("PSTMCOLD,F"), received.ToString());
             }
             finally
             {
