@@ -398,8 +398,10 @@ namespace AlraLio.Tests
         [Fact]
         public void WaitFixGivesTheDeviceNameSentenceAndTime()
         {
+            string fix = Path.Combine(dir, "fix.log");
             OnPlanDevice("fixdevice", device =>
             {
+                device.addFileLogFix(File.Create(fix));
                 device.MsWaitFix = 10000;
                 System.Threading.Tasks.Task<AlraLio.Data.TWaitFixRet> wait = System.Threading.Tasks.Task<AlraLio.Data.TWaitFixRet>.Factory.StartNew(device.waitFixDevice);
                 System.Threading.Thread.Sleep(300);
@@ -415,6 +417,8 @@ namespace AlraLio.Tests
                 Assert.StartsWith("$GPGGA,120000.00,", wait.Result.strGPGGASentence);
                 Assert.Equal(1000, wait.Result.nMsWaitFix);
             });
+            // the fix log gives the time as seconds and three digits of milliseconds
+            Assert.StartsWith("1.000   % ", File.ReadAllText(fix));
         }
 
         /// <summary>
