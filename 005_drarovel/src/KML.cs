@@ -169,12 +169,12 @@ namespace drarovel
             catch (Exception)
             {
                 // The exception itself is discarded; only an ERROR event is raised.
-                progress(new KML.KmlGenerator.KmlEvent() { type = KML.KmlGenerator.KmlGeneratorDashBoard.ERROR });
+                progress?.Invoke(new KML.KmlGenerator.KmlEvent() { type = KML.KmlGenerator.KmlGeneratorDashBoard.ERROR });
             }
             // Raised after both success and failure, so ABORTED can follow ERROR.
             if (canceltoken.IsCancellationRequested)
             {
-                progress(new KML.KmlGenerator.KmlEvent() { type = KML.KmlGenerator.KmlGeneratorDashBoard.ABORTED });
+                progress?.Invoke(new KML.KmlGenerator.KmlEvent() { type = KML.KmlGenerator.KmlGeneratorDashBoard.ABORTED });
 
             }
 
