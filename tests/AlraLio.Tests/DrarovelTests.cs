@@ -159,6 +159,34 @@ namespace AlraLio.Tests
         }
 
         [Fact]
+        public void Kml_GivesTheFileOfEachFolderTheStylesItsPlacemarksUse()
+        {
+            // The same log in two folders: one file a folder (split off, the second folder going on with
+            // the next colour) and one file a capture (split on).
+            Directory.CreateDirectory(Path.Combine(_dir, "a"));
+            Directory.CreateDirectory(Path.Combine(_dir, "b"));
+            var logs = new List<string> { WriteLog(Path.Combine("a", "drive.nmea")), WriteLog(Path.Combine("b", "drive.nmea")) };
+            foreach (bool split in new[] { false, true })
+            {
+                var done = new ManualResetEventSlim();
+                var job = new kml(logs, true, split, split ? "split" : "combined");
+                job.progress += e => { if (e.type == KmlGenerator.KmlGeneratorDashBoard.ALL_PROCEED) done.Set(); };
+                job.Start(CancellationToken.None);
+                Assert.True(done.Wait(TimeSpan.FromMinutes(2)), "the KML export did not finish");
+
+                Assert.Equal(2, job.LProducedFiles.Count);
+                foreach (string file in job.LProducedFiles)
+                {
+                    XDocument doc = XDocument.Load(file);
+                    var ids = new HashSet<string>(doc.Root.Element(Kml + "Document").Elements().Select(e => (string)e.Attribute("id")));
+                    List<string> urls = doc.Descendants(Kml + "Placemark").Select(p => p.Element(Kml + "styleUrl").Value).ToList();
+                    Assert.Equal(3, urls.Count);
+                    Assert.All(urls, u => Assert.Contains(u.TrimStart('#'), ids));
+                }
+            }
+        }
+
+        [Fact]
         public void Kmz_IsAZipHoldingDocKml()
         {
             string log = WriteLog("drive.nmea");
