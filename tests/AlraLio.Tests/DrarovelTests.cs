@@ -113,6 +113,24 @@ namespace AlraLio.Tests
             Assert.Contains("\n1,5,5,37,37,5,5,37,37,", File.ReadAllText(Path.Combine(csvDir, "gps_sat.csv")).Replace("\r", ""));
         }
 
+        [Fact]
+        public void Diagnosis_ReportsAnErrorWhenItCannotWriteTheReport()
+        {
+            string log = WriteLog("drive.nmea");
+            // A folder stands where the HTML page goes.
+            Directory.CreateDirectory(Path.Combine(_dir, "diagnosis", "drive.html"));
+            var done = new ManualResetEventSlim();
+            var events = new List<DiagnosisGenerator.DiagEvent>();
+            var job = new diagnosis(new List<string> { log });
+            job.progress += e => { lock (events) events.Add(e); if (e.type == DiagnosisGenerator.DiagnosisDashBoard.ALL_PROCEED) done.Set(); };
+
+            job.Start(CancellationToken.None);
+
+            Assert.True(done.Wait(TimeSpan.FromMinutes(2)), "the diagnosis did not finish");
+            Assert.Contains(events, e => e.type == DiagnosisGenerator.DiagnosisDashBoard.ERROR && !e.status);
+            Assert.DoesNotContain(events, e => e.type == DiagnosisGenerator.DiagnosisDashBoard.INFO && e.status);
+        }
+
         private static List<string> RunKml(string log, bool kmz)
         {
             var done = new ManualResetEventSlim();
