@@ -294,7 +294,7 @@ namespace AlraLio
 
                 // The server is created only after every option is parsed, and only when -h
                 // supplied a host name. RCV_HostName starts empty and RCV_Port at -1.
-                if (RCV_HostName.Length != 0 && RCV_Port != 0)
+                if (RCV_HostName.Length != 0 && RCV_Port > 0)
                 {
                     _Activated = true;
                     AppSettings.TimeStampLogs = false;
@@ -476,6 +476,8 @@ namespace AlraLio
                     catch (Exception e)
                     {
                         this.SystemError = (int)SYSTEM_ERROR.PARAMETER_ERROR;
+                        this._Error = "Bad arguments";
+                        _Runnable = false;
                         return true;
                     }
                     break;
