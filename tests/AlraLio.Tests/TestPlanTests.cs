@@ -152,6 +152,35 @@ namespace AlraLio.Tests
         }
 
         [Fact]
+        public void ApplicationRegisteredInALoopRunsItsLatestPath()
+        {
+            OnUi(() =>
+            {
+                using (FormTestPlan form = new FormTestPlan(new string[0]))
+                {
+                    TabControl tabs = LogTabs();
+                    TTest test = new TTest(tabs) { NameTest = "apps" };
+                    // (AppSettings.Load makes the alias table at the program's start)
+                    AlraLio.AppSettings.AppApplicationAlias = new Dictionary<string, string>();
+                    // the alias takes the path the variable holds at each turn: /bin/true at the last
+                    string[] lines = { "@tool = /bin/false", "LOOP 2", "  APPLICATION_REGISTER check,@tool", "  @tool = /bin/true", "ENDLOOP", "APPLICATION_EXECUTE 5000,check" };
+                    int index = 0;
+
+                    Assert.True(test.compileCommand(lines, ref index), BuildLog(tabs));
+                    Assert.True(test.executeCommand(form), string.Join("\n", RunLog(tabs)));
+                    Assert.Equal("/bin/true", AlraLio.AppSettings.AppApplicationAlias["check"]);
+                }
+            });
+
+            // a line short of its fields is a syntax error
+            foreach (string line in new[] { "APPLICATION_REGISTER check", "APPLICATION_EXECUTE 5000" })
+            {
+                int index = 0;
+                Assert.False(new TTest(LogTabs()) { NameTest = "short" }.compileCommand(new[] { line }, ref index));
+            }
+        }
+
+        [Fact]
         public void SerialPortCommandsDriveLabEquipmentOnAPty()
         {
             // socat makes the two ends of a serial line: the plan opens "equip", the test plays the
@@ -483,6 +512,11 @@ namespace AlraLio.Tests
             tester = new TStandAloneTester(new[] { "--s", Plan("p", "DELAY 1"), "--q", "x" });
             Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.PARAMETER_ERROR, tester.SystemError);
             Assert.Equal("Option Unknown", tester.Error);
+
+            // a --h port the server cannot take stops the run, and no server is loaded on port -1
+            tester = new TStandAloneTester(new[] { "--s", Plan("p1", "DELAY 1"), "--h", "127.0.0.1:40000" });
+            Assert.Equal("Bad arguments", tester.Error);
+            Assert.Null(tester.RCV_Server);
 
             tester = new TStandAloneTester(new[] { "--s", Plan("p2", "DELAY 1"), "--f", "dq" });
             Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.FILENAME_OPTION_UNKNOWN, tester.SystemError);
