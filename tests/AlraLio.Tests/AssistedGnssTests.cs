@@ -147,6 +147,46 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// The choices saved by the assistance panels come back when a panel opens again: the
+        /// predictive protocol V7 with the systems the user picked, and the real-time custom time.
+        /// </summary>
+        [Fact]
+        public void Panels_SavedChoices_AreShownAgain()
+        {
+            string[] files = { Tools.AppSettings.GetLocalUserData("PredictiveUserConfig.xml"), Tools.AppSettings.GetLocalUserData("RealTimeUserConfig.xml") };
+            string[] kept = files.Select(f => File.Exists(f) ? File.ReadAllText(f) : null).ToArray();
+            Directory.CreateDirectory(Path.GetDirectoryName(files[0]));
+            try
+            {
+                using (var panel = new AlraLio.Controls.PredictiveGPSPanel())
+                {
+                    panel.Constellation_UseDefaults = false;
+                    panel.Constellation_GPS = true;
+                    panel.Constellation_GLONASS = false;
+                    panel.SaveCurrentConfiguration();
+                }
+                using (var panel = new AlraLio.Controls.PredictiveGPSPanel())
+                {
+                    Assert.False(panel.Constellation_UseDefaults);
+                    Assert.Equal(PredictiveConfig.ProcotolVersion.V7, panel.GetConfigurationObject().Version);
+                }
+
+                using (var panel = new AlraLio.Controls.RealTimeAGNSSPanel { EphemerisTime_CustomTime = new DateTime(2024, 3, 1, 14, 5, 30) })
+                    panel.SaveCurrentConfiguration();
+                using (var panel = new AlraLio.Controls.RealTimeAGNSSPanel())
+                {
+                    Assert.False(panel.EphemerisTime_UseCurrentTime);
+                    Assert.Equal(new TimeSpan(14, 5, 30), panel.EphemerisTime_CustomTime.TimeOfDay);
+                }
+            }
+            finally
+            {
+                for (int i = 0; i < files.Length; i++)
+                    if (kept[i] == null) File.Delete(files[i]); else File.WriteAllText(files[i], kept[i]);
+            }
+        }
+
+        /// <summary>
         /// Protocol V8: the seed the server builds for the systems asked (the default ones, GPS and
         /// GLONASS) is downloaded once the receiver has made the V8 password, converted to
         /// $PSTMSTAGPSSEEDPKT commands (a block a system, starting with its name) and sent line by line.
