@@ -900,6 +900,12 @@ namespace AlraLio.Forms
                 cmd = Flasher.FlashBridge.CMD.ERASE;
                 strFileName = "";
             }
+            int BaudRate;
+            if (!int.TryParse(CB_BAUDRATE.Text, out BaudRate))
+            {
+                System.Windows.Forms.MessageBox.Show("Baud rate is invalid", "Input error", System.Windows.Forms.MessageBoxButtons.OK);
+                return;
+            }
             CurrentPortCom = this.CB_PORT.Text;
 
             // Close port
@@ -1041,7 +1047,7 @@ namespace AlraLio.Forms
                         // running mode. Any other value is reported as another session being in
                         // progress.
                         if (FFB.Teseo3(strFileName, DebugLog, CustomKeyPublic, CustomKeyPrivate, CB_PORT.Text,
-                            int.Parse(CB_BAUDRATE.Text),
+                            BaudRate,
                             (int)cmd,
                             _destination_value,
                             _entry_point_offset_value,
@@ -1066,7 +1072,7 @@ namespace AlraLio.Forms
                 case Flasher.FlashBridge.TARGET.STA8088:
                     {
                         if (FFB.Teseo2(strFileName, DebugLog, CB_PORT.Text,
-                                       int.Parse(CB_BAUDRATE.Text),
+                                       BaudRate,
                                        (int)cmd,
                                        _destination_value,
                                        _entry_point_offset_value,
@@ -1091,7 +1097,7 @@ namespace AlraLio.Forms
                 case Flasher.FlashBridge.TARGET.STA8100:
                     {
                         if (FFB.Teseo5(strFileName, DebugLog, "", "", CB_PORT.Text,
-                                       int.Parse(CB_BAUDRATE.Text),
+                                       BaudRate,
                                        (int)cmd,
                                        _destination_value,
                                        _entry_point_offset_value,
@@ -1406,6 +1412,12 @@ namespace AlraLio.Forms
 
             Flasher.FlashBridge.CMD cmd = Flasher.FlashBridge.CMD.DUMP;
             string strFileName = TB_BINARY.Text;
+            int BaudRate;
+            if (!int.TryParse(CB_BAUDRATE.Text, out BaudRate))
+            {
+                System.Windows.Forms.MessageBox.Show("Baud rate is invalid", "Input error", System.Windows.Forms.MessageBoxButtons.OK);
+                return;
+            }
             CurrentPortCom = this.CB_PORT.Text;
 
             // Close port
@@ -1465,7 +1477,7 @@ namespace AlraLio.Forms
                 case Flasher.FlashBridge.TARGET.STA8090:
                     {
                         if (FFB.DebugTeseo3(DumpPath, DebugLog, CB_PORT.Text,
-                            int.Parse(CB_BAUDRATE.Text),
+                            BaudRate,
                             cmd,
                             _source_value,
                             _size_value,
@@ -1483,7 +1495,7 @@ namespace AlraLio.Forms
                 case Flasher.FlashBridge.TARGET.STA8088:
                     {
                         if (FFB.DebugTeseo2(DumpPath, DebugLog, CB_PORT.Text,
-                            int.Parse(CB_BAUDRATE.Text),
+                            BaudRate,
                             cmd,
                             _source_value,
                             _size_value,
@@ -1501,7 +1513,7 @@ namespace AlraLio.Forms
                 case Flasher.FlashBridge.TARGET.STA8100:
                     {
                         if (FFB.DebugTeseo5(DumpPath, DebugLog, CB_PORT.Text,
-                            int.Parse(CB_BAUDRATE.Text),
+                            BaudRate,
                             cmd,
                             _source_value,
                             _size_value,
