@@ -447,6 +447,18 @@ namespace AlraLio.Forms
         }
 
         /// <summary>
+        /// Reopens the session port that BT_START_Click closed when the upgrade does not start.
+        /// </summary>
+        private void ReopenClosedPort(bool CloseCOMConnected)
+        {
+            if (CloseCOMConnected)
+            {
+                AlraLio.AppSession.GetApplicationSession().OpenDevice(CurrentPortCom);
+                NewPortState();
+            }
+        }
+
+        /// <summary>
         /// Start flashing engine
         /// </summary>
         private void BT_START_Click(object sender, EventArgs e)
@@ -547,6 +559,7 @@ namespace AlraLio.Forms
                 if (MyFWConfEng.getFwEngLoadingStatus != 0)
                 {
                     ToolMessageBoxes.Error(MyFWConfEng.getFWEngStatusMsg);
+                    ReopenClosedPort(CloseCOMConnected);
                     return;
                 }
 
@@ -576,6 +589,7 @@ namespace AlraLio.Forms
                 if (DidIt == false)
                 {
                     MessageBox.Show("Cannot reset factory settings into " + fBinaryOut, "Binary error", MessageBoxButtons.OK);
+                    ReopenClosedPort(CloseCOMConnected);
                     return;
                 }
                 // From here on the .tmp copy is what gets flashed. RestartGUI deletes it
@@ -595,6 +609,7 @@ namespace AlraLio.Forms
                     if (!Int32.TryParse(TB_RESET_TIMING.Text.Trim(), out ResetTimining))
                     {
                         ToolMessageBoxes.Error("Reset timing in Export page has a wrong format or exceed limit");
+                        ReopenClosedPort(CloseCOMConnected);
                         return;
                     }
                     FFB.SetupResetGPIO(CB_RTS.Checked, CB_DTR.Checked, ResetTimining);
