@@ -28,7 +28,7 @@ namespace AlraLio.Serialization
             try
             {
                 // Creates the folder first, since StreamWriter cannot create a missing directory.
-                if (Directory.Exists(Path.GetDirectoryName(SaveFileLocation)) == false)
+                if (!string.IsNullOrEmpty(Path.GetDirectoryName(SaveFileLocation)) && Directory.Exists(Path.GetDirectoryName(SaveFileLocation)) == false)
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(SaveFileLocation));
                 }
