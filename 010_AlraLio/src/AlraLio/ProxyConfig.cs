@@ -124,10 +124,10 @@ namespace AlraLio
 				case ProxyType.SYSTEM_PROXY:
 					proxy = WebRequest.GetSystemWebProxy();
 
-					// With a target uri the system proxy is resolved for that uri and wrapped in a
-					// fixed WebProxy with no bypass list, so the credentials below apply to the
-					// resolved address.
-					if (uri != null && uri != "")
+					// With a target uri that the system proxy does not bypass, the system proxy is
+					// resolved for that uri and wrapped in a fixed WebProxy with no bypass list, so
+					// the credentials below apply to the resolved address.
+					if (uri != null && uri != "" && !proxy.IsBypassed(new Uri(uri)))
 						proxy = new WebProxy(proxy.GetProxy(new Uri(uri)), true, new string[0]);
 
 					// use defined credentials ?
