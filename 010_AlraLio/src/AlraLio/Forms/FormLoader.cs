@@ -497,10 +497,10 @@ namespace AlraLio.Forms
         }
         private void FormLoader_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing only hides the form, so the same instance, its FlashBridge and its settings
-            // are reused next time it is shown.
-            e.Cancel = true;
-            if (e.CloseReason != CloseReason.MdiFormClosing)
+            // Closing by the user only hides the form, so the same instance, its FlashBridge and
+            // its settings are reused next time it is shown.
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
+            if (e.Cancel)
             {
                 this.Hide();
             }
