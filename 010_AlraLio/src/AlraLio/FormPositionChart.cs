@@ -693,11 +693,10 @@ namespace AlraLio
     protected void onFormClosing(Object sender, FormClosingEventArgs e)
     {
       //since the form should be shown and hidden when required, we cancel it and hide it instead
-      e.Cancel = true;
+      e.Cancel = e.CloseReason == CloseReason.UserClosing;
 
-      // When the MDI parent is closing, the window is left as it is. Otherwise it is hidden, and
-      // the form keeps its plotted data.
-      if (e.CloseReason != CloseReason.MdiFormClosing)
+      // A close by the user only hides the window, and the form keeps its plotted data.
+      if (e.Cancel)
         this.Visible = false;
     }
 
