@@ -294,10 +294,10 @@ namespace AlraLio
 
         private void FormNMEACommands_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
-            // Closing is always cancelled, so the instance and its state are reused. The window is
-            // hidden unless the MDI parent is closing.
-            e.Cancel = true;
-            if (e.CloseReason != CloseReason.MdiFormClosing)
+            // Closing by the user is cancelled and only hides the window, so the instance and its
+            // state are reused.
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
+            if (e.Cancel)
             {
                 this.Visible = false;
             }
