@@ -189,8 +189,9 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
-        /// Chart view: with no device it has no series; the replayed receiver's series gets the
-        /// chosen value (its latitude) of each epoch published, and another value starts it empty.
+        /// Chart view: with no device it has no series, and a Y range ticked sets the axis limits;
+        /// the replayed receiver's series gets the chosen value (its latitude) of each epoch
+        /// published, and another value starts it empty.
         /// </summary>
         [Fact]
         public void ChartView_ReplayedReceiver_ChartsTheChosenValueOfEachEpoch()
@@ -199,7 +200,20 @@ namespace AlraLio.Tests
             Ui(() =>
             {
                 using (FormChartView empty = new FormChartView(AppSession.GetApplicationSession()))
+                {
                     Assert.Empty(Series(Chart(Field<TChartView>(empty, "_ChartView"))));
+
+                    // a Y range ticked on the fresh area (both limits automatic) sets both limits
+                    TGraphicCtrlYAxis yAxis = Field<TableLayoutPanel>(empty, "TLP_AXIS").Controls.OfType<TGraphicCtrlYAxis>().Single();
+                    Field<TextBox>(yAxis, "tbYAxisStart").Text = "40";
+                    Field<TextBox>(yAxis, "tbYAxisEnd").Text = "50";
+                    Field<CheckBox>(yAxis, "cbYrange").Checked = true;
+                    object chart = Chart(Field<TChartView>(empty, "_ChartView"));
+                    object area = ((System.Collections.IList)chart.GetType().GetProperty("ChartAreas").GetValue(chart))[0];
+                    object y = area.GetType().GetProperty("AxisY").GetValue(area);
+                    Assert.Equal(40.0, (double)y.GetType().GetProperty("Minimum").GetValue(y));
+                    Assert.Equal(50.0, (double)y.GetType().GetProperty("Maximum").GetValue(y));
+                }
 
                 using (Replay replay = new Replay())
                 using (FormChartView form = new FormChartView(AppSession.GetApplicationSession()))
