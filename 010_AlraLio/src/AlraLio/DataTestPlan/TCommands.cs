@@ -1058,7 +1058,7 @@ namespace AlraLio.DataTestPlan
                         return (b_Ret);
                     }
                     //-----------
-                    int val = AppSettings.SatTypeLabel.IndexOf(vecParams[1].ToUpper());
+                    int val = AppSettings.SatTypeLabel.IndexOf(vecParams[1].Trim().ToUpper());
                     if (val >= 0) Arg2_SatType_Constellation = (TDataSupervisor.SatType)val;
                     else
                     {
