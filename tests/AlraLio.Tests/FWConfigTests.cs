@@ -401,6 +401,9 @@ namespace AlraLio.Tests
                     Assert.True(SessionsTests.WaitFor(() => File.Exists(Path.Combine(dir, "ModifiedReport_.html")), 20000));
                     Assert.Equal("102 -> B", File.ReadAllText(Path.Combine(dir, "ModifiedReport_.txt")).Trim());
                     Assert.Contains("<th>Current</th><th>Default</th><th>NVM</th>", File.ReadAllText(Path.Combine(dir, "GlobalReport_.html")));
+                    // each image's text report holds its own values
+                    Assert.Contains("102 -> B", File.ReadAllText(Path.Combine(dir, "Current_.txt")));
+                    Assert.DoesNotContain("102 -> B", File.ReadAllText(Path.Combine(dir, "Default_.txt")));
                 }
                 finally
                 {
