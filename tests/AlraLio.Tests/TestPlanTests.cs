@@ -152,6 +152,35 @@ namespace AlraLio.Tests
         }
 
         [Fact]
+        public void ApplicationRegisteredInALoopRunsItsLatestPath()
+        {
+            OnUi(() =>
+            {
+                using (FormTestPlan form = new FormTestPlan(new string[0]))
+                {
+                    TabControl tabs = LogTabs();
+                    TTest test = new TTest(tabs) { NameTest = "apps" };
+                    // (AppSettings.Load makes the alias table at the program's start)
+                    AlraLio.AppSettings.AppApplicationAlias = new Dictionary<string, string>();
+                    // the alias takes the path the variable holds at each turn: /bin/true at the last
+                    string[] lines = { "@tool = /bin/false", "LOOP 2", "  APPLICATION_REGISTER check,@tool", "  @tool = /bin/true", "ENDLOOP", "APPLICATION_EXECUTE 5000,check" };
+                    int index = 0;
+
+                    Assert.True(test.compileCommand(lines, ref index), BuildLog(tabs));
+                    Assert.True(test.executeCommand(form), string.Join("\n", RunLog(tabs)));
+                    Assert.Equal("/bin/true", AlraLio.AppSettings.AppApplicationAlias["check"]);
+                }
+            });
+
+            // a line short of its fields is a syntax error
+            foreach (string line in new[] { "APPLICATION_REGISTER check", "APPLICATION_EXECUTE 5000" })
+            {
+                int index = 0;
+                Assert.False(new TTest(LogTabs()) { NameTest = "short" }.compileCommand(new[] { line }, ref index));
+            }
+        }
+
+        [Fact]
         public void SerialPortCommandsDriveLabEquipmentOnAPty()
         {
             // socat makes the two ends of a serial line: the plan opens "equip", the test plays the
@@ -193,7 +222,8 @@ namespace AlraLio.Tests
                                     "SERIALPORT " + equip + ",OPEN,9600,8",
                                     "SERIALPORT " + equip + ",LOG," + log,
                                     "SERIALPORT " + equip + ",SEND,\"MEAS:VOLT?\"",
-                                    "SERIALPORT " + equip + ",WAITFOR,5000,\"READY\"",
+                                    "SERIALPORT " + equip + ",WAITFOR,2000,\"READY\"",
+                                    "SERIALPORT " + equip + ",WAITFOR,3000,\"ERROR\"",
                                     "DELAY 300",
                                     "SERIALPORT " + equip + ",ENDLOG",
                                     "SERIALPORT " + equip + ",CLOSE",
@@ -213,8 +243,9 @@ namespace AlraLio.Tests
                     }
 
                     Assert.Equal("MEAS:VOLT?", heard);
-                    // WAITFOR ended on READY, not on its 5 s timeout
-                    Assert.True(elapsed < 4000, "the plan ran " + elapsed + " ms");
+                    // the first WAITFOR ended on READY, not on its 2 s timeout, and its timer did not
+                    // cut the second one short: that one waited its whole 3 s
+                    Assert.True(elapsed >= 3000 && elapsed < 5000, "the plan ran " + elapsed + " ms");
                     string[] logged = File.ReadAllLines(log);
                     Assert.Equal("VOLT 3.30", logged[0]);
                     Assert.NotEmpty(logged.Skip(1));
@@ -396,8 +427,10 @@ namespace AlraLio.Tests
         [Fact]
         public void WaitFixGivesTheDeviceNameSentenceAndTime()
         {
+            string fix = Path.Combine(dir, "fix.log");
             OnPlanDevice("fixdevice", device =>
             {
+                device.addFileLogFix(File.Create(fix));
                 device.MsWaitFix = 10000;
                 System.Threading.Tasks.Task<AlraLio.Data.TWaitFixRet> wait = System.Threading.Tasks.Task<AlraLio.Data.TWaitFixRet>.Factory.StartNew(device.waitFixDevice);
                 System.Threading.Thread.Sleep(300);
@@ -413,6 +446,8 @@ namespace AlraLio.Tests
                 Assert.StartsWith("$GPGGA,120000.00,", wait.Result.strGPGGASentence);
                 Assert.Equal(1000, wait.Result.nMsWaitFix);
             });
+            // the fix log gives the time as seconds and three digits of milliseconds
+            Assert.StartsWith("1.000   % ", File.ReadAllText(fix));
         }
 
         /// <summary>
@@ -477,6 +512,11 @@ namespace AlraLio.Tests
             tester = new TStandAloneTester(new[] { "--s", Plan("p", "DELAY 1"), "--q", "x" });
             Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.PARAMETER_ERROR, tester.SystemError);
             Assert.Equal("Option Unknown", tester.Error);
+
+            // a --h port the server cannot take stops the run, and no server is loaded on port -1
+            tester = new TStandAloneTester(new[] { "--s", Plan("p1", "DELAY 1"), "--h", "127.0.0.1:40000" });
+            Assert.Equal("Bad arguments", tester.Error);
+            Assert.Null(tester.RCV_Server);
 
             tester = new TStandAloneTester(new[] { "--s", Plan("p2", "DELAY 1"), "--f", "dq" });
             Assert.Equal((int)TStandAloneTester.SYSTEM_ERROR.FILENAME_OPTION_UNKNOWN, tester.SystemError);

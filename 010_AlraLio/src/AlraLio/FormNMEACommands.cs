@@ -285,7 +285,7 @@ namespace AlraLio
                 // UpdateCommandEditor must run first, because it replaces _Table. After that,
                 // field i+1 of the history entry fills the Value of row i. For example,
                 // "$PABC,1,2" selects "$PABC" and fills rows 0 and 1 with "1" and "2".
-                for (int line = 0; line < _Table.Rows.Count; line++)
+                for (int line = 0; _Table != null && line < _Table.Rows.Count && line + 1 < history.Length; line++)
                 {
                     _Table.Rows[line][1] = history[line + 1];
                 }
@@ -294,10 +294,10 @@ namespace AlraLio
 
         private void FormNMEACommands_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
-            // Closing is always cancelled, so the instance and its state are reused. The window is
-            // hidden unless the MDI parent is closing.
-            e.Cancel = true;
-            if (e.CloseReason != CloseReason.MdiFormClosing)
+            // Closing by the user is cancelled and only hides the window, so the instance and its
+            // state are reused.
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
+            if (e.Cancel)
             {
                 this.Visible = false;
             }

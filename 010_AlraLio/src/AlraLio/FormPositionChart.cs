@@ -483,6 +483,13 @@ namespace AlraLio
 
       try {
 
+        // Samples from another thread are handed to the UI thread whole, so the trim below and
+        // the repaint never run at the same time.
+        if (chartHeight.InvokeRequired) {
+          chartHeight.Invoke(new Action<double, double>(redrawFormInHeightChart), dXValueIn, dYValueIn);
+          return;
+        }
+
         objValueHeight.dValueX = dXValueIn;
         objValueHeight.dValueY = dYValueIn;
 
@@ -540,6 +547,13 @@ namespace AlraLio
       bool bClearSeriesPoints = false;
 
       try {
+
+        // As in the height path, samples from another thread are handed to the UI thread whole.
+        if (chartPos.InvokeRequired) {
+          chartPos.Invoke(new Action<double, double>(redrawFormInPosChart), dXValueIn, dYValueIn);
+          return;
+        }
+
         objValuePosMinutes.dValueX = dXValueIn;
         objValuePosMinutes.dValueY = dYValueIn;
 
@@ -679,11 +693,10 @@ namespace AlraLio
     protected void onFormClosing(Object sender, FormClosingEventArgs e)
     {
       //since the form should be shown and hidden when required, we cancel it and hide it instead
-      e.Cancel = true;
+      e.Cancel = e.CloseReason == CloseReason.UserClosing;
 
-      // When the MDI parent is closing, the window is left as it is. Otherwise it is hidden, and
-      // the form keeps its plotted data.
-      if (e.CloseReason != CloseReason.MdiFormClosing)
+      // A close by the user only hides the window, and the form keeps its plotted data.
+      if (e.Cancel)
         this.Visible = false;
     }
 

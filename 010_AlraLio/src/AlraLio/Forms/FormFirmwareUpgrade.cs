@@ -184,11 +184,11 @@ namespace AlraLio.Forms
 
         private void FormFirmwareUpgrade_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing is always cancelled. The form is hidden so the same instance keeps its
+            // Closing by the user is cancelled. The form is hidden so the same instance keeps its
             // FlashBridge and handlers for the next time it is shown.
-            e.Cancel = true;
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
 
-            if (e.CloseReason != CloseReason.MdiFormClosing)
+            if (e.Cancel)
                 Hide();
         }
         private void TB_NVM_SIZE_TextChanged(object sender, EventArgs e)
@@ -447,6 +447,18 @@ namespace AlraLio.Forms
         }
 
         /// <summary>
+        /// Reopens the session port that BT_START_Click closed when the upgrade does not start.
+        /// </summary>
+        private void ReopenClosedPort(bool CloseCOMConnected)
+        {
+            if (CloseCOMConnected)
+            {
+                AlraLio.AppSession.GetApplicationSession().OpenDevice(CurrentPortCom);
+                NewPortState();
+            }
+        }
+
+        /// <summary>
         /// Start flashing engine
         /// </summary>
         private void BT_START_Click(object sender, EventArgs e)
@@ -492,6 +504,13 @@ namespace AlraLio.Forms
                     MessageBox.Show("NVM size is invalid", "Input error", MessageBoxButtons.OK);
                     return;
                 }
+            }
+
+            Int32 SoftwareBaudRate, FlasherBaudRate;
+            if (!Int32.TryParse(CB_SOFTWARE_BAUDRATE.Text, out SoftwareBaudRate) || !Int32.TryParse(CB_FLASHER_BAUDRATE.Text, out FlasherBaudRate))
+            {
+                MessageBox.Show("Baud rate is invalid", "Input error", MessageBoxButtons.OK);
+                return;
             }
 
             // disconnect it : thereis no other choice
@@ -540,6 +559,7 @@ namespace AlraLio.Forms
                 if (MyFWConfEng.getFwEngLoadingStatus != 0)
                 {
                     ToolMessageBoxes.Error(MyFWConfEng.getFWEngStatusMsg);
+                    ReopenClosedPort(CloseCOMConnected);
                     return;
                 }
 
@@ -569,6 +589,7 @@ namespace AlraLio.Forms
                 if (DidIt == false)
                 {
                     MessageBox.Show("Cannot reset factory settings into " + fBinaryOut, "Binary error", MessageBoxButtons.OK);
+                    ReopenClosedPort(CloseCOMConnected);
                     return;
                 }
                 // From here on the .tmp copy is what gets flashed. RestartGUI deletes it
@@ -588,6 +609,7 @@ namespace AlraLio.Forms
                     if (!Int32.TryParse(TB_RESET_TIMING.Text.Trim(), out ResetTimining))
                     {
                         ToolMessageBoxes.Error("Reset timing in Export page has a wrong format or exceed limit");
+                        ReopenClosedPort(CloseCOMConnected);
                         return;
                     }
                     FFB.SetupResetGPIO(CB_RTS.Checked, CB_DTR.Checked, ResetTimining);
@@ -603,8 +625,8 @@ namespace AlraLio.Forms
             // through FFB_LoadProgress. Any other result is reported as another session already
             // running.
             if (0 == FFB.Update(fBinaryOut, LogFlasherFile, CurrentPortCom,
-                Int32.Parse(CB_SOFTWARE_BAUDRATE.Text),
-                Int32.Parse(CB_FLASHER_BAUDRATE.Text),
+                SoftwareBaudRate,
+                FlasherBaudRate,
                 NVMSize,
                 0x100000,
                 ErasingNVM,

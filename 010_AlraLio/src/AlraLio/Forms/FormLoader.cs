@@ -349,7 +349,7 @@ namespace AlraLio.Forms
                         }
                         else
                         {
-                            this.TB_NVM_SIZE.Text = "0x0";
+                            this.TB_DESTINATION.Text = "0x0";
                             this.TB_DUMP_ADDRESS.Text = "0x0";
                             this.TB_SET_ADDRESS.Text = "0x0";
                         }
@@ -367,7 +367,7 @@ namespace AlraLio.Forms
                         }
                         else
                         {
-                            this.TB_NVM_SIZE.Text = "0x0";
+                            this.TB_DESTINATION.Text = "0x0";
                             this.TB_DUMP_ADDRESS.Text = "0x0";
                             this.TB_SET_ADDRESS.Text = "0x0";
                         }
@@ -385,7 +385,7 @@ namespace AlraLio.Forms
                         }
                         else
                         {
-                            this.TB_NVM_SIZE.Text = "0x0";
+                            this.TB_DESTINATION.Text = "0x0";
                             this.TB_DUMP_ADDRESS.Text = "0x0";
                             this.TB_SET_ADDRESS.Text = "0x0";
                         }
@@ -497,10 +497,10 @@ namespace AlraLio.Forms
         }
         private void FormLoader_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing only hides the form, so the same instance, its FlashBridge and its settings
-            // are reused next time it is shown.
-            e.Cancel = true;
-            if (e.CloseReason != CloseReason.MdiFormClosing)
+            // Closing by the user only hides the form, so the same instance, its FlashBridge and
+            // its settings are reused next time it is shown.
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
+            if (e.Cancel)
             {
                 this.Hide();
             }
@@ -779,6 +779,20 @@ namespace AlraLio.Forms
             return;
         }
 
+        /// <summary>
+        /// Reopens the session port closed by this form when the operation does not start.
+        /// </summary>
+        private void ReopenClosedPort()
+        {
+            if (PortWasConnected && (CurrentPortCom != "") && !AppSession.GetApplicationSession().IsPortComNMEAConnected(CurrentPortCom))
+            {
+                AppSession.GetApplicationSession().OpenDevice(CurrentPortCom);
+                NewPortState();
+            }
+            PortWasConnected = false;
+            CurrentPortCom = "";
+        }
+
         private void BT_START_Click(object sender, EventArgs e)
         {
             int _nvm_size_value = 1024;
@@ -886,6 +900,12 @@ namespace AlraLio.Forms
                 cmd = Flasher.FlashBridge.CMD.ERASE;
                 strFileName = "";
             }
+            int BaudRate;
+            if (!int.TryParse(CB_BAUDRATE.Text, out BaudRate))
+            {
+                System.Windows.Forms.MessageBox.Show("Baud rate is invalid", "Input error", System.Windows.Forms.MessageBoxButtons.OK);
+                return;
+            }
             CurrentPortCom = this.CB_PORT.Text;
 
             // Close port
@@ -932,6 +952,7 @@ namespace AlraLio.Forms
                 if (FWEngine.getFwEngLoadingStatus != 0)
                 {
                     Tools.MessageBoxes.ToolMessageBoxes.Error(FWEngine.getFWEngStatusMsg);
+                    ReopenClosedPort();
                     return;
                 }
                 if (FWEngine.ReadFirwareSettings(BinarySrc, ref DicOutput) == FWConfig.FWConfigEngine.OPERATION_RESULT.OK)
@@ -967,6 +988,7 @@ namespace AlraLio.Forms
                 {
                     // discard upgrade
                     System.Windows.Forms.MessageBox.Show("Cannot reset factory settings into " + BinarySrc, "Binary error", System.Windows.Forms.MessageBoxButtons.OK);
+                    ReopenClosedPort();
                     return;
                 }
 
@@ -980,6 +1002,7 @@ namespace AlraLio.Forms
                 if (!Int32.TryParse(TB_RESET_TIMING.Text.Trim(), out timing))
                 {
                     ToolMessageBoxes.Error("Reset timing in Export page has a wrong format or exceed limit");
+                    ReopenClosedPort();
                     return;
                 }
                 else
@@ -1002,6 +1025,7 @@ namespace AlraLio.Forms
                     if (!File.Exists(TB_RSA_PUBLIC_KEY_FILE.Text) || !File.Exists(TB_RSA_PRIVATE_KEY_FILE.Text))
                     {
                         ToolMessageBoxes.Error("RSA public or private key file does not exist");
+                        ReopenClosedPort();
                         return;
                     }
                     CustomKeyPublic = TB_RSA_PUBLIC_KEY_FILE.Text;
@@ -1010,6 +1034,7 @@ namespace AlraLio.Forms
                 catch (Exception)
                 {
                     ToolMessageBoxes.Error("RSA public or private key file does not exist");
+                    ReopenClosedPort();
                     return;
                 }
             }
@@ -1022,7 +1047,7 @@ namespace AlraLio.Forms
                         // running mode. Any other value is reported as another session being in
                         // progress.
                         if (FFB.Teseo3(strFileName, DebugLog, CustomKeyPublic, CustomKeyPrivate, CB_PORT.Text,
-                            int.Parse(CB_BAUDRATE.Text),
+                            BaudRate,
                             (int)cmd,
                             _destination_value,
                             _entry_point_offset_value,
@@ -1047,7 +1072,7 @@ namespace AlraLio.Forms
                 case Flasher.FlashBridge.TARGET.STA8088:
                     {
                         if (FFB.Teseo2(strFileName, DebugLog, CB_PORT.Text,
-                                       int.Parse(CB_BAUDRATE.Text),
+                                       BaudRate,
                                        (int)cmd,
                                        _destination_value,
                                        _entry_point_offset_value,
@@ -1072,7 +1097,7 @@ namespace AlraLio.Forms
                 case Flasher.FlashBridge.TARGET.STA8100:
                     {
                         if (FFB.Teseo5(strFileName, DebugLog, "", "", CB_PORT.Text,
-                                       int.Parse(CB_BAUDRATE.Text),
+                                       BaudRate,
                                        (int)cmd,
                                        _destination_value,
                                        _entry_point_offset_value,
@@ -1096,6 +1121,11 @@ namespace AlraLio.Forms
               break;
                 default:
                     break;
+            }
+            // START stays enabled only when the operation did not start.
+            if (this.BT_START.Enabled)
+            {
+                ReopenClosedPort();
             }
             // The port is saved as this target's last port whether or not the operation started.
             COMUpdate(Target, CB_PORT.Text);
@@ -1382,6 +1412,12 @@ namespace AlraLio.Forms
 
             Flasher.FlashBridge.CMD cmd = Flasher.FlashBridge.CMD.DUMP;
             string strFileName = TB_BINARY.Text;
+            int BaudRate;
+            if (!int.TryParse(CB_BAUDRATE.Text, out BaudRate))
+            {
+                System.Windows.Forms.MessageBox.Show("Baud rate is invalid", "Input error", System.Windows.Forms.MessageBoxButtons.OK);
+                return;
+            }
             CurrentPortCom = this.CB_PORT.Text;
 
             // Close port
@@ -1412,6 +1448,7 @@ namespace AlraLio.Forms
             string DumpPath = "";
             if (ToolMessageBoxes.GiveMeAFile(ref DumpPath, null) != DialogResult.OK)
             {
+                ReopenClosedPort();
                 return;
             }
             // Parameters settings
@@ -1421,6 +1458,7 @@ namespace AlraLio.Forms
                 if (!Int32.TryParse(TB_RESET_TIMING.Text.Trim(), out timing))
                 {
                     ToolMessageBoxes.Error("Reset timing in Export page has a wrong format or exceed limit");
+                    ReopenClosedPort();
                     return;
                 }
                 else
@@ -1439,7 +1477,7 @@ namespace AlraLio.Forms
                 case Flasher.FlashBridge.TARGET.STA8090:
                     {
                         if (FFB.DebugTeseo3(DumpPath, DebugLog, CB_PORT.Text,
-                            int.Parse(CB_BAUDRATE.Text),
+                            BaudRate,
                             cmd,
                             _source_value,
                             _size_value,
@@ -1457,7 +1495,7 @@ namespace AlraLio.Forms
                 case Flasher.FlashBridge.TARGET.STA8088:
                     {
                         if (FFB.DebugTeseo2(DumpPath, DebugLog, CB_PORT.Text,
-                            int.Parse(CB_BAUDRATE.Text),
+                            BaudRate,
                             cmd,
                             _source_value,
                             _size_value,
@@ -1475,7 +1513,7 @@ namespace AlraLio.Forms
                 case Flasher.FlashBridge.TARGET.STA8100:
                     {
                         if (FFB.DebugTeseo5(DumpPath, DebugLog, CB_PORT.Text,
-                            int.Parse(CB_BAUDRATE.Text),
+                            BaudRate,
                             cmd,
                             _source_value,
                             _size_value,
@@ -1492,6 +1530,11 @@ namespace AlraLio.Forms
               break;
                 default:
                     break;
+            }
+            // DUMP stays enabled only when the dump did not start.
+            if (this.BT_DUMP.Enabled)
+            {
+                ReopenClosedPort();
             }
             COMUpdate(Target, CB_PORT.Text);
         }
