@@ -316,7 +316,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Ephemeris date")]
         [Description("")]
-        [Category("VELBERIX Seed date and time")]
+        [Category(CAT_EPHEMERIS_DATETIME)]
         [ReadOnly(true)]
         public DateTime EphemerisDate
         {
@@ -326,7 +326,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Ephemeris Date, use current")]
         [Description("Use the current date for the ephemeris date.")]
-        [Category("VELBERIX Seed date and time")]
+        [Category(CAT_EPHEMERIS_DATETIME)]
         [DefaultValue(true)]
         public bool EphemerisDate_UseCurrentDate
         {
@@ -342,7 +342,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Custom Ephemeris date")]
         [Description("Set the custom date for the ephemeris date.")]
-        [Category("VELBERIX Seed date and time")]
+        [Category(CAT_EPHEMERIS_DATETIME)]
         [ReadOnly(true)]
         public DateTime EphemerisDate_CustomDate
         {
@@ -357,7 +357,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Ephemeris time, use current")]
         [Description("Use the current time for the ephemeris time.")]
-        [Category("VELBERIX Seed date and time")]
+        [Category(CAT_EPHEMERIS_DATETIME)]
         [DefaultValue(true)]
         public bool EphemerisTime_UseCurrentTime
         {
@@ -371,7 +371,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Custom ephemeris time")]
         [Description("Set the custom time for the ephemeris time.")]
-        [Category("VELBERIX Seed date and time")]
+        [Category(CAT_EPHEMERIS_DATETIME)]
         [ReadOnly(true)]
         public DateTime EphemerisTime_CustomTime
         {
@@ -385,7 +385,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Constellation: GPS")]
         [Description("Enable GPS Constellation.")]
-        [Category("RealTime AGNSS - Constellation flag")]
+        [Category(CAT_CONSTELLATION_FLAG)]
         [DefaultValue(true)]
         public bool Constellation_GPS
         {
@@ -395,7 +395,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Constellation: GLONASS")]
         [Description("Enable GLONASS Constellation.")]
-        [Category("RealTime AGNSS - Constellation flag")]
+        [Category(CAT_CONSTELLATION_FLAG)]
         [DefaultValue(false)]
         public bool Constellation_GLONASS
         {
@@ -405,7 +405,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Constellation: BEIDOU")]
         [Description("Enable BEIDOU Constellation.")]
-        [Category("RealTime AGNSS - Constellation flag")]
+        [Category(CAT_CONSTELLATION_FLAG)]
         [DefaultValue(false)]
         public bool Constellation_BEIDOU
         {
@@ -415,7 +415,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Constellation: GALILEO")]
         [Description("Enable GALILEO Constellation.")]
-        [Category("RealTime AGNSS - Constellation flag")]
+        [Category(CAT_CONSTELLATION_FLAG)]
         [DefaultValue(false)]
         public bool Constellation_GALILEO
         {
@@ -425,7 +425,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Transfer to device")]
         [Description("Transfer the ephemeris to the device.")]
-        [Category("RealTime AGNSS - Output")]
+        [Category(CAT_OUTPUT)]
         [DefaultValue(true)]
         public bool TransferToDevice
         {
@@ -436,7 +436,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Cold restart")]
         [Description("Initiate a cold restart to measure ttff.")]
-        [Category("RealTime AGNSS - Output")]
+        [Category(CAT_OUTPUT)]
         [DefaultValue(true)]
         public bool ColdRestart
         {
@@ -451,7 +451,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Warm restart")]
         [Description("Initiate a Warm restart to measure ttff.")]
-        [Category("RealTime AGNSS - Output")]
+        [Category(CAT_OUTPUT)]
         [DefaultValue(true)]
         public bool WarmRestart
         {
@@ -465,7 +465,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Retry Delay")]
         [Description("Retry delay (in seconds) when sending ephemeris to the board.")]
-        [Category("RealTime AGNSS - Output")]
+        [Category(CAT_OUTPUT)]
         [DefaultValue(5)]
         public double RetryDelay
         {
@@ -477,7 +477,7 @@ namespace AlraLio.Controls
 
         [DisplayName("Ephemeris Directory")]
         [Description("Directory where to download ephemeris")]
-        [Category("RealTime AGNSS - Ephemeris File")]
+        [Category(CAT_EPHEMERIS_FILE)]
         [DefaultValue("")]
         public string EphemerisDirectory
         {
