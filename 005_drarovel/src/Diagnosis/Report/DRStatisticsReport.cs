@@ -538,7 +538,7 @@ namespace drarovel.Diagnosis.Report
 					// speed. Counters are 0x08 LFW, 0x10 RFW, 0x20 LRW, 0x40 RRW. Ways are 0x100
 					// LFW, 0x200 RFW, 0x400 LRW, 0x800 RRW. Speeds are 0x2000 LFW, 0x4000 RFW,
 					// 0x8000 LRW, 0x10000 RRW. BuildOdoReport uses the same masks.
-					g.AvailableData |= 0x04; // Counter
+					g.AvailableData |= OdoStatInfo.GLOBAL_COUNTER; // Counter
 				});
 			}
 
@@ -548,7 +548,7 @@ namespace drarovel.Diagnosis.Report
 				{
 					var g = tmpOdoStats.Get(m.CPUTimestamp);
 					g.Main.Reverse = m.As<PSTMDRSENMSG_2>().Reverse;
-					g.AvailableData |= 0x80; // Way
+					g.AvailableData |= OdoStatInfo.WAY; // Way
 				});
 			}
 
@@ -560,7 +560,7 @@ namespace drarovel.Diagnosis.Report
 					var g = tmpOdoStats.Get(m.CPUTimestamp);
 					g.Main.Counter = msg.Odometer;
 					g.Main.Reverse = msg.Reverse;
-					g.AvailableData |= (0x04 | 0x80); // Counter + Way
+					g.AvailableData |= (OdoStatInfo.GLOBAL_COUNTER | OdoStatInfo.WAY); // Counter + Way
 				});
 			}
 
@@ -572,7 +572,7 @@ namespace drarovel.Diagnosis.Report
 					var g = tmpOdoStats.Get(m.CPUTimestamp);
 					g.Main.Counter = msg.Odometer;
 					g.Main.Reverse = msg.Reverse;
-					g.AvailableData |= (0x04 | 0x80); // Counter + Way
+					g.AvailableData |= (OdoStatInfo.GLOBAL_COUNTER | OdoStatInfo.WAY); // Counter + Way
 				});
 			}
 
@@ -584,7 +584,7 @@ namespace drarovel.Diagnosis.Report
 					var g = tmpOdoStats.Get(m.CPUTimestamp);
 					g.LRW.Counter = msg.LeftRearDWPCount;
 					g.RRW.Counter = msg.RightRearDWPCount;
-					g.AvailableData |= (0x20 | 0x40); // LRW+RRW counter
+					g.AvailableData |= (OdoStatInfo.LRW_COUNTER | OdoStatInfo.RRW_COUNTER); // LRW+RRW counter
 					// The rollover check only runs for message 9. Rear counts from messages 10, 11
 					// and 12 do not update the stored last values.
 					CheckRollOverErrors(g.LRW.Counter, g.RRW.Counter, m.Line);
@@ -601,7 +601,7 @@ namespace drarovel.Diagnosis.Report
 					g.RRW.Counter = msg.RightRearDWPCount;
 					g.LRW.Reverse = msg.LeftRearWheelReverse;
 					g.RRW.Reverse = msg.RightRearWheelReverse;
-					g.AvailableData |= (0x20 | 0x40 | 0x400 | 0x800); // LRW+RRW counter + LRW+RRW way
+					g.AvailableData |= (OdoStatInfo.LRW_COUNTER | OdoStatInfo.RRW_COUNTER | OdoStatInfo.LRW_WAY | OdoStatInfo.RRW_WAY); // LRW+RRW counter + LRW+RRW way
 				});
 			}
 
@@ -616,7 +616,7 @@ namespace drarovel.Diagnosis.Report
 					g.LRW.Counter = msg.LeftRearDWPCount;
 					g.RRW.Counter = msg.RightRearDWPCount;
 
-					g.AvailableData |= (0x08 | 0x10 | 0x20 | 0x40); // LFW+RFW+LRW+RRW counter
+					g.AvailableData |= (OdoStatInfo.LFW_COUNTER | OdoStatInfo.RFW_COUNTER | OdoStatInfo.LRW_COUNTER | OdoStatInfo.RRW_COUNTER); // LFW+RFW+LRW+RRW counter
 				});
 			}
 
@@ -635,7 +635,7 @@ namespace drarovel.Diagnosis.Report
 					g.RFW.Reverse = msg.RightFrontWheelReverse;
 					g.LRW.Reverse = msg.LeftRearWheelReverse;
 					g.RRW.Reverse = msg.RightRearWheelReverse;
-					g.AvailableData |= (0x08 | 0x10 | 0x20 | 0x40 | 0x100 | 0x200 | 0x400 | 0x800); // LFW+RFW+LRW+RRW counter + LFW+RFW+LRW+RRW way
+					g.AvailableData |= (OdoStatInfo.LFW_COUNTER | OdoStatInfo.RFW_COUNTER | OdoStatInfo.LRW_COUNTER | OdoStatInfo.RRW_COUNTER | OdoStatInfo.LFW_WAY | OdoStatInfo.RFW_WAY | OdoStatInfo.LRW_WAY | OdoStatInfo.RRW_WAY); // LFW+RFW+LRW+RRW counter + LFW+RFW+LRW+RRW way
 				});
 			}
 
@@ -646,7 +646,7 @@ namespace drarovel.Diagnosis.Report
 					var msg = m.As<PSTMDRSENMSG_14>();
 					var g = tmpOdoStats.Get(m.CPUTimestamp);
 					g.Main.Speed = msg.Speed;
-					g.AvailableData |= 0x1000; // Speed
+					g.AvailableData |= OdoStatInfo.SPEED; // Speed
 				});
 			}
 
@@ -660,7 +660,7 @@ namespace drarovel.Diagnosis.Report
 					// stored raw.
 					g.LRW.Speed = ComputeDRSpeedWithSettings650(msg.LeftRearWheelSpeed);
 					g.RRW.Speed = ComputeDRSpeedWithSettings650(msg.RightRearWheelSpeed);
-					g.AvailableData |= (0x8000 | 0x10000); // LRW+RRW speed
+					g.AvailableData |= (OdoStatInfo.LRW_SPEED | OdoStatInfo.RRW_SPEED); // LRW+RRW speed
 				});
 			}
 
@@ -674,7 +674,7 @@ namespace drarovel.Diagnosis.Report
 					g.RRW.Speed = ComputeDRSpeedWithSettings650(msg.RightRearWheelSpeed);
 					g.LRW.Reverse = msg.LeftRearWheelReverse;
 					g.RRW.Reverse = msg.RightRearWheelReverse;
-					g.AvailableData |= (0x8000 | 0x10000 | 0x400 | 0x800); // LRW+RRW speed + LRW+RRW way
+					g.AvailableData |= (OdoStatInfo.LRW_SPEED | OdoStatInfo.RRW_SPEED | OdoStatInfo.LRW_WAY | OdoStatInfo.RRW_WAY); // LRW+RRW speed + LRW+RRW way
 				});
 			}
 
@@ -688,7 +688,7 @@ namespace drarovel.Diagnosis.Report
 					g.RFW.Speed = ComputeDRSpeedWithSettings650(msg.RightFrontWheelSpeed);
 					g.LRW.Speed = ComputeDRSpeedWithSettings650(msg.LeftRearWheelSpeed);
 					g.RRW.Speed = ComputeDRSpeedWithSettings650(msg.RightRearWheelSpeed);
-					g.AvailableData |= (0x2000 | 0x4000 | 0x8000 | 0x10000); // LFW+RFW+LRW+RRW speed
+					g.AvailableData |= (OdoStatInfo.LFW_SPEED | OdoStatInfo.RFW_SPEED | OdoStatInfo.LRW_SPEED | OdoStatInfo.RRW_SPEED); // LFW+RFW+LRW+RRW speed
 				});
 			}
 
@@ -707,7 +707,7 @@ namespace drarovel.Diagnosis.Report
 					g.RFW.Reverse = msg.RightFrontWheelReverse;
 					g.LRW.Reverse = msg.LeftRearWheelReverse;
 					g.RRW.Reverse = msg.RightRearWheelReverse;
-					g.AvailableData |= (0x2000 | 0x4000 | 0x8000 | 0x10000 | 0x100 | 0x200 | 0x400 | 0x800); // LFW+RFW+LRW+RRW speed + LFW+RFW+LRW+RRW way
+					g.AvailableData |= (OdoStatInfo.LFW_SPEED | OdoStatInfo.RFW_SPEED | OdoStatInfo.LRW_SPEED | OdoStatInfo.RRW_SPEED | OdoStatInfo.LFW_WAY | OdoStatInfo.RFW_WAY | OdoStatInfo.LRW_WAY | OdoStatInfo.RRW_WAY); // LFW+RFW+LRW+RRW speed + LFW+RFW+LRW+RRW way
 				});
 			}
 		}
@@ -739,7 +739,7 @@ namespace drarovel.Diagnosis.Report
 					tmpOdoStats.Add(msg_ODO.CPUTimestamp, new OdoStatInfo());
 				tmpOdoStats[msg_ODO.CPUTimestamp].Main.Counter = msg_ODO.Odometer;
 				tmpOdoStats[msg_ODO.CPUTimestamp].Main.Reverse = msg_ODO.Reverse;
-				tmpOdoStats[msg_ODO.CPUTimestamp].AvailableData |= (0x04 | 0x80); // Counter + Way
+				tmpOdoStats[msg_ODO.CPUTimestamp].AvailableData |= (OdoStatInfo.GLOBAL_COUNTER | OdoStatInfo.WAY); // Counter + Way
 				
 			}
 			else if (seq.ContainsMessageID(ESentenceID.PSTM3DGYRO))
@@ -752,7 +752,7 @@ namespace drarovel.Diagnosis.Report
 				if (msg_ODO.Odometer > -1)
 					tmpOdoStats[msg_ODO.CPUTimestamp].Main.Counter = (ulong)msg_ODO.Odometer;
 				tmpOdoStats[msg_ODO.CPUTimestamp].Main.Reverse = msg_ODO.Reverse;
-				tmpOdoStats[msg_ODO.CPUTimestamp].AvailableData |= (0x04 | 0x80); // Counter + Way
+				tmpOdoStats[msg_ODO.CPUTimestamp].AvailableData |= (OdoStatInfo.GLOBAL_COUNTER | OdoStatInfo.WAY); // Counter + Way
 			}
 
 			// DR_SEND_MSG odometry is merged on top of the PSTMDRSAM or PSTM3DGYRO record. A
@@ -805,15 +805,15 @@ namespace drarovel.Diagnosis.Report
 			{
 				OdoStatInfo o = pair.Value;
 				if (o.ContainsMainData())
-					OdoCollectionAppendItem(this.OdoMain, pair.Key, pair.Value.AvailableData, pair.Value.Main, 0x04, 0x1000, 0x80);
+					OdoCollectionAppendItem(this.OdoMain, pair.Key, pair.Value.AvailableData, pair.Value.Main, OdoStatInfo.GLOBAL_COUNTER, OdoStatInfo.SPEED, OdoStatInfo.WAY);
 				if (o.ContainsLFWData())
-					OdoCollectionAppendItem(this.OdoLFW, pair.Key, pair.Value.AvailableData, pair.Value.LFW, 0x08, 0x2000, 0x100);
+					OdoCollectionAppendItem(this.OdoLFW, pair.Key, pair.Value.AvailableData, pair.Value.LFW, OdoStatInfo.LFW_COUNTER, OdoStatInfo.LFW_SPEED, OdoStatInfo.LFW_WAY);
 				if (o.ContainsRFWData())
-					OdoCollectionAppendItem(this.OdoRFW, pair.Key, pair.Value.AvailableData, pair.Value.RFW, 0x10, 0x4000, 0x200);
+					OdoCollectionAppendItem(this.OdoRFW, pair.Key, pair.Value.AvailableData, pair.Value.RFW, OdoStatInfo.RFW_COUNTER, OdoStatInfo.RFW_SPEED, OdoStatInfo.RFW_WAY);
 				if (o.ContainsLRWData())
-					OdoCollectionAppendItem(this.OdoLRW, pair.Key, pair.Value.AvailableData, pair.Value.LRW, 0x20, 0x8000, 0x400);
+					OdoCollectionAppendItem(this.OdoLRW, pair.Key, pair.Value.AvailableData, pair.Value.LRW, OdoStatInfo.LRW_COUNTER, OdoStatInfo.LRW_SPEED, OdoStatInfo.LRW_WAY);
 				if (o.ContainsRRWData())
-					OdoCollectionAppendItem(this.OdoRRW, pair.Key, pair.Value.AvailableData, pair.Value.RRW, 0x40, 0x10000, 0x800);
+					OdoCollectionAppendItem(this.OdoRRW, pair.Key, pair.Value.AvailableData, pair.Value.RRW, OdoStatInfo.RRW_COUNTER, OdoStatInfo.RRW_SPEED, OdoStatInfo.RRW_WAY);
 			});
 			// The temporary records are dropped once copied. The tracks built here are the only
 			// remaining copy.
