@@ -61,7 +61,7 @@ namespace Tools
         {
             this.Product = "";
             this.VersionNumbers = new List<int>();
-            this.Status = new VersionStatus(16, 0);
+            this.Status = new VersionStatus(VersionStatus.STABLE, 0);
             this.Platform = VersionPlatform.UNKNOWN;
             this.VersionNumberIsHexadecimal = false;
             this.BuildNumber = 0x0;
@@ -113,7 +113,7 @@ namespace Tools
                 // init
                 this.Product = "";
                 this.VersionNumbers = new List<int>();
-                this.Status = new VersionStatus(16, 0);
+                this.Status = new VersionStatus(VersionStatus.STABLE, 0);
                 this.Platform = VersionPlatform.UNKNOWN;
                 this.VersionNumberIsHexadecimal = false;
                 this.BuildNumber = 0x0;
@@ -126,7 +126,7 @@ namespace Tools
             {
                 // init
                 this.VersionNumbers = new List<int>();
-                this.Status = new VersionStatus(16, 0);
+                this.Status = new VersionStatus(VersionStatus.STABLE, 0);
                 this.Platform = VersionPlatform.UNKNOWN;
                 this.VersionNumberIsHexadecimal = false;
                 this.BuildNumber = 0x0;
@@ -155,7 +155,7 @@ namespace Tools
             // Status as "Pre_Alpha_GCC".
             if(raw == "")
             {
-                this.Status = new VersionStatus(16, 0);
+                this.Status = new VersionStatus(VersionStatus.STABLE, 0);
 
                 this.BuildNumber = 0x0;
                 this.Platform = VersionPlatform.UNKNOWN;
@@ -287,7 +287,7 @@ namespace Tools
 
             // 16 (0x10) is the Status value both constructors use for no status, so nothing is
             // written for it.
-            if (this.Status.Value != 0x10)
+            if (this.Status.Value != VersionStatus.STABLE)
             {
                 sb.Append("_");
                 sb.Append(this.Status.ToString());
