@@ -260,7 +260,7 @@ namespace ProtocolBinary {
     }
 
     private UInt16 returnLEN(byte HB, byte LB) {
-      HB &= 0x03;
+      HB &= HIGH_LENGTH;
       UInt16 len = (UInt16)((HB << 8) | (LB & 0xFF));
 
       return len;
