@@ -15,7 +15,7 @@ namespace AlraLio
             // One almanac is created per constellation for enum values from SAT_GPS up to 9, so
             // the dictionary holds up to ten entries keyed by SatType.
             for (TDataSupervisor.SatType Type = TDataSupervisor.SatType.SAT_GPS;
-                (int)Type < 10;
+                Type < TDataSupervisor.SatType.SAT_UNKNOWN;
                 ++Type )
             {
                 TAlmanac Alm = new TAlmanac();
