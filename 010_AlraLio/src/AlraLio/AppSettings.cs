@@ -466,7 +466,7 @@ namespace AlraLio
                 return;
 
             // Module values above 23 are dropped, which keeps the AppModuleName index in range.
-            if ((int)Module > 23)
+            if (Module > AppEnv.AppModule.NOT_AFFECTED)
                 return;
 
             bool lockTaken = false;
@@ -546,7 +546,7 @@ namespace AlraLio
             if (Trace == null)
                 return;
 
-            if ((int)Module > 23)
+            if (Module > AppEnv.AppModule.NOT_AFFECTED)
                 return;
 
             bool lockTaken = false;
