@@ -76,9 +76,7 @@ namespace AlraLio.DataTestPlan {
         *              tag command.
         */
         public string getTagCommand() {
-            // Index 13 is hard-coded here and in compileCommand, rather than taken from the
-            // ECommand enum as getIdCommand does.
-            return( TTest.vecCommandTest[ 13 ] );
+            return( TTest.vecCommandTest[ ( int )TTest.ECommand.E_COM_ACK_ERROR_REPORT ] );
         }
 
         //----------------------------------------------------------
@@ -166,7 +164,7 @@ namespace AlraLio.DataTestPlan {
 
                 // Replace strips every occurrence of the tag, not just a leading one, before the
                 // remainder is parsed.
-                strLine = strLine.Replace( TTest.vecCommandTest[ 13 ] , "" );
+                strLine = strLine.Replace( TTest.vecCommandTest[ ( int )TTest.ECommand.E_COM_ACK_ERROR_REPORT ] , "" );
                 strLine = strLine.Trim();
 
                 try {
