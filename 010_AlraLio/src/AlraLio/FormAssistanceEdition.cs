@@ -84,7 +84,7 @@ namespace AlraLio
 		public override void StatusEventHandler(object sender, GNSSStationStatusEvent evt)
 		{
 			connected(evt.connection == GNSSStationStatusEvent.CONNECTED.ON);
-			log.SetInfo("Assistance connection {0}", (object)((evt.connection == GNSSStationStatusEvent.CONNECTED.ON) ? "true" : "false"));
+			log.SetInfo("Assistance connection {0}", ((evt.connection == GNSSStationStatusEvent.CONNECTED.ON) ? "true" : "false"));
 		}
 
 		private void connected(bool on_off)
@@ -247,7 +247,7 @@ namespace AlraLio
 			}
 			else
 			{
-				log.SetError("Assistance {0} does not answer to request", (object)AS.AssistanceName);
+				log.SetError("Assistance {0} does not answer to request", AS.AssistanceName);
 			}
 		}
 
@@ -263,7 +263,7 @@ namespace AlraLio
 				((IGNSSStation)Manager.GetAssistanceInterface(AS.AssistanceName))?.Stop(StreamRouter.TYPE.ALL);
 				Manager.RemoveAssistance(AS.AssistanceName);
 				File.Delete(Path.Combine(AppSettings.GetLocalUserData(), $"Assistance{Instance_Id}.xml"));
-				log.SetInfo("Remove assistance {0}", (object)Instance_Id);
+				log.SetInfo("Remove assistance {0}", Instance_Id);
 				// The setup file is gone but the fields still hold their values, so Save stays
 				// available to write them again.
 				if (Manager.GetAssistanceInformation(TB_ASSISTANCE_NAME.Text) == null)

@@ -368,7 +368,7 @@ namespace AlraLio
                                 // CM_SEL_FAV_Click and RefreshCurrentDB_ unbox it with (ushort),
                                 // and that throws InvalidCastException if any other type is stored
                                 // here.
-                                objTabPage.Tag = (object)i;
+                                objTabPage.Tag = i;
                                 objTabPage.ContextMenuStrip = CM_FAVORITE_PAGE; // add a menu with favorite entry
 
                                 Panel objTP = new Panel();

@@ -18,7 +18,7 @@ namespace AlraLio
 			/// <summary>
 			/// No Proxy : direct internet connection
 			/// </summary>
-			NO_PROXY = (int)0,
+			NO_PROXY = 0,
 			/// <summary>
 			/// Use System Proxy settings
 			/// </summary>

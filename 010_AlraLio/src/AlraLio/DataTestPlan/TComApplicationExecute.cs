@@ -234,7 +234,7 @@ namespace AlraLio.DataTestPlan
                                 strNameTest,    
                                 nIndexRow
                     });
-                    objFormTestPlanIn.objThreadExecTest.ReportProgress((int)0, objTProgressChangedUserState);
+                    objFormTestPlanIn.objThreadExecTest.ReportProgress(0, objTProgressChangedUserState);
 
                     /* Command execution ... */				    
                     writeRunLog(ETypeLog.E_TYPELOG_INFO, String.Format(vecMessage[(int)EVecMessage.E_INFO_EXECUTE_COMMAND], AppSettings.VarCol.ReplaceVariable(ApplicationName), AppSettings.VarCol.ReplaceVariable(ApplicationNameArgument)), true);
