@@ -71,8 +71,7 @@ namespace AlraLio
 
         public UserSettings DefaultUserSettings()
         {
-            UserSettings UserSetting = new UserSettings();
-            return UserSetting;
+            return new UserSettings();
         }
 
         /// <summary>
