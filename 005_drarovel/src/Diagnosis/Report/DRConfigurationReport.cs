@@ -197,7 +197,7 @@ namespace drarovel.Diagnosis.Report
                     ConfigIDsAreValid = true;
                     // The result is used without a null check. This assumes GetMultiple returns a
                     // PSTMSWCONFIGGroup for this ID.
-                    PSTMSWCONFIGGroup group = (object)seq.GetMultiple(ESentenceID.PSTMSWCONFIG) as PSTMSWCONFIGGroup;
+                    PSTMSWCONFIGGroup group = seq.GetMultiple(ESentenceID.PSTMSWCONFIG) as PSTMSWCONFIGGroup;
                     if (group.SWCONFIG_Integrity)
                     {
                         try
@@ -234,7 +234,7 @@ namespace drarovel.Diagnosis.Report
                 }
                 if (seq.ContainsMessageID(ESentenceID.PSTMDRSENMSG))
                 {
-                    foreach (KeyValuePair<int, IGroup> odo_group in (object)seq.GetMultiple(ESentenceID.PSTMDRSENMSG) as IEnumerable<KeyValuePair<int, IGroup>>)
+                    foreach (KeyValuePair<int, IGroup> odo_group in seq.GetMultiple(ESentenceID.PSTMDRSENMSG) as IEnumerable<KeyValuePair<int, IGroup>>)
                     {
                         // Message IDs are seeded with 0 on first sight, so the first count seen
                         // for an ID never triggers the rate check.
