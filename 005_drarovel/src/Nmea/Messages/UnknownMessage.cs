@@ -40,8 +40,7 @@ namespace drarovel.Nmea.Messages
 		{
 			// Returns a fresh array, so callers formatting the message cannot change Parameters
 			// through it.
-			var arr = Parameters.ToArray();
-			return arr;
+			return Parameters.ToArray();
 		}
 	}
 }
