@@ -807,8 +807,7 @@ namespace DecodePayloadBinary
             {
                 get
                 {
-                    Field last = flds.Last();
-                    return last;
+                    return flds.Last();
                 }
             }
 
@@ -926,8 +925,7 @@ namespace DecodePayloadBinary
             public string decodePayload(byte[] stream)
             {
                 parser.Fun = MethodBase.GetCurrentMethod().Name; // Save the current function name to generate an ad-hoc error message
-                string res = tp.decodePayload(stream);
-                return res;
+                return tp.decodePayload(stream);
             }
 
             /// <summary>
