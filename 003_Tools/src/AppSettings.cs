@@ -499,7 +499,7 @@ namespace Tools
         /// Static initialisers run in text order, so this captures the delegate value Vortex holds
         /// at that point. Assigning Vortex later does not change where logmem reports.
         /// </summary>
-        private static ErrorIO logmem = new ErrorIO(0, 2, Vortex);
+        private static ErrorIO logmem = new ErrorIO((int)ApplicationSystem.GroupID.SYSTEM, (int)ApplicationSystem.ID.MEMORY, Vortex);
 
         public static Int64 TMsgAlloc { get; set; }
         public static Int64 TMsgFree { get; set; }

@@ -17,7 +17,7 @@ namespace Tools
 		public  int Delay { get; set; }
 		public  bool IsRunning { get; private set; }
 		public  bool IsDisposed { get; private set; }
-		private static ErrorIO log = new ErrorIO(12, 14, Vortex.Collect);
+		private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.SCHEDULER, (int)ApplicationSystem.ID.APPENDRECEIVER, Vortex.Collect);
 		
 		
 		public AppendReceiver(DataProcessor processor0, int delayIn=0)

@@ -17,7 +17,7 @@ namespace Tools
         /// </summary>
         private DataType lastData = default(DataType);
 
-        private static ErrorIO log = new ErrorIO(12, 16, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.SCHEDULER, (int)ApplicationSystem.ID.DATABUFFER, Vortex.Collect);
 
         public DataBuffer()
         {

@@ -21,7 +21,7 @@ namespace Tools
         /// <summary>
         /// Static, so one logger is shared by every receiver of the same DataType.
         /// </summary>
-        private static ErrorIO log = new ErrorIO(12, 17, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.SCHEDULER, (int)ApplicationSystem.ID.LASTRECEIVER, Vortex.Collect);
 
         private DataProcessor processor;
 

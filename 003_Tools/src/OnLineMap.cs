@@ -19,7 +19,7 @@ namespace Tools
     public class OnLineMap : IOnLineMap
     {
         #region OnLineMap Interface
-        private static ErrorIO log = new ErrorIO(11, 54, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.MAP, Vortex.Collect);
         
         public GMapControl gmap {get; private set;}
 

@@ -13,7 +13,7 @@ namespace Tools
     /// </summary>
     public class TEquipmentPort : IDisposable
     {
-        protected static ErrorIO log = new ErrorIO(11, 34, Vortex.Collect);
+        protected static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.SERIAL_PORT, Vortex.Collect);
         /// <summary>
         /// Empty means no WaitFor pattern is active.
         /// </summary>

@@ -10,7 +10,7 @@ namespace Tools
     /// </summary>
     public class TGenericSerialPort : IDisposable
     {
-        private static ErrorIO log = new ErrorIO(11, 34, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.SERIAL_PORT, Vortex.Collect);
         private SerialPort SP;
 
         public TGenericSerialPort(string strNameComIn, int strBaudRateIn, int strDataBitsIn, Parity strParityIn, StopBits strStopBitsIn, int strReadTimeoutIn, int strWriteTimeoutIn)

@@ -10,7 +10,7 @@ namespace Tools
     /// </summary>
     public class TPositionAccuracy
     {
-        private static ErrorIO log = new ErrorIO(13, 48, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.GNSS, (int)ApplicationSystem.ID.POSITION, Vortex.Collect);
 
         /// <summary>
         /// WGS84 semi-major axis in metres.

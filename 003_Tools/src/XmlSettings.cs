@@ -10,7 +10,7 @@ namespace Tools
     {
         public UserSettings()
         {
-            ErrorIO log = new ErrorIO(0, 42, Vortex.Collect);
+            ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.SYSTEM, (int)ApplicationSystem.ID.USER_SETTINGS, Vortex.Collect);
             // Set default paths
             String sDefDir = AppSettings.GetMyDocuments("ST_Teseo_Suite" + "\\" + "ApplicationLogs");
             String sAppLogDir = AppSettings.GetMyDocuments("ST_Teseo_Suite" + "\\" + "Logs");
@@ -176,7 +176,7 @@ namespace Tools
 
         private const String GNSS_CONFIG_FILENAME = "ConfigGNSS.xml";
         private const String APP_DATA_FILENAME = "ConfigUser.xml";
-        private static ErrorIO log = new ErrorIO(0, 12, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.SYSTEM, (int)ApplicationSystem.ID.PREFERENCE, Vortex.Collect);
 
         public GNSSSettings GNSS
         {

@@ -13,7 +13,7 @@ namespace Tools.GNSS
     /// </summary>
     public class GNSSCfgBuilder
     {
-        static ErrorIO log = new ErrorIO(19, 51, Vortex.Collect);
+        static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.PARSER, (int)ApplicationSystem.ID.GNSS_CONFIG, Vortex.Collect);
 
         TextReader TR;
         int CurrentBandID;
