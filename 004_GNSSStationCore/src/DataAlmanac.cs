@@ -520,6 +520,6 @@ namespace GNSSStationCore
         /// <summary>
         /// One shared logger for all stores.
         /// </summary>
-        private static ErrorIO log = new ErrorIO(11, 20, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.ALMANACH, Vortex.Collect);
     }
 }

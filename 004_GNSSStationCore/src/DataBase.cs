@@ -267,7 +267,7 @@ namespace GNSSStationCore
 
     public class TDbinRecord
     {
-        private static ErrorIO log = new ErrorIO(3, 23, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)GroupID.DATABASE, (int)ID.BINRECORD, Vortex.Collect);
         
         private UInt32 _Id;
         private Int32 _Multiplicity;
@@ -430,7 +430,7 @@ namespace GNSSStationCore
     public class TDBbinSequenceRecord
     {
         Dictionary<UInt32, TDbinRecord> _DtbinRecord;
-        private static ErrorIO log = new ErrorIO(3, 24, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)GroupID.DATABASE, (int)ID.BINSEQRECORD, Vortex.Collect);
 
         public Int32 Count { get { return this._DtbinRecord.Count; } }
 

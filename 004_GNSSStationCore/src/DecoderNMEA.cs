@@ -19,7 +19,7 @@ namespace GNSSStationCore
 
         public DecoderNMEA(string DeviceName, DECODER_TYPE dectype, IMetaData imd, string NMEAFileDescriptorIn, string NMEAFileDescriptorOut) : base(DeviceName, "NMEA", MODE.NORMAL)
         {
-            log = new ErrorIO(0, 4, message => { Vortex.Collect(message); });
+            log = new ErrorIO((int)ApplicationSystem.GroupID.SYSTEM, (int)ApplicationSystem.ID.DECODER, message => { Vortex.Collect(message); });
             strBBuffer = new StringBuilder();
 
             _NMEASettings = new NMEASettings(NMEAFileDescriptorIn, NMEAFileDescriptorOut);

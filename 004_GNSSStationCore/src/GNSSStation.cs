@@ -71,7 +71,7 @@ namespace GNSSStationCore
         /// Each instance keeps its own logger; the numeric arguments are passed through as they
         /// stand.
         /// </summary>
-        ErrorIO log = new ErrorIO(11, 67, Vortex.Collect);
+        ErrorIO log = new ErrorIO((int)GroupID.MANAGER, (int)ID.ROVER, Vortex.Collect);
 
         ///<summary>
         /// Constructor

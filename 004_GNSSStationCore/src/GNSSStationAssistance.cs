@@ -35,7 +35,7 @@ namespace GNSSStationCore
         /// <summary>
         /// Static, so one logger is shared by every assistance station.
         /// </summary>
-        static ErrorIO log = new ErrorIO(11, 68, Vortex.Collect);
+        static ErrorIO log = new ErrorIO((int)GroupID.MANAGER, (int)ID.ASSISTANCE, Vortex.Collect);
 
         ///<remarks>
         /// Constructor

@@ -11,7 +11,7 @@ namespace GNSSStationCore
         /// <summary>
         /// This is a single logger shared by all rover and base operations of the registry.
         /// </summary>
-        static Tools.ErrorIO log = new Tools.ErrorIO(11, 71, Vortex.Collect);
+        static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.MANAGER, (int)Tools.ApplicationSystem.ID.GNSSCORE, Vortex.Collect);
         static object LockAccess = new object();
         static object LockService = new object();
         /// <summary>

@@ -133,7 +133,7 @@ namespace GNSSStationCore
         }
         public Dictionary<int, RTCMStatistics> DRTCMStatistics = new Dictionary<int, RTCMStatistics>();
 
-        static ErrorIO log = new ErrorIO(3, 70, Vortex.Collect);
+        static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.DATABASE, (int)ApplicationSystem.ID.MD_PRODUCT, Vortex.Collect);
 
         public delegate void INTERNAL_METADATA_EVT_PRODUCT(object sender, MD_EVT_Product evt);
         /// <summary>

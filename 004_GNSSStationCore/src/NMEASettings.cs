@@ -23,7 +23,7 @@ namespace GNSSStationCore
         private ushort pstm_id = 1;
         private ushort dr_id = 1;
 
-        private Tools.ErrorIO log = new ErrorIO(0, 30, Vortex.Collect);
+        private Tools.ErrorIO log = new ErrorIO((int)GroupID.SYSTEM, (int)ID.NMEA_SETTINGS, Vortex.Collect);
 
         private NMEA NMEAConfig;
         /// <summary>

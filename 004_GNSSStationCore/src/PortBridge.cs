@@ -44,6 +44,6 @@ namespace GNSSStationCore
 		}
 
 		public override string media() { return "BRIDGE"; }
-		private static ErrorIO log = new ErrorIO((int)GroupID.STREAMPORT, 73, Vortex.Collect);
+		private static ErrorIO log = new ErrorIO((int)GroupID.STREAMPORT, (int)ID.BRIDGE, Vortex.Collect);
 	}
 }

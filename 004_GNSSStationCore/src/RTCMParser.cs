@@ -38,7 +38,7 @@ namespace GNSSStationCore
         private Task DecodingTask;
         private CancellationToken CancelTokenFlash;
         private CancellationTokenSource cts;
-        private ErrorIO log = new ErrorIO(11, 4, Vortex.Collect);
+        private ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.DECODER, Vortex.Collect);
 
         public int localtime;
 

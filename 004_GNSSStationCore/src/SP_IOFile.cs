@@ -22,7 +22,7 @@ namespace GNSSStationCore
 		public FileAccess OptionsFileAccess { get; private set; }
 		public FileShare OptionsFileShare { get; private set; }
 
-		private Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.STREAMPORT, 69, Tools.Vortex.Collect);
+		private Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.STREAMPORT, (int)Tools.ApplicationSystem.ID.IOFILE, Tools.Vortex.Collect);
 
 		public object LockHandle = new object();
 		private ulong CurrentCounter = 0;

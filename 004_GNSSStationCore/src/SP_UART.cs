@@ -13,7 +13,7 @@ namespace GNSSStationCore
 	/// </summary>
 	class SP_UART : StreamPort
 	{
-		private static ErrorIO log = new ErrorIO((int)GroupID.STREAMPORT, 72, Vortex.Collect);
+		private static ErrorIO log = new ErrorIO((int)GroupID.STREAMPORT, (int)ID.UART, Vortex.Collect);
 		private TPort UART;
 
 		public string cfg_strNameComIn { get; private set; }

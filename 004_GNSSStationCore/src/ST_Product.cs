@@ -70,7 +70,7 @@ namespace GNSSStationCore
         /// <summary>
         /// Shared by all products, since it is static.
         /// </summary>
-        private static ErrorIO log = new ErrorIO(11, 29, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.NMEA, Vortex.Collect);
         [NonSerialized]
         private Dictionary<string, VersionNumber> DVersion = new Dictionary<string, VersionNumber>();
 

@@ -11,7 +11,7 @@ namespace GNSSStationCore
 {
         public class TDataBaseBinary : IDisposable
 	{
-		static ErrorIO log = new ErrorIO(3, 25, Vortex.Collect);
+		static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.DATABASE, (int)ApplicationSystem.ID.DBBINARY, Vortex.Collect);
 
 		/// <summary>
 		/// Returns -1 when the label is not listed; throws KeyNotFoundException for an unregistered

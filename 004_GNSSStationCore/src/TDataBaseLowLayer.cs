@@ -9,7 +9,7 @@ namespace GNSSStationCore
 {
     public class TDataBaseLowLayer : IDisposable
 	{
-		private static ErrorIO log = new ErrorIO(3, 40, new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
+		private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.DATABASE, (int)ApplicationSystem.ID.LOWLAYER, new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
 
 		private const int MAX_RECORD_IN_CACHE = 10;
 

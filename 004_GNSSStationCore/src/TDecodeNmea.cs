@@ -23,7 +23,7 @@ namespace GNSSStationCore
         }
 
         static private string[] vecMessage = new string[] { "No Fix", "Fix Valid", "Diff On" };
-        static private ErrorIO log = new ErrorIO(4, 29, Vortex.Collect);
+        static private ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.DECODER, (int)ApplicationSystem.ID.NMEA, Vortex.Collect);
 
         public delegate void DelRefreshNmeaDataBaseEventHandler(TMessage objMessageIn);
         private event DelRefreshNmeaDataBaseEventHandler eventRefreshNMEADataBase;
