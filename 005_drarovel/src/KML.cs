@@ -10,7 +10,7 @@ namespace drarovel
 {
     public class kml
     {
-        private static Tools.ErrorIO log = new Tools.ErrorIO(6, 0x3f, new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
+        private static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.KML, (int)Tools.ApplicationSystem.ID.API, new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
         public delegate void Progress(KML.KmlGenerator.KmlEvent kmlevent);
         public event Progress progress;
 

@@ -10,7 +10,7 @@ namespace drarovel
         /// Shared by every instance; the meaning of the two numeric arguments is defined by
         /// ErrorIO.
         /// </summary>
-        private static Tools.ErrorIO log = new Tools.ErrorIO(7, 0x3f, new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
+        private static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.DIAGNOSIS, (int)Tools.ApplicationSystem.ID.API, new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
 
         public delegate void Progress(Diagnosis.DiagnosisGenerator.DiagEvent diagevent);
         public event Progress progress;

@@ -51,7 +51,7 @@ namespace drarovel.Diagnosis
         /// <summary>
         /// Shared by all instances, so messages from several generators end up in the same log.
         /// </summary>
-        private static ErrorIO log = new ErrorIO(14, 7, c => Vortex.Collect(c));
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.APPLICATION, (int)ApplicationSystem.ID.DIAGNOSIS, c => Vortex.Collect(c));
 
         private NmeaParser _Parser;
         private NmeaLog _Log;

@@ -73,7 +73,7 @@ namespace drarovel.KML
 		#endregion
 
 		#region Attributes / Properties
-        private static ErrorIO log = new ErrorIO(14, 6, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.APPLICATION, (int)ApplicationSystem.ID.KML, Vortex.Collect);
 
 		private NmeaParser	_Parser;
         private NmeaLog _Log;
