@@ -17,7 +17,7 @@ namespace MapLibrary
     /// </summary>
     public class TWebReq : IDisposable
     {
-		private static ErrorIO log = new ErrorIO(14, 64, Vortex.Collect);
+		private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.APPLICATION, (int)ApplicationSystem.ID.WEB, Vortex.Collect);
 
 		string path;
         MyWebClient webClient;

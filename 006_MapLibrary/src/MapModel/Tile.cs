@@ -13,7 +13,7 @@ namespace MapLibrary.MapModel
     /// </summary>
     abstract class Tile
     {
-        protected static ErrorIO log = new ErrorIO(14, 54, Vortex.Collect);
+        protected static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.APPLICATION, (int)ApplicationSystem.ID.MAP, Vortex.Collect);
 
         protected CancellationTokenSource cancellationTokenSource;
 
