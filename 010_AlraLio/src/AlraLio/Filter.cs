@@ -12,7 +12,7 @@ namespace AlraLio
     /// </summary>
     public class Filter : IDisposable
     {
-        private static ErrorIO log = new ErrorIO(11, 58, new Action<ApplicationSystem.Information>(Vortex.Collect));
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.FILTER, new Action<ApplicationSystem.Information>(Vortex.Collect));
 
         string objDevice;
         List<UInt16> BinKeyMessageList;

@@ -49,7 +49,7 @@ namespace AlraLio
 
 		private Button BT_QUIT;
 
-		private static ErrorIO log = new ErrorIO(1, 68, new Action<Information>(Vortex.Collect));
+		private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.FORM, (int)ApplicationSystem.ID.ASSISTANCE, new Action<Information>(Vortex.Collect));
 
 		public FormAssistanceEdition(int instance_id)
 		{

@@ -24,7 +24,7 @@ namespace AlraLio
 {
     public partial class FormCfgWizard : System.Windows.Forms.Form
     {
-        static Tools.ErrorIO log = new Tools.ErrorIO(1, 56, new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
+        static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.FORM, (int)Tools.ApplicationSystem.ID.WIZARD, new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
 
         private SettingsOverview SO;
         private int IndexWizard = 0;

@@ -42,12 +42,12 @@ namespace AlraLio
         #region private attributes
 
         // log 0 used to log memory leaks
-        private static ErrorIO logmem = new ErrorIO(0, 2, Vortex.Collect);
+        private static ErrorIO logmem = new ErrorIO((int)ApplicationSystem.GroupID.SYSTEM, (int)ApplicationSystem.ID.MEMORY, Vortex.Collect);
 
         // log 1 used to log uncatchable exception
-        private static ErrorIO log = new ErrorIO(1, 1, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.FORM, (int)ApplicationSystem.ID.MAIN, Vortex.Collect);
 
-        private static ErrorIO lognmeageneration = new ErrorIO(11, 19, Vortex.Collect);
+        private static ErrorIO lognmeageneration = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.NMEA_GENERATION, Vortex.Collect);
 
         // List of messages
         private static String[] vecMessages =

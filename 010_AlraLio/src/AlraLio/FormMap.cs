@@ -21,7 +21,7 @@ namespace AlraLio
     public partial class FormMap : FormTeseoSuiteDesign, ISerializable
     {
         #region Local Variables
-        private static ErrorIO log = new ErrorIO(1, 54, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.FORM, (int)ApplicationSystem.ID.MAP, Vortex.Collect);
         private Tools.OnLineMap onLineMap;
         private Dictionary<String, DevicePosition> DCollectionDeviceData = new Dictionary<string, DevicePosition>();
         private bool update = true;

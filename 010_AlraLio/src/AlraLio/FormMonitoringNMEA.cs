@@ -22,7 +22,7 @@ namespace AlraLio
         public const string ALL_TYPES = "ALL";
 
         private string DeviceName = null;
-        private ErrorIO log = new ErrorIO(11, 59, Vortex.Collect);
+        private ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.FAVORY, Vortex.Collect);
         private StreamFilter Filter = null;
         private bool FilterRunning = false;
 

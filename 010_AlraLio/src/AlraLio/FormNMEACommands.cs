@@ -16,7 +16,7 @@ namespace AlraLio
         private DataTable _Table;
         private DataGridView _DgvEditor;
         
-        private static Tools.ErrorIO log = new Tools.ErrorIO(1, 50, Vortex.Collect);
+        private static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.FORM, (int)Tools.ApplicationSystem.ID.COMMAND_NMEA, Vortex.Collect);
 
         private List<String> _LNMEADevices;
         private int SelectedDeviceIndex;

@@ -22,7 +22,7 @@ namespace AlraLio
         /// <summary>
         /// A single logger shared by every instance of this form.
         /// </summary>
-        static Tools.ErrorIO log = new Tools.ErrorIO(1, 45,
+        static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.FORM, (int)Tools.ApplicationSystem.ID.PVT,
             new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
         // dataGridView
         private List<string> _LDevice;

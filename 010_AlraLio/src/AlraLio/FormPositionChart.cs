@@ -10,7 +10,7 @@ namespace AlraLio
 {
   public class FormPositionChart : Form, ISerializable
   {
-    private static Tools.ErrorIO log = new Tools.ErrorIO(1, 26, new System.Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
+    private static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.FORM, (int)Tools.ApplicationSystem.ID.CHART_VIEW, new System.Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
 
     #region Inner Class/Enum
 

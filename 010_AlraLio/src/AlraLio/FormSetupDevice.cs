@@ -22,7 +22,7 @@ namespace AlraLio
 {
     public partial class FormSetupDevice : Form
     {
-        readonly static ErrorIO log = new ErrorIO(1, 39, Vortex.Collect);
+        readonly static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.FORM, (int)ApplicationSystem.ID.DEVICE, Vortex.Collect);
 
         private enum EVecMessage
         {

@@ -27,7 +27,7 @@ namespace AlraLio
     /// </summary>
     public class StreamFilter
     {
-        protected static ErrorIO log = new ErrorIO(11, 52, new Action<ApplicationSystem.Information>(Vortex.Collect));
+        protected static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.STREAM_FILTER, new Action<ApplicationSystem.Information>(Vortex.Collect));
 
         string DeviceName;
         TConfiguration _ConfigurationIn;

@@ -17,7 +17,7 @@ namespace AlraLio
 	static class Program
 	{
 		/// <summary> Defines log and error Vortex handler </summary>
-		static ErrorIO log = new ErrorIO(14, 1, Vortex.Collect);
+		static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.APPLICATION, (int)ApplicationSystem.ID.MAIN, Vortex.Collect);
 
 		/*********************************************************************/
 		/// <summary> Declare Vortex Package </summary>

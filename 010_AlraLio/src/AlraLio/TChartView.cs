@@ -25,7 +25,7 @@ namespace AlraLio
         /// The Dock, colours and event hooks set here apply to the whole chart, so every area
         /// shares them.
         /// </summary>
-        private static ErrorIO log = new ErrorIO(11, 26, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.CHART_VIEW, Vortex.Collect);
 
         private Chart chart;
         public Chart gChart { get { return chart; } }

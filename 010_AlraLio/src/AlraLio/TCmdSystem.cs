@@ -14,7 +14,7 @@ namespace AlraLio
     static class TCmdSystem
     {
         //---------------------------------------------------
-        static ErrorIO log = new ErrorIO(1, 50, Vortex.Collect);
+        static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.FORM, (int)ApplicationSystem.ID.COMMAND_NMEA, Vortex.Collect);
         //---------------------------------------------------
 
         #region Commande System

@@ -27,7 +27,7 @@ namespace AlraLio
         }
 
         /// <summary> Defines log and error Vortex handler </summary>
-        private static ErrorIO log = new ErrorIO(11, 53, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.EPHEMERIS, Vortex.Collect);
 
         public List<Element> LElement;
         /// <summary>

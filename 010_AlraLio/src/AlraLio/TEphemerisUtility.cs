@@ -10,7 +10,7 @@ namespace AlraLio
     /// </summary>
     public class TEphemerisUtility
     {        
-        static Tools.ErrorIO log = new Tools.ErrorIO(11, 53, Tools.Vortex.Collect);
+        static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.MANAGER, (int)Tools.ApplicationSystem.ID.EPHEMERIS, Tools.Vortex.Collect);
 
         /// <summary>
         /// The file name is the ephemeris's own date prefix, then DeviceName, then ".Eph"; a file

@@ -25,7 +25,7 @@ namespace AlraLio
         /// </summary>
         public class TreeViewBinaryFilter : TreeView
         {
-            static Tools.ErrorIO log = new Tools.ErrorIO(1, 43, Tools.Vortex.Collect);
+            static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.FORM, (int)Tools.ApplicationSystem.ID.BIN_PROTOCOL, Tools.Vortex.Collect);
 
             private List<DecodePayloadBinary.TPayloadXmlStruct> _lstPayloadStruct;
             private String _objDevice;

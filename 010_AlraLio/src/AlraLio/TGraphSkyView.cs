@@ -16,7 +16,7 @@ namespace AlraLio
     {
         private string _Device;
         private DateTime DTRefresh = DateTime.Now;
-        private static ErrorIO log = new ErrorIO(11, 0x25, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.SKY_VIEW, Vortex.Collect);
         public Chart chartSky;
 
         public TGraphSkyView(string Device)

@@ -31,7 +31,7 @@ namespace AlraLio
 		private TextBox tbDbgPortName;
 		private Button btnDeleteDevice;
 		private Button btnSettings;
-		private static Tools.ErrorIO log = new Tools.ErrorIO(2, 39, new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
+		private static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.GRAPHICS, (int)Tools.ApplicationSystem.ID.DEVICE, new Action<Tools.ApplicationSystem.Information>(Tools.Vortex.Collect));
 		#endregion
 
 		#region constructor()

@@ -102,7 +102,7 @@ namespace AlraLio
             { EProtocol.E_PROTOCOL_UNKNOWN, "Unknown" }
         };
 
-        private static ErrorIO log = new ErrorIO(11, 34, new Action<ApplicationSystem.Information>(Vortex.Collect));
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.SERIAL_PORT, new Action<ApplicationSystem.Information>(Vortex.Collect));
 
         /// <summary>
         /// The order follows EnumData. The placeholders are filled with string.Format, and the two

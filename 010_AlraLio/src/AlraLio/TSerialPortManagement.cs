@@ -22,7 +22,7 @@ namespace AlraLio
     internal class TSerialPortManagement : IDisposable
     {
         #region Attributes
-        private static ErrorIO log = new ErrorIO(11, 34, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.SERIAL_PORT, Vortex.Collect);
         /// <summary>
         /// Fixed list of preferred speeds. The sequence actually tried is built in SelectBaudRate.
         /// </summary>

@@ -2030,7 +2030,7 @@ namespace AlraLio
         /// Shared by all sessions, because it is static.
         /// </summary>
         [NonSerialized()]
-        protected static Tools.ErrorIO log = new Tools.ErrorIO(11, 55, Tools.Vortex.Collect);
+        protected static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.MANAGER, (int)Tools.ApplicationSystem.ID.SESSION, Tools.Vortex.Collect);
         private string strSessionName;
         private string strTbinClassId;
         private string strTbinMsgId;

@@ -23,7 +23,7 @@ namespace AlraLio
     /// </summary>
     public class TStandAloneTester : IDisposable
     {
-        private static ErrorIO log = new ErrorIO(11, 10, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.TESTPLAN, Vortex.Collect);
         private string _OutputLogs;
         private string _DeviceSetupFile;
         private string _FullArgue = "";

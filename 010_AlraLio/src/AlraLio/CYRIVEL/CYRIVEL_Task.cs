@@ -209,6 +209,6 @@ namespace AlraLio.CYRIVEL
             set { State = (int)value; }
         }
 
-        private static Tools.ErrorIO log = new Tools.ErrorIO(5, 36, Tools.Vortex.Collect);
+        private static Tools.ErrorIO log = new Tools.ErrorIO((int)Tools.ApplicationSystem.GroupID.ASSISTED, (int)Tools.ApplicationSystem.ID.CYRIVEL, Tools.Vortex.Collect);
     }
 }

@@ -18,7 +18,7 @@ namespace AlraLio.CYRIVEL
 
 	public class Predictive : CYRIVEL_Task
 	{
-		private static ErrorIO log = new ErrorIO(5, 31, Vortex.Collect);
+		private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.ASSISTED, (int)ApplicationSystem.ID.PREDICTIVE, Vortex.Collect);
 
         public static string rt_req_msg_body_start = "[ { \"ee\": {\"version\": 8, \"constellations\": [ ";
         public static string rt_req_msg_body_end = "], \"seedAge\": 0} } ]";

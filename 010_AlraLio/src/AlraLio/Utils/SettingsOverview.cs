@@ -61,7 +61,7 @@ namespace AlraLio.Utils
         /// <summary>
         /// logger
         /// </summary>
-        private static ErrorIO log = new ErrorIO(11, 47, Vortex.Collect);
+        private static ErrorIO log = new ErrorIO((int)ApplicationSystem.GroupID.MANAGER, (int)ApplicationSystem.ID.FWCONFIG, Vortex.Collect);
 
         private List<string> LLabelSection = new List<string> { "no conf", "Current", "Default", "NVM" };
 
