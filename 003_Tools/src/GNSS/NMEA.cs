@@ -162,7 +162,7 @@ namespace Tools.GNSS
         [Serializable()]
         public class Command
         {
-            public ushort Name;
+            public UInt32 Name;
             public String Label;
             public String Description;
             [NonSerializedAttribute()]
