@@ -529,8 +529,8 @@ namespace Tools
             static List<GMarkerGoogleType> ColorsGNSSHistory = new List<GMarkerGoogleType>()
             {
                 GMarkerGoogleType.blue_small,
+                GMarkerGoogleType.orange_small,
                 GMarkerGoogleType.yellow_small,
-                GMarkerGoogleType.orange_small, 
                 GMarkerGoogleType.pink_dot
             };
             // DR 4 colors
