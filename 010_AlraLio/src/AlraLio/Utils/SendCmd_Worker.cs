@@ -213,7 +213,7 @@ namespace AlraLio.Utils
                         currentTask.Start();
                         // Each poll runs the send step as a new task and waits for its status
                         // before the loop goes on.
-                        lastStatus = await currentTask;
+                        lastStatus = currentTask.Result;
                         break;
 
                     case EState.FINISH :
@@ -255,7 +255,7 @@ namespace AlraLio.Utils
                 }
                 if (currentTask != null)
                 {
-                    // Wait is a no-op after the await above; the task is then disposed so each
+                    // Wait is a no-op after Result above; the task is then disposed so each
                     // pass starts a fresh one.
                     currentTask.Wait();
                     currentTask.Dispose();
