@@ -415,6 +415,29 @@ namespace AlraLio.Tests
             }
         }
 
+        /// <summary>
+        /// A command file sent to the receiver stand-in (SendCmd_Worker), stopped while the job waits
+        /// for an answer that does not come: the job has ended, aborted, when Stop returns.
+        /// </summary>
+        [Fact]
+        public void CommandFileSend_StoppedWhileWaiting_HasEndedWhenStopReturns()
+        {
+            using (var rig = new SessionsTests.Rig("send"))
+            {
+                string file = Path.Combine(dir, "commands.txt");
+                File.WriteAllText(file, "$PSTMNOSUCHCOMMAND,1\n");   // the receiver ignores it
+                var worker = new AlraLio.Utils.SendCmd_Worker(rig.Name, file);
+                bool sent = false;
+                var errors = new List<string>();
+                worker.OnUpdate += (task, text) => { if (text.StartsWith("Start sending")) sent = true; };
+                worker.OnError += (task, text, ex) => { lock (errors) errors.Add(text); };
+                worker.Start();
+                Assert.True(SessionsTests.WaitFor(() => sent, 5000));
+                worker.Stop();
+                lock (errors) Assert.Contains("Operation aborted", errors);
+            }
+        }
+
         static T Ui<T>(Func<T> function)
         {
             T result = default(T);

@@ -345,6 +345,52 @@ namespace AlraLio.Tests
             Assert.True(map.AddGnssPoint("rover5", new OnLineMap.Point(45, 5)));                // slot freed
         }
 
+        [Fact]
+        public void OnLineMapHistoryTrailTakesTheClientsOwnColour()
+        {
+            OnLineMap map = new OnLineMap();
+            map.View(false, false);
+            for (int i = 1; i <= 4; i++)
+            {
+                string client = "rover" + i;
+                Assert.True(map.AddGnssPoint(client, new OnLineMap.Point(45, i)));
+                Assert.True(map.AddGnssPoint(client, new OnLineMap.Point(45.01, i), true));
+                var markers = map.gmap.Overlays[0].Markers;
+                var history = (GMap.NET.WindowsForms.Markers.GMarkerGoogle)markers[markers.Count - 2];
+                var live = (GMap.NET.WindowsForms.Markers.GMarkerGoogle)markers[markers.Count - 1];
+                System.Drawing.Color gnss = System.Drawing.Color.Empty, dr = System.Drawing.Color.Empty;
+                Assert.True(map.GetLegend(client, ref gnss, ref dr));
+                Assert.Equal(gnss.ToArgb(), live.Color.ToArgb());
+                Assert.Equal(gnss.ToArgb(), history.Color.ToArgb());
+            }
+        }
+
+        // ---- NMEA command descriptor: id, type and acknowledgement bits -------------------
+
+        [Fact]
+        public void NmeaDescriptorReadsTheAcknowledgementBitsOfACommandId()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "nmea-" + Guid.NewGuid() + ".xml");
+            // 0x40000001: ACK, NMEA, id 1; 0x20000102: NACK, PSTM, id 2; 5: no acknowledgement
+            File.WriteAllText(file, "<NMEA><LCommand>"
+                + "<Command><Name>1073741825</Name><Label>$PSTMSAVEPAROK</Label></Command>"
+                + "<Command><Name>536871170</Name><Label>$PSTMSETPARERROR</Label></Command>"
+                + "<Command><Name>5</Name><Label>$GPGGA</Label></Command>"
+                + "</LCommand></NMEA>");
+            try
+            {
+                Tools.GNSS.NMEA nmea;
+                Assert.True(Tools.GNSS.NMEA.Load_NMEA_descriptor(file, out nmea));
+                Assert.Equal(new[] { "ACK OK", "NACK KO", "--" }, nmea.LCommand.ConvertAll(c => c.GetAck));
+                Assert.Equal(new ushort[] { 1, 2, 5 }, nmea.LCommand.ConvertAll(c => c.ID));
+                Assert.Equal(new[] { "NMEA", "PSTM", "NMEA" }, nmea.LCommand.ConvertAll(c => c.GetLabelType));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         // ---- CryptorEngine -----------------------------------------------------------------
 
         [Fact]
