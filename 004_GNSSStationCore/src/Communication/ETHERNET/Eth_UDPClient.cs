@@ -139,8 +139,7 @@ namespace GNSSStationCore.Communication.ETHERNET
             {
                 while (!worker.CancellationPending)
                 {
-                    // Receive overwrites ep with the sender's address, and SendData then sends to
-                    // that address.
+                    // Receive overwrites ep with the sender's address.
                     byte[] receiveBytes = _UdpClient.Receive(ref ep);
                     if (receiveBytes.Length != 0)
                     {
@@ -172,7 +171,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         public void SendData(string data,int DL)
         {
             Byte[] sendBytes = Encoding.ASCII.GetBytes(data);
-            _UdpClient.Send(sendBytes, sendBytes.Length, ep);
+            _UdpClient.Send(sendBytes, sendBytes.Length);
             return;            
         }
     }
