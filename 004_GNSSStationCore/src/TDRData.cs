@@ -415,7 +415,7 @@ namespace GNSSStationCore
         {
             get
             {
-                return _DrInfo.Left_front_wheel_speed;
+                return _DrInfo.Left_rear_wheel_speed;
             }
         }
 
@@ -423,7 +423,7 @@ namespace GNSSStationCore
         {
             get
             {
-                return _DrInfo.Right_front_wheel_speed;                
+                return _DrInfo.Right_rear_wheel_speed;                
             }
         }
 
@@ -431,7 +431,7 @@ namespace GNSSStationCore
         {
             get
             {
-                return _DrInfo.Left_rear_wheel_speed;
+                return _DrInfo.Left_front_wheel_speed;
             }
         }
 
@@ -439,7 +439,7 @@ namespace GNSSStationCore
         {
             get
             {
-                return _DrInfo.Right_rear_wheel_speed;
+                return _DrInfo.Right_front_wheel_speed;
             }
         }
 
