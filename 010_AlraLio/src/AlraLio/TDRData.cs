@@ -530,14 +530,14 @@ namespace AlraLio
     {
       get
       {
-        return _DrInfo.Left_front_wheel_speed;
+        return _DrInfo.Left_rear_wheel_speed;
       }
     }
     public List<UInt16> ValueRightRearWheelSpeedIs
     {
       get
       {
-        return _DrInfo.Right_front_wheel_speed;
+        return _DrInfo.Right_rear_wheel_speed;
       }
     }
 
@@ -545,7 +545,7 @@ namespace AlraLio
     {
       get
       {
-        return _DrInfo.Left_rear_wheel_speed;
+        return _DrInfo.Left_front_wheel_speed;
       }
     }
 
@@ -553,7 +553,7 @@ namespace AlraLio
     {
       get
       {
-        return _DrInfo.Right_rear_wheel_speed;
+        return _DrInfo.Right_front_wheel_speed;
       }
     }
 
