@@ -371,5 +371,29 @@ namespace AlraLio.Tests
                 caster.Stop();
             }
         }
+
+        [Fact]
+        public void UdpClientSendsToTheServerItConnectedTo()
+        {
+            using (var server = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                server.Client.ReceiveTimeout = 5000;
+                int port = ((System.Net.IPEndPoint)server.Client.LocalEndPoint).Port;
+                var client = new GNSSStationCore.Communication.ETHERNET.Eth_UDPClient();
+                client._CnxChanged += (sender, state) => { };
+                Assert.True(client.SocketConnect(new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString(), Protocol = EthernetSettings.PROTOCOL.UDP }));
+                try
+                {
+                    var from = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+                    Assert.Single(server.Receive(ref from));            // the datagram that makes the client known
+                    client.SendData("$PSTMGETPAR,1200", 16);
+                    Assert.Equal("$PSTMGETPAR,1200", Encoding.ASCII.GetString(server.Receive(ref from)));
+                }
+                finally
+                {
+                    client.SocketClose();
+                }
+            }
+        }
     }
 }

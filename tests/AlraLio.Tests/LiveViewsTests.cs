@@ -265,6 +265,10 @@ namespace AlraLio.Tests
                     info.speed = 36.0;
                     info.heading = 90.5;
                     info.LGyroRate = new List<ushort> { 2500, 2510 };
+                    info.Left_front_wheel_speed = new List<ushort> { 40 };
+                    info.Right_front_wheel_speed = new List<ushort> { 41 };
+                    info.Left_rear_wheel_speed = new List<ushort> { 42 };
+                    info.Right_rear_wheel_speed = new List<ushort> { 43 };
                     GNSSStationCore.TDRData dr = new GNSSStationCore.TDRData();
                     dr.Refresh(info);
                     GSM.GetMD_DR(replay.Rover).SetDR(dr);
@@ -281,6 +285,16 @@ namespace AlraLio.Tests
                     AlraLio.Serialization.TFormDRmainSer layout = (AlraLio.Serialization.TFormDRmainSer)form.Serialize();
                     Assert.Equal("gyro_offset (Volts)", layout.SelectedSerieChart1);
                     Assert.Equal("gyro rate (Volts)", layout.SelectedSerieChart2);
+
+                    // each wheel's speed charted as that wheel's
+                    string[] wheels = { "Left rear wheel speed", "Right rear wheel speed", "Left front wheel speed", "Right front wheel speed" };
+                    double[] speeds = { 42.0, 43.0, 40.0, 41.0 };
+                    for (int i = 0; i < wheels.Length; i++)
+                    {
+                        form.SelectedSerieChart1 = wheels[i];
+                        GSM.GetMD_DR(replay.Rover).SetDR(dr);
+                        Assert.Equal(new[] { speeds[i] }, Points(Chart(chart1), replay.Rover).Select(p => p.Item3));
+                    }
 
                     // a device removed from the panel: its DR data is not shown any more
                     form.UpdateDeviceList(new List<string>());
