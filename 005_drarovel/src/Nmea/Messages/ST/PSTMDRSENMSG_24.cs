@@ -63,8 +63,15 @@ namespace drarovel.Nmea.Messages.ST
 
                 return ret;
             }
-            // Writes the plain decimal text, not the packed form.
-            set { this._Parent.Parameters[0] = value.ToString(CultureInfo.InvariantCulture); }
+            // Whole degrees are written as they are. A fraction takes the packed form, bit 15 set so
+            // that it is never read as whole degrees, the fraction kept to tenths; the packed form
+            // carries no sign, so a negative value keeps whole degrees.
+            set
+            {
+                int tenths = (int)Math.Round(value * 10);
+                this._Parent.Parameters[0] = (tenths % 10 == 0 || tenths < 0 ? tenths / 10
+                    : 0x8000 | (tenths / 10) << 8 | tenths % 10).ToString(CultureInfo.InvariantCulture);
+            }
         }
 
         public bool TempValidity
