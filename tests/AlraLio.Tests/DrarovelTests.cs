@@ -271,6 +271,19 @@ namespace AlraLio.Tests
         }
 
         [Fact]
+        public void DrSensorTemperature_WrittenIsReadBackFromTheSentence()
+        {
+            foreach (double t in new[] { 25.5, 0.5, 26.0, -10.0 })
+            {
+                var msg = Message.Parse(1, Sentence("PSTMDRSENMSG,24,1000,25,1")).As<drarovel.Nmea.Messages.ST.PSTMDRSENMSG>();
+                msg.As<drarovel.Nmea.Messages.ST.PSTMDRSENMSG_24>().Temperature = t;
+
+                var back = Message.Parse(2, msg.ToString()).As<drarovel.Nmea.Messages.ST.PSTMDRSENMSG>();
+                Assert.Equal(t, back.As<drarovel.Nmea.Messages.ST.PSTMDRSENMSG_24>().Temperature, 6);
+            }
+        }
+
+        [Fact]
         public void Parser_RejectsGsvSentencesOutOfTheirCycle()
         {
             string path = WriteLog("gsv.nmea",
