@@ -198,8 +198,8 @@ namespace MenuLib
                 // pictures.
                 LoadDataModel(this.CommonUUID);
                 LoadDataModel(this.WizardUUID);
-                // LoadDataModelImage adds its elements through DMC, which is null until a page has
-                // been loaded.
+                // LoadDataModelImage adds its elements to the data model, where every page finds
+                // them.
                 LoadDataModelImage(this.CommonPicture);
                 LoadDataModelImage(this.WizardPicture);
                 Error = "";
@@ -1141,7 +1141,7 @@ namespace MenuLib
                         ele.Properties.Width = new ImageLib.ImageTool(images.ToList<string>()[0]).GetSize().Width;
                         ele.Properties.Height = new ImageLib.ImageTool(images.ToList<string>()[0]).GetSize().Height;
                         ele.Visible = true;
-                        DMC.AddVirtualElem(ele);
+                        DataModelCtrl.AddVirtualElem(ele);
 
                     }
                 }

@@ -426,6 +426,15 @@ namespace FWDataModel
                 return false;
             }
         }
+
+        /// <summary>
+        /// Adds an element of no parameter (CBDID 0), as DeserializeUUIDs adds those of a .dsc
+        /// file; an element already known is replaced.
+        /// </summary>
+        public void AddVirtualElem(Element el)
+        {
+            DElement[el.ElemID.ID] = el;
+        }
         #endregion
     } // class
 } // namespace
