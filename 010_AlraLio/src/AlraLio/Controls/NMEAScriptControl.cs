@@ -117,9 +117,9 @@ namespace AlraLio.Controls
         {
             if (File.Exists(Path.Combine(LocalStoreFolder, Name_nms + ".nms")))
             {
-                // Answering No still returns true, so the delete handler refreshes the list and
-                // reloads the first script.
-                if (ToolMessageBoxes.QuestionYesNo("Would you delete " + Name_nms + "?") == DialogResult.No) return true;
+                // Answering No returns false, so the delete handler leaves the list and the editor
+                // as they are.
+                if (ToolMessageBoxes.QuestionYesNo("Would you delete " + Name_nms + "?") == DialogResult.No) return false;
                 try
                 {
                     File.Delete(Path.Combine(LocalStoreFolder, Name_nms + ".nms"));
