@@ -345,6 +345,7 @@ namespace AlraLio.Controls
             }
 
             this._readDir = ReadDirection.MOVE_FWD;
+            this.MoveIndex = GSM.IRover(this._device).GetStreamInfo().Size;
 
             // Task_ReadDB reads the ct field, so a fresh source must be set before each worker
             // run.
