@@ -201,5 +201,46 @@ namespace AlraLio.Tests
                 Directory.Delete(root, true);
             }
         }
+
+        /// <summary>
+        /// A folder of pictures beside the wizard's menus becomes an image element of the data
+        /// model, which a page of the wizard shows as a picture choice.
+        /// </summary>
+        [Fact]
+        public void WizardPicturesBecomeAnImageElementThatAPageShows()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "menulib-" + Guid.NewGuid());
+            string wizard = Path.Combine(root, "wizard");
+            string pictures = Path.Combine(wizard, "Pictures", "antenna");
+            Directory.CreateDirectory(Path.Combine(wizard, "Menu"));
+            Directory.CreateDirectory(pictures);
+            foreach (string name in new[] { "helix", "patch" })
+                using (var picture = new System.Drawing.Bitmap(40, 30))
+                    picture.Save(Path.Combine(pictures, name + ".png"), System.Drawing.Imaging.ImageFormat.Png);
+            File.WriteAllText(Path.Combine(wizard, "Menu", "MENU_WIZARD_ENTRY.txt"),
+                "+MENU:MENU_WIZARD_ENTRY_TAG:Antenna\n+GROUP:Antenna\n+GRAPH:IMAGE_COMBO_BOX:UUID_ANTENNA\n");
+            try
+            {
+                var dmi = LoadModel();
+                var mce = new MenuControlerEngine(root, wizard, dmi);
+                var comments = new List<string>();
+                mce._Status += (ms, comment, data) => comments.Add(comment);
+                mce._ActionAllowed += a => { };
+
+                string error = "";
+                Assert.True(mce.CreateWizardMenus(ref error), error);
+                Assert.True(mce.LoadWizard(ref error), error);
+                Element antenna = dmi.GetElementObj("UUID_ANTENNA");
+                Assert.NotNull(antenna);
+                Assert.Equal((ulong)1, antenna.Properties.Max);
+                Assert.Equal(40, antenna.Properties.Width);
+                Assert.True(mce.Start(), string.Join(" | ", comments));
+                Assert.Single(All(mce.GetRootMenu()), c => c.GetType().Name == "ImageLayout");
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
     }
 }

@@ -436,6 +436,69 @@ namespace AlraLio.Tests
             }
         }
 
+        /// <summary>
+        /// The player's go-last button during a replay moves the rover's log to its end and the
+        /// slider with it.
+        /// </summary>
+        [Fact]
+        public void PlayerGoLastMovesTheReplayToTheEndOfTheLog()
+        {
+            StringBuilder log = new StringBuilder();
+            for (int i = 0; i < 20; i++)
+                log.Append(string.Concat(Epoch));
+            string file = Path.Combine(dir, "golast_" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".txt");
+            File.WriteAllText(file, log.ToString(), Encoding.ASCII);
+            string rover = Path.GetFileNameWithoutExtension(file);
+            RoverStationIdentity identity = new RoverStationIdentity
+            {
+                FileReplay = file,
+                RoverName = rover,
+                Product = new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                MainDecoders = new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X },
+            };
+            TSession previous = AppSession.GetApplicationSession();
+            TSession session = null;
+            FormSessionSetup panel = null;
+            Form form = null;
+            AlraLio.Controls.Player player = null;
+            Func<string, object> field = name => typeof(AlraLio.Controls.Player)
+                .GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(player);
+            WindowThread.Ui.Invoke((MethodInvoker)(() =>
+            {
+                session = new TSession { _FLPMainDock = new FlowLayoutPanel() };
+                AppSession.Factory(session);
+                ToolStrip noToolStrip = null;
+                AlraLio.Data.TConfiguration noConfiguration = null;
+                panel = new FormSessionSetup(ref noToolStrip, null, ref noConfiguration);
+                Assert.True(session.AddRover(identity));
+                form = new Form();
+                player = new AlraLio.Controls.Player();
+                form.Controls.Add(player);
+                form.Show();
+                player.InitPlayer(rover);
+            }));
+            try
+            {
+                IGNSSStationRover station = GSM.IRover(rover);
+                Assert.True(station.GetStreamInfo().ReadIndex < station.GetStreamInfo().Size / 2);
+                WindowThread.Ui.Invoke((MethodInvoker)(() => ((Button)field("btnGoLast")).PerformClick()));
+                Assert.True(WaitFor(() => station.GetStreamInfo().ReadIndex == station.GetStreamInfo().Size), "the replay did not reach the end of the log");
+                TrackBar slider = (TrackBar)field("trackBar");
+                Assert.True(WaitFor(() => (int)WindowThread.Ui.Invoke((Func<int>)(() => slider.Maximum - slider.Value)) == 0), "the slider did not reach its end");
+            }
+            finally
+            {
+                WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                {
+                    player.Stop();
+                    session.RemoveDevice(rover, true);
+                    panel.Dispose();
+                    form.Dispose();
+                    AppSession.Factory(previous);
+                }));
+            }
+        }
+
         [Fact]
         public void ReplayTypeIsFoundInTheHeadOfALog()
         {

@@ -292,6 +292,59 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// The NMEA script editor: Delete answered No keeps the script file, its name and the
+        /// edits not yet saved.
+        /// </summary>
+        [Fact]
+        public void NmeaScriptDelete_AnsweredNo_KeepsTheScriptAndItsEdits()
+        {
+            if (Tools.AppSettings.Settings == null)
+                Tools.AppSettings.Settings = new Tools.Preferences();
+            string folder = Tools.AppSettings.Settings.User.SettingsPath;
+            string dir = Path.Combine(Path.GetTempPath(), "nms_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "a_first.nms"), "$PSTMHOT");
+            File.WriteAllText(Path.Combine(dir, "b_mine.nms"), "$PSTMCOLD");
+            Tools.AppSettings.Settings.User.SettingsPath = dir;
+            Form form = null;
+            NMEAScriptControl scripts = null;
+            Func<string, Control> field = name => (Control)typeof(NMEAScriptControl)
+                .GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(scripts);
+            Func<Form> box = () => (Form)WindowThread.Ui.Invoke((Func<Form>)(() =>
+                Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible)));
+            try
+            {
+                WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                {
+                    form = new Form();
+                    scripts = new NMEAScriptControl();
+                    form.Controls.Add(scripts);
+                    form.Show();
+                    ((ComboBox)field("CB_SCRIPTS")).SelectedItem = "b_mine";
+                    field("RTB_SCRIPT_EDITOR").Text = "$PSTMCOLD\nDELAY 10";
+                }));
+                WindowThread.Ui.BeginInvoke((MethodInvoker)(() => ((Button)field("BT_DELETE")).PerformClick()));
+                Assert.True(WaitFor(() => box() != null, 5000), "no question asked");
+                Form question = box();
+                WindowThread.Ui.Invoke((MethodInvoker)(() => question.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "No").PerformClick()));
+                Assert.True(WaitFor(() => box() == null, 5000));
+
+                Assert.True(File.Exists(Path.Combine(dir, "b_mine.nms")));
+                WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                {
+                    Assert.Equal("b_mine", field("TB_EDITED_SCRIPT").Text);
+                    Assert.Equal("$PSTMCOLD\nDELAY 10", field("RTB_SCRIPT_EDITOR").Text);
+                }));
+            }
+            finally
+            {
+                WindowThread.Ui.Invoke((MethodInvoker)(() => { if (form != null) form.Dispose(); }));
+                Tools.AppSettings.Settings.User.SettingsPath = folder;
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
         /// The debug monitor's text box keeps only the lines holding the filter text in FILTER
         /// mode, every line in SEARCH mode, and only whole lines.
         /// </summary>
