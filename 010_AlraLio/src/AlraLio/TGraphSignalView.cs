@@ -560,12 +560,12 @@ namespace AlraLio
                         try
                         {
                             CollectionColumns[k].SB.Panelbar.Tag = UpdateTableData(k, null);
-                            k++;
                         }
                         catch (Exception ex)
                         {
                             log.SetError("redraw failure : " + ex.ToString());
                         }
+                        k++;
                     }
                 }
                 catch (Exception ex1)
