@@ -335,13 +335,13 @@ namespace AlraLio
                                 break;
 
                             case GNSS.Constellation.GALILEO:
-                                this.chartSky.Series[4].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
-                                this.chartSky.Series[4].Points[this.chartSky.Series[4].Points.Count - 1].Label = pair.Value.PRN.ToString();
+                                this.chartSky.Series[3].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
+                                this.chartSky.Series[3].Points[this.chartSky.Series[3].Points.Count - 1].Label = pair.Value.PRN.ToString();
                                 break;
 
                             case GNSS.Constellation.BEIDOU:
-                                this.chartSky.Series[3].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
-                                this.chartSky.Series[3].Points[this.chartSky.Series[3].Points.Count - 1].Label = pair.Value.PRN.ToString();
+                                this.chartSky.Series[4].Points.AddXY((double)pair.Value.azimuth, (double)pair.Value.elevation);
+                                this.chartSky.Series[4].Points[this.chartSky.Series[4].Points.Count - 1].Label = pair.Value.PRN.ToString();
                                 break;
 
                             case GNSS.Constellation.QZSS:
