@@ -1252,12 +1252,14 @@ namespace AlraLio
             // Remove Devices
             RemoveAllDevices();
 
-            // Assistances are stopped before the manager drops them, then the local name list is
-            // cleared. TSL entries for assistances are left as they are.
+            // Assistances are stopped before the manager drops them, their TSL entries are closed
+            // and removed, then the local name list is cleared.
             foreach (var Assistance in lstAssistances)
             {
                 GNSSStationCore.GSM.Manager.GetAssistanceInterface(Assistance).Stop(TYPE.ALL);
                 GNSSStationCore.GSM.Manager.RemoveAssistance(Assistance);
+                TSL[Assistance].closeDevice();
+                TSL.Remove(Assistance);
             }
             lstAssistances.Clear();
         }
