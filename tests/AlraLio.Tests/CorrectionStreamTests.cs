@@ -345,6 +345,49 @@ namespace AlraLio.Tests
             Assert.Empty(GSM.GetMD_Product(name).GetRtcmMsg());
         }
 
+        /// <summary>
+        /// The assistance form connected to the caster, then a new session (the session
+        /// released): Connect adds the same source to the session again and starts it.
+        /// </summary>
+        [Fact]
+        public void AssistanceForm_AfterANewSession_ConnectsTheSameSourceAgain()
+        {
+            int port = FreePort();
+            string name = "again_" + port;
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            TSession previous = AppSession.GetApplicationSession();
+            Process caster = StartCaster(port);
+            FormAssistanceEdition form = null;
+            FormSessionSetup panel = null;
+            try
+            {
+                SaveSetup(name, port, EthernetSettings.PROTOCOL.TCPIP);
+                Ui(() =>
+                {
+                    AppSession.Factory(session);
+                    ToolStrip noToolStrip = null;
+                    AlraLio.Data.TConfiguration noConfiguration = null;
+                    panel = new FormSessionSetup(ref noToolStrip, null, ref noConfiguration);
+                    form = new FormAssistanceEdition(0);
+                    Connect(form);
+                    session.releaseSession();
+                    Connect(form);
+                });
+                Assert.Equal(new[] { name }, session.LstAssistances.ToArray());
+                Assert.Equal(new[] { name }, session.TSL.Keys.ToArray());
+                Assert.True(GSM.Manager.GetAssistanceInformation(name).Connected);
+            }
+            finally
+            {
+                Ui(() => { form?.Dispose(); panel?.Dispose(); });
+                caster.Kill();
+                caster.WaitForExit(5000);
+                caster.Dispose();
+                AppSession.Factory(previous);
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            }
+        }
+
         private static Dictionary<int, MD_Product.RTCMStatistics> Rtcm(string name)
         {
             // GetRtcmMsg copies the statistics while the decoder may add to them: try again then

@@ -66,6 +66,30 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// Signal view with the bar of a column disposed: an update with no satellite in view
+        /// still ends, and empties the columns after that one.
+        /// </summary>
+        [Fact]
+        public void SignalLevel_ColumnDisposed_UpdateEndsAndEmptiesTheOthers()
+        {
+            using (Replay replay = new Replay())
+            {
+                // the view of a window not shown: no handle, so any thread may update it
+                FormMultipleSignalLevel form = Ui(() => new FormMultipleSignalLevel(new TSession(), replay.Rover));
+                TGraphSignalView view = Field<Dictionary<string, TGraphSignalView>>(form, "_DDeviceSelected")[replay.Rover];
+                System.Collections.IList columns = Columns(view);
+                ((TGraphSignalView.TColumn)columns[1]).Dispose();
+                Bar(columns[2]).Tag = 5;
+                WaitPastRefresh();
+                Thread update = new Thread(() => view.InvokeaddPointSignalChart(0, new CloneableDictionary<int, SatInfo>())) { IsBackground = true };
+                update.Start();
+                Assert.True(update.Join(5000));
+                Assert.Equal(0, (int)Bar(columns[2]).Tag);
+                Ui(() => form.Dispose());
+            }
+        }
+
+        /// <summary>
         /// The columns of the signal view after the replay (on the window thread)
         /// </summary>
         static void SignalColumns(Replay replay, TGraphSignalView view)
@@ -160,7 +184,8 @@ namespace AlraLio.Tests
         /// <summary>
         /// Sky view: each satellite of the replayed receiver is a point at its azimuth and
         /// elevation, labelled with its PRN; a count with an empty snapshot keeps the points, and
-        /// no satellite in view clears them.
+        /// no satellite in view clears them. A Galileo and a BeiDou satellite go in the series of
+        /// their own constellation.
         /// </summary>
         [Fact]
         public void SkyView_ReplayedReceiver_PlotsEachSatelliteAtItsAzimuthAndElevation()
@@ -184,6 +209,15 @@ namespace AlraLio.Tests
 
                     view.InvokeaddPointSkyChart(0, new CloneableDictionary<int, SatInfo>());
                     Assert.Empty(Points(Chart(view), 0));
+
+                    // Galileo E1 PRN 305, BeiDou B1 PRN 145 (GNSSSetup.ini)
+                    CloneableDictionary<int, SatInfo> others = new CloneableDictionary<int, SatInfo>();
+                    foreach (int prn in new[] { 305, 145 })
+                        others.Add(prn, new SatInfo(prn) { azimuth = 90, elevation = 40, Isazimuth = true, Iselevation = true });
+                    WaitPastRefresh();
+                    view.InvokeaddPointSkyChart(others.Count, others);
+                    Assert.Equal("305", Assert.Single(Points(Chart(view), "SeriesGalileo")).Item1);
+                    Assert.Equal("145", Assert.Single(Points(Chart(view), "SeriesCompass")).Item1);
                 }
             });
         }
