@@ -85,6 +85,13 @@ namespace MenuLib
 
                         FileStream fs = IOService.OpenReadOnly(s, false);
                         BinaryFormatter deserializer = new BinaryFormatter();
+                        // A menu file holds a MenuWizard, written by SerializeMenu: no other type is read
+                        deserializer.Binder = new KnownTypesBinder(typeof(MenuWizard), typeof(List<Group>), typeof(Group),
+                            typeof(List<Atomic>), typeof(Atomic), typeof(Atomic.LabelSource), typeof(MENU_LAYOUT), typeof(MENU_LAYOUT.LAYOUT),
+                            typeof(DataHandler.UUID_HANDLER), typeof(UUID), typeof(Element), typeof(ElemProperties), typeof(ElemProperties.FORMAT),
+                            typeof(List<ElemProperties.Enumeration>), typeof(ElemProperties.Enumeration), typeof(USettingsStruct.TYPE),
+                            typeof(List<UUID_BUILDER>), typeof(UUID_BUILDER), typeof(UUID_BUILDER.UUID_TYPE), typeof(GROUP),
+                            typeof(List<string>), typeof(List<UInt64>));
                         MenuWizard rMWiz = (MenuWizard)deserializer.Deserialize(fs);
                      
                         if (DicoMenu.ContainsKey(rMWiz.TAG) == false)
