@@ -412,7 +412,10 @@ namespace FWDataModel
                 List<Element> LElement;
                 using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read))
                 {
-                    LElement = (List<Element>)new BinaryFormatter().Deserialize(fs);
+                    // A .dsc file holds the elements written by SerializeUUIDs: no other type is read
+                    LElement = (List<Element>)new BinaryFormatter { Binder = new Tools.KnownTypesBinder(typeof(List<Element>), typeof(Element), typeof(UUID),
+                        typeof(ElemProperties), typeof(ElemProperties.FORMAT), typeof(List<ElemProperties.Enumeration>), typeof(ElemProperties.Enumeration),
+                        typeof(USettingsStruct.TYPE), typeof(List<string>)) }.Deserialize(fs);
                 }
                 foreach (Element el in LElement)
                 {
