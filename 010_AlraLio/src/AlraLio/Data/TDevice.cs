@@ -214,6 +214,8 @@ namespace AlraLio.Data
             AlmanachOnLive = new AlmanachMng();
 
             BinaryFormatter bFormatter = new BinaryFormatter();
+            // only the header of the database file is read here
+            bFormatter.Binder = new KnownTypesBinder(typeof(DBFileHeader), typeof(EDeviceMode));
 
             if( TReplay == EReplayType.E_DATABASE_REPLAY)
             {
