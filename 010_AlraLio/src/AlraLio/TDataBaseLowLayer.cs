@@ -301,6 +301,9 @@ namespace AlraLio
                 if (CacheReadbinFormatter == null)
                 {
                     CacheReadbinFormatter = new BinaryFormatter();
+                    // le fichier ne contient que l'entête et les séquences écrites par ce code
+                    CacheReadbinFormatter.Binder = new Tools.KnownTypesBinder(typeof(DBFileHeader), typeof(TDevice.EDeviceMode), typeof(DBSequenceSerializable),
+                        typeof(List<DBElementSerializable>), typeof(DBElementSerializable), typeof(List<string>), typeof(List<List<string>>));
                 }
 
                 if (CacheReadfile == null)
