@@ -343,6 +343,9 @@ namespace GNSSStationCore
                 if (CacheReadbinFormatter == null)
                 {
                     CacheReadbinFormatter = new BinaryFormatter();
+                    // le fichier ne contient que l'entête et les séquences écrites par ce code
+                    CacheReadbinFormatter.Binder = new KnownTypesBinder(typeof(DBFileHeader), typeof(DBSequenceSerializable),
+                        typeof(List<DBElementSerializable>), typeof(DBElementSerializable), typeof(List<string>), typeof(List<List<string>>));
                 }
                 if (CacheReadfile == null)
                 {
