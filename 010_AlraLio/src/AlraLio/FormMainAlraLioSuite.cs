@@ -2191,6 +2191,7 @@ namespace AlraLio
             {
                 FileStream fs = IOService.OpenReadOnly(ConfigurationFilePath, false);
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new KnownTypesBinder(TSession.LayoutTypes);
                 bool bSession;
 
                 bSession = true;
@@ -2340,6 +2341,7 @@ namespace AlraLio
             {
                 FileStream fs = IOService.OpenReadOnly(FileName, false);
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new KnownTypesBinder(TSession.LayoutTypes);
                 bool bSession;
                 bSession = true;
                 menuFileNewSession_Click(null, null);

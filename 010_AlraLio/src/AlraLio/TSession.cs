@@ -167,6 +167,26 @@ namespace AlraLio
         public TLayoutFormSer TLFS_MultipleSignalView;
 
         /// <summary>
+        /// The types a layout file holds: the session and the FormSessionSetupSer saved after it,
+        /// with the types of their members (a detected rover keeps its TPortDiscovery and TPort as
+        /// serial settings). Loading a layout reads no other type.
+        /// </summary>
+        public static readonly Type[] LayoutTypes = {
+            typeof(TSession), typeof(FormSessionSetupSer), typeof(FormCYRIVELSer), typeof(FormDebugMonitorSer), typeof(FormMapSer),
+            typeof(TFormChartViewSer), typeof(TFormDRmainSer), typeof(TFormMonitoringNMEASer), typeof(TFormMonitoringRTCMSer),
+            typeof(TFormNMEACommandsSer), typeof(TFormPositionChartSer), typeof(TLayoutFormSer), typeof(TStationLayoutSer),
+            typeof(List<TStationLayoutSer>), typeof(FiltrableTextBoxSer), typeof(AlraLio.Controls.FiltrableTextBox.EFilteringOptions),
+            typeof(AlraLio.Controls.FiltrableTextBox.EFilteringType), typeof(RoverStationIdentity), typeof(List<RoverStationIdentity>),
+            typeof(AssistanceStationIdentity), typeof(List<AssistanceStationIdentity>), typeof(GNSSStationCore.Decoder.DECODER_TYPE),
+            typeof(List<GNSSStationCore.Decoder.DECODER_TYPE>), typeof(EthernetSettings), typeof(EthernetSettings.PROTOCOL),
+            typeof(GNSSStationCore.ST_Product.product), typeof(TeseoInfo), typeof(TSerialSettings), typeof(TPort), typeof(TPort.EPortType),
+            typeof(TPort.EProtocol), typeof(TPortDiscovery), typeof(TPortDiscovery.EPortType), typeof(TPortDiscovery.EProtocol),
+            typeof(List<TPortDiscovery.EProtocol>), typeof(VersionNumber), typeof(VersionNumber.VersionPlatform), typeof(List<VersionNumber>),
+            typeof(VersionStatus), typeof(Tools.GNSS.NMEAStandard.VERSION), typeof(List<string>), typeof(List<int>), typeof(object),
+            typeof(System.Drawing.Point), typeof(System.Drawing.Size), typeof(FormWindowState)
+        };
+
+        /// <summary>
         /// Constructor
         /// </summary>
         public TSession()
