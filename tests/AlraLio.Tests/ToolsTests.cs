@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using Xunit;
 using ApplicationSystem = Tools.ApplicationSystem;
 using AppSettings = Tools.AppSettings;
@@ -411,6 +412,22 @@ namespace AlraLio.Tests
             Assert.Equal("", CryptorEngine.Decrypt("%%% not base64 %%%", true, CryptorEngine.SECRET_KEY_COLLECTION.CUST2STORAGE));
             Assert.Equal("", CryptorEngine.Decrypt("QUJD", true, CryptorEngine.SECRET_KEY_COLLECTION.CUST2STORAGE));   // 3 bytes: not a whole block
             Assert.Equal("", CryptorEngine.Encrypt(null, true, CryptorEngine.SECRET_KEY_COLLECTION.CUST2STORAGE));
+        }
+    }
+
+    /// <summary>
+    /// A serializable type that no file of the program holds. It counts the ones a formatter
+    /// makes, so a test can tell that a reader refused it.
+    /// </summary>
+    [Serializable]
+    public class StrayRecord
+    {
+        public static int Made;
+
+        [OnDeserialized]
+        private void Counted(StreamingContext context)
+        {
+            Made++;
         }
     }
 }
