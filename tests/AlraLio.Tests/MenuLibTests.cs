@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using DataHandler;
 using FWDataModel;
@@ -236,6 +237,56 @@ namespace AlraLio.Tests
                 Assert.Equal(40, antenna.Properties.Width);
                 Assert.True(mce.Start(), string.Join(" | ", comments));
                 Assert.Single(All(mce.GetRootMenu()), c => c.GetType().Name == "ImageLayout");
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        /// <summary>
+        /// A wizard folder of binary files only (menus and elements in .dsc files) loads; a file
+        /// of the same kind whose element value is of a type such files never hold is left out, as
+        /// a damaged file is, and that type is not made.
+        /// </summary>
+        [Fact]
+        public void BinaryWizardFilesLoadAndOneHoldingAnotherTypeIsLeftOut()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "menulib-" + Guid.NewGuid());
+            string wizard = Path.Combine(root, "wizard");
+            string menus = Path.Combine(wizard, "Menu");
+            Directory.CreateDirectory(menus);
+            File.WriteAllText(Path.Combine(menus, "MENU_WIZARD_ENTRY.txt"), Menu);
+            try
+            {
+                string error = "";
+                Assert.True(new MenuControlerEngine(root, wizard, LoadModel()).CreateWizardMenus(ref error), error);
+                foreach (string xml in Directory.GetFiles(menus, "*.xml"))
+                    File.Delete(xml);
+
+                var model = new Model(menus, "MENU_WIZARD_ENTRY_TAG");
+                Assert.Equal(7, model.DicoMenu["MENU_WIZARD_ENTRY_TAG"].CatchElementGroup().Count);
+                var dmi = new DataModelInterfaceImpl();
+                Assert.True(dmi.DeserializeUUIDs(Path.Combine(wizard, "UUID", "UUID_VIRTUAL.dsc")));
+                Assert.Equal(2, dmi.GetElementObj(U("UUID_WIZ_MODE")).Properties.SetOfValues.Count);
+
+                var stray = new Element("UUID_STRAY", "stray");
+                stray.Properties.Value = new StrayRecord();
+                var other = new MenuWizard();
+                other.FillMenu("MENU_OTHER_TAG", "Other");
+                other.LGroup.Add(new Group { LAtomic = new List<Atomic> { new Atomic { DME = stray } } });
+                using (FileStream fs = File.Create(Path.Combine(menus, "MENU_OTHER.dsc")))
+                    new BinaryFormatter().Serialize(fs, other);
+                using (FileStream fs = File.Create(Path.Combine(wizard, "UUID", "UUID_OTHER.dsc")))
+                    new BinaryFormatter().Serialize(fs, new List<Element> { stray });
+
+                int made = StrayRecord.Made;
+                model = new Model(menus, "MENU_WIZARD_ENTRY_TAG");
+                Assert.True(model.DicoMenu.ContainsKey("MENU_WIZARD_ENTRY_TAG"));
+                Assert.False(model.DicoMenu.ContainsKey("MENU_OTHER_TAG"));
+                Assert.False(dmi.DeserializeUUIDs(Path.Combine(wizard, "UUID", "UUID_OTHER.dsc")));
+                Assert.Null(dmi.GetElementObj(U("UUID_STRAY")));
+                Assert.Equal(made, StrayRecord.Made);
             }
             finally
             {
