@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Runtime.Serialization.Formatters.Binary;
 using GNSSStationCore;
 using Tools;
 using Xunit;
@@ -394,6 +395,42 @@ namespace AlraLio.Tests
                     client.SocketClose();
                 }
             }
+        }
+
+        /// <summary>
+        /// A data-base file as the recorder writes it (a header, then one sequence a record) is
+        /// read back; a file that starts with a type such files never hold gives no record, as
+        /// a damaged file does, and that type is not made.
+        /// </summary>
+        [Fact]
+        public void DataBaseFileIsReadBackAndOneHoldingAnotherTypeIsRefused()
+        {
+            var element = new GNSSStationCore.DBElementSerializable { Compound = 7 };
+            element.Keys.Add("Latitude");
+            element.Values.Add(new List<string> { "48.1173" });
+            var sequence = new GNSSStationCore.DBSequenceSerializable();
+            sequence.Add(element);
+            string file = Path.Combine(dir, "Record.db");
+            string stray = Path.Combine(dir, "Stray.db");
+            using (FileStream fs = File.Create(file))
+            {
+                new BinaryFormatter().Serialize(fs, new GNSSStationCore.DBFileHeader { DeviceName = "rover", DateTime = DateTime.Now });
+                new BinaryFormatter().Serialize(fs, sequence);
+            }
+            using (FileStream fs = File.Create(stray))
+            {
+                new BinaryFormatter().Serialize(fs, new StrayRecord());
+                new BinaryFormatter().Serialize(fs, sequence);
+            }
+            var multiplicity = new Dictionary<uint, int> { { 7, 1 } };
+
+            using (var db = new GNSSStationCore.TDataBaseLowLayer(file, "rover", false, multiplicity))
+                Assert.Equal(new List<string> { "48.1173" }, db.GetRecord(0).GetRecordValues(7)["Latitude"]);
+
+            int made = StrayRecord.Made;
+            using (var db = new GNSSStationCore.TDataBaseLowLayer(stray, "rover", false, multiplicity))
+                Assert.Null(db.GetRecord(0));
+            Assert.Equal(made, StrayRecord.Made);
         }
     }
 }
