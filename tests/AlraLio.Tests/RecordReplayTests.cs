@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -523,6 +524,55 @@ namespace AlraLio.Tests
             string empty = Path.Combine(dir, "empty.txt");
             File.WriteAllBytes(empty, new byte[0]);
             Assert.Equal(FileUtils.EReplayType.E_UNKNOWN_REPLAY, FileUtils.GetFileReplayType(empty));
+        }
+
+        /// <summary>
+        /// A data base saved by the recorder (a header that names the protocol, then one sequence
+        /// a record) is replayed: the device takes the protocol of the header (the payload file it
+        /// then asks for is not given) and the records are read back. A file that starts with a
+        /// type such files never hold is refused as a damaged file is, and that type is not made.
+        /// </summary>
+        [Fact]
+        public void DataBaseReplayReadsTheSavedFileAndRefusesOneHoldingAnotherType()
+        {
+            var element = new DBElementSerializable { Compound = 7 };
+            element.Keys.Add("Latitude");
+            element.Values.Add(new List<string> { "48.1173" });
+            var sequence = new DBSequenceSerializable();
+            sequence.Add(element);
+            string file = Path.Combine(dir, "Record.db");
+            string stray = Path.Combine(dir, "Stray.db");
+            using (FileStream fs = File.Create(file))
+            {
+                new BinaryFormatter().Serialize(fs, new DBFileHeader { DeviceName = "Session_rover", DateTime = DateTime.Now, Protocol = AlraLio.Data.TDevice.EDeviceMode.E_DEVICE_MODE_TEXT });
+                new BinaryFormatter().Serialize(fs, sequence);
+            }
+            using (FileStream fs = File.Create(stray))
+            {
+                new BinaryFormatter().Serialize(fs, new StrayRecord());
+                new BinaryFormatter().Serialize(fs, sequence);
+            }
+            var multiplicity = new Dictionary<ushort, int> { { 7, 1 } };
+
+            TSession session = new TSession { _FLPMainDock = new FlowLayoutPanel(), SessionName = "Session" };
+            AlraLio.Data.TDevice device = null;
+            IAsyncResult replay = WindowThread.Ui.BeginInvoke((MethodInvoker)(() =>
+                device = new AlraLio.Data.TDevice(null, session, file, AlraLio.Data.TDevice.EReplayType.E_DATABASE_REPLAY)));
+            // past the header, the replay asks for the payload file of the protocol: the user cancels
+            Form ask = null;
+            Assert.True(WaitFor(() => (ask = (Form)WindowThread.Ui.Invoke((Func<Form>)(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal)))) != null));
+            WindowThread.Ui.Invoke((MethodInvoker)(() => ask.Close()));
+            WindowThread.Ui.EndInvoke(replay);
+            Assert.Equal(AlraLio.Data.TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, device.DeviceMode);
+            using (var db = new TDataBaseLowLayer(file, device, false, multiplicity))
+                Assert.Equal(new List<string> { "48.1173" }, db.GetRecord(0).GetRecordValues(7)["Latitude"]);
+
+            int made = StrayRecord.Made;
+            WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                new AlraLio.Data.TDevice(null, session, stray, AlraLio.Data.TDevice.EReplayType.E_DATABASE_REPLAY)));
+            using (var db = new TDataBaseLowLayer(stray, device, false, multiplicity))
+                Assert.Null(db.GetRecord(0));
+            Assert.Equal(made, StrayRecord.Made);
         }
     }
 }
