@@ -409,6 +409,69 @@ namespace AlraLio.Tests
             }
         }
 
+        /// <summary>
+        /// File > Load layout of a layout saved as File > Save layout saves it (the session, then
+        /// the session panel's layout): the session comes back with its name and its stations, a
+        /// detected rover with its ports as serial settings and an assistance with its network
+        /// settings. A layout file that starts with a type no layout holds is refused as a damaged
+        /// file is, and that type is not made.
+        /// </summary>
+        [Fact]
+        public void MainWindow_LoadLayout_ReadsASavedLayoutAndRefusesOneHoldingAnotherType()
+        {
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            string port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port.ToString();
+            closed.Stop();
+            using (MainWindow main = new MainWindow())
+            {
+                string file = Path.Combine(Path.GetTempPath(), "layout-" + Guid.NewGuid().ToString("N"));
+                try
+                {
+                    Ui(() =>
+                    {
+                        TSession saved = AppSession.GetApplicationSession();
+                        saved.SessionName = "Saved layout";
+                        saved.BeforeSerialize();
+                        TPortDiscovery ctrl = new TPortDiscovery("/dev/ttyUSB11") { ProtocolsUsed = new List<TPortDiscovery.EProtocol> { TPortDiscovery.EProtocol.E_PROTOCOL_NMEA } };
+                        saved.lstSerializedRovers = new List<RoverStationIdentity> { RoverStationIdentity.Factory("rover", new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                            ctrl, new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }, new AlraLio.TPort("/dev/ttyUSB12"), new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.DEBUG }) };
+                        saved.lstSerializeAssistance = new List<AssistanceStationIdentity> { AssistanceStationIdentity.Factory("caster",
+                            new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port }, new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.RTCM_3_5 }) };
+                        using (FileStream fs = File.Create(file + ".ser"))
+                        {
+                            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, saved);
+                            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, main.Form.formSessionSetupLayout);
+                        }
+                        using (FileStream fs = File.Create(file + ".stray"))
+                        {
+                            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, new StrayRecord());
+                            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, main.Form.formSessionSetupLayout);
+                        }
+                    });
+
+                    MethodInfo load = typeof(FormMainAlraLioSuite).GetMethod("LoadLayoutFile", BindingFlags.Instance | BindingFlags.NonPublic);
+                    Ui(() => load.Invoke(main.Form, new object[] { file + ".ser" }));
+                    TSession loaded = AppSession.GetApplicationSession();
+                    Assert.Equal("Saved layout", loaded.SessionName);
+                    Assert.Equal(new List<TPortDiscovery.EProtocol> { TPortDiscovery.EProtocol.E_PROTOCOL_NMEA },
+                        Assert.IsType<TPortDiscovery>(loaded.lstSerializedRovers.Single().MainSerial).ProtocolsUsed);
+                    Assert.Equal(port, loaded.lstSerializeAssistance.Single().Eth_settings.PortName);
+                    Assert.NotNull(GSM.Manager.GetAssistanceInterface("caster"));
+
+                    int made = StrayRecord.Made;
+                    Ui(() => load.Invoke(main.Form, new object[] { file + ".stray" }));
+                    Assert.Equal(made, StrayRecord.Made);
+                }
+                finally
+                {
+                    GSM.Manager.RemoveAssistance("caster");
+                    File.Delete(file + ".ser");
+                    File.Delete(file + ".stray");
+                }
+            }
+        }
+
         #region Helpers
         /// <summary>
         /// A rover replaying a four-second NMEA log of the satellites above, the settings and GNSS
