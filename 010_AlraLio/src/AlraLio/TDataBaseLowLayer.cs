@@ -314,7 +314,6 @@ namespace AlraLio
                 {
                     CacheReadfile.Position = 0;
                 }
-                DBFileHeader FileHeader;
                 FileHeader = (DBFileHeader)CacheReadbinFormatter.Deserialize(CacheReadfile);
                 NextIndexToLoad = 0;
             }
