@@ -529,8 +529,9 @@ namespace AlraLio.Tests
         /// <summary>
         /// A data base saved by the recorder (a header that names the protocol, then one sequence
         /// a record) is replayed: the device takes the protocol of the header (the payload file it
-        /// then asks for is not given) and the records are read back. A file that starts with a
-        /// type such files never hold is refused as a damaged file is, and that type is not made.
+        /// then asks for is not given), and the header and the records are read back. A file that
+        /// starts with a type such files never hold is refused as a damaged file is, and that type
+        /// is not made.
         /// </summary>
         [Fact]
         public void DataBaseReplayReadsTheSavedFileAndRefusesOneHoldingAnotherType()
@@ -565,7 +566,10 @@ namespace AlraLio.Tests
             WindowThread.Ui.EndInvoke(replay);
             Assert.Equal(AlraLio.Data.TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, device.DeviceMode);
             using (var db = new TDataBaseLowLayer(file, device, false, multiplicity))
+            {
+                Assert.Equal("Session_rover", db.Header.DeviceName);
                 Assert.Equal(new List<string> { "48.1173" }, db.GetRecord(0).GetRecordValues(7)["Latitude"]);
+            }
 
             int made = StrayRecord.Made;
             WindowThread.Ui.Invoke((MethodInvoker)(() =>
