@@ -66,6 +66,30 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// Signal view with the bar of a column disposed: an update with no satellite in view
+        /// still ends, and empties the columns after that one.
+        /// </summary>
+        [Fact]
+        public void SignalLevel_ColumnDisposed_UpdateEndsAndEmptiesTheOthers()
+        {
+            using (Replay replay = new Replay())
+            {
+                // the view of a window not shown: no handle, so any thread may update it
+                FormMultipleSignalLevel form = Ui(() => new FormMultipleSignalLevel(new TSession(), replay.Rover));
+                TGraphSignalView view = Field<Dictionary<string, TGraphSignalView>>(form, "_DDeviceSelected")[replay.Rover];
+                System.Collections.IList columns = Columns(view);
+                ((TGraphSignalView.TColumn)columns[1]).Dispose();
+                Bar(columns[2]).Tag = 5;
+                WaitPastRefresh();
+                Thread update = new Thread(() => view.InvokeaddPointSignalChart(0, new CloneableDictionary<int, SatInfo>())) { IsBackground = true };
+                update.Start();
+                Assert.True(update.Join(5000));
+                Assert.Equal(0, (int)Bar(columns[2]).Tag);
+                Ui(() => form.Dispose());
+            }
+        }
+
+        /// <summary>
         /// The columns of the signal view after the replay (on the window thread)
         /// </summary>
         static void SignalColumns(Replay replay, TGraphSignalView view)
@@ -160,7 +184,8 @@ namespace AlraLio.Tests
         /// <summary>
         /// Sky view: each satellite of the replayed receiver is a point at its azimuth and
         /// elevation, labelled with its PRN; a count with an empty snapshot keeps the points, and
-        /// no satellite in view clears them.
+        /// no satellite in view clears them. A Galileo and a BeiDou satellite go in the series of
+        /// their own constellation.
         /// </summary>
         [Fact]
         public void SkyView_ReplayedReceiver_PlotsEachSatelliteAtItsAzimuthAndElevation()
@@ -184,6 +209,15 @@ namespace AlraLio.Tests
 
                     view.InvokeaddPointSkyChart(0, new CloneableDictionary<int, SatInfo>());
                     Assert.Empty(Points(Chart(view), 0));
+
+                    // Galileo E1 PRN 305, BeiDou B1 PRN 145 (GNSSSetup.ini)
+                    CloneableDictionary<int, SatInfo> others = new CloneableDictionary<int, SatInfo>();
+                    foreach (int prn in new[] { 305, 145 })
+                        others.Add(prn, new SatInfo(prn) { azimuth = 90, elevation = 40, Isazimuth = true, Iselevation = true });
+                    WaitPastRefresh();
+                    view.InvokeaddPointSkyChart(others.Count, others);
+                    Assert.Equal("305", Assert.Single(Points(Chart(view), "SeriesGalileo")).Item1);
+                    Assert.Equal("145", Assert.Single(Points(Chart(view), "SeriesCompass")).Item1);
                 }
             });
         }
@@ -265,6 +299,10 @@ namespace AlraLio.Tests
                     info.speed = 36.0;
                     info.heading = 90.5;
                     info.LGyroRate = new List<ushort> { 2500, 2510 };
+                    info.Left_front_wheel_speed = new List<ushort> { 40 };
+                    info.Right_front_wheel_speed = new List<ushort> { 41 };
+                    info.Left_rear_wheel_speed = new List<ushort> { 42 };
+                    info.Right_rear_wheel_speed = new List<ushort> { 43 };
                     GNSSStationCore.TDRData dr = new GNSSStationCore.TDRData();
                     dr.Refresh(info);
                     GSM.GetMD_DR(replay.Rover).SetDR(dr);
@@ -281,6 +319,16 @@ namespace AlraLio.Tests
                     AlraLio.Serialization.TFormDRmainSer layout = (AlraLio.Serialization.TFormDRmainSer)form.Serialize();
                     Assert.Equal("gyro_offset (Volts)", layout.SelectedSerieChart1);
                     Assert.Equal("gyro rate (Volts)", layout.SelectedSerieChart2);
+
+                    // each wheel's speed charted as that wheel's
+                    string[] wheels = { "Left rear wheel speed", "Right rear wheel speed", "Left front wheel speed", "Right front wheel speed" };
+                    double[] speeds = { 42.0, 43.0, 40.0, 41.0 };
+                    for (int i = 0; i < wheels.Length; i++)
+                    {
+                        form.SelectedSerieChart1 = wheels[i];
+                        GSM.GetMD_DR(replay.Rover).SetDR(dr);
+                        Assert.Equal(new[] { speeds[i] }, Points(Chart(chart1), replay.Rover).Select(p => p.Item3));
+                    }
 
                     // a device removed from the panel: its DR data is not shown any more
                     form.UpdateDeviceList(new List<string>());
@@ -358,6 +406,69 @@ namespace AlraLio.Tests
                 Assert.Equal(new[] { "DR", replay.Rover }, Field<DataTable>(session.formDRmain, "_DT").Columns.Cast<DataColumn>().Select(c => c.ColumnName));
                 Assert.Single(Series(Chart(Field<TChartView>(session.formDRmain, "_Chart1"))));
                 Assert.Single(Series(Chart(Field<TChartView>(session.formDRmain, "_Chart2"))));
+            }
+        }
+
+        /// <summary>
+        /// File > Load layout of a layout saved as File > Save layout saves it (the session, then
+        /// the session panel's layout): the session comes back with its name and its stations, a
+        /// detected rover with its ports as serial settings and an assistance with its network
+        /// settings. A layout file that starts with a type no layout holds is refused as a damaged
+        /// file is, and that type is not made.
+        /// </summary>
+        [Fact]
+        public void MainWindow_LoadLayout_ReadsASavedLayoutAndRefusesOneHoldingAnotherType()
+        {
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            string port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port.ToString();
+            closed.Stop();
+            using (MainWindow main = new MainWindow())
+            {
+                string file = Path.Combine(Path.GetTempPath(), "layout-" + Guid.NewGuid().ToString("N"));
+                try
+                {
+                    Ui(() =>
+                    {
+                        TSession saved = AppSession.GetApplicationSession();
+                        saved.SessionName = "Saved layout";
+                        saved.BeforeSerialize();
+                        TPortDiscovery ctrl = new TPortDiscovery("/dev/ttyUSB11") { ProtocolsUsed = new List<TPortDiscovery.EProtocol> { TPortDiscovery.EProtocol.E_PROTOCOL_NMEA } };
+                        saved.lstSerializedRovers = new List<RoverStationIdentity> { RoverStationIdentity.Factory("rover", new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                            ctrl, new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }, new AlraLio.TPort("/dev/ttyUSB12"), new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.DEBUG }) };
+                        saved.lstSerializeAssistance = new List<AssistanceStationIdentity> { AssistanceStationIdentity.Factory("caster",
+                            new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port }, new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.RTCM_3_5 }) };
+                        using (FileStream fs = File.Create(file + ".ser"))
+                        {
+                            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, saved);
+                            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, main.Form.formSessionSetupLayout);
+                        }
+                        using (FileStream fs = File.Create(file + ".stray"))
+                        {
+                            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, new StrayRecord());
+                            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, main.Form.formSessionSetupLayout);
+                        }
+                    });
+
+                    MethodInfo load = typeof(FormMainAlraLioSuite).GetMethod("LoadLayoutFile", BindingFlags.Instance | BindingFlags.NonPublic);
+                    Ui(() => load.Invoke(main.Form, new object[] { file + ".ser" }));
+                    TSession loaded = AppSession.GetApplicationSession();
+                    Assert.Equal("Saved layout", loaded.SessionName);
+                    Assert.Equal(new List<TPortDiscovery.EProtocol> { TPortDiscovery.EProtocol.E_PROTOCOL_NMEA },
+                        Assert.IsType<TPortDiscovery>(loaded.lstSerializedRovers.Single().MainSerial).ProtocolsUsed);
+                    Assert.Equal(port, loaded.lstSerializeAssistance.Single().Eth_settings.PortName);
+                    Assert.NotNull(GSM.Manager.GetAssistanceInterface("caster"));
+
+                    int made = StrayRecord.Made;
+                    Ui(() => load.Invoke(main.Form, new object[] { file + ".stray" }));
+                    Assert.Equal(made, StrayRecord.Made);
+                }
+                finally
+                {
+                    GSM.Manager.RemoveAssistance("caster");
+                    File.Delete(file + ".ser");
+                    File.Delete(file + ".stray");
+                }
             }
         }
 

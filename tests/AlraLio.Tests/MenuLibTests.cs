@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using DataHandler;
 using FWDataModel;
@@ -195,6 +196,97 @@ namespace AlraLio.Tests
                 Assert.Equal((ulong)11, dmi.GetElementValue(UUID.FactoryUUID("UUID_NMEA_PORT_BAUDRATE")));
                 Assert.Equal((ulong)0x3F, dmi.GetElementValue(UUID.FactoryUUID("UUID_NMEA_MSG_MASK")));
                 Assert.Equal(new List<ushort> { 102, 201 }, dmi.GetListofModifiedFWParams().OrderBy(c => c).ToList());
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        /// <summary>
+        /// A folder of pictures beside the wizard's menus becomes an image element of the data
+        /// model, which a page of the wizard shows as a picture choice.
+        /// </summary>
+        [Fact]
+        public void WizardPicturesBecomeAnImageElementThatAPageShows()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "menulib-" + Guid.NewGuid());
+            string wizard = Path.Combine(root, "wizard");
+            string pictures = Path.Combine(wizard, "Pictures", "antenna");
+            Directory.CreateDirectory(Path.Combine(wizard, "Menu"));
+            Directory.CreateDirectory(pictures);
+            foreach (string name in new[] { "helix", "patch" })
+                using (var picture = new System.Drawing.Bitmap(40, 30))
+                    picture.Save(Path.Combine(pictures, name + ".png"), System.Drawing.Imaging.ImageFormat.Png);
+            File.WriteAllText(Path.Combine(wizard, "Menu", "MENU_WIZARD_ENTRY.txt"),
+                "+MENU:MENU_WIZARD_ENTRY_TAG:Antenna\n+GROUP:Antenna\n+GRAPH:IMAGE_COMBO_BOX:UUID_ANTENNA\n");
+            try
+            {
+                var dmi = LoadModel();
+                var mce = new MenuControlerEngine(root, wizard, dmi);
+                var comments = new List<string>();
+                mce._Status += (ms, comment, data) => comments.Add(comment);
+                mce._ActionAllowed += a => { };
+
+                string error = "";
+                Assert.True(mce.CreateWizardMenus(ref error), error);
+                Assert.True(mce.LoadWizard(ref error), error);
+                Element antenna = dmi.GetElementObj("UUID_ANTENNA");
+                Assert.NotNull(antenna);
+                Assert.Equal((ulong)1, antenna.Properties.Max);
+                Assert.Equal(40, antenna.Properties.Width);
+                Assert.True(mce.Start(), string.Join(" | ", comments));
+                Assert.Single(All(mce.GetRootMenu()), c => c.GetType().Name == "ImageLayout");
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        /// <summary>
+        /// A wizard folder of binary files only (menus and elements in .dsc files) loads; a file
+        /// of the same kind whose element value is of a type such files never hold is left out, as
+        /// a damaged file is, and that type is not made.
+        /// </summary>
+        [Fact]
+        public void BinaryWizardFilesLoadAndOneHoldingAnotherTypeIsLeftOut()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "menulib-" + Guid.NewGuid());
+            string wizard = Path.Combine(root, "wizard");
+            string menus = Path.Combine(wizard, "Menu");
+            Directory.CreateDirectory(menus);
+            File.WriteAllText(Path.Combine(menus, "MENU_WIZARD_ENTRY.txt"), Menu);
+            try
+            {
+                string error = "";
+                Assert.True(new MenuControlerEngine(root, wizard, LoadModel()).CreateWizardMenus(ref error), error);
+                foreach (string xml in Directory.GetFiles(menus, "*.xml"))
+                    File.Delete(xml);
+
+                var model = new Model(menus, "MENU_WIZARD_ENTRY_TAG");
+                Assert.Equal(7, model.DicoMenu["MENU_WIZARD_ENTRY_TAG"].CatchElementGroup().Count);
+                var dmi = new DataModelInterfaceImpl();
+                Assert.True(dmi.DeserializeUUIDs(Path.Combine(wizard, "UUID", "UUID_VIRTUAL.dsc")));
+                Assert.Equal(2, dmi.GetElementObj(U("UUID_WIZ_MODE")).Properties.SetOfValues.Count);
+
+                var stray = new Element("UUID_STRAY", "stray");
+                stray.Properties.Value = new StrayRecord();
+                var other = new MenuWizard();
+                other.FillMenu("MENU_OTHER_TAG", "Other");
+                other.LGroup.Add(new Group { LAtomic = new List<Atomic> { new Atomic { DME = stray } } });
+                using (FileStream fs = File.Create(Path.Combine(menus, "MENU_OTHER.dsc")))
+                    new BinaryFormatter().Serialize(fs, other);
+                using (FileStream fs = File.Create(Path.Combine(wizard, "UUID", "UUID_OTHER.dsc")))
+                    new BinaryFormatter().Serialize(fs, new List<Element> { stray });
+
+                int made = StrayRecord.Made;
+                model = new Model(menus, "MENU_WIZARD_ENTRY_TAG");
+                Assert.True(model.DicoMenu.ContainsKey("MENU_WIZARD_ENTRY_TAG"));
+                Assert.False(model.DicoMenu.ContainsKey("MENU_OTHER_TAG"));
+                Assert.False(dmi.DeserializeUUIDs(Path.Combine(wizard, "UUID", "UUID_OTHER.dsc")));
+                Assert.Null(dmi.GetElementObj(U("UUID_STRAY")));
+                Assert.Equal(made, StrayRecord.Made);
             }
             finally
             {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -436,6 +437,69 @@ namespace AlraLio.Tests
             }
         }
 
+        /// <summary>
+        /// The player's go-last button during a replay moves the rover's log to its end and the
+        /// slider with it.
+        /// </summary>
+        [Fact]
+        public void PlayerGoLastMovesTheReplayToTheEndOfTheLog()
+        {
+            StringBuilder log = new StringBuilder();
+            for (int i = 0; i < 20; i++)
+                log.Append(string.Concat(Epoch));
+            string file = Path.Combine(dir, "golast_" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".txt");
+            File.WriteAllText(file, log.ToString(), Encoding.ASCII);
+            string rover = Path.GetFileNameWithoutExtension(file);
+            RoverStationIdentity identity = new RoverStationIdentity
+            {
+                FileReplay = file,
+                RoverName = rover,
+                Product = new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                MainDecoders = new List<Decoder.DECODER_TYPE> { Decoder.DECODER_TYPE.NMEA_3_X },
+            };
+            TSession previous = AppSession.GetApplicationSession();
+            TSession session = null;
+            FormSessionSetup panel = null;
+            Form form = null;
+            AlraLio.Controls.Player player = null;
+            Func<string, object> field = name => typeof(AlraLio.Controls.Player)
+                .GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(player);
+            WindowThread.Ui.Invoke((MethodInvoker)(() =>
+            {
+                session = new TSession { _FLPMainDock = new FlowLayoutPanel() };
+                AppSession.Factory(session);
+                ToolStrip noToolStrip = null;
+                AlraLio.Data.TConfiguration noConfiguration = null;
+                panel = new FormSessionSetup(ref noToolStrip, null, ref noConfiguration);
+                Assert.True(session.AddRover(identity));
+                form = new Form();
+                player = new AlraLio.Controls.Player();
+                form.Controls.Add(player);
+                form.Show();
+                player.InitPlayer(rover);
+            }));
+            try
+            {
+                IGNSSStationRover station = GSM.IRover(rover);
+                Assert.True(station.GetStreamInfo().ReadIndex < station.GetStreamInfo().Size / 2);
+                WindowThread.Ui.Invoke((MethodInvoker)(() => ((Button)field("btnGoLast")).PerformClick()));
+                Assert.True(WaitFor(() => station.GetStreamInfo().ReadIndex == station.GetStreamInfo().Size), "the replay did not reach the end of the log");
+                TrackBar slider = (TrackBar)field("trackBar");
+                Assert.True(WaitFor(() => (int)WindowThread.Ui.Invoke((Func<int>)(() => slider.Maximum - slider.Value)) == 0), "the slider did not reach its end");
+            }
+            finally
+            {
+                WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                {
+                    player.Stop();
+                    session.RemoveDevice(rover, true);
+                    panel.Dispose();
+                    form.Dispose();
+                    AppSession.Factory(previous);
+                }));
+            }
+        }
+
         [Fact]
         public void ReplayTypeIsFoundInTheHeadOfALog()
         {
@@ -460,6 +524,59 @@ namespace AlraLio.Tests
             string empty = Path.Combine(dir, "empty.txt");
             File.WriteAllBytes(empty, new byte[0]);
             Assert.Equal(FileUtils.EReplayType.E_UNKNOWN_REPLAY, FileUtils.GetFileReplayType(empty));
+        }
+
+        /// <summary>
+        /// A data base saved by the recorder (a header that names the protocol, then one sequence
+        /// a record) is replayed: the device takes the protocol of the header (the payload file it
+        /// then asks for is not given), and the header and the records are read back. A file that
+        /// starts with a type such files never hold is refused as a damaged file is, and that type
+        /// is not made.
+        /// </summary>
+        [Fact]
+        public void DataBaseReplayReadsTheSavedFileAndRefusesOneHoldingAnotherType()
+        {
+            var element = new DBElementSerializable { Compound = 7 };
+            element.Keys.Add("Latitude");
+            element.Values.Add(new List<string> { "48.1173" });
+            var sequence = new DBSequenceSerializable();
+            sequence.Add(element);
+            string file = Path.Combine(dir, "Record.db");
+            string stray = Path.Combine(dir, "Stray.db");
+            using (FileStream fs = File.Create(file))
+            {
+                new BinaryFormatter().Serialize(fs, new DBFileHeader { DeviceName = "Session_rover", DateTime = DateTime.Now, Protocol = AlraLio.Data.TDevice.EDeviceMode.E_DEVICE_MODE_TEXT });
+                new BinaryFormatter().Serialize(fs, sequence);
+            }
+            using (FileStream fs = File.Create(stray))
+            {
+                new BinaryFormatter().Serialize(fs, new StrayRecord());
+                new BinaryFormatter().Serialize(fs, sequence);
+            }
+            var multiplicity = new Dictionary<ushort, int> { { 7, 1 } };
+
+            TSession session = new TSession { _FLPMainDock = new FlowLayoutPanel(), SessionName = "Session" };
+            AlraLio.Data.TDevice device = null;
+            IAsyncResult replay = WindowThread.Ui.BeginInvoke((MethodInvoker)(() =>
+                device = new AlraLio.Data.TDevice(null, session, file, AlraLio.Data.TDevice.EReplayType.E_DATABASE_REPLAY)));
+            // past the header, the replay asks for the payload file of the protocol: the user cancels
+            Form ask = null;
+            Assert.True(WaitFor(() => (ask = (Form)WindowThread.Ui.Invoke((Func<Form>)(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal)))) != null));
+            WindowThread.Ui.Invoke((MethodInvoker)(() => ask.Close()));
+            WindowThread.Ui.EndInvoke(replay);
+            Assert.Equal(AlraLio.Data.TDevice.EDeviceMode.E_DEVICE_MODE_TEXT, device.DeviceMode);
+            using (var db = new TDataBaseLowLayer(file, device, false, multiplicity))
+            {
+                Assert.Equal("Session_rover", db.Header.DeviceName);
+                Assert.Equal(new List<string> { "48.1173" }, db.GetRecord(0).GetRecordValues(7)["Latitude"]);
+            }
+
+            int made = StrayRecord.Made;
+            WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                new AlraLio.Data.TDevice(null, session, stray, AlraLio.Data.TDevice.EReplayType.E_DATABASE_REPLAY)));
+            using (var db = new TDataBaseLowLayer(stray, device, false, multiplicity))
+                Assert.Null(db.GetRecord(0));
+            Assert.Equal(made, StrayRecord.Made);
         }
     }
 }
