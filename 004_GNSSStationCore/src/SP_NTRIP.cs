@@ -138,7 +138,8 @@ namespace GNSSStationCore
 				udp_client.SocketClose();
 
 			task = new System.Threading.Tasks.Task(() => {
-				// This wait reads tcp_client, which is only assigned under the TCP protocol.
+				// SocketClose has already reported DISCONNECTED, so this wait ends at once and does
+				// not reach tcp_client, which is only assigned under the TCP protocol.
 				while ((ConnectionState==Ethernet.CnxSte.CONNECTED)&&(tcp_client.GetCnxSte==Ethernet.CnxSte.CONNECTED))
 				{
 				}

@@ -140,13 +140,14 @@ namespace GNSSStationCore.Communication.ETHERNET
         }
 
         /// <summary>
-        /// The TcpClient is not recreated, so reconnecting on the same instance fails. No
-        /// _CnxChanged event is raised here.
+        /// The TcpClient is not recreated, so reconnecting on the same instance fails. The
+        /// DISCONNECTED state is reported here, on the caller's thread.
         /// </summary>
         public void SocketClose()
         {
             _TCPClient.Close();
             _CnxSte = Tools.Ethernet.Ethernet.CnxSte.DISCONNECTED;
+            _CnxChanged?.Invoke(this, _CnxSte);
         }
 
 

@@ -23,7 +23,7 @@ namespace GNSSStationCore.Communication.ETHERNET
 
         /// <summary>
         /// The state goes CONNECTING, then ERROR on each failed attempt, then CONNECTED on success;
-        /// DISCONNECTED is set by SocketClose and reported when the read loop ends.
+        /// DISCONNECTED is set and reported by SocketClose, and reported again when the read loop ends.
         /// </summary>
         public delegate void SocketEventHandler(object sender, Ethernet.CnxSte e);
         public event SocketEventHandler _CnxChanged;
@@ -126,6 +126,7 @@ namespace GNSSStationCore.Communication.ETHERNET
         {
             _UdpClient.Close();
             _CnxSte = Ethernet.CnxSte.DISCONNECTED;
+            _CnxChanged?.Invoke(this, _CnxSte);
         }
         /// <summary>
         /// Receive blocks, so the loop only sees CancellationPending between datagrams; closing the
