@@ -116,8 +116,10 @@ namespace AlraLio.Tests
                     != null, 4000));
                 Assert.Equal(new[] { "Stationary RTK Reference Station ARP", "1005", "1.0 s" }, row);
 
-                // Connect again: the source is stopped and leaves the session
+                // Connect again: the source is stopped, reports its disconnection, and leaves the session
+                List<string> closed = CloseEvents(name);
                 Ui(() => Connect(form));
+                Assert.Equal(new[] { "INFO disconnected" }, closed.Distinct().ToArray());
                 Assert.Null(GSM.IAssistance(name));
                 Assert.Empty(session.LstAssistances);
             }
@@ -186,7 +188,9 @@ namespace AlraLio.Tests
                 for (int i = 25; i < log.Length; i += 25)
                     Assert.Equal(log.Take(25).ToArray(), log.Skip(i).Take(25).ToArray());
 
+                List<string> closed = CloseEvents(name);
                 Ui(() => Connect(form));
+                Assert.Equal(new[] { "INFO disconnected" }, closed.Distinct().ToArray());
                 Assert.Null(GSM.IAssistance(name));
             }
             finally
@@ -270,6 +274,23 @@ namespace AlraLio.Tests
                     AssType = AssistanceSetup.AssistanceType.ETHERNET,
                     EthSetup = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString(), Protocol = protocol },
                 });
+        }
+
+        /// <summary>
+        /// The category and message of each "NTRIP disconnection" event the assistance reports (the
+        /// station's broadcast may hold the same one more than once).
+        /// </summary>
+        private static List<string> CloseEvents(string name)
+        {
+            List<string> closed = new List<string>();
+            GSM.IAssistance(name).RegisterServiceEvent((sender, evt) =>
+            {
+                foreach (StreamRouterEvent sre in evt.lSRE)
+                    foreach (StreamPortEvent spe in sre.lportevents)
+                        if (spe.Item == "NTRIP disconnection")
+                            closed.Add(spe.Category + " " + spe.Message);
+            });
+            return closed;
         }
 
         private static void Connect(FormAssistanceEdition form)
