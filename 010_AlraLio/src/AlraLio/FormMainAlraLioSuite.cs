@@ -2222,7 +2222,8 @@ namespace AlraLio
                     objSession.TSL.Add(strDeviceName, new AlraLio.Data.TStationLayout(strDeviceName));
                     objSession.TSL[strDeviceName].objDeviceSer = objSession.TSLSerialized[idx];
                     objSession.TSL[strDeviceName].initializeAfterDeserialize();
-                    objSession.AddDockingToPanel(objSession.TSL[strDeviceName].formDataDocking);
+                    if (null != objSession.TSL[strDeviceName].formDataDocking)
+                        objSession.AddDockingToPanel(objSession.TSL[strDeviceName].formDataDocking);
                 }
 
                 if (!bSession)
@@ -2386,7 +2387,8 @@ namespace AlraLio
                     AppSession.GetApplicationSession().TSL[strDeviceName].initializeAfterDeserialize();
                     ++idx;
 
-                    AppSession.GetApplicationSession().AddDockingToPanel(AppSession.GetApplicationSession().TSL[strDeviceName].formDataDocking);
+                    if (null != AppSession.GetApplicationSession().TSL[strDeviceName].formDataDocking)
+                        AppSession.GetApplicationSession().AddDockingToPanel(AppSession.GetApplicationSession().TSL[strDeviceName].formDataDocking);
                 }
 
                 objSession.AfterDeserialize(formSessionSetup.MdiParent);
