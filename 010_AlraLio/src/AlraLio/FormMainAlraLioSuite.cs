@@ -2208,9 +2208,14 @@ namespace AlraLio
                     formSessionSetup.textBoxSessionName.Enabled = false;
                 }
 
-                // the session keeps its rovers and station layouts apart from TSL, which is not
-                // serialized: both are made again, as LoadLayoutFile does
+                // the session keeps its assistances, rovers and station layouts apart from TSL, which is
+                // not serialized: all are made again (assistances started), as LoadLayoutFile does
                 objSession._FLPMainDock = FLPMain;
+                foreach (GNSSStationCore.AssistanceStationIdentity ASI in objSession.lstSerializeAssistance)
+                {
+                    GNSSStationCore.GSM.Manager.AddAssistance(ASI);
+                    GNSSStationCore.GSM.Manager.GetAssistanceInterface(ASI.AssistanceName)?.Start(GNSSStationCore.StreamRouter.TYPE.ASSISTANCE);
+                }
                 foreach (GNSSStationCore.RoverStationIdentity RSI in objSession.lstSerializedRovers)
                 {
                     GNSSStationCore.GSM.Manager.AddRover(RSI);
