@@ -413,8 +413,9 @@ namespace AlraLio.Tests
         /// File > Load layout of a layout saved as File > Save layout saves it (the session, then
         /// the session panel's layout): the session comes back with its name and its stations, a
         /// detected rover with its ports as serial settings and an assistance with its network
-        /// settings. A layout file that starts with a type no layout holds is refused as a damaged
-        /// file is, and that type is not made.
+        /// settings, its map reopened; the same comes back as the layout of an unattended run, and
+        /// New Session then drops its assistance. A layout file that starts with a type no layout
+        /// holds is refused as a damaged file is, and that type is not made.
         /// </summary>
         [Fact]
         public void MainWindow_LoadLayout_ReadsASavedLayoutAndRefusesOneHoldingAnotherType()
@@ -432,12 +433,14 @@ namespace AlraLio.Tests
                     {
                         TSession saved = AppSession.GetApplicationSession();
                         saved.SessionName = "Saved layout";
+                        Assert.True(saved.AddAssitance(AssistanceStationIdentity.Factory("caster",
+                            new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port }, new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.RTCM_3_5 })));
+                        GSM.Manager.GetAssistanceInterface("caster").Start(StreamRouter.TYPE.ASSISTANCE);
+                        saved.LoadMap(main.Form);
                         saved.BeforeSerialize();
                         TPortDiscovery ctrl = new TPortDiscovery("/dev/ttyUSB11") { ProtocolsUsed = new List<TPortDiscovery.EProtocol> { TPortDiscovery.EProtocol.E_PROTOCOL_NMEA } };
                         saved.lstSerializedRovers = new List<RoverStationIdentity> { RoverStationIdentity.Factory("rover", new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
                             ctrl, new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.NMEA_3_X }, new AlraLio.TPort("/dev/ttyUSB12"), new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.DEBUG }) };
-                        saved.lstSerializeAssistance = new List<AssistanceStationIdentity> { AssistanceStationIdentity.Factory("caster",
-                            new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port }, new List<GNSSStationCore.Decoder.DECODER_TYPE> { GNSSStationCore.Decoder.DECODER_TYPE.RTCM_3_5 }) };
                         using (FileStream fs = File.Create(file + ".ser"))
                         {
                             new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, saved);
@@ -458,6 +461,15 @@ namespace AlraLio.Tests
                         Assert.IsType<TPortDiscovery>(loaded.lstSerializedRovers.Single().MainSerial).ProtocolsUsed);
                     Assert.Equal(port, loaded.lstSerializeAssistance.Single().Eth_settings.PortName);
                     Assert.NotNull(GSM.Manager.GetAssistanceInterface("caster"));
+                    Assert.NotNull(loaded.formMap);
+
+                    // the layout given to an unattended run (--c): the same assistance, which New Session then releases
+                    MethodInfo loadSetup = typeof(FormMainAlraLioSuite).GetMethod("LoadLayout", BindingFlags.Instance | BindingFlags.NonPublic);
+                    Assert.True(Ui(() => (bool)loadSetup.Invoke(main.Form, new object[] { file + ".ser" })));
+                    Assert.Equal(new[] { "caster" }, AppSession.GetApplicationSession().LstAssistances);
+                    Assert.NotNull(GSM.Manager.GetAssistanceInterface("caster"));
+                    Ui(() => typeof(FormMainAlraLioSuite).GetMethod("menuFileNewSession_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main.Form, new object[] { null, EventArgs.Empty }));
+                    Assert.Null(GSM.Manager.GetAssistanceInterface("caster"));
 
                     int made = StrayRecord.Made;
                     Ui(() => load.Invoke(main.Form, new object[] { file + ".stray" }));
@@ -466,6 +478,7 @@ namespace AlraLio.Tests
                 finally
                 {
                     GSM.Manager.RemoveAssistance("caster");
+                    GSM.Manager.RemoveRover("rover");
                     File.Delete(file + ".ser");
                     File.Delete(file + ".stray");
                 }
