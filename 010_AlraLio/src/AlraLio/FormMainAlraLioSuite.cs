@@ -2208,9 +2208,14 @@ namespace AlraLio
                     formSessionSetup.textBoxSessionName.Enabled = false;
                 }
 
-                // the session keeps its rovers and station layouts apart from TSL, which is not
-                // serialized: both are made again, as LoadLayoutFile does
+                // the session keeps its assistances, rovers and station layouts apart from TSL, which is
+                // not serialized: all are made again (assistances started), as LoadLayoutFile does
                 objSession._FLPMainDock = FLPMain;
+                foreach (GNSSStationCore.AssistanceStationIdentity ASI in objSession.lstSerializeAssistance)
+                {
+                    GNSSStationCore.GSM.Manager.AddAssistance(ASI);
+                    GNSSStationCore.GSM.Manager.GetAssistanceInterface(ASI.AssistanceName)?.Start(GNSSStationCore.StreamRouter.TYPE.ASSISTANCE);
+                }
                 foreach (GNSSStationCore.RoverStationIdentity RSI in objSession.lstSerializedRovers)
                 {
                     GNSSStationCore.GSM.Manager.AddRover(RSI);
@@ -2222,7 +2227,8 @@ namespace AlraLio
                     objSession.TSL.Add(strDeviceName, new AlraLio.Data.TStationLayout(strDeviceName));
                     objSession.TSL[strDeviceName].objDeviceSer = objSession.TSLSerialized[idx];
                     objSession.TSL[strDeviceName].initializeAfterDeserialize();
-                    objSession.AddDockingToPanel(objSession.TSL[strDeviceName].formDataDocking);
+                    if (null != objSession.TSL[strDeviceName].formDataDocking)
+                        objSession.AddDockingToPanel(objSession.TSL[strDeviceName].formDataDocking);
                 }
 
                 if (!bSession)
@@ -2386,7 +2392,8 @@ namespace AlraLio
                     AppSession.GetApplicationSession().TSL[strDeviceName].initializeAfterDeserialize();
                     ++idx;
 
-                    AppSession.GetApplicationSession().AddDockingToPanel(AppSession.GetApplicationSession().TSL[strDeviceName].formDataDocking);
+                    if (null != AppSession.GetApplicationSession().TSL[strDeviceName].formDataDocking)
+                        AppSession.GetApplicationSession().AddDockingToPanel(AppSession.GetApplicationSession().TSL[strDeviceName].formDataDocking);
                 }
 
                 objSession.AfterDeserialize(formSessionSetup.MdiParent);
