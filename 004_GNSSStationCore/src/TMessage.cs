@@ -70,13 +70,14 @@ namespace GNSSStationCore
         /// <returns>cloned object</returns>
         public object Clone()
         {
-            // The clone gets a fresh ID from the constructor and does not copy Constellation, so
-            // it compares as a different message from the source.
+            // The clone gets a fresh ID from the constructor, so it compares as a different message
+            // from the source.
             TMessage objMessage = new TMessage()
             {
                 MessageId = (string)strMessageId.Clone(),
                 Message = (string)strMessage?.Clone(),
                 CompoundID = CompoundID,
+                Constellation = Constellation,
                 LstFields = new List<string>(LstFields)
             };
 
