@@ -474,27 +474,23 @@ namespace MenuLib
         {
             try
             {
-                if (CheckValue(SValue))
+                switch (this.type)
                 {
-                    switch (this.type)
-                    {
-                        case TYPE.FLOAT:
-                            SValue = this.FloatValue.ToString(CultureInfo.InvariantCulture);
-                            return true;
-                        case TYPE.SIGNED:
-                            SValue = this.SignedValue.ToString(CultureInfo.InvariantCulture);
-                            return true;
-                        case TYPE.STRING:
-                            SValue = this.StringValue.ToString(CultureInfo.InvariantCulture);
-                            return true;
-                        case TYPE.UNSIGNED:
-                            SValue = "0x" + this.Value.ToString("X");
-                            return true;
-                        default:
-                        return false;
-                    }
+                    case TYPE.FLOAT:
+                        SValue = this.FloatValue.ToString(CultureInfo.InvariantCulture);
+                        return true;
+                    case TYPE.SIGNED:
+                        SValue = this.SignedValue.ToString(CultureInfo.InvariantCulture);
+                        return true;
+                    case TYPE.STRING:
+                        SValue = this.StringValue.ToString(CultureInfo.InvariantCulture);
+                        return true;
+                    case TYPE.UNSIGNED:
+                        SValue = "0x" + this.Value.ToString("X");
+                        return true;
+                    default:
+                    return false;
                 }
-                return false;
             }
             catch (Exception e)
             {
