@@ -23,12 +23,13 @@ namespace Tools
         Int32 ID;
 
         /// <summary>
-        /// DErrorLabel stays null with this constructor, so SetError(int) sends an empty comment
-        /// and LoadErrorModel cannot add labels.
+        /// DErrorLabel starts empty with this constructor, so SetError(int) sends an empty comment
+        /// until LoadErrorModel adds labels.
         /// </summary>
         public ErrorIO(int group, int id, Action<Information> populate = null)
         {
             NotWriteAccess = false;
+            DErrorLabel = new Dictionary<int, string>();
             PopulateInformation = populate;
             Group = group;
             ID = id;
