@@ -1369,10 +1369,13 @@ namespace DecodePayloadBinary
                     // to throw.
                     var bytes_array_ = stream.Skip(Offset).Take(Len_array * Len);
                     checkArrayLenPayload();
-                    if (Endianess == BIGENDIAN)
-                        bytes_array_ = bytes_array_.Reverse();
 
                     var bytes_cr = bytes_array_.ToArray();
+                    // Each big-endian item is reversed on its own, as a single value is, so the
+                    // items keep their order.
+                    if (Endianess == BIGENDIAN)
+                        for (int item_idx = 0; item_idx < bytes_cr.Length; item_idx += Len)
+                            Array.Reverse(bytes_cr, item_idx, Len);
 
                     if (Sign == SIGNED)
                     {
@@ -1778,10 +1781,11 @@ namespace DecodePayloadBinary
                         System.Console.WriteLine("TDecodeBinary encoding error : " + e.ToString());
                         return false;
                     }
-                    // The whole array buffer is reversed for big-endian, just as decodePayload
-                    // reverses the whole slice before reading the items.
+                    // Each item of the array buffer is reversed on its own for big-endian, just as
+                    // decodePayload reverses each item before reading it.
                     if (Endianess == BIGENDIAN)
-                        encodedValue = encodedValue.Reverse().ToArray();
+                        for (int item_idx = 0; item_idx < encodedValue.Length; item_idx += Len)
+                            Array.Reverse(encodedValue, item_idx, Len);
                     return true;
                 }
 
