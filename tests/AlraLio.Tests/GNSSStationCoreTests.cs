@@ -223,6 +223,26 @@ namespace AlraLio.Tests
             }
         }
 
+        [Fact]
+        public void ClonedMessageKeepsItsContentAndConstellation()
+        {
+            var msg = new TMessage
+            {
+                MessageId = "$GAGSV",
+                Message = Nmea("GAGSV,1,1,01,11,40,083,46"),
+                CompoundID = 7,
+                Constellation = Tools.GNSS.GNSS.Constellation.GALILEO,
+            };
+            msg.LstFields.AddRange(new[] { "1", "1", "01", "11", "40", "083", "46" });
+
+            var copy = (TMessage)msg.Clone();
+            Assert.Equal("$GAGSV", copy.MessageId);
+            Assert.Equal(msg.Message, copy.Message);
+            Assert.Equal(7u, copy.CompoundID);
+            Assert.Equal(Tools.GNSS.GNSS.Constellation.GALILEO, copy.Constellation);
+            Assert.Equal(msg.LstFields, copy.LstFields);
+        }
+
         #region RTCM 3 frames
         private sealed class Bits
         {
