@@ -181,6 +181,10 @@ namespace AlraLio.Tests
                 var controls = All(page).ToList();
                 ComboLayout baud = controls.OfType<ComboLayout>().Single();
                 Assert.Equal("57600", baud.SelectedItem);
+                // its element gives the stored value as hex text into an empty buffer
+                string hex = "";
+                Assert.True(page.DGraph2Atomic.Single(kvp => kvp.Key.DME.ElemID.ID == "UUID_NMEA_PORT_BAUDRATE").Value.GetHexValue(ref hex));
+                Assert.Equal("0xA", hex);
                 Assert.Single(controls.OfType<CheckBoxWizard>(), c => c.Text == "GPS (M:0x1)" && c.Checked);
                 Assert.Single(controls.OfType<GroupBoxLayout>());
                 Assert.Equal(2, controls.Count(c => c.GetType().Name == "TextBoxLayout"));
