@@ -134,6 +134,13 @@ namespace AlraLio.Tests
                 Assert.False(model.LoadErrorModel(dir, "Bad"));
                 Assert.False(model.LoadErrorModel(dir, "Missing"));
                 Assert.Equal("No error raised", model.LastErrorLabel());
+
+                // one made with a group and id loads labels too, and a raised code sends its label
+                var infos = new List<ApplicationSystem.Information>();
+                ErrorIO port = new ErrorIO(0, 0, infos.Add);
+                Assert.True(port.LoadErrorModel(dir, "Port"));
+                Assert.True(port.SetError(4));
+                Assert.Equal("Port gone", Assert.Single(infos).Comment);
             }
             finally
             {
