@@ -25,11 +25,17 @@ namespace AlraLio.Tests
       <Field><Label>Name</Label><Type Name=""String""><LenByte>6</LenByte><Endianess>Big</Endianess><Encoding>Unicode</Encoding></Type></Field>
       <Field><Label>Rate</Label><Type Name=""Number""><LenByte>1</LenByte><Endianess>Little</Endianess><Scaling>1</Scaling><Sign>Unsigned</Sign></Type></Field>
     </PayloadStruct>
+    <PayloadStruct ClassId=""0A"" MsgId=""04"" NameCommand=""SETLEVELS"">
+      <Field><Label>Levels</Label><Type Name=""Number""><LenByte>2</LenByte><Endianess>Big</Endianess><Scaling>1</Scaling><Sign>Unsigned</Sign><Array>3</Array></Type></Field>
+    </PayloadStruct>
   </ListPayloadStructInput>
   <ListPayloadStructOutput>
     <PayloadStruct ClassId=""0A"" MsgId=""02"" NameCommand=""GET"" Multiplicity=""1"">
       <Field><Label>Rate</Label><Type Name=""Number""><LenByte>2</LenByte><Endianess>Little</Endianess><OffsetByte>0</OffsetByte><Scaling>0.5</Scaling><Sign>Unsigned</Sign></Type></Field>
       <Field><Label>Offset</Label><Type Name=""Number""><LenByte>4</LenByte><Endianess>Big</Endianess><OffsetByte>2</OffsetByte><Scaling>1</Scaling><Sign>Signed</Sign></Type></Field>
+    </PayloadStruct>
+    <PayloadStruct ClassId=""0A"" MsgId=""05"" NameCommand=""GETLEVELS"" Multiplicity=""1"">
+      <Field><Label>Levels</Label><Type Name=""Number""><LenByte>2</LenByte><Endianess>Big</Endianess><OffsetByte>0</OffsetByte><Scaling>1</Scaling><Sign>Unsigned</Sign><Array>3</Array></Type></Field>
     </PayloadStruct>
   </ListPayloadStructOutput>
 </ConfigFileBinaryProtocol>";
@@ -57,6 +63,12 @@ namespace AlraLio.Tests
             var fields = new List<string>();
             Assert.True(dec.decodePayload("0A", "02", encoded, encoded.Length, ref fields));
             Assert.Equal(new List<string> { "150", "-2" }, fields);
+
+            // a big-endian array keeps its items in order, each one most significant byte first
+            Assert.True(dec.encodePayload("0A", "04", new List<string> { "1 2 300" }, out encoded));
+            Assert.Equal(new byte[] { 0x00, 0x01, 0x00, 0x02, 0x01, 0x2C }, encoded);
+            Assert.True(dec.decodePayload("0A", "05", encoded, encoded.Length, ref fields));
+            Assert.Equal(new List<string> { "1 2 300 " }, fields);
             Assert.Empty(log.Errors);
         }
 
