@@ -115,7 +115,8 @@ namespace AlraLio.Controls
                 GSM.IRover(this._device).Stop(StreamRouter.TYPE.CONTROL);
                 ToolMessageBoxes.Warning("File size is not correct");
                 // Returns before Eject is enabled or playback starts, so the control stays in its
-                // idle state.
+                // idle state and the next Play click asks the host to open a log again.
+                this._LogRequestSent = false;
                 this._PlayerEjectFileReqEvt(this, new EventArgs());
                 return;
             }
