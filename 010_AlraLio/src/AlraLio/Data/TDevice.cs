@@ -228,6 +228,7 @@ namespace AlraLio.Data
                 catch (Exception ex)
                 {
                     AppSettings.News(AppEnv.AppModule.DATA_BASE, "db Header cannot be read " + ex.ToString());
+                    ErrorInMountingDevice = EnumMountStatus.E_ERROR;
                     return;
                 }
 
