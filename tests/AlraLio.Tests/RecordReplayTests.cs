@@ -333,7 +333,8 @@ namespace AlraLio.Tests
         /// <summary>
         /// The player's open-log request and its replay ticks: the log is taken for NMEA, the replay
         /// setup gives the hardware and decoders, a replay rover is added for the file, and each
-        /// tick plays up to the next NMEA trigger until the log ends.
+        /// tick plays up to the next NMEA trigger until the log ends. A log the player gets no
+        /// stream of is warned about and ejected, and the next Play click asks for a log again.
         /// </summary>
         [Fact]
         public void PlayerTicksDriveTheRoverPositionThroughTheLog()
@@ -432,6 +433,59 @@ namespace AlraLio.Tests
                 {
                     session.RemoveDevice(rover, true);
                     panel.Dispose();
+                    AppSession.Factory(previous);
+                }));
+            }
+
+            // the player's own Play click: the host adds the log's rover with no decoder chosen,
+            // which gives the player no stream; it warns and asks the host to eject, and the next
+            // Play click asks for a log again
+            int opens = 0;
+            Form host = null;
+            AlraLio.Controls.Player player = null;
+            Button play = null;
+            WindowThread.Ui.Invoke((MethodInvoker)(() =>
+            {
+                session = new TSession { _FLPMainDock = new FlowLayoutPanel() };
+                AppSession.Factory(session);
+                ToolStrip noToolStrip = null;
+                AlraLio.Data.TConfiguration noConfiguration = null;
+                panel = new FormSessionSetup(ref noToolStrip, null, ref noConfiguration);
+                host = new Form();
+                player = new AlraLio.Controls.Player();
+                host.Controls.Add(player);
+                host.Show();
+                play = (Button)typeof(AlraLio.Controls.Player).GetField("btnPlay", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(player);
+                player.Register((o, e) =>
+                {
+                    if (++opens == 1)
+                        session.AddRover(new RoverStationIdentity
+                        {
+                            FileReplay = file,
+                            RoverName = rover,
+                            Product = new TeseoInfo(ST_Product.product.GENERIC, new VersionNumber()),
+                            MainDecoders = new List<Decoder.DECODER_TYPE>(),
+                        });
+                }, (o, e) => session.RemoveAllDevices());
+            }));
+            try
+            {
+                IAsyncResult click = WindowThread.Ui.BeginInvoke((MethodInvoker)(() => play.PerformClick()));
+                Form warning = null;
+                Assert.True(WaitFor(() => (warning = (Form)WindowThread.Ui.Invoke((Func<Form>)(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal)))) != null), "no warning for the log without a stream");
+                WindowThread.Ui.Invoke((MethodInvoker)(() => warning.Close()));
+                WindowThread.Ui.EndInvoke(click);
+                Assert.Null(GSM.IRover(rover));
+                WindowThread.Ui.Invoke((MethodInvoker)(() => play.PerformClick()));
+                Assert.Equal(2, opens);
+            }
+            finally
+            {
+                WindowThread.Ui.Invoke((MethodInvoker)(() =>
+                {
+                    session.RemoveAllDevices();
+                    panel.Dispose();
+                    host.Dispose();
                     AppSession.Factory(previous);
                 }));
             }
