@@ -584,8 +584,8 @@ namespace AlraLio.Tests
         /// A data base saved by the recorder (a header that names the protocol, then one sequence
         /// a record) is replayed: the device takes the protocol of the header (the payload file it
         /// then asks for is not given), and the header and the records are read back. A file that
-        /// starts with a type such files never hold is refused as a damaged file is, and that type
-        /// is not made.
+        /// starts with a type such files never hold is refused as a damaged file is: that type is
+        /// not made, and the device reports that it could not be mounted.
         /// </summary>
         [Fact]
         public void DataBaseReplayReadsTheSavedFileAndRefusesOneHoldingAnotherType()
@@ -626,8 +626,10 @@ namespace AlraLio.Tests
             }
 
             int made = StrayRecord.Made;
+            AlraLio.Data.TDevice refused = null;
             WindowThread.Ui.Invoke((MethodInvoker)(() =>
-                new AlraLio.Data.TDevice(null, session, stray, AlraLio.Data.TDevice.EReplayType.E_DATABASE_REPLAY)));
+                refused = new AlraLio.Data.TDevice(null, session, stray, AlraLio.Data.TDevice.EReplayType.E_DATABASE_REPLAY)));
+            Assert.Equal(AlraLio.Data.TDevice.EnumMountStatus.E_ERROR, refused.GetMountingStatus);
             using (var db = new TDataBaseLowLayer(stray, device, false, multiplicity))
                 Assert.Null(db.GetRecord(0));
             Assert.Equal(made, StrayRecord.Made);
