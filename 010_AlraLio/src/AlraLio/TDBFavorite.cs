@@ -163,9 +163,9 @@ namespace AlraLio
 
             foreach (FavoriteEntry fav in _LFavList)
             {
-                // Only the compound ID and index are saved. Label, multiplicity, key and UID are
+                // The compound ID, index and key are saved. Label, multiplicity and UID are
                 // rebuilt on load, and current values are not kept.
-                Favorite.add(fav.CompoundID, fav.Index);
+                Favorite.add(fav.CompoundID, fav.Index, fav.Key);
             }
 
             return (Favorite);
@@ -182,6 +182,7 @@ namespace AlraLio
 
             List<ushort> ID = FavSer.CompoundID;
             List<int> Index = FavSer.Index;
+            List<string> Key = FavSer.Key;
 
             // A file saved in binary mode is refused in binary mode if its flag is false, and in
             // text mode if its flag is true. For any other device mode no check is made.
@@ -204,9 +205,8 @@ namespace AlraLio
             // CompoundID.
             foreach (ushort ei in ID)
             {
-                // Every restored entry uses the constructor without a key, so its key is
-                // AppSettings.NoKey.
-                LFavList.Add(new FavoriteEntry(ei, Index[i], _Device));
+                // A file saved without keys gives every entry AppSettings.NoKey.
+                LFavList.Add(new FavoriteEntry(ei, Index[i], _Device, (i < Key.Count) ? Key[i] : AppSettings.NoKey));
                 i++;
             }
 
@@ -374,11 +374,12 @@ namespace AlraLio
     public class FavSerializable
     {
         /// <summary>
-        /// Each compound ID at one position goes with the index at the same position, so add
-        /// appends to both lists together.
+        /// Each compound ID at one position goes with the index and key at the same position, so
+        /// add appends to all three lists together.
         /// </summary>
         private List<ushort> _CompoundID;
         private List<int> _Index;
+        private List<string> _Key;
 
         /// <summary>
         /// Return compoundid
@@ -388,6 +389,10 @@ namespace AlraLio
         /// Return the Index
         /// </summary>
         public List<int> Index { get { return _Index; } }
+        /// <summary>
+        /// Return the multiplicity key
+        /// </summary>
+        public List<string> Key { get { return _Key; } }
 
         /// <summary>
         /// true means the list was saved in binary mode and false means text mode, as
@@ -399,12 +404,14 @@ namespace AlraLio
         {
             _CompoundID = new List<ushort>();
             _Index = new List<int>();
+            _Key = new List<string>();
         }
 
-        public void add(ushort ID, int Ind)
+        public void add(ushort ID, int Ind, string Key)
         {
             _CompoundID.Add(ID);
             _Index.Add(Ind);
+            _Key.Add(Key);
         }
     }
 }
