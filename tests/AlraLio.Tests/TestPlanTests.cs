@@ -472,6 +472,30 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// The favorites of a plan's device's data base, saved to a file and loaded again: the
+        /// C/N0 of one satellite of $GPGSV keeps that satellite as its key, so the next $GPGSV
+        /// that holds the satellite refreshes it.
+        /// </summary>
+        [Fact]
+        public void FavoriteOfASatelliteIsSavedLoadedAndRefreshedByItsSatellite()
+        {
+            string file = Path.Combine(dir, "Favorites.xml");
+            OnPlanDevice("favdevice", device =>
+            {
+                TDataBaseBinary db = device.objDBBinary;
+                ushort gsv = device.NMEAConfiguration.DNMEADecoderInverse["$GPGSV"];
+                db.FavoriteAddElements(new List<TDBFavorite.FavoriteEntry> { new TDBFavorite.FavoriteEntry(gsv, 6, device, "12") });
+                Assert.True(db.FavoriteSave(file));
+                db.RemoveAll();
+                Assert.True(db.FavoriteLoad(file));
+                db.Event_NMEA(new AlraLio.Data.TMessage { MessageId = "$GPGSV", CompoundID = gsv, LstFields = "1,1,08,12,45,090,38,20,30,180,41,25,10,270,33,29,60,045,44,1".Split(',').ToList() });
+                System.Data.DataRow favorite = db.TableofFavorite().Rows.Cast<System.Data.DataRow>().Single();
+                Assert.Equal("12", favorite["Key"]);
+                Assert.Equal("38", favorite["value"]);
+            });
+        }
+
+        /// <summary>
         /// A device of a plan as FormTestPlan makes it for the receiver stand-in's versions, reading
         /// the descriptors of the program's payload folder; closed after use, the setting given back.
         /// </summary>
