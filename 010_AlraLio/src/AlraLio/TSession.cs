@@ -690,8 +690,8 @@ namespace AlraLio
                 if (formFWconfig != null) formFWconfig.Visible = false;
                 else
                 {
-                    // This hidden instance does not subscribe FormClosed, so closing it does not
-                    // clear formFWconfig.
+                    // This hidden instance subscribes FormClosed too, so closing it once shown
+                    // clears formFWconfig.
                     formFWconfig = new FormFWConfig(this);
                     if( formFWconfig.CancelAction == true )
                     {    // User has abort the procedure
@@ -700,6 +700,7 @@ namespace AlraLio
                         formFWconfig = null;
                         return;
                     }
+                    formFWconfig.FormClosed += new System.Windows.Forms.FormClosedEventHandler(FormFWConfigClosed);
                     formFWconfig.MdiParent = form;
                     formFWconfig.WindowState = FormWindowState.Normal;
                 }
