@@ -404,6 +404,25 @@ namespace AlraLio.Tests
                     // each image's text report holds its own values
                     Assert.Contains("102 -> B", File.ReadAllText(Path.Combine(dir, "Current_.txt")));
                     Assert.DoesNotContain("102 -> B", File.ReadAllText(Path.Combine(dir, "Default_.txt")));
+
+                    // a panel first made hidden, then shown and closed by the user, is made anew
+                    // when asked for again
+                    Ui(() => { session.formFWconfig.Close(); return 0; });
+                    Exception load = null;
+                    MethodInvoker show = () => { try { session.FormFWConfigLoad(true, null); } catch (Exception e) { load = e; } };
+                    RecordReplayTests.WindowThread.Ui.BeginInvoke((MethodInvoker)(() => session.FormFWConfigLoad(false, null)));
+                    Assert.True(SessionsTests.WaitFor(() => Ui(() => FactorySettingsTests.FillFileDialog("Select the firmware data model", "Open", model)), 10000));
+                    Assert.True(SessionsTests.WaitFor(() => Ui(() => session.formFWconfig != null), 5000));
+                    RecordReplayTests.WindowThread.Ui.Invoke(show);
+                    Assert.Null(load);
+                    FormFWConfig hidden = Ui(() => session.formFWconfig);
+                    Assert.True(Ui(() => hidden.Visible));
+                    Ui(() => { hidden.Close(); return 0; });
+                    RecordReplayTests.WindowThread.Ui.BeginInvoke(show);
+                    Assert.True(SessionsTests.WaitFor(() => load != null || Ui(() => FactorySettingsTests.FillFileDialog("Select the firmware data model", "Open", model)), 10000));
+                    Assert.Null(load);
+                    Assert.True(SessionsTests.WaitFor(() => Ui(() => session.formFWconfig != null && session.formFWconfig.Visible), 5000));
+                    Assert.NotSame(hidden, Ui(() => session.formFWconfig));
                 }
                 finally
                 {
