@@ -403,7 +403,6 @@ namespace AlraLio
                 // Scrolls to and selects the newest row, so the view follows incoming traffic.
                 lbBinMessageView.TopIndex = lbBinMessageView.Items.Count - 1;
                 lbBinMessageView.SelectedIndex = lbBinMessageView.Items.Count - 1;
-                lbBinMessageView.EndUpdate();
 
                 // The decoding panel is redrawn only when the caller allows it and follow mode is
                 // on. The message's key must also match the message chosen in cbClassMsgId.
@@ -412,6 +411,8 @@ namespace AlraLio
                     RedrawBinDecodingForm(objMsg);
                 }
             }
+
+            lbBinMessageView.EndUpdate();
         }
 
         /// <summary>
