@@ -381,8 +381,7 @@ namespace AlraLio
                 try
                 {
                     // Each row reads "HH:mm:ss.fff     [0xC 0xM]     Name".
-                    // lbBinMessageView_DoubleClik splits this text on spaces and expects the name
-                    // as the fourth token.
+                    // lbBinMessageView_DoubleClik expects the row to end with the name written so.
                     strLine = string.Format("{0}     [0x{1} 0x{2}]     {3}", objMsg.MessageTime.ToString("HH:mm:ss.fff"), objMsg.ClassId, objMsg.MessageId, BinMsgDictionary[objMsg.Key]);
                 }
                 catch (KeyNotFoundException)
@@ -463,8 +462,9 @@ namespace AlraLio
             objMsg = objDevice.objDynBinFilter.GetBinaryMessage(nIndex);
 
             // A row whose name differs from the buffered message's name is logged and not decoded.
-            // vecFields[3] holds only the first space-separated word of the name.
-            if (vecFields[3] != BinMsgDictionary[objMsg.Key])
+            // The row must end as AppendMessages wrote it: the name, which may hold spaces, after
+            // five spaces, then " > NACK" for a NACK.
+            if (!lbBinMessageView.Text.EndsWith("     " + BinMsgDictionary[objMsg.Key] + (objMsg.AckNack == TBinaryMessage.EAckNack.E_NACK ? " > NACK" : "")))
             {
                 AppSettings.News(AppEnv.AppModule.MONITOR, string.Format("Decode > line = {0} Text = {1} msg: {2} {3} {4}", nIndex.ToString(), vecFields[3], objMsg.ClassId, objMsg.MessageId, BinMsgDictionary[objMsg.Key]));
                 return;
