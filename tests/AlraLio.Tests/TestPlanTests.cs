@@ -472,6 +472,91 @@ namespace AlraLio.Tests
         }
 
         /// <summary>
+        /// The binary monitor of a plan's device in binary mode, on a payload description whose
+        /// command names hold spaces: the messages the filter buffers get one row each, a
+        /// double-click on a row decodes its message and shows its frame, a NACK's row too, and a
+        /// view filter that no buffered message matches leaves the list box painting.
+        /// </summary>
+        [Fact]
+        public void BinaryMonitor_RowsOfTheBufferedMessages_AreDecodedOnDoubleClick()
+        {
+            File.WriteAllText(Path.Combine(dir, "ConfigPayloadBinary.xml"), @"<?xml version=""1.0""?>
+<ConfigFileBinaryProtocol>
+  <ListPayloadStructInput>
+    <PayloadStruct ClassId=""0A"" MsgId=""01"" NameCommand=""SW VERSION READ"">
+      <Field><Label>Id</Label><Type Name=""Number""><LenByte>2</LenByte><Endianess>Little</Endianess><Scaling>1</Scaling><Sign>Unsigned</Sign></Type></Field>
+    </PayloadStruct>
+  </ListPayloadStructInput>
+  <ListPayloadStructOutput>
+    <PayloadStruct ClassId=""0A"" MsgId=""02"" NameCommand=""SW VERSION"" Multiplicity=""1"">
+      <Field><Label>Id</Label><Type Name=""Number""><LenByte>2</LenByte><Endianess>Little</Endianess><OffsetByte>0</OffsetByte><Scaling>1</Scaling><Sign>Unsigned</Sign></Type></Field>
+    </PayloadStruct>
+    <PayloadStruct ClassId=""0A"" MsgId=""03"" NameCommand=""SW VERSION ALL"" Multiplicity=""1"">
+      <Field><Label>Count</Label><Type Name=""Number""><LenByte>1</LenByte><Endianess>Little</Endianess><OffsetByte>0</OffsetByte><Scaling>1</Scaling><Sign>Unsigned</Sign></Type></Field>
+    </PayloadStruct>
+  </ListPayloadStructOutput>
+</ConfigFileBinaryProtocol>");
+            if (AlraLio.AppSettings.Settings == null)
+                AlraLio.AppSettings.Settings = new AlraLio.Preferences();
+            if (Tools.AppSettings.Settings == null)
+                Tools.AppSettings.Settings = new Tools.Preferences();
+            string payloadPath = AlraLio.AppSettings.Settings.User.STA8090_STBIN_PayloadDirR8;
+            AlraLio.AppSettings.Settings.User.STA8090_STBIN_PayloadDirR8 = dir;
+            AlraLio.Data.TDevice device = null;
+            try
+            {
+                OnUi(() => device = new AlraLio.Data.TDevice(null, null, AlraLio.Data.TDevice.EDeviceMode.E_DEVICE_MODE_BINARY, "bindevice",
+                                                              new AlraLio.Data.DeviceInfoSt(new[] { "$PSTMVER,BINIMG_4.6.14.1_ARM", "$PSTMVER,STA8090_822bc043" })));
+                Assert.Equal(AlraLio.Data.TDevice.EnumMountStatus.E_NO_ERROR, device.GetMountingStatus);
+                FormBinaryMonitor monitor = device.formBinaryMonitor;
+                ListBox view = null;
+                OnUi(() =>
+                {
+                    view = (ListBox)typeof(FormBinaryMonitor).GetField("lbBinMessageView", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(monitor);
+                    monitor.ShowPanel();
+                });
+                Filter filter = device.objDynBinFilter;
+                filter.CreateBinFilter();
+                filter.AddElemToBinFilter(0x0A02);
+                filter.AddElemToBinFilter(0x0A03);
+                filter.RefreshFormBinMonitor(new TBinaryMessage("0A", "02", new byte[] { 0xAA, 0x01 }, new List<string> { "7" }, TBinaryMessage.EAckNack.E_ACK));
+                filter.RefreshFormBinMonitor(new TBinaryMessage("0A", "03", new byte[] { 0xAA, 0x02 }, new List<string>(), TBinaryMessage.EAckNack.E_NACK));
+                Assert.True(WaitUntil(() => { int n = 0; OnUi(() => n = view.Items.Count); return n == 2; }, 5000));
+                OnUi(() =>
+                {
+                    Assert.EndsWith("     SW VERSION", (string)view.Items[0]);
+                    Assert.EndsWith("     SW VERSION ALL > NACK", (string)view.Items[1]);
+
+                    ComboBox decoded = (ComboBox)typeof(FormBinaryMonitor).GetField("cbClassMsgId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(monitor);
+                    RichTextBox frame = (RichTextBox)typeof(FormBinaryMonitor).GetField("rtbFrameReceived", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(monitor);
+                    System.Reflection.MethodInfo doubleClick = typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                    view.SelectedIndex = 1;
+                    doubleClick.Invoke(view, new object[] { EventArgs.Empty });
+                    Assert.Equal("0A - 03 - SW VERSION ALL", decoded.Text);
+                    Assert.Equal(">> AA 02 ", frame.Text);
+                    view.SelectedIndex = 0;
+                    doubleClick.Invoke(view, new object[] { EventArgs.Empty });
+                    Assert.Equal("0A - 02 - SW VERSION", decoded.Text);
+                    Assert.Equal(">> AA 01 ", frame.Text);
+                });
+
+                // stopped, a view filter of a message that never came delivers no message
+                filter.Stop();
+                filter.UpdateMsgViewFilter(new List<ushort> { 0x0A01 });
+                OnUi(() => Application.DoEvents());
+                // Mono holds a list box's BeginUpdate in suspend_layout, and paints none of its rows
+                // while it is set
+                OnUi(() => Assert.False((bool)typeof(ListBox).GetField("suspend_layout", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view)));
+            }
+            finally
+            {
+                if (device != null)
+                    OnUi(() => device.closeDevice());
+                AlraLio.AppSettings.Settings.User.STA8090_STBIN_PayloadDirR8 = payloadPath;
+            }
+        }
+
+        /// <summary>
         /// A device of a plan as FormTestPlan makes it for the receiver stand-in's versions, reading
         /// the descriptors of the program's payload folder; closed after use, the setting given back.
         /// </summary>
