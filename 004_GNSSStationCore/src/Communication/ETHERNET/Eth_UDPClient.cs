@@ -76,6 +76,11 @@ namespace GNSSStationCore.Communication.ETHERNET
         /// </summary>
         public Boolean SocketConnect(EthernetSettings eth_credentials)
         {
+            // SocketClose disposed the client: connecting again needs a new one.
+            if (_UdpClient.Client == null)
+            {
+                _UdpClient = new UdpClient();
+            }
             _CnxSte = Ethernet.CnxSte.CONNECTING;
             // Invoked without a null check, so a _CnxChanged handler must be registered before
             // connecting.
@@ -159,6 +164,11 @@ namespace GNSSStationCore.Communication.ETHERNET
         {
             if (!e.Cancelled && e.Error != null)
             {
+            }
+            // The reader of a connection closed since reports nothing over the current one.
+            if (sender != _BWUdpread)
+            {
+                return;
             }
             // Reported whatever ended the loop, error or not, without changing _CnxSte.
             _CnxChanged(this, Ethernet.CnxSte.DISCONNECTED);
