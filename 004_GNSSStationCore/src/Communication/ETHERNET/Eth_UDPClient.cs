@@ -23,7 +23,7 @@ namespace GNSSStationCore.Communication.ETHERNET
 
         /// <summary>
         /// The state goes CONNECTING, then ERROR on each failed attempt, then CONNECTED on success;
-        /// DISCONNECTED is set and reported by SocketClose, and reported again when the read loop ends.
+        /// DISCONNECTED is set and reported by SocketClose, and again when the read loop ends.
         /// </summary>
         public delegate void SocketEventHandler(object sender, Ethernet.CnxSte e);
         public event SocketEventHandler _CnxChanged;
@@ -170,8 +170,9 @@ namespace GNSSStationCore.Communication.ETHERNET
             {
                 return;
             }
-            // Reported whatever ended the loop, error or not, without changing _CnxSte.
-            _CnxChanged(this, Ethernet.CnxSte.DISCONNECTED);
+            // Whatever ended the loop, error or not, the client is disconnected.
+            _CnxSte = Ethernet.CnxSte.DISCONNECTED;
+            _CnxChanged(this, _CnxSte);
         }
         void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
