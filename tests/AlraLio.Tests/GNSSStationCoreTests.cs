@@ -381,14 +381,36 @@ namespace AlraLio.Tests
                 server.Client.ReceiveTimeout = 5000;
                 int port = ((System.Net.IPEndPoint)server.Client.LocalEndPoint).Port;
                 var client = new GNSSStationCore.Communication.ETHERNET.Eth_UDPClient();
-                client._CnxChanged += (sender, state) => { };
-                Assert.True(client.SocketConnect(new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString(), Protocol = EthernetSettings.PROTOCOL.UDP }));
+                var states = new List<Tools.Ethernet.Ethernet.CnxSte>();
+                client._CnxChanged += (sender, state) => { lock (states) states.Add(state); };
+                var eth = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString(), Protocol = EthernetSettings.PROTOCOL.UDP };
+                // on a window thread, as the assistance form connects: the reader reports its end there
+                Action<Action> ui = a => RecordReplayTests.WindowThread.Ui.Invoke((System.Windows.Forms.MethodInvoker)(() => a()));
+                ui(() => Assert.True(client.SocketConnect(eth)));
                 try
                 {
                     var from = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
                     Assert.Single(server.Receive(ref from));            // the datagram that makes the client known
                     client.SendData("$PSTMGETPAR,1200", 16);
                     Assert.Equal("$PSTMGETPAR,1200", Encoding.ASCII.GetString(server.Receive(ref from)));
+
+                    // closed and connected again: the same client reaches the server, and the end of
+                    // the first connection's reader leaves the second one connected
+                    ui(() => { client.SocketClose(); Assert.True(client.SocketConnect(eth)); });
+                    Assert.Single(server.Receive(ref from));
+                    client.SendData("$PSTMGETPAR,1201", 16);
+                    Assert.Equal("$PSTMGETPAR,1201", Encoding.ASCII.GetString(server.Receive(ref from)));
+                    Thread.Sleep(500);
+                    ui(() => { });
+                    Assert.True(client.GetCnxSteCnx);
+                    lock (states) Assert.Equal(Tools.Ethernet.Ethernet.CnxSte.CONNECTED, states.Last());
+
+                    // the server goes: the reader fails on the refusal, and the client is disconnected
+                    server.Close();
+                    client.SendData("$PSTMGETPAR,1202", 16);
+                    Assert.True(WaitFor(() => { lock (states) return states.Last() == Tools.Ethernet.Ethernet.CnxSte.DISCONNECTED; }));
+                    Assert.False(client.GetCnxSteCnx);
+                    Assert.True(client.GetCnxSteDis);
                 }
                 finally
                 {
