@@ -77,6 +77,9 @@ namespace GNSSStationCore.Communication.ETHERNET
 
 
 
+            // A connection closed or ended leaves a client that cannot connect again.
+            if (_CnxSte == Tools.Ethernet.Ethernet.CnxSte.DISCONNECTED)
+                _TCPClient = new TcpClient();
             _CnxSte = Tools.Ethernet.Ethernet.CnxSte.CONNECTING;
             _CnxChanged(this, _CnxSte);
             Int32 retry = 3;
@@ -140,8 +143,8 @@ namespace GNSSStationCore.Communication.ETHERNET
         }
 
         /// <summary>
-        /// The TcpClient is not recreated, so reconnecting on the same instance fails. The
-        /// DISCONNECTED state is reported here, on the caller's thread.
+        /// SocketConnect makes a new TcpClient to connect again. The DISCONNECTED state is reported
+        /// here, on the caller's thread.
         /// </summary>
         public void SocketClose()
         {
@@ -184,6 +187,9 @@ namespace GNSSStationCore.Communication.ETHERNET
         }
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // The reader of a connection closed since reports nothing over the current one.
+            if (sender != _BWTCPread)
+                return;
             _CnxChanged(this, Tools.Ethernet.Ethernet.CnxSte.DISCONNECTED);
         }
         private void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
