@@ -190,7 +190,8 @@ namespace GNSSStationCore.Communication.ETHERNET
             // The reader of a connection closed since reports nothing over the current one.
             if (sender != _BWTCPread)
                 return;
-            _CnxChanged(this, Tools.Ethernet.Ethernet.CnxSte.DISCONNECTED);
+            _CnxSte = Tools.Ethernet.Ethernet.CnxSte.DISCONNECTED;
+            _CnxChanged(this, _CnxSte);
         }
         private void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
