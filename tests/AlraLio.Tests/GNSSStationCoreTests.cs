@@ -419,6 +419,57 @@ namespace AlraLio.Tests
             }
         }
 
+        [Fact]
+        public void TcpClientConnectsAgainAfterClosingAndIsDisconnectedWhenTheServerHangsUp()
+        {
+            var server = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            server.Start();
+            int port = ((System.Net.IPEndPoint)server.LocalEndpoint).Port;
+            var client = new GNSSStationCore.Communication.ETHERNET.Eth_TCPClient();
+            var states = new List<Tools.Ethernet.Ethernet.CnxSte>();
+            client._CnxChanged += (sender, state) => { lock (states) states.Add(state); };
+            var eth = new EthernetSettings { ServerAddress = "127.0.0.1", PortName = port.ToString(), Protocol = EthernetSettings.PROTOCOL.TCPIP };
+            // on a window thread, as the assistance form connects: the reader reports its end there
+            Action<Action> ui = a => RecordReplayTests.WindowThread.Ui.Invoke((System.Windows.Forms.MethodInvoker)(() => a()));
+            Func<System.Net.Sockets.TcpClient, string> read = c =>
+            {
+                byte[] buffer = new byte[16];
+                c.ReceiveTimeout = 5000;
+                return Encoding.ASCII.GetString(buffer, 0, c.GetStream().Read(buffer, 0, buffer.Length));
+            };
+            try
+            {
+                ui(() => Assert.True(client.SocketConnect(eth)));
+                using (var first = server.AcceptTcpClient())
+                {
+                    client.SimulatorSendData("$PSTMGETPAR,1200", 16);
+                    Assert.Equal("$PSTMGETPAR,1200", read(first));
+
+                    // closed and connected again: the same client reaches the server, and the end of
+                    // the first connection's reader leaves the second one connected
+                    ui(() => { client.SocketClose(); Assert.True(client.SocketConnect(eth)); });
+                }
+                using (var second = server.AcceptTcpClient())
+                {
+                    client.SimulatorSendData("$PSTMGETPAR,1201", 16);
+                    Assert.Equal("$PSTMGETPAR,1201", read(second));
+                    Thread.Sleep(500);
+                    ui(() => { });
+                    Assert.True(client.GetCnxSteCnx);
+                    lock (states) Assert.Equal(Tools.Ethernet.Ethernet.CnxSte.CONNECTED, states.Last());
+                }
+                // the server hangs up: the reader ends, and the client is disconnected
+                Assert.True(WaitFor(() => { lock (states) return states.Last() == Tools.Ethernet.Ethernet.CnxSte.DISCONNECTED; }));
+                Assert.False(client.GetCnxSteCnx);
+                Assert.True(client.GetCnxSteDis);
+            }
+            finally
+            {
+                client.SocketClose();
+                server.Stop();
+            }
+        }
+
         /// <summary>
         /// A data-base file as the recorder writes it (a header, then one sequence a record) is
         /// read back; a file that starts with a type such files never hold gives no record, as
