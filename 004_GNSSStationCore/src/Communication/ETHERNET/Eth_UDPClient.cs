@@ -92,8 +92,9 @@ namespace GNSSStationCore.Communication.ETHERNET
             {
                 try
                 {
-                    ep = new IPEndPoint(IPAddress.Parse(eth_credentials.ServerAddress), Int32.Parse(eth_credentials.PortName));
-                    _UdpClient.Connect(ep);
+                    // The server is named by address or by host name, as for TCP.
+                    _UdpClient.Connect(eth_credentials.ServerAddress, Int32.Parse(eth_credentials.PortName));
+                    ep = (IPEndPoint)_UdpClient.Client.RemoteEndPoint;
                     // A first datagram makes the client known to the server, which sends to it
                     // from then on (one byte: Mono sends no empty datagram).
                     _UdpClient.Send(new byte[1], 1);
