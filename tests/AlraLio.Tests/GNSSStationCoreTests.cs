@@ -394,8 +394,10 @@ namespace AlraLio.Tests
                     client.SendData("$PSTMGETPAR,1200", 16);
                     Assert.Equal("$PSTMGETPAR,1200", Encoding.ASCII.GetString(server.Receive(ref from)));
 
-                    // closed and connected again: the same client reaches the server, and the end of
-                    // the first connection's reader leaves the second one connected
+                    // closed and connected again, to the server named by its host name: the same
+                    // client reaches it, and the end of the first connection's reader leaves the
+                    // second one connected
+                    eth.ServerAddress = "localhost";
                     ui(() => { client.SocketClose(); Assert.True(client.SocketConnect(eth)); });
                     Assert.Single(server.Receive(ref from));
                     client.SendData("$PSTMGETPAR,1201", 16);
