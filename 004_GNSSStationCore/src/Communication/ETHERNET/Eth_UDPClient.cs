@@ -23,7 +23,7 @@ namespace GNSSStationCore.Communication.ETHERNET
 
         /// <summary>
         /// The state goes CONNECTING, then ERROR on each failed attempt, then CONNECTED on success;
-        /// DISCONNECTED is set and reported by SocketClose, and reported again when the read loop ends.
+        /// DISCONNECTED is set and reported by SocketClose, and again when the read loop ends.
         /// </summary>
         public delegate void SocketEventHandler(object sender, Ethernet.CnxSte e);
         public event SocketEventHandler _CnxChanged;
@@ -76,6 +76,11 @@ namespace GNSSStationCore.Communication.ETHERNET
         /// </summary>
         public Boolean SocketConnect(EthernetSettings eth_credentials)
         {
+            // SocketClose disposed the client: connecting again needs a new one.
+            if (_UdpClient.Client == null)
+            {
+                _UdpClient = new UdpClient();
+            }
             _CnxSte = Ethernet.CnxSte.CONNECTING;
             // Invoked without a null check, so a _CnxChanged handler must be registered before
             // connecting.
@@ -87,8 +92,9 @@ namespace GNSSStationCore.Communication.ETHERNET
             {
                 try
                 {
-                    ep = new IPEndPoint(IPAddress.Parse(eth_credentials.ServerAddress), Int32.Parse(eth_credentials.PortName));
-                    _UdpClient.Connect(ep);
+                    // The server is named by address or by host name, as for TCP.
+                    _UdpClient.Connect(eth_credentials.ServerAddress, Int32.Parse(eth_credentials.PortName));
+                    ep = (IPEndPoint)_UdpClient.Client.RemoteEndPoint;
                     // A first datagram makes the client known to the server, which sends to it
                     // from then on (one byte: Mono sends no empty datagram).
                     _UdpClient.Send(new byte[1], 1);
@@ -160,8 +166,14 @@ namespace GNSSStationCore.Communication.ETHERNET
             if (!e.Cancelled && e.Error != null)
             {
             }
-            // Reported whatever ended the loop, error or not, without changing _CnxSte.
-            _CnxChanged(this, Ethernet.CnxSte.DISCONNECTED);
+            // The reader of a connection closed since reports nothing over the current one.
+            if (sender != _BWUdpread)
+            {
+                return;
+            }
+            // Whatever ended the loop, error or not, the client is disconnected.
+            _CnxSte = Ethernet.CnxSte.DISCONNECTED;
+            _CnxChanged(this, _CnxSte);
         }
         void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
