@@ -243,6 +243,10 @@ namespace Tools
                       TCPServerEventArgs newevent = new TCPServerEventArgs();
                       newevent.News = string.Format("Error :" + g);
                       News(this, newevent);
+                      // A listener that could not bind (a port already in use) ends the worker on
+                      // the error, so it is not restarted.
+                      if (!server.Server.IsBound)
+                          throw;
                   }
                   catch (IOException g)
                   {
@@ -274,10 +278,10 @@ namespace Tools
                   gevent.HostName = _HostName;
                   gevent.Port = _Port;
 
-                  // While _LeaveBw is false, a finished worker is restarted at once, so the server
-                  // goes back to accepting the next client. The "Close connection" news and
-                  // DISCONNECTED state are only raised when it is true.
-                  if (!_LeaveBw)
+                  // While _LeaveBw is false, a worker that finished without an error is restarted
+                  // at once, so the server goes back to accepting the next client. The "Close
+                  // connection" news and DISCONNECTED state are only raised otherwise.
+                  if (!_LeaveBw && e.Error == null)
                   {
                       _BWTCPListen.RunWorkerAsync();
                       return;

@@ -181,6 +181,10 @@ namespace SolbeRen
                 TCPServerEventArgs es = new TCPServerEventArgs();
                 es.News = String.Format("Error :" + er);
                 News(this, es);
+                // A listener that could not bind (a port already in use) ends the worker on the
+                // error, so it is not restarted.
+                if (!server.Server.IsBound)
+                    throw;
             }
             catch (IOException er)
             {
@@ -201,7 +205,7 @@ namespace SolbeRen
             TCPServerEventArgs es = new TCPServerEventArgs();
             etcp.HostName = _HostName;
             etcp.Port = _Port;
-            if (_LeaveBw)
+            if (_LeaveBw || e.Error != null)
             {
                 if (e.Cancelled)
                 {
