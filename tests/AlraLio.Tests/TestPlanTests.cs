@@ -551,6 +551,24 @@ namespace AlraLio.Tests
 
                 Assert.Equal(((int)TStandAloneTester.SYSTEM_ERROR.COMMAND_UNKNOWN).ToString(), Exchange(port, "HELLO"));
                 Assert.Single(received);
+
+                // a port already in use ends the server, disconnected, and a later start serves
+                int taken = FreePort();
+                TcpListener holder = new TcpListener(IPAddress.Loopback, taken);
+                holder.Start();
+                TStandAloneTester busy = null;
+                OnUi(() => busy = new TStandAloneTester(new[] { "--h", "127.0.0.1:" + taken }));
+                Assert.True(WaitUntil(() => busy.RCV_CnxSte == SolbeRen.TCP_Server.CnxSte.DISCONNECTED, 5000), "the server did not end");
+                holder.Stop();
+                OnUi(() => busy.RCV_Server.StartServer());
+                Assert.Equal(((int)TStandAloneTester.SYSTEM_ERROR.COMMAND_UNKNOWN).ToString(), Exchange(taken, "HELLO"));
+                busy.RCV_Server.Dispose();
+
+                // a host name, which the server does not resolve, ends it as well
+                TStandAloneTester named = null;
+                OnUi(() => named = new TStandAloneTester(new[] { "--h", "localhost:" + FreePort() }));
+                Assert.True(WaitUntil(() => named.RCV_CnxSte == SolbeRen.TCP_Server.CnxSte.DISCONNECTED, 5000), "the server on a host name did not end");
+                named.RCV_Server.Dispose();
             }
             finally
             {
