@@ -806,10 +806,10 @@ namespace drarovel.KML
 		/// resolved against the capture's own folder, an absolute one is used as is. With SplitKML
 		/// and several inputs, or with an OutputFile that has no extension, OutputFile becomes a
 		/// directory holding one file per capture named after it. Example: OutputFile "out.kml",
-		/// capture "C:\a\x.nmea", two inputs, gives "C:\a\out\x.kml". Without SplitKML, an
-		/// absolute OutputFile with captures from several folders goes in a folder named after each
-		/// capture's folder: "C:\o\out.kml" with "C:\a\x.nmea" and "C:\b\y.nmea" gives
-		/// "C:\o\a\out.kml" and "C:\o\b\out.kml".
+		/// capture "C:\a\x.nmea", two inputs, gives "C:\a\out\x.kml". An absolute OutputFile
+		/// with captures from several folders goes in a folder named after each capture's folder:
+		/// "C:\o\out.kml" with "C:\a\x.nmea" and "C:\b\y.nmea" gives "C:\o\a\out.kml" and
+		/// "C:\o\b\out.kml" without SplitKML, "C:\o\a\out\x.kml" and "C:\o\b\out\y.kml" with it.
 		/// </summary>
 		private String GenerateOutputFileName(string file)
 		{
@@ -839,6 +839,10 @@ namespace drarovel.KML
                 if (bFilepathIsAbsolute)
                 {
                     outputfile = _OutputFilePath;
+                    // Captures from several folders, which may share a name, get their files
+                    // in a folder named after the captures' folder, beside OutputFile.
+                    if (_InputFilePath.Select(Path.GetDirectoryName).Distinct().Count() > 1)
+                        outputfile = Path.Combine(Path.GetDirectoryName(outputfile), Path.GetFileName(Path.GetDirectoryName(file)), Path.GetFileName(outputfile));
                 }
 
                 if (bFilenameHasExtension)
