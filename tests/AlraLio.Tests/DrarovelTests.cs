@@ -180,24 +180,24 @@ namespace AlraLio.Tests
         public void Kml_GivesTheFileOfEachFolderTheStylesItsPlacemarksUse()
         {
             // The same log in two folders: one file a folder (split off, the second folder going on with
-            // the next colour) and one file a capture (split on). An absolute output name, split off,
-            // still gives one file a folder, each in a folder named after the captures' folder.
+            // the next colour) and one file a capture (split on). An absolute output name gives the same
+            // files, each in a folder named after the captures' folder.
             Directory.CreateDirectory(Path.Combine(_dir, "a"));
             Directory.CreateDirectory(Path.Combine(_dir, "b"));
             var logs = new List<string> { WriteLog(Path.Combine("a", "drive.nmea")), WriteLog(Path.Combine("b", "drive.nmea")) };
             string absolute = Path.Combine(_dir, "out", "all");
-            foreach (string output in new[] { "combined", "split", absolute })
+            foreach (var run in new[] { Tuple.Create(false, "combined"), Tuple.Create(true, "split"), Tuple.Create(false, absolute), Tuple.Create(true, absolute) })
             {
-                bool split = output == "split";
+                bool split = run.Item1;
                 var done = new ManualResetEventSlim();
-                var job = new kml(logs, true, split, output);
+                var job = new kml(logs, true, split, run.Item2);
                 job.progress += e => { if (e.type == KmlGenerator.KmlGeneratorDashBoard.ALL_PROCEED) done.Set(); };
                 job.Start(CancellationToken.None);
                 Assert.True(done.Wait(TimeSpan.FromMinutes(2)), "the KML export did not finish");
 
                 Assert.Equal(2, job.LProducedFiles.Count);
-                if (output == absolute)
-                    Assert.Equal(new[] { Path.Combine(_dir, "out", "a", "all.kml"), Path.Combine(_dir, "out", "b", "all.kml") }, job.LProducedFiles);
+                if (run.Item2 == absolute)
+                    Assert.Equal(new[] { "a", "b" }.Select(f => Path.Combine(_dir, "out", f, split ? Path.Combine("all", "drive.kml") : "all.kml")), job.LProducedFiles);
                 foreach (string file in job.LProducedFiles)
                 {
                     XDocument doc = XDocument.Load(file);
