@@ -496,6 +496,8 @@ namespace drarovel.KML
                 // Both branches open the target the same way. The KMZ branch wraps the DOM in a
                 // KmlFile and saves it zipped.
                 FileStream fs = Tools.IOService.OpenCreateOnly(s, true, false, false);
+                // OpenCreateOnly does not truncate: an earlier, longer file is emptied first.
+                fs.SetLength(0);
                 SharpKml.Engine.KmzFile kmz = SharpKml.Engine.KmzFile.Create( SharpKml.Engine.KmlFile.Create(_KmlFile, false) );
 				kmz.Save(fs);
 				fs.Close();
@@ -503,6 +505,7 @@ namespace drarovel.KML
 			else
 			{
                 FileStream fs = Tools.IOService.OpenCreateOnly(s, true, false, false);
+                fs.SetLength(0);
 				serializer.Serialize(_KmlFile, fs);
 				fs.Close();
 			}
