@@ -166,10 +166,13 @@ namespace AlraLio.Tests
         public void Kml_WritesOnePlacemarkPerFixAtTheLogCoordinates()
         {
             string log = WriteLog("drive.nmea");
+            // an earlier, longer export under the same name is replaced whole
+            string expected = Path.Combine(_dir, "track", "drive.kml");
+            Directory.CreateDirectory(Path.GetDirectoryName(expected));
+            File.WriteAllText(expected, new string('x', 100000));
 
             List<string> files = RunKml(log, false);
 
-            string expected = Path.Combine(_dir, "track", "drive.kml");
             Assert.Equal(new[] { expected }, files);
             XDocument doc = XDocument.Load(expected);
             Assert.Equal(Kml + "kml", doc.Root.Name);
