@@ -99,7 +99,8 @@ namespace SolbeRen
             {
                 TCPServerEventArgs e = new TCPServerEventArgs();
                 e.News = er.ToString();
-                News(this, e);
+                if (News != null)
+                    News(this, e);
                 return false;
             }
             finally
