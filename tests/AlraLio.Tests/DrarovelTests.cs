@@ -166,10 +166,13 @@ namespace AlraLio.Tests
         public void Kml_WritesOnePlacemarkPerFixAtTheLogCoordinates()
         {
             string log = WriteLog("drive.nmea");
+            // an earlier, longer export under the same name is replaced whole
+            string expected = Path.Combine(_dir, "track", "drive.kml");
+            Directory.CreateDirectory(Path.GetDirectoryName(expected));
+            File.WriteAllText(expected, new string('x', 100000));
 
             List<string> files = RunKml(log, false);
 
-            string expected = Path.Combine(_dir, "track", "drive.kml");
             Assert.Equal(new[] { expected }, files);
             XDocument doc = XDocument.Load(expected);
             Assert.Equal(Kml + "kml", doc.Root.Name);
@@ -180,19 +183,24 @@ namespace AlraLio.Tests
         public void Kml_GivesTheFileOfEachFolderTheStylesItsPlacemarksUse()
         {
             // The same log in two folders: one file a folder (split off, the second folder going on with
-            // the next colour) and one file a capture (split on).
+            // the next colour) and one file a capture (split on). An absolute output name gives the same
+            // files, each in a folder named after the captures' folder.
             Directory.CreateDirectory(Path.Combine(_dir, "a"));
             Directory.CreateDirectory(Path.Combine(_dir, "b"));
             var logs = new List<string> { WriteLog(Path.Combine("a", "drive.nmea")), WriteLog(Path.Combine("b", "drive.nmea")) };
-            foreach (bool split in new[] { false, true })
+            string absolute = Path.Combine(_dir, "out", "all");
+            foreach (var run in new[] { Tuple.Create(false, "combined"), Tuple.Create(true, "split"), Tuple.Create(false, absolute), Tuple.Create(true, absolute) })
             {
+                bool split = run.Item1;
                 var done = new ManualResetEventSlim();
-                var job = new kml(logs, true, split, split ? "split" : "combined");
+                var job = new kml(logs, true, split, run.Item2);
                 job.progress += e => { if (e.type == KmlGenerator.KmlGeneratorDashBoard.ALL_PROCEED) done.Set(); };
                 job.Start(CancellationToken.None);
                 Assert.True(done.Wait(TimeSpan.FromMinutes(2)), "the KML export did not finish");
 
                 Assert.Equal(2, job.LProducedFiles.Count);
+                if (run.Item2 == absolute)
+                    Assert.Equal(new[] { "a", "b" }.Select(f => Path.Combine(_dir, "out", f, split ? Path.Combine("all", "drive.kml") : "all.kml")), job.LProducedFiles);
                 foreach (string file in job.LProducedFiles)
                 {
                     XDocument doc = XDocument.Load(file);

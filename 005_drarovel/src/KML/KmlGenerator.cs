@@ -496,6 +496,8 @@ namespace drarovel.KML
                 // Both branches open the target the same way. The KMZ branch wraps the DOM in a
                 // KmlFile and saves it zipped.
                 FileStream fs = Tools.IOService.OpenCreateOnly(s, true, false, false);
+                // OpenCreateOnly does not truncate: an earlier, longer file is emptied first.
+                fs.SetLength(0);
                 SharpKml.Engine.KmzFile kmz = SharpKml.Engine.KmzFile.Create( SharpKml.Engine.KmlFile.Create(_KmlFile, false) );
 				kmz.Save(fs);
 				fs.Close();
@@ -503,6 +505,7 @@ namespace drarovel.KML
 			else
 			{
                 FileStream fs = Tools.IOService.OpenCreateOnly(s, true, false, false);
+                fs.SetLength(0);
 				serializer.Serialize(_KmlFile, fs);
 				fs.Close();
 			}
@@ -806,7 +809,10 @@ namespace drarovel.KML
 		/// resolved against the capture's own folder, an absolute one is used as is. With SplitKML
 		/// and several inputs, or with an OutputFile that has no extension, OutputFile becomes a
 		/// directory holding one file per capture named after it. Example: OutputFile "out.kml",
-		/// capture "C:\a\x.nmea", two inputs, gives "C:\a\out\x.kml".
+		/// capture "C:\a\x.nmea", two inputs, gives "C:\a\out\x.kml". An absolute OutputFile
+		/// with captures from several folders goes in a folder named after each capture's folder:
+		/// "C:\o\out.kml" with "C:\a\x.nmea" and "C:\b\y.nmea" gives "C:\o\a\out.kml" and
+		/// "C:\o\b\out.kml" without SplitKML, "C:\o\a\out\x.kml" and "C:\o\b\out\y.kml" with it.
 		/// </summary>
 		private String GenerateOutputFileName(string file)
 		{
@@ -836,6 +842,10 @@ namespace drarovel.KML
                 if (bFilepathIsAbsolute)
                 {
                     outputfile = _OutputFilePath;
+                    // Captures from several folders, which may share a name, get their files
+                    // in a folder named after the captures' folder, beside OutputFile.
+                    if (_InputFilePath.Select(Path.GetDirectoryName).Distinct().Count() > 1)
+                        outputfile = Path.Combine(Path.GetDirectoryName(outputfile), Path.GetFileName(Path.GetDirectoryName(file)), Path.GetFileName(outputfile));
                 }
 
                 if (bFilenameHasExtension)
@@ -872,6 +882,10 @@ namespace drarovel.KML
                 if (bFilepathIsAbsolute)
                 {
                     outputfile = _OutputFilePath;
+                    // Captures from several folders give one file a folder, put in a folder named
+                    // after the captures' folder, beside OutputFile.
+                    if (_InputFilePath.Select(Path.GetDirectoryName).Distinct().Count() > 1)
+                        outputfile = Path.Combine(Path.GetDirectoryName(outputfile), Path.GetFileName(Path.GetDirectoryName(file)), Path.GetFileName(outputfile));
                 }
 
                 if (!bFilenameHasExtension)
